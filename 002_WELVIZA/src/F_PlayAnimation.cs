@@ -1,0 +1,106 @@
+using System.Collections;
+using System.Collections.Generic;
+using Fungus;
+using Spine.Unity;
+using UnityEngine;
+
+/// <summary>
+/// Fungus command that plays one Spine animation on a SkeletonGraphic after a delay, then continues
+/// the flow.
+/// </summary>
+[CommandInfo("Spine",
+    "Play Animation",
+    "Play Spine Animation")]
+[AddComponentMenu("")]
+[ExecuteInEditMode]
+public class F_PlayAnimation : Command
+{
+    [SerializeField]
+    SkeletonGraphic _target;
+
+    [SerializeField]
+    SkeletonDataAsset _skeletonDataAsset;
+    
+    [SerializeField,SpineAnimation("",dataField : "_skeletonDataAsset")]
+    string _animationName;
+
+    [SerializeField,Min(0)]
+    float _delayBeforeAnimation;
+
+    
+
+    private readonly YieldInstruction _wait = new WaitForEndOfFrame();
+    private List<Coroutine> _courtines = new List<Coroutine>();
+    
+    public override void OnEnter()
+    {
+        // With no target the command continues at once so the flow is never blocked.
+        if (_target == null)
+        {
+            Continue();
+            return;
+        }
+        
+        CourtineList();
+
+        StartCoroutine(SameAnimation());
+    }
+
+    private void CourtineList()
+    {
+        // Both routines start together, and each one waits the delay and then sets the animation.
+        AddCourtine(WaitAnimation());
+        AddCourtine(PlayAnimation());
+    }
+
+    void AddCourtine(IEnumerator routine)
+    {
+        _courtines.Add(StartCoroutine(routine));
+    }
+
+    private IEnumerator SameAnimation()
+    {
+        // Continue runs only after every started routine has finished.
+        foreach (var coroutine in _courtines)
+        {
+            yield return coroutine;
+        }
+        yield return null;
+        Continue();
+    }
+
+    private IEnumerator PlayAnimation()
+    {
+        if (string.IsNullOrEmpty(_animationName)) 
+            yield break;
+
+        yield return WaitAnimation();
+    }
+
+    private IEnumerator WaitAnimation()
+    {
+        yield return new WaitForSeconds( _delayBeforeAnimation );
+        SetAnimation();
+    }
+
+    private void SetAnimation()
+    {
+        // A timeScale of 0 would freeze the animation, so it is set to 1 before playing.
+        if( _target.timeScale == 0 )
+            _target.timeScale = 1;
+
+        _target.AnimationState.SetAnimation( 0, _animationName, false );
+    }
+
+    void InitAnimation()
+    {
+        _target.timeScale = 0;
+        if (_target.startingAnimation == _animationName)
+            return;
+        _target.startingAnimation = _animationName;
+
+
+
+    }
+    
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SmoothBlurInOut : MonoBehaviour
+{
+	void Start()
+	{
+	}
+	void Update()
+    {
+
+    }
+}

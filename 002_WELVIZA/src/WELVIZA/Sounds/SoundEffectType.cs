@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace WELVIZA.Sounds
+{
+    public enum SoundEffectType 
+    {
+        Amplification,
+        Attenuation,
+    }
+}
