@@ -10,7 +10,6 @@ using UnityEngine.U2D;
 using WELVIZA.ScreenLock;
 using WELVIZA.Messages;
 using SolroLix.Helpers;
-using SolroLix.Signals;
 
 /// <summary>
 /// Singleton that caches AssetReference assets and loaded scenes, and holds the screen lock while

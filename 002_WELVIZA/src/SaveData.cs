@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using SolroLix.Extensions;
 using SolroLix.Helpers;
-using SolroLix.Log;
 using JetBrains.Annotations;
 using WELVIZA;
 using WELVIZA.Preservation;

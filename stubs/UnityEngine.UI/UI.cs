@@ -1,7 +1,35 @@
-// Stand-in for Unity's UI package (UnityEngine.UI): graphics, texts and selectables.
-using System;
-using UnityEngine.Events;
+// Stand-in for Unity's UI package (UnityEngine.UI): graphics, images, texts, masks, raycaster and layout;
+// and Canvas, CanvasGroup (namespace UnityEngine, Unity's UI module).
 using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public sealed class Canvas : Behaviour
+    {
+        [SerializeField] private RenderMode _renderMode;
+        [SerializeField] private Camera _worldCamera;
+        [SerializeField] private int _sortingOrder;
+        [SerializeField] private float _scaleFactor = 1;
+
+        public RenderMode renderMode { get => _renderMode; set => _renderMode = value; }
+        public Camera worldCamera { get => _worldCamera; set => _worldCamera = value; }
+        public int sortingOrder { get => _sortingOrder; set => _sortingOrder = value; }
+        public float scaleFactor { get => _scaleFactor; set => _scaleFactor = value; }
+
+        public static void ForceUpdateCanvases() { }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float _alpha = 1;
+        [SerializeField] private bool _blocksRaycasts = true;
+
+        public float alpha { get => _alpha; set => _alpha = Mathf.Clamp01(value); }
+        public bool blocksRaycasts { get => _blocksRaycasts; set => _blocksRaycasts = value; }
+    }
+}
 
 namespace UnityEngine.UI
 {
@@ -9,98 +37,72 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color _color = Color.white;
         [SerializeField] private bool _raycastTarget = true;
+        [SerializeField] private Material _material;
+
         public virtual Color color { get => _color; set => _color = value; }
         public bool raycastTarget { get => _raycastTarget; set => _raycastTarget = value; }
+        public virtual Material material { get => _material ??= new Material((Shader) null); set => _material = value; }
         public RectTransform rectTransform => (RectTransform) transform;
+        public Canvas canvas => GetComponentInParent<Canvas>();
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
+    public class Image : MaskableGraphic
+    {
+        [SerializeField] private Sprite _sprite;
+        [SerializeField] private float _fillAmount = 1;
+        [SerializeField] private bool _preserveAspect;
+
+        public Sprite sprite { get => _sprite; set => _sprite = value; }
+        public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
+        public bool preserveAspect { get => _preserveAspect; set => _preserveAspect = value; }
+
+        /// <summary>Sizes the rect to the sprite's pixel size.</summary>
+        public void SetNativeSize()
+        {
+            if (_sprite) rectTransform.sizeDelta = _sprite.rect.size;
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField] private Texture _texture;
+        public Texture texture { get => _texture; set => _texture = value; }
+    }
+
     public class Text : MaskableGraphic
     {
-        [SerializeField] private string _text = "";
+        [SerializeField] private string _text;
         public virtual string text { get => _text; set => _text = value ?? ""; }
     }
 
-    public class Selectable : UIBehaviour
+    public class Mask : UIBehaviour { }
+
+    public class GraphicRaycaster : UIBehaviour { }
+
+    public class ContentSizeFitter : UIBehaviour { }
+
+    public abstract class LayoutGroup : UIBehaviour { }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class GridLayoutGroup : LayoutGroup
     {
-        [SerializeField] private bool _interactable = true;
-        [SerializeField] private Graphic _targetGraphic;
-        public bool interactable { get => _interactable; set => _interactable = value; }
-        public Graphic targetGraphic { get => _targetGraphic; set => _targetGraphic = value; }
-        public bool IsInteractable() => _interactable && isActiveAndEnabled;
-        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+        [SerializeField] private Vector2 _cellSize = new Vector2(100, 100);
+        [SerializeField] private Vector2 _spacing;
+
+        public Vector2 cellSize { get => _cellSize; set => _cellSize = value; }
+        public Vector2 spacing { get => _spacing; set => _spacing = value; }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    /// <summary>Layout is not computed here: positions and sizes stay as set.</summary>
+    public static class LayoutRebuilder
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => _onClick; set => _onClick = value; }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsInteractable()) _onClick.Invoke();
-        }
-    }
-
-    public class Slider : Selectable
-    {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
-        [SerializeField] private float _minValue;
-        [SerializeField] private float _maxValue = 1;
-        [SerializeField] private float _value;
-        [SerializeField] private bool _wholeNumbers;
-        [SerializeField] private SliderEvent _onValueChanged = new SliderEvent();
-
-        public float minValue { get => _minValue; set { _minValue = value; Set(_value, false); } }
-        public float maxValue { get => _maxValue; set { _maxValue = value; Set(_value, false); } }
-        public bool wholeNumbers { get => _wholeNumbers; set => _wholeNumbers = value; }
-        public float value { get => _value; set => Set(value, true); }
-        public float normalizedValue { get => Mathf.InverseLerp(_minValue, _maxValue, _value); set => this.value = Mathf.Lerp(_minValue, _maxValue, value); }
-        public SliderEvent onValueChanged { get => _onValueChanged; set => _onValueChanged = value; }
-
-        public void SetValueWithoutNotify(float v) => Set(v, false);
-
-        private void Set(float v, bool notify)
-        {
-            v = Mathf.Clamp(v, _minValue, _maxValue);
-            if (_wholeNumbers) v = Mathf.Round(v);
-            if (v == _value) return;
-            _value = v;
-            if (notify) _onValueChanged.Invoke(v);
-        }
-    }
-}
-
-namespace UnityEngine.EventSystems
-{
-    public abstract class UIBehaviour : MonoBehaviour { }
-
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public int pointerId { get; set; }
-    }
-
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
     }
 }

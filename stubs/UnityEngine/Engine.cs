@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -26,6 +27,9 @@ namespace UnityEngine
         /// <summary>Where Application.persistentDataPath points.</summary>
         public static string PersistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin");
 
+        /// <summary>Fired at the start of each frame, before anything else runs.</summary>
+        public static event Action BeforeFrame;
+
         /// <summary>Fired once per frame after LateUpdate, before the end of the frame.</summary>
         public static event Action AfterLateUpdate;
 
@@ -43,7 +47,7 @@ namespace UnityEngine
             _nextFrame.Clear();
             _pending = 0;
             dontDestroyScene = null;
-            activeScene = new SceneData("Boot", 0);
+            activeScene = new SceneData("Untitled", -1);
             scenes.Add(activeScene);
             Time.Reset();
             SynchronizationContext.SetSynchronizationContext(MainThreadContext.Instance);
@@ -76,6 +80,7 @@ namespace UnityEngine
             SynchronizationContext.SetSynchronizationContext(MainThreadContext.Instance);
             if (ExternalPending) Thread.Sleep((int) (FrameLength * 1000));
             Time.Advance(FrameLength);
+            Safe(() => BeforeFrame?.Invoke());
 
             Action[] posted;
             lock (_mainThreadQueue)
@@ -146,6 +151,38 @@ namespace UnityEngine
             foreach (var b in behaviours.ToArray())
                 foreach (var c in b.coroutines.ToArray())
                     c.Tick(endOfFrame);
+        }
+
+        /// <summary>Loads a scene as Unity does: build makes its objects, then each gets Awake and OnEnable, Start in the next frame.</summary>
+        public static Scene LoadScene(string name, Action build)
+        {
+            var data = new SceneData(name, scenes.Count);
+            scenes.Add(data);
+            var previous = activeScene;
+            // The empty scene that exists before the first load goes away with it.
+            if (previous.buildIndex < 0 && previous.roots.Count == 0) UnloadScene(new Scene(previous));
+            activeScene = data;
+            Lifecycle.deferred++;
+            try { build(); }
+            catch (Exception e) { Debug.LogException(e); }
+            finally
+            {
+                Lifecycle.deferred--;
+                activeScene = previous.unloaded ? data : previous;
+            }
+            foreach (var root in data.roots.ToArray())
+                if (root.activeInHierarchy) Lifecycle.ActiveChanged(root, true);
+            return new Scene(data);
+        }
+
+        public static void UnloadScene(Scene scene)
+        {
+            var data = scene.data;
+            if (data is null || data.unloaded) return;
+            foreach (var root in data.roots.ToArray()) DestroyNow(root);
+            data.unloaded = true;
+            scenes.Remove(data);
+            if (activeScene == data) activeScene = scenes.FirstOrDefault(s => s != dontDestroyScene) ?? new SceneData("Untitled", -1);
         }
 
         internal static void ScheduleDestroy(Object obj, float t)
@@ -220,7 +257,11 @@ namespace UnityEngine
             dontDestroyScene.roots.Add(g);
         }
 
-        internal static IEnumerable<GameObject> Roots() => scenes.ToArray().SelectMany(s => s.roots.ToArray());
+        /// <summary>The root objects of the loaded scenes, or of the one named.</summary>
+        public static IEnumerable<GameObject> Roots(string scene = null) =>
+            scenes.ToArray().Where(s => scene is null || s.name == scene).SelectMany(s => s.roots.ToArray());
+
+        public static IEnumerable<string> SceneNames() => scenes.Select(s => s.name).ToArray();
 
         internal static IEnumerable<Transform> Walk(Transform t, bool includeInactive)
         {
@@ -274,6 +315,7 @@ namespace UnityEngine
     /// <summary>Calls the lifecycle methods Unity calls: only the most derived method of a name, private ones too.</summary>
     internal static class Lifecycle
     {
+        internal static int deferred;
         internal const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private static readonly Dictionary<(Type, string), MethodInfo> _cache = new Dictionary<(Type, string), MethodInfo>();
 
@@ -308,7 +350,7 @@ namespace UnityEngine
         {
             if (!(c is MonoBehaviour mb)) return;
             Engine.behaviours.Add(mb);
-            if (mb.go.activeInHierarchy) Activate(mb);
+            if (deferred == 0 && mb.go.activeInHierarchy) Activate(mb);
         }
 
         private static void Activate(MonoBehaviour mb)

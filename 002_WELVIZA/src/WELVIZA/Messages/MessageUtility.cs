@@ -15,9 +15,9 @@ namespace WELVIZA.Messages
         {
             _messageBroker.Publish(message);
         }
-        public static IDisposable Subscribe<T>(Action<T> action) where T : struct, IMessage
+        public static IDisposable Subscribe<T>(Action<T> messageHandler) where T : struct, IMessage
         {
-            return _messageBroker.Subscribe(action);
+            return _messageBroker.Subscribe(messageHandler);
         }
 
         /// <summary>

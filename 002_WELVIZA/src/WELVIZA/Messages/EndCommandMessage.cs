@@ -1,0 +1,9 @@
+namespace WELVIZA.Messages
+{
+    /// <summary>
+    /// Published when a cutscene command ends.
+    /// </summary>
+    public readonly struct EndCommandMessage : IMessage
+    {
+    }
+}

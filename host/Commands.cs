@@ -1,0 +1,174 @@
+// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT, drag PATH X Y,
+// drop PATH TARGETPATH, key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Commands
+    {
+        private const float AfterCommand = 0.1f;
+
+        public static int Run(TextReader input, TextWriter output)
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                output.WriteLine("> " + line);
+                if (line == "quit") break;
+                try
+                {
+                    Execute(line, output);
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine("! " + e.Message);
+                }
+            }
+            Application.Quit();
+            return 0;
+        }
+
+        public static void Execute(string line, TextWriter output)
+        {
+            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            var arg = parts.Length > 1 ? parts[1] : null;
+            switch (parts[0])
+            {
+                case "wait":
+                    Engine.Run(Number(arg));
+                    return;
+                case "show":
+                    output.Write(Show(arg));
+                    return;
+                case "click":
+                    Click(Find(arg));
+                    break;
+                case "type":
+                    var field = Find(arg).GetComponent<TMP_InputField>() ?? throw new ArgumentException($"{arg} is no input field");
+                    field.SimulateTyping((parts.Length > 2 ? parts[2] : "").Replace("\\n", "\n"));
+                    break;
+                case "key":
+                    var key = Enum.Parse<KeyCode>(arg, true);
+                    Input.Press(key);
+                    Engine.Frame();
+                    Input.Release(key);
+                    break;
+                case "mouse":
+                    var xy = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Input.mousePosition = new Vector3(Number(xy[1]), Number(xy[2]));
+                    break;
+                case "drag":
+                    var d = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Drag(Find(d[1]), new Vector2(Number(d[2]), Number(d[3])));
+                    break;
+                case "drop":
+                    var target = Find(parts[2]);
+                    Drag(Find(arg), target.transform.position);
+                    break;
+                default:
+                    throw new ArgumentException($"unknown command '{parts[0]}'");
+            }
+            Engine.Run(AfterCommand);
+        }
+
+        private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        /// <summary>A GameObject by its path from a scene root, among the active objects of the loaded scenes.</summary>
+        public static GameObject Find(string path)
+        {
+            if (string.IsNullOrEmpty(path)) throw new ArgumentException("a path is needed");
+            var first = path.Split('/')[0];
+            var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : null;
+            foreach (var root in Engine.Roots().Where(r => r.name == first && r.activeInHierarchy))
+            {
+                var t = rest is null ? root.transform : root.transform.Find(rest);
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            throw new ArgumentException($"no active object at {path}");
+        }
+
+        private static PointerEventData Pointer(Vector2 position) =>
+            new PointerEventData(EventSystem.current) { position = position };
+
+        private static void Click(GameObject target)
+        {
+            var position = (Vector2) target.transform.position;
+            var handlers = target.GetComponents<IPointerClickHandler>();
+            var downs = target.GetComponents<IPointerDownHandler>();
+            if (handlers.Length + downs.Length > 0)
+            {
+                foreach (var h in downs) h.OnPointerDown(Pointer(position));
+                foreach (var h in handlers) h.OnPointerClick(Pointer(position));
+                return;
+            }
+            // A world object: the mouse goes over it, is pressed and released.
+            Input.mousePosition = target.transform.position;
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
+        }
+
+        private static void Drag(GameObject target, Vector2 to)
+        {
+            var from = (Vector2) target.transform.position;
+            foreach (var h in target.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(Pointer(from));
+            Engine.Frame();
+            const int steps = 5;
+            for (var i = 1; i <= steps; i++)
+            {
+                var p = Vector2.Lerp(from, to, i / (float) steps);
+                var delta = (to - from) / steps;
+                foreach (var h in target.GetComponents<IDragHandler>()) h.OnDrag(new PointerEventData(EventSystem.current) { position = p, delta = delta });
+                Engine.Frame();
+            }
+            foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(Pointer(to));
+        }
+
+        /// <summary>The screen: the active objects with their texts, images and states.</summary>
+        public static string Show(string path = null)
+        {
+            var sb = new StringBuilder();
+            if (path != null) Describe(Find(path).transform, 0, sb);
+            else
+                foreach (var scene in Engine.SceneNames())
+                {
+                    sb.AppendLine($"[{scene}]");
+                    foreach (var root in Engine.Roots(scene).Where(r => r.activeInHierarchy && r.hideFlags == HideFlags.None))
+                        Describe(root.transform, 1, sb);
+                }
+            return sb.ToString();
+        }
+
+        private static void Describe(Transform t, int indent, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            sb.Append(' ', indent * 2).Append(t.name);
+            foreach (var c in t.GetComponents<Component>())
+            {
+                switch (c)
+                {
+                    case TMP_InputField f: sb.Append($" [input \"{f.text}\"]"); break;
+                    case TMP_Text x when x.enabled && !string.IsNullOrEmpty(x.text): sb.Append($" \"{x.text}\""); break;
+                    case Text x when x.enabled && !string.IsNullOrEmpty(x.text): sb.Append($" \"{x.text}\""); break;
+                    case Image i when i.enabled && i.sprite != null: sb.Append($" [image {i.sprite.name}]"); break;
+                    case Toggle g: sb.Append(g.isOn ? " [x]" : " [ ]"); break;
+                    case Slider s: sb.Append($" [slider {s.value:0.##}]"); break;
+                    case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
+                }
+            }
+            sb.AppendLine();
+            foreach (Transform child in t) Describe(child, indent + 1, sb);
+        }
+    }
+}

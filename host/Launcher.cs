@@ -1,0 +1,60 @@
+// Starts the game as Unity's player does: the [RuntimeInitializeOnLoadMethod]s, then the first scene.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Launcher
+    {
+        /// <summary>The game server's base URI, which the network config of the login scene points at.</summary>
+        public static string Server { get; private set; }
+
+        public static void Start(string dataDir, string server = null, string scene = null)
+        {
+            Engine.Reset();
+            Engine.PersistentDataPath = Path.GetFullPath(dataDir);
+            Directory.CreateDirectory(Engine.PersistentDataPath);
+            Server = server ?? "http://127.0.0.1:5080/";
+            Addressables.ClearRegistry();
+            Content.Register();
+            Scenes.Register();
+
+            RunInitializers(t => t != RuntimeInitializeLoadType.AfterSceneLoad);
+            var first = scene ?? Scenes.Boot;
+            if (!Scenes.Exists(first))
+            {
+                Debug.LogError($"Unknown scene '{first}'");
+                return;
+            }
+            SceneManager.SetActiveScene(Engine.LoadScene(first, Scenes.Builder(first)));
+            RunInitializers(t => t == RuntimeInitializeLoadType.AfterSceneLoad);
+        }
+
+        private static void RunInitializers(Func<RuntimeInitializeLoadType, bool> which)
+        {
+            var game = typeof(WELVIZA.SceneLoader).Assembly;
+            var methods = game.GetReferencedAssemblies().Select(Assembly.Load).Append(game)
+                .SelectMany(a => a.GetTypes())
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()))
+                .Where(x => x.a != null && which(x.a.loadType))
+                .OrderBy(x => Order(x.a.loadType))
+                .ToList();
+            foreach (var (m, _) in methods) m.Invoke(null, null);
+        }
+
+        private static int Order(RuntimeInitializeLoadType t) => t switch
+        {
+            RuntimeInitializeLoadType.SubsystemRegistration => 0,
+            RuntimeInitializeLoadType.AfterAssembliesLoaded => 1,
+            RuntimeInitializeLoadType.BeforeSplashScreen => 2,
+            RuntimeInitializeLoadType.BeforeSceneLoad => 3,
+            _ => 4
+        };
+    }
+}
