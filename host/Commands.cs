@@ -42,6 +42,8 @@ namespace Host
         {
             var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             var arg = parts.Length > 1 ? parts[1] : null;
+            // Input reaches the game in a frame's update, after the objects shown last frame have started.
+            if (parts[0] != "wait" && parts[0] != "show") Engine.Frame();
             switch (parts[0])
             {
                 case "wait":
@@ -143,9 +145,10 @@ namespace Host
             else
                 foreach (var scene in Engine.SceneNames())
                 {
+                    var roots = Engine.Roots(scene).Where(r => r.activeInHierarchy && r.hideFlags == HideFlags.None).ToList();
+                    if (roots.Count == 0 && scene == "DontDestroyOnLoad") continue;
                     sb.AppendLine($"[{scene}]");
-                    foreach (var root in Engine.Roots(scene).Where(r => r.activeInHierarchy && r.hideFlags == HideFlags.None))
-                        Describe(root.transform, 1, sb);
+                    foreach (var root in roots) Describe(root.transform, 1, sb);
                 }
             return sb.ToString();
         }

@@ -1,5 +1,6 @@
 // Starts the game as Unity's player does: the [RuntimeInitializeOnLoadMethod]s, then the first scene.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -17,6 +18,7 @@ namespace Host
         public static void Start(string dataDir, string server = null, string scene = null)
         {
             Engine.Reset();
+            ReloadStatics();
             Engine.PersistentDataPath = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(Engine.PersistentDataPath);
             Server = server ?? "http://127.0.0.1:5080/";
@@ -31,8 +33,25 @@ namespace Host
                 Debug.LogError($"Unknown scene '{first}'");
                 return;
             }
-            SceneManager.SetActiveScene(Engine.LoadScene(first, Scenes.Builder(first)));
+            UnityEngine.SceneManagement.SceneManager.SetActiveScene(Engine.LoadScene(first, Scenes.Builder(first)));
             RunInitializers(t => t == RuntimeInitializeLoadType.AfterSceneLoad);
+        }
+
+        private static List<(FieldInfo field, object value)> _firstStatics;
+
+        /// <summary>
+        /// As Unity's domain reload at each start: the game's static fields get back the values they had first.
+        /// </summary>
+        private static void ReloadStatics()
+        {
+            if (_firstStatics == null)
+            {
+                const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+                _firstStatics = typeof(WELVIZA.SceneLoader).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                    .SelectMany(t => t.GetFields(flags)).Where(f => !f.IsLiteral && !f.IsInitOnly)
+                    .Select(f => (f, f.GetValue(null))).ToList();
+            }
+            foreach (var (field, value) in _firstStatics) field.SetValue(null, value);
         }
 
         private static void RunInitializers(Func<RuntimeInitializeLoadType, bool> which)

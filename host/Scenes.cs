@@ -2,10 +2,14 @@
 // fills the serialized references that a scene file would hold and the builder does not name.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using WELVIZA;
+using WELVIZA.Networking;
 using WELVIZA.ScreenLock;
 
 namespace Host
@@ -17,8 +21,9 @@ namespace Host
         private static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>
         {
             [Boot] = BuildBoot,
-            ["MainMenu"] = () => { },
-            ["PersistensManager"] = () => { },
+            ["MainMenu"] = BuildMainMenu,
+            ["PersistensManager"] = BuildManagers,
+            [Content.MainSceneName] = BuildMainScene,
         };
 
         public static bool Exists(string name) => _builders.ContainsKey(name);
@@ -33,16 +38,89 @@ namespace Host
                     Addressables.RegisterScene(pair.Key, pair.Value);
         }
 
-        /// <summary>The first scene: the camera, the event system, the loading screen and the loader of the other scenes.</summary>
+        /// <summary>The first scene: camera, event system, loading screen, the network holder, the save mirror and the loader of the other scenes.</summary>
         private static void BuildBoot()
         {
             new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
             new GameObject("EventSystem", typeof(EventSystem));
-            var loading = new GameObject("LoadingScreen", typeof(LoadingScreen));
-            SceneFiller.Fill(loading);
+            var loading = Build.Root<LoadingScreen>("LoadingScreen");
+            SceneFiller.Fill(loading.gameObject);
             loading.transform.Find("_bloker").gameObject.SetActive(false);
-            new GameObject("AddressableManager", typeof(AddressableManager));
-            new GameObject("SceneLoader", typeof(SceneLoader));
+            Build.Root<AddressableManager>("AddressableManager");
+            var config = ScriptableObject.CreateInstance<NetworkConfig>().Set("_baseUri", Launcher.Server);
+            Build.Root<WELVIZANetworkManagerHolder>("NetworkManagerHolder").Set("_config", config);
+            Build.Root<CrutchSaver>("CrutchSaver");
+            Build.Root<SceneLoader>("SceneLoader");
+        }
+
+        /// <summary>The login screen: choose, log in, register, continue and the two error views.</summary>
+        private static void BuildMainMenu()
+        {
+            var menu = Build.Root<MainMenu>("MainMenu");
+            menu.gameObject.AddComponent<Canvas>();
+            var raycaster = menu.gameObject.AddComponent<GraphicRaycaster>();
+
+            var choose = Build.Child<ChooseView>(menu, "ChooseView", false)
+                .Set("_loginButton", Build.Child<Button>(menu.transform.Find("ChooseView"), "Login"))
+                .Set("_registerButton", Build.Child<Button>(menu.transform.Find("ChooseView"), "Register"));
+
+            var login = Build.Child<LoginView>(menu, "LoginView", false);
+            Credentials(login);
+            login.Set("_saveUser", Build.Child<Toggle>(login, "SaveUser"));
+            Buttons(login);
+
+            var register = Build.Child<RegisterView>(menu, "RegisterView", false);
+            register.Set("_code", Field(register, "Code")).Set("_codeError", Error(register, "CodeError"))
+                .Set("_firstName", Field(register, "FirstName")).Set("_firstNameError", Error(register, "FirstNameError"))
+                .Set("_lastName", Field(register, "LastName")).Set("_lastNameError", Error(register, "LastNameError"));
+            Credentials(register);
+            Buttons(register);
+
+            var continueView = Build.Child<ContinueView>(menu, "ContinueView", false)
+                .Set("_continueButton", Build.Child<Button>(menu.transform.Find("ContinueView"), "Continue"))
+                .Set("_logOutButton", Build.Child<Button>(menu.transform.Find("ContinueView"), "LogOut"));
+
+            menu.Set("_graphicRaycaster", raycaster)
+                .Set("_manager", Build.Child<MainMenuManager>(menu, "MainMenuManager"))
+                .Set("_chooseView", choose).Set("_loginView", login).Set("_registerView", register)
+                .Set("_continueView", continueView)
+                .Set("_underMaintainView", ErrorView(menu, "UnderMaintainView"))
+                .Set("_logOutView", ErrorView(menu, "LogOutView"));
+        }
+
+        private static void Credentials(LoginPasswordAuthenticationView view)
+        {
+            view.Set("_username", Field(view, "Username")).Set("_usernameError", Error(view, "UsernameError"))
+                .Set("_password", Field(view, "Password")).Set("_passwordError", Error(view, "PasswordError"));
+            view.Set("_fields", view.GetComponentsInChildren<TMP_InputField>(true).ToList());
+            ((TMP_InputField) view.transform.Find("Password").GetComponent<TMP_InputField>()).contentType = TMP_InputField.ContentType.Password;
+        }
+
+        private static void Buttons(LoginPasswordAuthenticationView view) =>
+            view.Set("_showPasswordButton", Build.Child<Button>(view, "ShowPassword"))
+                .Set("_backButton", Build.Child<Button>(view, "Back"))
+                .Set("_continueButton", Build.Child<Button>(view, "Enter"));
+
+        private static TMP_InputField Field(Component view, string name) => Build.Child<TMP_InputField>(view, name);
+
+        private static TMP_Text Error(Component view, string name) => Build.Child<TextMeshProUGUI>(view, name, false);
+
+        private static ErrorView ErrorView(Component menu, string name)
+        {
+            var view = Build.Child<ErrorView>(menu, name, false);
+            return view.Set("_text", Build.Child<TextMeshProUGUI>(view, "Text")).Set("_continueButton", Build.Child<Button>(view, "Continue"));
+        }
+
+        /// <summary>The managers that live while the game runs.</summary>
+        private static void BuildManagers()
+        {
+            Build.Root<SceneManager>("SceneManager").Set("_scenes", Content.Scenes.ToList());
+            Build.Root<DataProvider>("DataProvider");
+        }
+
+        /// <summary>The game's main scene (id 194).</summary>
+        private static void BuildMainScene()
+        {
         }
     }
 }

@@ -3,22 +3,34 @@ using UnityEngine;
 
 namespace Tests
 {
-    /// <summary>Starts the game as host/ does, in a data dir of its own.</summary>
+    /// <summary>Starts the game as host/ does, in a data dir of its own, and plays it with host/'s commands.</summary>
     public static class Play
     {
         public static string NewDataDir() =>
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "welviza-tests", Path.GetRandomFileName())).FullName;
 
-        public static string Start(string scene = null, string server = null)
+        public static string Start(string scene = null, string server = null, string data = null)
         {
-            var data = NewDataDir();
+            data ??= NewDataDir();
             Host.Launcher.Start(data, server, scene);
             return data;
         }
 
-        public static bool SceneLoaded(string name) => SceneManagerOf(name).isLoaded;
+        public static bool SceneLoaded(string name) => UnityEngine.SceneManagement.SceneManager.GetSceneByName(name).isLoaded;
 
-        private static UnityEngine.SceneManagement.Scene SceneManagerOf(string name) =>
-            UnityEngine.SceneManagement.SceneManager.GetSceneByName(name);
+        /// <summary>Runs frames until the object at the path is shown.</summary>
+        public static GameObject WaitFor(string path, float seconds = 10) =>
+            Engine.RunUntil(() => Find(path) != null, seconds) ? Find(path) : throw new Xunit.Sdk.XunitException($"{path} not shown\n{Host.Commands.Show()}");
+
+        public static GameObject Find(string path)
+        {
+            try { return Host.Commands.Find(path); }
+            catch (System.ArgumentException) { return null; }
+        }
+
+        public static void Do(params string[] commands)
+        {
+            foreach (var command in commands) Host.Commands.Execute(command, TextWriter.Null);
+        }
     }
 }

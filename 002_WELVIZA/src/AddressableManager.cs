@@ -80,6 +80,14 @@ public class AddressableManager : SingletonMonoBehaviour<AddressableManager>, IS
     }
 
     /// <summary>
+    /// Lets the asset type be inferred from a typed reference.
+    /// </summary>
+    public UniTask<T> LoadAssetAsync<T>(AssetReferenceT<T> assetReference) where T : Object
+    {
+        return LoadAssetAsync<T>((AssetReference) assetReference);
+    }
+
+    /// <summary>
     /// Not cached. Every call starts a new Addressables load for the key.
     /// </summary>
     public async UniTask<T> LoadAssetAsync<T>(string key)

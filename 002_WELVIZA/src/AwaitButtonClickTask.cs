@@ -51,6 +51,7 @@ public class AwaitButtonClickTask : Task<AwaitButtonClickTaskPrototype>
     public override void Deactivate()
     {
         RemoveArrow();
+        _button?.onClick.RemoveListener(Complete);
         base.Deactivate();
     }
 

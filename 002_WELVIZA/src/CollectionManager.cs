@@ -5,7 +5,6 @@ using UnityEngine;
 using WELVIZA.Architecture;
 using WELVIZA.Encyclopedia;
 using SolroLix.Helpers;
-using SolroLix.Signals;
 
 public class CollectionManager : SingletonMonoBehaviour<CollectionManager>
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SolroLix.Signals;
 
 /// <summary>
 /// Every method uses the panel found at Start, so none of them may run before Start.

@@ -64,9 +64,10 @@ public class CombinationPrototype : MiniGamePrototype
             
             if (rightCombination.Count == _tableStrings.Count) return rightCombination;
         }
-        // Backtracks: no pick in this row worked, so the parent's pick is removed. At the top row,
-        // this throws when the list is empty.
-        rightCombination.Remove(rightCombination.Last());
+        // Backtracks: no pick in this row worked, so the parent's pick is removed. At the top row
+        // there is none: no combination exists.
+        if (stringNumber == 0) return null;
+        rightCombination.RemoveAt(rightCombination.Count - 1);
         return rightCombination;
     }
 

@@ -1,4 +1,3 @@
-using Serialization;
 using Spine;
 using Spine.Unity;
 using UnityEngine;

@@ -5,6 +5,7 @@ using UnityEngine.Events;
 /// <summary>
 /// Forwards a button click together with the configured slot name.
 /// </summary>
+[RequireComponent(typeof(Button))]
 public class CustomizationButtonListener : MonoBehaviour
 {
     [SerializeField] CustomizationManager.SlotName slotName;
@@ -21,7 +22,6 @@ public class CustomizationButtonListener : MonoBehaviour
 }
 
 [System.Serializable]
-[RequireComponent(typeof(Button))]
 public class SlotNameEvent:UnityEvent<CustomizationManager.SlotName>
 {
     

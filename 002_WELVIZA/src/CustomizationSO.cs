@@ -6,7 +6,6 @@ using Cysharp.Threading.Tasks;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Events;
-using WELVIZA.Addressables;
 using WELVIZA.Architecture;
 using WELVIZA.Preservation;
 using SolroLix.Extensions;
@@ -253,6 +252,7 @@ public class CustomizationSO : ScriptableObject, IHasSkeletonDataAsset
         Hair.Clear();
         Eyes.Clear();
         Cloth.Clear();
+        BaseSkin.Clear();
         // Clearing both SelectedSkin and the saved epoch list resets every epoch's outfit, not
         // just the current one.
         SelectedSkin.Clear();
@@ -480,10 +480,12 @@ public class CustomizationSO : ScriptableObject, IHasSkeletonDataAsset
     }
     
     /// <summary>
-    /// With an empty list, a value of 0 or more loops forever, since the count is 0.
+    /// An empty list returns the value as it is, so the caller's indexer throws instead of
+    /// looping forever.
     /// </summary>
     private static int ClampIndex(int value, IEnumerable<string> array)
     {
+        if (!array.Any()) return value;
         while (value >= array.Count())
         {
             value -= array.Count();

@@ -123,12 +123,8 @@ public class CutsceneCommand : Command
         
         Writer writer = _textObject.AddComponentOnce<Writer>();
 
-        // This prepends a speed tag to the stored value itself, so each run adds another tag to
-        // the front.
-        _text.Value = "{s=" + _writeSpeed + "}" + _text.Value;
-
         //substitute variables 
-        string newText = flowchart.SubstituteVariables(_text.Value);
+        string newText = flowchart.SubstituteVariables("{s=" + _writeSpeed + "}" + _text.Value);
 
         // The text waits for the move duration, so it starts after the character has arrived,
         // whatever the control type.

@@ -4,7 +4,6 @@ using UnityEngine;
 using WELVIZA.Architecture;
 using WELVIZA.Extensions;
 using WELVIZA.Messages;
-using WELVIZA.Serialization;
 
 /// <summary>
 /// Keeps a list of position/scale presets for the cutscene skeleton; the first entry is applied

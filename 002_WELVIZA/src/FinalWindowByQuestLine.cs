@@ -63,9 +63,9 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
 
         var rewardDictionaryTask = tasks.CalculateReward();
         var hiddenQuests = FindHiddenQuests(tasks);
-        // Hidden-quest rewards are summed over all tasks of every found hidden quest and added on
+        // Hidden-quest rewards are summed over all tasks of every completed hidden quest and added on
         // top of the line's own task rewards.
-        var rewardDictionaryHiddenTask = hiddenQuests.SelectMany(hq => hq.AllTask).CalculateReward();
+        var rewardDictionaryHiddenTask = hiddenQuests.Where(hq => hq.IsCompleted).SelectMany(hq => hq.AllTask).CalculateReward();
 
         // Подсчет магии знания.
         int magic = rewardDictionaryTask[Currency.KnowledgeMagic] + rewardDictionaryHiddenTask[Currency.KnowledgeMagic];
@@ -74,8 +74,6 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
         // Текст прогресса.
         if (hiddenQuests.Count > 0)
         {
-            // FindHiddenQuests keeps only completed quests, so this count always equals the total
-            // shown beside it.
             int count = hiddenQuests.Count(hq => hq.IsCompleted);
 
             string text = string.Format(TEXT_TEMPLATE, count, hiddenQuests.Count);
@@ -187,8 +185,7 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
                     {
                         // Contains skips hidden quests shared by several locations, so each one is
                         // counted once.
-                        hiddenQuests.AddRange(locationSceneSO.ListOfHiddenQuestPrototypes.Where(hq => hiddenQuests.Contains(hq) == false
-                        && hq.IsCompleted));
+                        hiddenQuests.AddRange(locationSceneSO.ListOfHiddenQuestPrototypes.Where(hq => hiddenQuests.Contains(hq) == false));
                     }
                 }
             }

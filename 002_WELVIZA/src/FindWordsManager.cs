@@ -225,10 +225,10 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 		//находит наиболее продвинутый открытый период
 		foreach (var build in epochControllers) {
 			// Records that a completed epoch has been passed, so the next epoch with any status
-			// above None becomes the most advanced open one.
+			// above Inactive becomes the most advanced open one.
 			if (build.Status == WELVIZA.QuestSystem.Status.Completed)
 				wasClosedAge = true;
-			else if (wasClosedAge && build.Status > WELVIZA.QuestSystem.Status.None) {
+			else if (wasClosedAge && build.Status > WELVIZA.QuestSystem.Status.Inactive) {
 				lastOpenAge = build;
 				break;
 			}
@@ -277,12 +277,17 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 			}
 		}
 
-		// A first-time player always gets the tutorial word in slot 0, overwriting whatever was
-		// drawn there; GenerateField relies on this slot to skip row 0.
+		// A first-time player always gets the tutorial word in slot 0: a drawn one is swapped
+		// there, else it overwrites slot 0; GenerateField relies on this slot to skip row 0.
+		var tutorialIndex = _listRightWords.IndexOf(TUTORIAL_WORD);
 		if (!_tutorialManager.IsCompletedTutorial() &&
-		    !_listRightWords.Contains(TUTORIAL_WORD)) {
-			var tutorialArticle = sortedArticles
+		    tutorialIndex != 0) {
+			var tutorialArticle = tutorialIndex > 0 ? _listArticles[tutorialIndex] : sortedArticles
 				.FirstOrDefault(a => ConvertingTextIntoWord(a.Title) == TUTORIAL_WORD);
+			if (tutorialIndex > 0) {
+				_listArticles[tutorialIndex] = _listArticles[0];
+				_listRightWords[tutorialIndex] = _listRightWords[0];
+			}
 			_listArticles[0] = tutorialArticle;
 			_listRightWords[0] = TUTORIAL_WORD;
 		}

@@ -67,8 +67,7 @@ public class HiddenObjectsTask : Task<HiddenObjectsTaskPrototype>
     {
         if (AssetModel.HelpWithFirstItem)
         {
-            // The int overload of Random.Range excludes the max, so this wait is always 1 second.
-            yield return new WaitForSeconds(UnityEngine.Random.Range(1, 2));
+            yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
             var item = GetRandomItem();
             // HighlightItem dereferences the item, so this path assumes at least one hidden object
             // was registered by then.

@@ -107,7 +107,7 @@ public class MakeWordItem : MonoBehaviour
         if (wordStructure.hasSecret)
         {
             _secretWord = wordStructure.secretWord;
-            _foundCorrectLetterListener = MessageUtility.Subscribe<ChangedLetterMessage>(OnMessage);
+            _changedLetterListener ??= MessageUtility.Subscribe<ChangedLetterMessage>(OnMessage);
         }
         _image.sprite = wordStructure.image;
 

@@ -8,7 +8,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using WELVIZA.Architecture;
 using WELVIZA.Messages;
-using WELVIZA.Sound;
 
 #pragma warning disable 0649
 public class MakeWordManager : MiniGameManagerExtended

@@ -1,11 +1,7 @@
 using System;
-using DataSystem;
 using TMPro;
 using UnityEngine;
 using System.Collections.Generic;
-using GameResourcesSystem;
-using ModulesSystem;
-using QuestSystem;
 using UnityEngine.Events;
 using WELVIZA.Architecture;
 using WELVIZA.Currencies;
@@ -128,10 +124,11 @@ public abstract class MasterMiniGameManager : BaseMonoBehaviour, IRewardGranter
     protected virtual void StartGame(int difficultyIndex)
     {
         // StartOver passes -1 to replay with the last chosen difficulty, which stays in
-        // _baseDifficulty.
+        // _baseDifficulty and _difficultyIndex.
         if (difficultyIndex > -1)
         {
             _baseDifficulty = _miniGamePrototype.ListDifficulty[difficultyIndex];
+            _difficultyIndex = difficultyIndex;
         }
     }
 

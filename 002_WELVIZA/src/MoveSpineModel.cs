@@ -90,12 +90,15 @@ public class MoveSpineModel : Command
                 new MoveSpineCharacterMessage(characterPrototype.Id, movePointId, animationName, FinalAction).Publish();
             }
 
-            // Without waiting, the flow continues right after publishing; with no prototype set,
-            // nothing continues the flow here.
+            // Without waiting, the flow continues right after publishing.
             if (!waitForFinish)
             {
                 Continue();
             }
+        }
+        else
+        {
+            Continue();
         }
     }
 

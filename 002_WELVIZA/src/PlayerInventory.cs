@@ -4,8 +4,6 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;
 using Proyecto26;
-using BA.Common;
-using BA.Common.Components;
 using ZALVIVIA.Networking;
 using WELVIZA.Networking;
 using WELVIZA.Networking.Authentication;

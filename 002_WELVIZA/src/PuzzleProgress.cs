@@ -30,6 +30,7 @@ public class PuzzleProgress : BaseMonoBehaviour
     private float TargetProgress => _rightFragmentsDelivered / _rightFragments;
 
     private System.IDisposable _disposable;
+    private Coroutine _updateValue;
 
     protected override void OnEditorValidate()
     {
@@ -74,10 +75,9 @@ public class PuzzleProgress : BaseMonoBehaviour
     {
         _rightFragmentsDelivered += 1;
         
-        // StopCoroutine is given a new iterator, not the running one, so an earlier animation
-        // keeps running alongside the new one.
-        StopCoroutine(UpdateValue());
-        StartCoroutine(UpdateValue());
+        // The running animation is stopped, so the new one lerps on from where it was.
+        if (_updateValue != null) StopCoroutine(_updateValue);
+        _updateValue = StartCoroutine(UpdateValue());
     }
 
     private string ProgressText()

@@ -14,7 +14,6 @@ using WELVIZA.QuestSystem;
 using WELVIZA.UiElements;
 using SolroLix.Extensions;
 using SolroLix.Helpers;
-using SolroLix.Serialization.Xml.Json;
 
 /// <summary>
 /// Singleton that starts quest lines, loads their scene and activates or deactivates the controller
@@ -114,6 +113,11 @@ public class QuestManager : SingletonMonoBehaviour<QuestManager>, IQuestManager
     {
         _disposables?.Dispose();
         _disposables = null;
+    }
+
+    private void OnEnable()
+    {
+        Subscribe();
     }
 
     private void OnDisable()

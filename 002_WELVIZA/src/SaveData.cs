@@ -87,7 +87,8 @@ public class SaveData
 
 	public void UpdateItem(CollectedDataItem item)
 	{
-		GetData().Items.Add(item);
+		if (!GetData().Items.Contains(item))
+			GetData().Items.Add(item);
 		_dataController.SaveData();
 	}
 

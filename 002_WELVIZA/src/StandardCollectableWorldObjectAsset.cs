@@ -71,14 +71,10 @@ public abstract class CollectableWorldObjectAsset : ClickableWorldObjectAsset<Co
             return;
 
         _enableShineEffect = enabler;
-        // StopCoroutine gets a new iterator here, not the running one, so it cannot stop an
-        // already started shine loop.
-        IEnumerator shineRoutine = ControlShineAnimation(_enableShineEffect);
-
-        if (_enableShineEffect)
-            StartCoroutine(shineRoutine);
-        else
-            StopCoroutine(shineRoutine);
+        // The running shine loop is replaced, so only one loop runs; a disabled one switches the
+        // shine off at once.
+        StopAllCoroutines();
+        StartCoroutine(ControlShineAnimation(_enableShineEffect));
     }
     
     private IEnumerator ControlShineAnimation(bool enableShineEffect)

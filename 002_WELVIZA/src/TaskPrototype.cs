@@ -104,6 +104,6 @@ public class TaskPrototype : GameAssetPrototype, IRewarder
         }
         
         // Saves the asset only when a new reference was added, to avoid needless asset writes.
-        this.DirtyAndSave();
+        AssetsEditorUtility.DirtyAndSave(this);
     }
 }

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using WELVIZA.Messages;
 using SolroLix.Extensions;
-using SolroLix.Serialization;
 
 /// <summary>
 /// Target that counts hits and, when _needStick is set, keeps each thrown item attached to itself.

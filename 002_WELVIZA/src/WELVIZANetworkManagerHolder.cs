@@ -4,10 +4,9 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;
 using Proyecto26;
-using BA.Common;
-using BA.Common.Components;
 using ZALVIVIA.Networking;
 using WELVIZA.Networking;
+using WELVIZA.Networking.ClientData;
 using WELVIZA.Networking.Authentication;
 using WELVIZA.Networking.Authentication.Bearer;
 using SolroLix.Helpers;
@@ -147,16 +146,16 @@ public class WELVIZANetworkManagerHolder : SingletonMonoBehaviour<WELVIZANetwork
         // fields per room.
         RequestHelperFactory.AddSimpleForm(request, new PlayerRoomCustomizationData()
         {
-            room = JsonConvert.SerializeObject(new List<Room>
+            room = JsonConvert.SerializeObject(new List<MasterRoomFurnitureData>
             {
-                new Room()
+                new MasterRoomFurnitureData()
                 {
                     // Fixed sample positions: room 1 at (10, 11) and room 100 at (210, 35).
                     id = 1,
                     pos_x = 10,
                     pos_y = 11
                 },
-                new Room()
+                new MasterRoomFurnitureData()
                 {
                     id = 100,
                     pos_x = 210,
@@ -244,15 +243,15 @@ public class WELVIZANetworkManagerHolder : SingletonMonoBehaviour<WELVIZANetwork
 
         RequestHelperFactory.AddSimpleForm(request, new PlayerRoomCustomizationData
         {
-            room = JsonConvert.SerializeObject(new List<Room>
+            room = JsonConvert.SerializeObject(new List<MasterRoomFurnitureData>
             {
-                new Room()
+                new MasterRoomFurnitureData()
                 {
                     id = 1,
                     pos_x = 10,
                     pos_y = 11
                 },
-                new Room()
+                new MasterRoomFurnitureData()
                 {
                     id = 100,
                     pos_x = 210,
@@ -305,17 +304,17 @@ public class WELVIZANetworkManagerHolder : SingletonMonoBehaviour<WELVIZANetwork
         _manager.AddRequest<PutMethodAnswer>(request, result => { Debug.Log(result.updated); });
     }
     
-    private void RequestOtherPlayerGlobalInfo(int friendPlayerId)
+    private void RequestOtherNetworkPlayerData(int friendPlayerId)
     {
-        var request = _requestFactory.CreateServerRequest<OtherPlayerGlobalInfo>(friendPlayerId);
-        _manager.AddRequest<OtherPlayerGlobalInfo>(request, result => { Debug.Log(result.nickname); });
+        var request = _requestFactory.CreateServerRequest<OtherNetworkPlayerData>(friendPlayerId);
+        _manager.AddRequest<OtherNetworkPlayerData>(request, result => { Debug.Log(result.nickname); });
     }
     
-    private void RequestSelfPlayerGlobalInfo()
+    private void RequestSelfNetworkPlayerData()
     {
-        var request = _requestFactory.CreateServerRequest<SelfPlayerGlobalInfo>();
+        var request = _requestFactory.CreateServerRequest<SelfNetworkPlayerData>();
         // room may be absent in the reply, so a null count is logged instead of throwing.
-        _manager.AddRequest<SelfPlayerGlobalInfo>(request, result => { Debug.Log(result.room?.Count); });
+        _manager.AddRequest<SelfNetworkPlayerData>(request, result => { Debug.Log(result.room?.Count); });
     }
     
     private void RequestEpochList()

@@ -31,6 +31,7 @@ namespace UnityEngine.AddressableAssets
         public static void RegisterScene(string name, Action build, string guid = null)
         {
             _scenes[name] = build;
+            Engine.sceneBuilders[name] = build;
             if (guid != null) _scenes[guid] = () => { build(); };
             if (guid != null) _sceneNames[guid] = name;
         }
@@ -42,6 +43,7 @@ namespace UnityEngine.AddressableAssets
         {
             _assets.Clear();
             _scenes.Clear();
+            Engine.sceneBuilders.Clear();
             _sceneNames.Clear();
         }
 

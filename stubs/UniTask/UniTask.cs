@@ -177,6 +177,19 @@ namespace Cysharp.Threading.Tasks
             where TAwaiter : ICriticalNotifyCompletion where TStateMachine : IAsyncStateMachine => _builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
     }
 
+    public static class UnityAsyncExtensions
+    {
+        public static UniTask ToUniTask(this AsyncOperation operation)
+        {
+            var source = new TaskCompletionSource<bool>();
+            if (operation.isDone) source.SetResult(true);
+            else operation.completed += _ => source.TrySetResult(true);
+            return new UniTask(source.Task);
+        }
+
+        public static TaskAwaiter GetAwaiter(this AsyncOperation operation) => operation.ToUniTask().GetAwaiter();
+    }
+
     /// <summary>Awaiting an IEnumerator runs it as a coroutine in the frame loop.</summary>
     public static class EnumeratorAsyncExtensions
     {

@@ -136,6 +136,8 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
+        [SerializeField] private RectTransform _content;
+        public RectTransform content { get => _content; set => _content = value; }
         public float verticalNormalizedPosition { get; set; } = 1;
     }
 }

@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static SceneData activeScene;
         internal static SceneData dontDestroyScene;
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         private static readonly List<(Object obj, float at)> _destroyQueue = new List<(Object, float)>();
         private static readonly Queue<Action> _mainThreadQueue = new Queue<Action>();
         private static readonly List<Action> _nextFrame = new List<Action>();
@@ -41,6 +42,12 @@ namespace UnityEngine
         {
             foreach (var b in behaviours.ToArray()) b.coroutines.Clear();
             behaviours.Clear();
+            // The objects of the world before are gone, as after the player quits.
+            foreach (var t in scenes.SelectMany(s => s.roots).SelectMany(r => Walk(r.transform, true)).ToList())
+            {
+                foreach (var c in t.go.components) c.destroyed = true;
+                t.go.destroyed = true;
+            }
             scenes.Clear();
             _destroyQueue.Clear();
             lock (_mainThreadQueue) _mainThreadQueue.Clear();
@@ -346,8 +353,32 @@ namespace UnityEngine
             }
         }
 
+        private static readonly Dictionary<(Type, string, Type), MethodInfo> _argCache = new Dictionary<(Type, string, Type), MethodInfo>();
+
+        /// <summary>Calls a message that takes one argument (OnTriggerEnter2D(Collider2D)...), most derived first.</summary>
+        internal static void Call(object target, string name, object arg)
+        {
+            var key = (target.GetType(), name, arg.GetType());
+            if (!_argCache.TryGetValue(key, out var m))
+            {
+                for (var t = key.Item1; m is null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                    m = t.GetMethod(name, Flags | BindingFlags.DeclaredOnly, null, new[] { key.Item3 }, null);
+                _argCache[key] = m;
+            }
+            if (m is null) return;
+            try
+            {
+                if (m.Invoke(target, new[] { arg }) is System.Collections.IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+        }
+
         internal static void Added(Component c)
         {
+            if (c is AudioSource s && deferred == 0 && c.go.activeInHierarchy) s.Awaken();
             if (!(c is MonoBehaviour mb)) return;
             Engine.behaviours.Add(mb);
             if (deferred == 0 && mb.go.activeInHierarchy) Activate(mb);
@@ -379,6 +410,8 @@ namespace UnityEngine
             {
                 if (t.go.activeSelf == false && !ReferenceEquals(t.go, g)) continue;
                 if (t.go.activeInHierarchy != active) continue;
+                if (active)
+                    foreach (var s in t.go.components.OfType<AudioSource>().ToList()) s.Awaken();
                 foreach (var mb in t.go.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (active) Activate(mb);

@@ -40,6 +40,7 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => _active;
+        [Obsolete("Use activeSelf or activeInHierarchy.")] public bool active { get => activeInHierarchy; set => SetActive(value); }
         public bool activeInHierarchy => _active && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         public Scene scene => new Scene(transform.root.gameObject.sceneData);
 

@@ -10,6 +10,15 @@ namespace UnityEngine
         [SerializeField] private float _orthographicSize = 5;
         [SerializeField] private bool _orthographic = true;
 
+        /// <summary>After LateUpdate, OnPostRender goes to the scripts on each active camera, as after Unity renders it.</summary>
+        static Camera() => Engine.AfterLateUpdate += () =>
+        {
+            foreach (var c in FindObjectsOfType<Camera>())
+                if (c.isActiveAndEnabled)
+                    foreach (var mb in c.GetComponents<MonoBehaviour>())
+                        if (mb.isActiveAndEnabled) Lifecycle.Call(mb, "OnPostRender");
+        };
+
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
         public float orthographicSize { get => _orthographicSize; set => _orthographicSize = value; }
         public bool orthographic { get => _orthographic; set => _orthographic = value; }

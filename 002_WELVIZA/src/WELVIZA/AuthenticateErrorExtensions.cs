@@ -1,3 +1,5 @@
+using WELVIZA.Networking;
+
 namespace WELVIZA
 {
 	/// <summary>

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using WELVIZA.Architecture;
 using SolroLix.Extensions;
+using WELVIZA.Networking;
 
 namespace WELVIZA
 {

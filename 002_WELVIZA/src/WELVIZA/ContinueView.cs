@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using SolroLix.Extensions;
+using WELVIZA.Networking;
 
 namespace WELVIZA
 {

@@ -103,6 +103,8 @@ namespace WELVIZA
 
             helper.GetGlobalInfoNew(data =>
             {
+                // Cleared first, so a bad answer cannot keep the start waiting.
+                wait = false;
                 if (!data.IsNullOrDefault())
                 {
                     // The profile is updated only when the server returned data.
@@ -145,7 +147,6 @@ namespace WELVIZA
                     crutchRequestHelper.SaveAll(list.Serialize());
                     crutchRequestHelper.LoadAll();
                 }
-                wait = false;
             }, error =>
             {
                 Debug.LogError(error.ToString());

@@ -47,7 +47,7 @@ namespace SolroLix.Sounds
         {
             _tempVolumes.Add(value);
             if (SoundManager.ENABLE_DEBUG_LOG)
-                Debug.Log($"[{GetType()}] [{Id}] Added NEW TEMP volume [{value}]. All:{_tempVolumes.GetAsString(fullPattern: "[{0}]")}");
+                Debug.Log($"[{GetType()}] [{Id}] Added NEW TEMP volume [{value}]. All:{_tempVolumes.GetAsString(format: "[{0}]")}");
             UpdateVolume();
         }
 
@@ -55,7 +55,7 @@ namespace SolroLix.Sounds
         {
             _tempVolumes.Remove(value);
             if (SoundManager.ENABLE_DEBUG_LOG)
-                Debug.Log($"[{GetType()}] [{Id}] Remove TEMP volume [{value}]. All:{_tempVolumes.GetAsString(fullPattern: "[{0}]")}");
+                Debug.Log($"[{GetType()}] [{Id}] Remove TEMP volume [{value}]. All:{_tempVolumes.GetAsString(format: "[{0}]")}");
             UpdateVolume();
         }
 

@@ -55,8 +55,8 @@ namespace WELVIZA.Achievements
                     _saveData.List.Add(data);
                 }
 
-                // Data already Ready or later is frozen and no longer counts.
-                if (data.Status < StatusAchievement.Ready)
+                // Data already Completed or later is frozen and no longer counts.
+                if (data.Status < StatusAchievement.Completed)
                 {
                     _achievementDataController.UpdateData(data, valueData, achievSO.MaxCount);
                 }

@@ -51,7 +51,7 @@ namespace WELVIZA.Achievements
 
         private void OnMessage(TaskCompleteMessage message)
         {
-            TryGiveAchievement(message.Task);
+            TryGiveAchievement(message.Task.GetPrototype());
         }
         
         private void OnMessage(EpochCompleteMessage message)

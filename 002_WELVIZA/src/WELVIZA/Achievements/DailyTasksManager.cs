@@ -42,6 +42,7 @@ namespace WELVIZA.Achievements
         private void ClearSavedData()
         {
             _saveDataController.SetData(CreateDefaultData());
+            _controllers.ForEach(controller => controller.Initialize(_saveDataController.GetData(), _references.DailyTasks));
         }
 
         private SaveDataDailyTasks CreateDefaultData()

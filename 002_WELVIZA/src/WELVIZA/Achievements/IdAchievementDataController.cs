@@ -1,13 +1,8 @@
 using WELVIZA.Epochs;
-using WELVIZA.Points.DateTimeBonuses;
 using WELVIZA.Preservation;
-using WELVIZA.Architecture.PlayerMapsLandscapes;
 using WELVIZA.Currencies;
 using WELVIZA.Encyclopedia;
 using WELVIZA.MasterGame;
-using WELVIZA.MiniGames.GardenBrick.Items.Boosters;
-using WELVIZA.MiniGames.GardenBrick.LevelsCreator;
-using WELVIZA.MiniGames.TetrisCore.Save;
 using WELVIZA.QuestSystem;
 using UnityEngine;
 

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
-using WELVIZA.Architecture.PlayerMapsLandscapes;
 using WELVIZA.Currencies;
 using WELVIZA.Encyclopedia;
 using WELVIZA.Epochs;
 using WELVIZA.MasterGame;
-using WELVIZA.MiniGames.GardenBrick.Items.Boosters;
-using WELVIZA.MiniGames.GardenBrick.LevelsCreator;
-using WELVIZA.MiniGames.TetrisCore.Save;
-using WELVIZA.Points.DateTimeBonuses;
 using WELVIZA.QuestSystem;
 
 namespace WELVIZA.Achievements
@@ -53,9 +48,9 @@ namespace WELVIZA.Achievements
             if (achievPrototype is not AchievementByTypePrototype achievCollectForTypeSO) 
                 return false;
 
-            // The indexer throws for categories missing from the map, and the exact type
-            // comparison means subclasses of a mapped type do not match.
-            return _dictionaryTypeAchievements[achievCollectForTypeSO.TypePrototype] == prorotype.GetType();
+            // The indexer throws for categories missing from the map; subclasses of a mapped type
+            // match too.
+            return _dictionaryTypeAchievements[achievCollectForTypeSO.TypePrototype].IsInstanceOfType(prorotype);
         }
     }
 }

@@ -99,7 +99,10 @@ namespace WELVIZA.Dialogs
             
             // The player is hidden even when no character is assigned.
             if (characterPrototype == null)
+            {
+                Continue();
                 return;
+            }
 
             if (changeSkin)
             {
@@ -240,7 +243,7 @@ namespace WELVIZA.Dialogs
                 
                 wordArticleList.Clear();
                 // Saves the asset so the changed references are kept.
-                this.DirtyAndSave();
+                AssetsEditorUtility.DirtyAndSave(this);
             }
         }
     }

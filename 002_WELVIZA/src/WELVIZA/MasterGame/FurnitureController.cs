@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using WELVIZA.MasterGame.Furnitures;
 using SolroLix.Extensions;
 
 namespace WELVIZA.MasterGame
@@ -56,7 +55,7 @@ namespace WELVIZA.MasterGame
         }
         public void AddFurniture(FurnitureData data, FurnitureConfigHolder go)
         {
-            go.transform.localPosition = data.Position.IgnoreAxis();
+            go.transform.localPosition = data.Position.IgnoreAxis(BaseExtensions.Vector3Axises.Z);
             // Adding the same data again replaces the holder it maps to, so there is at most one
             // object per entry.
             if (!_furniture.ContainsKey(data))

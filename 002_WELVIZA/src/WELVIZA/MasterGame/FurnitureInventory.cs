@@ -1,7 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using WELVIZA.Architecture.Storage;
-using WELVIZA.MasterGame.Furnitures;
 
 namespace WELVIZA.MasterGame
 {

@@ -202,6 +202,7 @@ namespace WELVIZA.MasterGame
 				// The z of the limit collider is stored with the position and later drives the
 				// sorting order, so pieces in different areas draw in layers.
 				var data = GenerateDataForFurniturePlacing(furniture.Prototype, furnitureTransform.localPosition,  limit.transform.position.z);
+				furniture.FurnitureDataId = data.Id;
 				_controller.AddFurniture(data, furniture);
 				_dataController.SetFurniture(data);
 				// The cast drops the fraction, so for example a z of 3.7 gives sorting order 3.

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using WELVIZA.Architecture.Addressables;
 using WELVIZA.Currencies;
-using WELVIZA.MasterGame.Calendars;
 using SolroLix.Extensions;
 
 namespace WELVIZA.MasterGame

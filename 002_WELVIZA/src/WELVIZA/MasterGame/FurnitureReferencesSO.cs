@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using WELVIZA.Architecture;
-using WELVIZA.MasterGame.Calendars;
 using SolroLix.Extensions;
 
 namespace WELVIZA.MasterGame

@@ -87,6 +87,7 @@ namespace WELVIZA.MasterGame
 			Debug.LogError($"Location unavailable!! State[{GetCurrentState()}]");
 			// The window is set up from the opened message, because publishing the command does
 			// not hand back the instance.
+			_disposable?.Dispose();
 			_disposable = MessageUtility.Subscribe<WindowOpenedMessage>(OnMessage);
 			new CallOpenWindowCommandMessage(_progressWindow).Publish();
 		}
@@ -112,8 +113,9 @@ namespace WELVIZA.MasterGame
 		{
 			switch (_epochController.Status)
 			{
-				case Status.NotOpened:
-				case Status.Opened:
+				case Status.Inactive:
+				case Status.Ready:
+				case Status.Active:
 				{
 					if (_spyEnemy)
 						return StoryCompanyState.Unavailable;
@@ -123,7 +125,6 @@ namespace WELVIZA.MasterGame
 				case Status.Completed:
 					return StoryCompanyState.Available;
 				default:
-					// Any other epoch status throws, which stops both UpdateState and clicks.
 					throw new ArgumentOutOfRangeException();
 			}
 		}

@@ -7,12 +7,8 @@ using WELVIZA.Architecture;
 using WELVIZA.Extensions;
 using WELVIZA.Helper;
 using WELVIZA.Messages;
-using WELVIZA.Player;
-using WELVIZA.SaveSystem;
-using WELVIZA.SOData;
 using SolroLix.Extensions;
 using SolroLix.Helpers;
-using SolroLix.SerializationEngine.XML;
 using Object = UnityEngine.Object;
 
 namespace WELVIZA.Minigames

@@ -95,9 +95,9 @@ namespace WELVIZA.Minigames
 
             Vector3 targetPosition = transform.position;
             Vector3 parentPosition = _parent.transform.position;
-            // X and Y move the target onto the parent, but Z adds the parent's absolute Z rather
-            // than a difference. Example: parent (2,3,5), target (1,1,0) gives offset (1,2,5).
-            Vector3 offset = new Vector3(parentPosition.x - targetPosition.x, parentPosition.y - targetPosition.y,parentPosition.z);
+            // Moves the target onto the parent. Example: parent (2,3,5), target (1,1,0) gives
+            // offset (1,2,5).
+            Vector3 offset = new Vector3(parentPosition.x - targetPosition.x, parentPosition.y - targetPosition.y,parentPosition.z - targetPosition.z);
 
             transform.position += offset;
 

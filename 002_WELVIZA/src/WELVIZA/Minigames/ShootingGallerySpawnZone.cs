@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using SolroLix.Extensions;
 using WELVIZA.Extensions;
 
 namespace WELVIZA.Minigames

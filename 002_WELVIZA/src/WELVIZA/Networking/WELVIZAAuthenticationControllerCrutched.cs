@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using WELVIZA.Networking.Authentication;
 using WELVIZA.Networking.Authentication.Bearer;
-using SolroLix.Security;
 using WELVIZA.Preservation;
 using Newtonsoft.Json;
 using SolroLix.Extensions;

@@ -87,6 +87,7 @@ namespace WELVIZA.Networking
 
 		protected override void ProcessingServerError(ServerError error)
 		{
+			_lastErrorDescription = ServerErrorTypes.NONE;
 			switch (error.error_code)
 			{
 				// Code "0" means no HTTP response was received, so every queued request is dropped
@@ -114,6 +115,9 @@ namespace WELVIZA.Networking
 					RemoveFromQueue();
 					break;
 			}
+
+			// A field error of the login or register form is shown by the form itself.
+			if (Enum.TryParse(error.message, out AuthenticateError _)) return;
 
 			// Keeps a description set by the switch above. If none was set and the message does
 			// not match a member name, the error is reported as unpredicted_error.

@@ -51,8 +51,7 @@ namespace WELVIZA.PipesMiniGame
 				return;
 			}
 
-			_rt.SetAnchor(AnchorPresets.StretchAll);
-			_rt.SetOffset(0);
+			_rt.ResetLocal();
 		}
 
 		private void ImageSettings()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.Assertions;
 using WELVIZA.Architecture.Addressables;
 using WELVIZA.Epochs;
 using WELVIZA.Messages;
@@ -21,6 +20,9 @@ namespace WELVIZA.QuestSystem
         private readonly SaveDataController<EpochData> _dataController;
 
         public int Id => _prototype.Id;
+        public string AssetName => _prototype.AssetName;
+        public string Title => _prototype.Title;
+        public string Description => _prototype.Description;
         public uint OpenStamp
         {
             get => _dataController.GetData().OpenStamp;
@@ -97,10 +99,12 @@ namespace WELVIZA.QuestSystem
             if (iid == null) return;
 
             // Only completing the last storyline of the era completes it; for example, with 3
-            // storylines, id at index 2 gives 3 >= 3.
+            // storylines, id at index 2 gives 3 >= 3. Any other one makes the next one Ready.
             int index = _prototype.GetQuestLines().IndexOf(iid) + 1;
             if(index >= _prototype.GetQuestLines().Count)
                 Complete();
+            else
+                _prototype.GetQuestLines()[index].StateChanged(_prototype.GetQuestLines()[index].Id, Status.Ready);
         }
 
         private void Complete()

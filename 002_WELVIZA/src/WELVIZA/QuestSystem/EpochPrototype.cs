@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using WELVIZA.Architecture.Addressables;
-using WELVIZA.Architecture.Storage;
 using WELVIZA.Encyclopedia;
-using WELVIZA.Serialization.JSON;
 
 namespace WELVIZA.QuestSystem
 {

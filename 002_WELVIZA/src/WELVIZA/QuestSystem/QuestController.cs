@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using WELVIZA.Architecture.Addressables;
 using WELVIZA.Quests;
-using SolroLix.Pool;
 
 
 namespace WELVIZA.QuestSystem

@@ -12,7 +12,8 @@ namespace WELVIZA.QuestSystem
     /// lazily and moves on to the next one when a child completes.
     /// </summary>
     public abstract class QuestElementController<TPrototype, TElementController, TElementPrototype> : BaseMonoBehaviour, 
-        IQuestElementController<TElementController>
+        IQuestElementController<TElementController>, IQuestElement, IHasPrototype<TPrototype>,
+        IQuestInitialize<TPrototype>, IQuestCollectionObserver
         where TPrototype : GameAssetPrototype, IQuestCollection<TElementPrototype>
         where TElementController : IQuestElement, IHasPrototype<TElementPrototype>
         where TElementPrototype : GameAssetPrototype
@@ -163,7 +164,7 @@ namespace WELVIZA.QuestSystem
         {
             // True only when the first element is active at this level and, through observers, at
             // every deeper level too.
-            var isActive = GetCollection().First().Equals(GetActiveElement());
+            var isActive = _prototype.GetCollection().First().Equals(_activeController?.GetPrototype());
 
             if (_activeController is IQuestCollectionObserver observer) 
                 isActive &= observer.IsFirstElement();

@@ -11,7 +11,7 @@ namespace WELVIZA.QuestSystem
         /// Depth-first flattening: matching items are collected and not searched further, while
         /// nested collections are walked.
         /// </summary>
-        public static void GrabOnlyTyped<T>(IEnumerable<object> getCollection, ref List<T> quests)
+        public static void GrabOnlyTyped<T>(this IEnumerable<object> getCollection, ref List<T> quests)
         {
             foreach (var questElement in getCollection)
             {
@@ -27,7 +27,7 @@ namespace WELVIZA.QuestSystem
             }
         }
 
-        public static Dictionary<Currency, int> CalculateReward(IEnumerable<TaskPrototype> taskPrototypes)
+        public static Dictionary<Currency, int> CalculateReward(this IEnumerable<TaskPrototype> taskPrototypes)
         {
             // These three currencies are always present, even at 0, so callers can index them
             // without checking.

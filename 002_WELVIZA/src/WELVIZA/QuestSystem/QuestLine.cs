@@ -3,7 +3,6 @@ using WELVIZA.Architecture;
 using WELVIZA.Architecture.Addressables;
 using WELVIZA.Epochs;
 using WELVIZA.Messages;
-using SolroLix.Pool;
 
 namespace WELVIZA.QuestSystem
 {

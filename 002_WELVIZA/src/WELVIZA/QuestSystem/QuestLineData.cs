@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SolroLix.Preservation;
 using WELVIZA.Quests;
 
 namespace WELVIZA.QuestSystem
@@ -12,7 +13,7 @@ namespace WELVIZA.QuestSystem
     public class QuestLineData : IQuestProgressSavedData
     {
         public int Id { get; set; } // QuestLine ID
-        int IGameAsset.Id => Id;
+        int IUniqueUnit.Id => Id;
 
         int IQuestProgressSavedData.Id
         {

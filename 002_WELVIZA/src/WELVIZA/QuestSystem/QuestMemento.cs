@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WELVIZA.Architecture.Storage;
 using WELVIZA.Encyclopedia;
-using WELVIZA.Handlers;
 using WELVIZA.Quests;
 using WELVIZA.UiElements;
 

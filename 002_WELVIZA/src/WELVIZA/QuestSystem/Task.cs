@@ -12,7 +12,7 @@ namespace WELVIZA.QuestSystem
     /// Runtime task component built from a TaskPrototype asset; the prototype type T picks which
     /// subclass handles it.
     /// </summary>
-    public class Task<T> : GameAsset<T>, ITask, IQuestInitialize<T> where T : TaskPrototype
+    public class Task<T> : GameAsset<T>, ITask, IQuestInitialize<T>, IRewardGranter where T : TaskPrototype
     {
         // Fields
         [SerializeField] private int _needAmount; // цей параметр повинен бути серіалізованим

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SolroLix.Preservation;
 
 namespace WELVIZA.Quests
 {
@@ -11,7 +12,7 @@ namespace WELVIZA.Quests
     /// <summary>
     /// Id has a setter, but IsCompleted can be changed only through MarkCompleted.
     /// </summary>
-    public interface IQuestProgressSavedData : IGameAsset
+    public interface IQuestProgressSavedData : IUniqueUnit
     {
         int Id { get; set; }
         bool IsCompleted { get; }

@@ -284,9 +284,7 @@ namespace WELVIZA.Quiz
 
             for (int i = 0; i < _rewardPanels.Count; i++)
             {
-                // Assumes Rewards has at least QuestionCount entries. CalculateCoins also indexes
-                // Rewards by a level that can reach QuestionCount, so Rewards is read at
-                // QuestionCount + 1 entries.
+                // Rewards has exactly QuestionCount entries, one ladder step each.
                 _rewardPanels[i].Initialize(_difficulty.Rewards[i].Coins);
             }
         }
@@ -362,13 +360,13 @@ namespace WELVIZA.Quiz
 
             _indicators[_roundCount].ShowCorrectLight();
             _rewardPanels[_levelCount].HideLight();
-            // The level is capped at QuestionCount. For example, with 5 questions the level stays
-            // in the range 0..5, so Rewards and _rewardPanels are indexed up to 5.
+            // The level is capped at the top step. For example, with 5 questions the level stays
+            // in the range 0..4, so Rewards and _rewardPanels are indexed up to 4.
             _levelCount += 1;
 
-            if (_levelCount > QuestionCount())
+            if (_levelCount >= QuestionCount())
             {
-                _levelCount = QuestionCount();
+                _levelCount = QuestionCount() - 1;
             }
 
             if (!_tutorialManager.IsCompletedTutorialStep(4))

@@ -17,7 +17,7 @@ namespace WELVIZA.Sounds
     {
         [SerializeField] private float _animationSoundDuration = 0.5f;
 
-        [SerializeField] private SoundLibrary _soundLibrary;
+        [SerializeField] private CutsceneSoundLibrary _soundLibrary;
 
         [SerializeField] private SoundChannelConfig[] _soundChannelConfigs = null;
 

@@ -27,7 +27,7 @@ namespace WELVIZA.Sounds
         public WELVIZASoundManager(
             MonoBehaviour holder,
             float animationSoundDuration,
-            SoundLibrary soundLibrary,
+            ISoundLibrary soundLibrary,
             SoundChannelConfig[] soundChannelConfigs
             ) : base(soundChannelConfigs, null, holder.gameObject)
         {
@@ -40,7 +40,7 @@ namespace WELVIZA.Sounds
             ApplySavedVolumes();
         }
 
-        private readonly SoundLibrary _soundLibrary;
+        private readonly ISoundLibrary _soundLibrary;
         private readonly SoundVolumeAnimator _animator;
 
         private SoundSettingData Data
@@ -110,7 +110,7 @@ namespace WELVIZA.Sounds
         {
             if (!TryGetSceneAudioClip(sceneSo, out IList<AudioClip> audioClips)) return;
 
-            const int chanelId = (int)SoundType.Effects;
+            const int chanelId = (int)SoundType.Background;
 
             // A controller stays if any pass over it matched a clip of the new scene; the OR keeps
             // one match from being overwritten by a later miss.
@@ -153,7 +153,7 @@ namespace WELVIZA.Sounds
         {
             if (!TryGetSceneAudioClip(sceneSo, out IList<AudioClip> audioClips)) return;
 
-            const int chanelId = (int)SoundType.Effects;
+            const int chanelId = (int)SoundType.Background;
 
             DoWithChanel(new int[] { chanelId }, (controller) =>
             {

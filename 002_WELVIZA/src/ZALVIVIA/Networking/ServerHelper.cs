@@ -30,7 +30,7 @@ namespace ZALVIVIA.Networking
         /// Only 200 and 201 count as success, and only 400, 401 and 404 count as errors. Any other
         /// code, such as 500, gives NONE.
         /// </summary>
-        public static RequestStatus ConvertToRequestStatus(long code)
+        public static RequestStatus ConvertToRequestStatus(this long code)
         {
             switch (code)
             {
@@ -56,7 +56,9 @@ namespace ZALVIVIA.Networking
                 // For a request error, the response body replaces the default error. The server's
                 // error_code becomes the message, and the HTTP status becomes error_code, so 401
                 // becomes "401".
-                serverError = JsonConvert.DeserializeObject<ServerError>(ex.Response);
+                // An answer without a JSON body (no connection) keeps the default error.
+                try { serverError = JsonConvert.DeserializeObject<ServerError>(ex.Response) ?? serverError; }
+                catch (JsonException) { }
                 serverError.message = serverError.error_code ?? "";
                 serverError.error_code = $"{ex.StatusCode}";
 

@@ -1,4 +1,3 @@
-using WELVIZA.Helpers;
 
 namespace WELVIZA.Achievements.Windows
 {

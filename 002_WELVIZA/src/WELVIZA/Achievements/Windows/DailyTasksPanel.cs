@@ -1,4 +1,3 @@
-using WELVIZA.Helpers;
 using UnityEngine;
 
 namespace WELVIZA.Achievements.Windows

@@ -16,6 +16,7 @@ namespace WELVIZA.Architecture.Addressables
     public class QuestLineAssetReference : AssetReferenceT<QuestLinePrototype>, IGameAsset, IHasProgress
     {
         [SerializeField] private int _id;
+        [SerializeField] private string _assetName;
         [SerializeField] private string _title;
         [SerializeField] private string _description;
         [SerializeField] private Sprite _sprite;
@@ -28,6 +29,7 @@ namespace WELVIZA.Architecture.Addressables
         private SaveDataController<QuestLineData> _dataController;
 
         public int Id => _id;
+        public string AssetName => _assetName;
         public string Title => _title;
         public string Description => _description;
         public Sprite Sprite => _sprite;
@@ -138,6 +140,7 @@ namespace WELVIZA.Architecture.Addressables
         private void CacheAssetFields(QuestLinePrototype questLinePrototype)
         {
             _id = questLinePrototype.Id;
+            _assetName = questLinePrototype.AssetName;
             _title = questLinePrototype.Title;
             _description = questLinePrototype.Description;
             _sprite = questLinePrototype.Sprite;

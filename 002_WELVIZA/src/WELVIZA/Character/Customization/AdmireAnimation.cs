@@ -18,12 +18,13 @@ namespace WELVIZA.Character.Customization
         [SerializeField] private SkeletonAnimation _skeletonAnimation;
 
         /// <summary>
-        /// Set only inside OnEditorValidate; if it stays false, clothing changes play no animation.
+        /// Set on enable and in OnEditorValidate; while false, clothing changes play no animation.
         /// </summary>
         private bool _isSkeletonAssigned;
 
         private void OnEnable()
         {
+            _isSkeletonAssigned = !_skeletonAnimation.IsNullOrDefault();
             _changeAppearanceView.OnClothChanged += PlayAdmireAnimation;
         }
 

@@ -13,7 +13,7 @@ namespace WELVIZA.Character.Customization
     {
         public static readonly Vector2Int AvatarIconSize = new Vector2Int(100, 100);
         
-        [SerializeField] private Camera _photoCamera;
+        [SerializeField] private UnityEngine.Camera _photoCamera;
 
         private PlayerRequestHelper _helper = new PlayerRequestHelper();
         
@@ -43,7 +43,7 @@ namespace WELVIZA.Character.Customization
             var avatar = TakePhoto();
             // The photo is taken just before sending, so the icon matches the data currently held
             // by CustomizationManager.
-            _helper.PutSelfCustomization(customization, avatar);
+            _helper.PutSelfCustomization(customization, avatar, null, null);
         }
     }
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
+using SolroLix.Extensions;
 using SolroLix.Helpers;
 
 namespace WELVIZA.Character.Customization
@@ -63,9 +64,7 @@ namespace WELVIZA.Character.Customization
 
             SetConfirmButtonActive(true);
             SetBackButtonActive(true);
-            // Added on every activation, so repeated activations stack more than one listener on
-            // the random button.
-            _randomAppearanceButton.onClick.AddListener(SetRandomAppearance);
+            _randomAppearanceButton.AddOnButtonClickSafe(SetRandomAppearance);
             _wasActivated = true;
         }
 

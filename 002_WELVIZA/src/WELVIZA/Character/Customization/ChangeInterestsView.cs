@@ -106,14 +106,14 @@ namespace WELVIZA.Character.Customization
             base.CallConfirmButtonPressed();
             PlayerData.SetInterests(_selectedHobbies);
 
-            // Widgets are destroyed but _wasActivated stays true, so returning to this step later
-            // does not rebuild them.
+            // Widgets are destroyed, so returning to this step later rebuilds them.
             while (_instances.Count > 0)
             {
                 var item = _instances.First();
                 _instances.Remove(item.Key);
                 Destroy(item.Value.gameObject);
             }
+            _wasActivated = false;
         }
 
         private void ShowAttention()

@@ -1,4 +1,3 @@
-using WELVIZA.Minigames.Ingredient;
 using System.Collections.Generic;
 using UnityEngine;
 

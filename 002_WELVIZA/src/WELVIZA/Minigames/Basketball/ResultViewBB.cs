@@ -91,7 +91,7 @@ namespace WELVIZA.Minigames.Basketball
             {
                 var target = _checkPoints[_currentState];
                 StartCoroutine(IncreasePointSize(target));
-                target.StateChange(value ? ResultCheckPointBB.State.Win : ResultCheckPointBB.State.Lose);
+                target.StateChange(value ? ResultCheckPointBB.State.Completed : ResultCheckPointBB.State.Failed);
             }
 
             _currentState++;

@@ -27,7 +27,7 @@ namespace WELVIZA.Minigames.EggCatching
         [SerializeField]
         private float _lerp;
         [SerializeField]
-        private Camera _targetCamera;
+        private UnityEngine.Camera _targetCamera;
 
         [SerializeField]
         private Animator _animator;
@@ -164,7 +164,7 @@ namespace WELVIZA.Minigames.EggCatching
             Quaternion targetRotation = _currentRotation switch
             {
                 Rotate.Left => Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, _rotationAngle),
-                Rotate.Right => Quaternion.Euler(transform.rotation.x, transform.rotation.y, -_rotationAngle),
+                Rotate.Right => Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, -_rotationAngle),
                 Rotate.Idle => Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, 0f),
                 _ => Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, 0f),
             };
@@ -210,7 +210,7 @@ namespace WELVIZA.Minigames.EggCatching
             if (_animator.IsNullOrDefault())
                 _animator = GetComponentInChildren<Animator>();
             if (_targetCamera.IsNullOrDefault())
-                _targetCamera = Camera.main;
+                _targetCamera = UnityEngine.Camera.main;
         }
 
         #endregion

@@ -69,9 +69,9 @@ namespace WELVIZA.Minigames.EggCatching
                 // afterwards.
                 prefab.transform.localScale = defaultScale;
                 if (_gravityScale != 1f) prefab.GetComponent<Rigidbody2D>().gravityScale = _gravityScale;
-                // The integer roll is 0 to 100 and the egg is a target if roll >= probability. At
-                // 30, 71 of 101 rolls are targets; at 0, every egg is one.
-                prefab._isTarget = UnityEngine.Random.Range(0, 101) >= _garbageProbability ? true : false;
+                // The integer roll is 0 to 99 and the egg is a target if roll >= probability. At
+                // 30, 70 of 100 rolls are targets; at 0, every egg is one; at 100, none.
+                prefab._isTarget = UnityEngine.Random.Range(0, 100) >= _garbageProbability ? true : false;
             }
 
             foreach (Egg item in transform.GetComponentsInChildren<Egg>())

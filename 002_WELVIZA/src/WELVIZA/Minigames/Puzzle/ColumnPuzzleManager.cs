@@ -48,13 +48,14 @@ namespace WELVIZA.Minigames.Puzzle
             RectTransform fragmentRect = fragment.GetComponent<RectTransform>();
         
             holder.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, fragmentRect.rect.width);
-            fragment.layoutGroup = _pivots[index].GetLayoutGroup();
+            // Wrong fragments (index past the pivots) get no layout group and no text.
+            fragment.layoutGroup = _pivots.ElementAtOrDefault(index)?.GetLayoutGroup();
             fragment.gameObject.GetComponentInChildren<PuzzleDragDrop>().SetCanvas(GetComponent<Canvas>());
             fragment.gameObject.transform.localScale = Vector3.one * _itemScale;
             // The fragment name is its pivot index.
             fragment.name = index.ToString();
         
-            if (_pivots[index] is DynamicPivotForImageWTextBlock pivot)
+            if (_pivots.ElementAtOrDefault(index) is DynamicPivotForImageWTextBlock pivot)
             {
                 fragment.textItem.text = pivot.RightText();
             }
@@ -94,11 +95,12 @@ namespace WELVIZA.Minigames.Puzzle
         
         protected override IEnumerator StartHint()
         {
-            yield return base.StartHint();
-            PuzzleHint hint = Instantiate(_puzzleHintPrefab.gameObject).GetComponent<PuzzleHint>();
+            // PuzzleManager.StartHint hints sprite fragments of the scroll view, which a column
+            // puzzle has not, so only the shared hint start of MiniGameManager is repeated here.
+            new ActivateHintMessage().Publish();
+            _checker = _puzzlePrototype.hintTimer;
             int childIndex = 0;
-            // Finds the first active fragment; if all are inactive the index equals the count and
-            // the lookup below is out of range.
+            // Finds the first active fragment; if all are inactive there is nothing to hint.
             for (; childIndex < _fragments.Count; childIndex++)
             {
                 if (_fragments[childIndex].gameObject.activeSelf)
@@ -106,15 +108,20 @@ namespace WELVIZA.Minigames.Puzzle
                     break;
                 }
             }
-            // This plays the hint speech a second time after base.StartHint, but the helper-busy
-            // check is the same for both.
+            if (childIndex == _fragments.Count)
+            {
+                yield break;
+            }
             PlayNotifierSpeech(_hintSpeech);
             var puzzleItemText = _fragments[childIndex].GetComponent<PuzzleItemWithText>();
             foreach (var pivot in _pivots)
             {
                 if(pivot is DynamicPivotForImageWTextBlock textPivot && textPivot.RightText() == puzzleItemText.textItem.text)
                 {
+                    PuzzleHint hint = Instantiate(_puzzleHintPrefab.gameObject).GetComponent<PuzzleHint>();
+                    _hint = hint.gameObject;
                     hint.Initialize(puzzleItemText.gameObject, pivot.GetGameObject());
+                    ActiveHint();
                     yield break;
                 }
             }

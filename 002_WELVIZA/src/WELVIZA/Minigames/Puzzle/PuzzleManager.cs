@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using SolroLix.Extensions;
-using SolroLix.Singleton;
 using WELVIZA.Helper;
 using WELVIZA.Messages;
 using WELVIZA.Sounds;
@@ -44,7 +43,7 @@ namespace WELVIZA.Minigames.Puzzle
         private float _offsetX;
         private float _offsetY;
 
-        private GameObject _hint;
+        protected GameObject _hint;
 
         private HelperSpeechSO _speechForNotRightPlace;
         private HelperSpeechSO _speechForWrongFragments;

@@ -19,6 +19,24 @@ namespace WELVIZA.Networking.Authentication {
         bool HasLoginData();
     }
 
+    /// <summary>
+    /// Marks the data sent to log in.
+    /// </summary>
+    public interface IBaseLoginData {
+    }
+
+    /// <summary>
+    /// Marks the data sent to register a new user; it logs the user in as well.
+    /// </summary>
+    public interface IBaseRegisterNewUserData : IBaseLoginData {
+    }
+
+    /// <summary>
+    /// Marks the server's answer to a login.
+    /// </summary>
+    public interface IRequestLoginData {
+    }
+
     public interface IAuthenticationPaths {
         string Login { get; }
         string Register { get; }

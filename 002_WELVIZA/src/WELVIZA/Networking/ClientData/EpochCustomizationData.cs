@@ -1,5 +1,4 @@
 using UnityEngine;
-using CustomizationSO;
 
 namespace WELVIZA.Networking.ClientData
 {

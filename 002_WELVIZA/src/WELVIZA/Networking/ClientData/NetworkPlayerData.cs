@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using CustomizationSO;
+using static CustomizationSO;
 
 namespace WELVIZA.Networking.ClientData
 {

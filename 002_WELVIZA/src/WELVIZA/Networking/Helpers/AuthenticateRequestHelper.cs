@@ -10,7 +10,7 @@ using WELVIZA.Networking.Authentication.Bearer;
 using SolroLix.Helpers;
 using SolroLix.Extensions;
 using UnityEngine;
-using CustomizationSO;
+using static CustomizationSO;
 
 namespace WELVIZA.Networking.Helpers
 {
@@ -74,11 +74,11 @@ namespace WELVIZA.Networking.Helpers
             CustomizationSaveData neverData = new CustomizationSaveData();
             neverData.Gender = customization.Gender;
 
-            neverData.epochSelectedCustomization = new System.Collections.Generic.List<EpochCustomizationData>();
+            neverData.epochSelectedCustomization = new System.Collections.Generic.List<CustomizationSO.EpochCustomizationData>();
 
             foreach (var selectionData in customization.epochSelectedCustomization)
             {
-                neverData.epochSelectedCustomization.Add(new EpochCustomizationData()
+                neverData.epochSelectedCustomization.Add(new CustomizationSO.EpochCustomizationData()
                 {
                     EpochId = selectionData.EpochId,
                     Cloth = selectionData.Cloth,
@@ -88,13 +88,13 @@ namespace WELVIZA.Networking.Helpers
                 });
             }
 
-            neverData.openAssets = new System.Collections.Generic.List<CustomizationData>();
+            neverData.openAssets = new System.Collections.Generic.List<CustomizationSO.CustomizationData>();
 
             if (customization.openAssets != null)
             {
                 foreach (var openAsset in customization.openAssets)
                 {
-                    neverData.openAssets.Add(new CustomizationData()
+                    neverData.openAssets.Add(new CustomizationSO.CustomizationData()
                     {
                         ID = openAsset.ID,
                         gender = openAsset.gender,

@@ -46,7 +46,7 @@ namespace WELVIZA.Networking.Helpers
             public string nickname { get; set; }
             public string first_name { get; set; }
             public string last_name { get; set; }
-            public Customization customization { get; set; }
+            public CustomizationSO.CustomizationSaveData customization { get; set; }
             public List<object> room { get; set; }
             public string avatar { get; set; }
             public List<string> raw_data { get; set; }

@@ -1,5 +1,4 @@
 using ZALVIVIA.Networking;
-using CustomizationSO;
 using Newtonsoft.Json;
 using Proyecto26;
 using System;

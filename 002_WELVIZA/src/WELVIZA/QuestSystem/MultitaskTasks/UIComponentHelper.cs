@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WELVIZA.Architecture.Storage;
 
 namespace WELVIZA.QuestSystem.MultitaskTasks
 {

@@ -74,6 +74,10 @@ namespace WELVIZA.UiElements.Validation
         {
             ShowError(InputError.NONE);
 
+            // An emptied field comes as '\0' from the helper and only clears the error.
+            if (addedchar == '\0')
+                return addedchar;
+
             // The index must stay below the maximum: with a maximum of 20, characters at indices 0
             // to 19 are accepted and the 21st is refused.
             if (!IsLengthLessMax(in charindex))
@@ -135,7 +139,7 @@ namespace WELVIZA.UiElements.Validation
                 return false;
             }
 
-            if (!IsLengthLessMax(in len))
+            if (len > _maxInputLength)
             {
                 ShowError(InputError.ReachedMaxLength);
                 return false;

@@ -136,7 +136,7 @@ namespace WELVIZA.Windows.StudentSeating
 
         private void OrderStudentsForTutorial()
         {
-            StudentInClass user = _studentsInClass.FirstOrDefault(s => s.Id == PlayerProfile.Instance.Id);
+            StudentInClass user = _studentsInClass.FirstOrDefault(s => s.Id == PlayerProfile.Instance.PlayerId);
 
             if (user.IsNullOrDefault())
                 return;

@@ -1,0 +1,9 @@
+using ZALVIVIA.Networking;
+
+/// <summary>
+/// Form data: 1 when the epoch is completed.
+/// </summary>
+public class EpochCompletedData : IDictionarySerializable
+{
+    public int completed { get; set; }
+}

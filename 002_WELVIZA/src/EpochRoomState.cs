@@ -1,0 +1,6 @@
+/// <summary>
+/// Names the route that sets the room of one epoch.
+/// </summary>
+public class EpochRoomState
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// World object the player interacts with by clicking.
+/// </summary>
+public interface IInteractableWorldObjectAsset : IGameAsset
+{
+}

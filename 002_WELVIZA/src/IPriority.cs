@@ -1,0 +1,7 @@
+/// <summary>
+/// Sort order: lower values come first.
+/// </summary>
+public interface IPriority
+{
+    int Priority { get; }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The quest line runner.
+/// </summary>
+public interface IQuestManager
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Task prototype of removing NeedAmount pests.
+/// </summary>
+public class KillPestTaskPrototype : TaskPrototype
+{
+}

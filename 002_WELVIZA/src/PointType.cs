@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of target a collected asset flies to.
+/// </summary>
+public enum PointType
+{
+    Collection
+}

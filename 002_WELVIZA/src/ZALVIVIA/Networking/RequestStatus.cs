@@ -1,0 +1,9 @@
+namespace ZALVIVIA.Networking
+{
+    public enum RequestStatus
+    {
+        NONE,
+        Success,
+        Error
+    }
+}

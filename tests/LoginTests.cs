@@ -1,0 +1,77 @@
+using System;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("server")]
+    public class LoginTests
+    {
+        private readonly GameServerFixture _server;
+
+        public LoginTests(GameServerFixture server) => _server = server;
+
+        private static string NewName() => "user" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        private string Register(string user, string data = null)
+        {
+            data = Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ChooseView");
+            Play.Do("click MainMenu/ChooseView/Register", "type MainMenu/RegisterView/Code 1A",
+                "type MainMenu/RegisterView/FirstName Анна", "type MainMenu/RegisterView/LastName Петрова",
+                $"type MainMenu/RegisterView/Username {user}", "type MainMenu/RegisterView/Password secret1",
+                "click MainMenu/RegisterView/Enter");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main") && !Play.SceneLoaded("MainMenu"), 20), Host.Commands.Show());
+            return data;
+        }
+
+        [Fact]
+        public void RegisteredPlayerEntersTheGameAndIsOfferedContinueAfterARestart()
+        {
+            var data = Register(NewName());
+            Assert.Equal("Анна", PlayerProfile.Instance.Name);
+
+            Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ContinueView");
+            Play.Do("click MainMenu/ContinueView/LogOut");
+            Assert.NotNull(Play.Find("MainMenu/ChooseView"));
+
+            Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ChooseView");
+        }
+
+        [Fact]
+        public void WrongPasswordShowsItsMessageOnTheLoginView()
+        {
+            var user = NewName();
+            Register(user);
+
+            Play.Start(server: _server.Url);
+            Play.WaitFor("MainMenu/ChooseView");
+            Play.Do("click MainMenu/ChooseView/Login", $"type MainMenu/LoginView/Username {user}",
+                "type MainMenu/LoginView/Password wrong-password", "click MainMenu/LoginView/Enter");
+
+            var error = Play.WaitFor("MainMenu/LoginView/UsernameError").GetComponent<TMP_Text>();
+            Assert.Equal(WELVIZA.AuthenticateErrorExtensions.ToText(WELVIZA.Networking.AuthenticateError.player_not_found), error.text);
+            Assert.NotNull(Play.Find("MainMenu/LoginView"));
+        }
+
+        [Fact]
+        public void SavesComeBackFromTheServerInANewDataDir()
+        {
+            var user = NewName();
+            Register(user);
+            DataProvider.Instance.SaveCollectableItem(4077, 3);
+            Engine.Run(3);
+
+            Play.Start(server: _server.Url);
+            Play.WaitFor("MainMenu/ChooseView");
+            Play.Do("click MainMenu/ChooseView/Login", $"type MainMenu/LoginView/Username {user}",
+                "type MainMenu/LoginView/Password secret1", "click MainMenu/LoginView/Enter");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main"), 20), Host.Commands.Show());
+
+            Assert.Equal(3, DataProvider.Instance.ReturnQuantity(4077));
+        }
+    }
+}
