@@ -113,8 +113,11 @@ namespace Host
                 foreach (var h in handlers) h.OnPointerClick(Pointer(position));
                 return;
             }
-            // A world object: the mouse goes over it, is pressed and released.
-            Input.mousePosition = target.transform.position;
+            // A world object: the mouse goes over it (where it is, if it is over it already), is pressed and released.
+            var bounds = target.GetComponent<Collider>()?.bounds ?? target.GetComponent<Collider2D>()?.bounds;
+            var mouse = Input.mousePosition;
+            var over = bounds.HasValue && mouse.x >= bounds.Value.min.x && mouse.x <= bounds.Value.max.x && mouse.y >= bounds.Value.min.y && mouse.y <= bounds.Value.max.y;
+            if (!over) Input.mousePosition = target.transform.position;
             Input.Press(KeyCode.Mouse0);
             Engine.Frame();
             Input.Release(KeyCode.Mouse0);
@@ -123,6 +126,12 @@ namespace Host
 
         private static void Drag(GameObject target, Vector2 to)
         {
+            // A slider's handle: X is where it goes, from 0 (left) to 1 (right).
+            if (target.GetComponent<Slider>() is Slider slider)
+            {
+                slider.normalizedValue = to.x;
+                return;
+            }
             var from = (Vector2) target.transform.position;
             foreach (var h in target.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(Pointer(from));
             Engine.Frame();
@@ -157,6 +166,9 @@ namespace Host
         {
             if (!t.gameObject.activeInHierarchy) return;
             sb.Append(' ', indent * 2).Append(t.name);
+            // A world object: where it stands.
+            if (t.GetComponent<Collider>() || t.GetComponent<Collider2D>() || t.GetComponent<Renderer>() || t.GetComponent<Spine.Unity.SkeletonRenderer>())
+                sb.Append($" @({t.position.x:0.##}, {t.position.y:0.##})");
             foreach (var c in t.GetComponents<Component>())
             {
                 switch (c)

@@ -8,9 +8,16 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Spine.Unity;
 using WELVIZA;
+using WELVIZA.Camera;
+using WELVIZA.InputSystem;
+using WELVIZA.Messages;
+using WELVIZA.Movement;
 using WELVIZA.Networking;
 using WELVIZA.ScreenLock;
+using WELVIZA.Sounds;
+using WELVIZA.Windows;
 
 namespace Host
 {
@@ -46,6 +53,7 @@ namespace Host
             var loading = Build.Root<LoadingScreen>("LoadingScreen");
             SceneFiller.Fill(loading.gameObject);
             loading.transform.Find("_bloker").gameObject.SetActive(false);
+            Build.Root<Logger>("Logger");
             Build.Root<AddressableManager>("AddressableManager");
             var config = ScriptableObject.CreateInstance<NetworkConfig>().Set("_baseUri", Launcher.Server);
             Build.Root<WELVIZANetworkManagerHolder>("NetworkManagerHolder").Set("_config", config);
@@ -116,11 +124,33 @@ namespace Host
         {
             Build.Root<SceneManager>("SceneManager").Set("_scenes", Content.Scenes.ToList());
             Build.Root<DataProvider>("DataProvider");
+            var windows = Build.Root<Canvas>("Windows");
+            Build.Root<WindowManager>("WindowManager").Set("_windowsRoot", windows.transform);
+            var sounds = Build.Root<SoundManagerHolder>("SoundManager");
+            sounds.Set("_soundLibrary", Build.Child<CutsceneSoundLibrary>(sounds, "Library").Set("_soundList", Content.Sounds()))
+                .Set("_soundChannelConfigs", Content.SoundChannels);
         }
 
-        /// <summary>The game's main scene (id 194).</summary>
+        /// <summary>The game's main scene (id 194): the floor, the player, the camera and the settings button.</summary>
         private static void BuildMainScene()
         {
+            var floor = Build.Root<BoxCollider>("Floor");
+            floor.size = new Vector3(40, 6, 1);
+            floor.transform.position = new Vector3(0, -3, 0);
+            floor.gameObject.layer = LayerMask.NameToLayer("Floor");
+
+            var player = Build.Root<Player>("Player");
+            player.transform.position = new Vector3(0, -3, 0);
+            var skeleton = player.gameObject.AddComponent<SkeletonAnimation>();
+            skeleton.skeletonDataAsset = Content.PlayerSkeleton;
+            player.Set("_skeletonAnimation", skeleton);
+
+            Build.Root<CameraController>("CameraRig").mainCamera = Camera.main;
+            Build.Root<InputManager>("InputManager");
+
+            var hud = Build.Root<Canvas>("HUD");
+            var settings = Build.Child<MessageCaller>(hud, "Settings").Set("_message", (IMessage) new CallOpenWindowCommandMessage(Content.SettingsWindow));
+            settings.gameObject.AddComponent<Button>().onClick.AddListener(settings.Call);
         }
     }
 }

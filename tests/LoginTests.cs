@@ -12,19 +12,9 @@ namespace Tests
 
         public LoginTests(GameServerFixture server) => _server = server;
 
-        private static string NewName() => "user" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private static string NewName() => Play.NewName();
 
-        private string Register(string user, string data = null)
-        {
-            data = Play.Start(server: _server.Url, data: data);
-            Play.WaitFor("MainMenu/ChooseView");
-            Play.Do("click MainMenu/ChooseView/Register", "type MainMenu/RegisterView/Code 1A",
-                "type MainMenu/RegisterView/FirstName Анна", "type MainMenu/RegisterView/LastName Петрова",
-                $"type MainMenu/RegisterView/Username {user}", "type MainMenu/RegisterView/Password secret1",
-                "click MainMenu/RegisterView/Enter");
-            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main") && !Play.SceneLoaded("MainMenu"), 20), Host.Commands.Show());
-            return data;
-        }
+        private string Register(string user, string data = null) => Play.Register(_server.Url, user, data);
 
         [Fact]
         public void RegisteredPlayerEntersTheGameAndIsOfferedContinueAfterARestart()

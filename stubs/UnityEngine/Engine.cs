@@ -57,6 +57,7 @@ namespace UnityEngine
             activeScene = new SceneData("Untitled", -1);
             scenes.Add(activeScene);
             Time.Reset();
+            Application.ClearHandlers();
             SynchronizationContext.SetSynchronizationContext(MainThreadContext.Instance);
             _mainThread = Thread.CurrentThread;
             OnReset?.Invoke();
@@ -159,6 +160,9 @@ namespace UnityEngine
                 foreach (var c in b.coroutines.ToArray())
                     c.Tick(endOfFrame);
         }
+
+        /// <summary>A prefab: an object outside every scene, whose scripts don't run; Instantiate makes live copies.</summary>
+        public static GameObject NewPrefab(string name) => new GameObject(name, true) { isAsset = true };
 
         /// <summary>Loads a scene as Unity does: build makes its objects, then each gets Awake and OnEnable, Start in the next frame.</summary>
         public static Scene LoadScene(string name, Action build)

@@ -11,6 +11,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         [SerializeField] private bool _active = true;
         internal SceneData sceneData;
+        internal bool isAsset;
 
         public GameObject() : this("New Game Object") { }
 
@@ -41,7 +42,7 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => _active;
         [Obsolete("Use activeSelf or activeInHierarchy.")] public bool active { get => activeInHierarchy; set => SetActive(value); }
-        public bool activeInHierarchy => _active && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => _active && !destroyed && !isAsset && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         public Scene scene => new Scene(transform.root.gameObject.sceneData);
 
         public bool CompareTag(string t) => tag == t;

@@ -72,6 +72,8 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
+        internal static void ClearHandlers() => logMessageReceived = null;
+
         internal static void Raise(string condition, string stackTrace, LogType type)
         {
             try { logMessageReceived?.Invoke(condition, stackTrace, type); }
