@@ -173,7 +173,10 @@ namespace Host
             {
                 switch (c)
                 {
-                    case TMP_InputField f: sb.Append($" [input \"{f.text}\"]"); break;
+                    case TMP_InputField f:
+                        var shown = f.contentType == TMP_InputField.ContentType.Password ? new string('*', f.text.Length) : f.text;
+                        sb.Append($" [input \"{shown}\"]");
+                        break;
                     case TMP_Text x when x.enabled && !string.IsNullOrEmpty(x.text): sb.Append($" \"{x.text}\""); break;
                     case Text x when x.enabled && !string.IsNullOrEmpty(x.text): sb.Append($" \"{x.text}\""); break;
                     case Image i when i.enabled && i.sprite != null: sb.Append($" [image {i.sprite.name}]"); break;
