@@ -63,5 +63,23 @@ namespace Tests
 
             Assert.Equal(3, DataProvider.Instance.ReturnQuantity(4077));
         }
+
+        [Fact]
+        public void WithoutAServerTheLoginEndsOnTheErrorViewInsteadOfRetrying()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var deadServer = $"http://127.0.0.1:{((System.Net.IPEndPoint) listener.LocalEndpoint).Port}/";
+            listener.Stop();
+
+            Play.Start(server: deadServer);
+            Play.WaitFor("MainMenu/ChooseView");
+            Play.Do("click MainMenu/ChooseView/Login", "type MainMenu/LoginView/Username nobody", "type MainMenu/LoginView/Password secret1",
+                "click MainMenu/LoginView/Enter");
+
+            Play.WaitFor("MainMenu/LogOutView");
+            Play.Do("click MainMenu/LogOutView/Continue");
+            Assert.NotNull(Play.Find("MainMenu/LoginView"));
+        }
     }
 }

@@ -32,8 +32,9 @@ namespace UnityEngine.AddressableAssets
         {
             _scenes[name] = build;
             Engine.sceneBuilders[name] = build;
-            if (guid != null) _scenes[guid] = () => { build(); };
-            if (guid != null) _sceneNames[guid] = name;
+            if (guid == null) return;
+            _scenes[guid] = build;
+            _sceneNames[guid] = name;
         }
 
         private static readonly Dictionary<string, string> _sceneNames = new Dictionary<string, string>();
