@@ -98,10 +98,11 @@ namespace Host
 
         private static void Credentials(LoginPasswordAuthenticationView view)
         {
-            view.Set("_username", Field(view, "Username")).Set("_usernameError", Error(view, "UsernameError"))
-                .Set("_password", Field(view, "Password")).Set("_passwordError", Error(view, "PasswordError"));
+            view.Set("_username", Field(view, "Username")).Set("_usernameError", Error(view, "UsernameError"));
+            var password = Field(view, "Password");
+            password.contentType = TMP_InputField.ContentType.Password;
+            view.Set("_password", password).Set("_passwordError", Error(view, "PasswordError"));
             view.Set("_fields", view.GetComponentsInChildren<TMP_InputField>(true).ToList());
-            ((TMP_InputField) view.transform.Find("Password").GetComponent<TMP_InputField>()).contentType = TMP_InputField.ContentType.Password;
         }
 
         private static void Buttons(LoginPasswordAuthenticationView view) =>
