@@ -10,7 +10,7 @@ using WELVIZA.Windows;
 
 namespace Host
 {
-    public static class Content
+    public static partial class Content
     {
         public const int MainSceneId = 194;
         public const string MainSceneName = "Main";
@@ -50,7 +50,26 @@ namespace Host
             PlayerSkeleton = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             foreach (var animation in new[] { "idle", "walk", "interact" })
                 PlayerSkeleton.GetSkeletonData(true).Animations.Add(new Spine.Animation(animation, 1));
+
+            // Each area's content, in its own file.
+            RegisterQuests();
+            RegisterDialogs();
+            RegisterAchievements();
+            RegisterEncyclopedia();
+            RegisterCustomization();
+            RegisterFurniture();
+            RegisterMiniGames();
+            RegisterClass();
         }
+
+        static partial void RegisterQuests();
+        static partial void RegisterDialogs();
+        static partial void RegisterAchievements();
+        static partial void RegisterEncyclopedia();
+        static partial void RegisterCustomization();
+        static partial void RegisterFurniture();
+        static partial void RegisterMiniGames();
+        static partial void RegisterClass();
 
         /// <summary>The sounds the game plays by name.</summary>
         public static List<SoundCell> Sounds() => new List<SoundCell>

@@ -21,7 +21,7 @@ using WELVIZA.Windows;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string Boot = "Boot";
 
@@ -40,6 +40,7 @@ namespace Host
         /// <summary>Makes every scene but the boot scene loadable through Addressables.</summary>
         public static void Register()
         {
+            AddAreaScenes();
             foreach (var pair in _builders)
                 if (pair.Key != Boot)
                     Addressables.RegisterScene(pair.Key, pair.Value);
@@ -130,6 +131,7 @@ namespace Host
             var sounds = Build.Root<SoundManagerHolder>("SoundManager");
             sounds.Set("_soundLibrary", Build.Child<CutsceneSoundLibrary>(sounds, "Library").Set("_soundList", Content.Sounds()))
                 .Set("_soundChannelConfigs", Content.SoundChannels);
+            BuildAreaManagers();
         }
 
         /// <summary>The game's main scene (id 194): the floor, the player, the camera and the settings button.</summary>
@@ -150,8 +152,60 @@ namespace Host
             Build.Root<InputManager>("InputManager");
 
             var hud = Build.Root<Canvas>("HUD");
-            var settings = Build.Child<MessageCaller>(hud, "Settings").Set("_message", (IMessage) new CallOpenWindowCommandMessage(Content.SettingsWindow));
-            settings.gameObject.AddComponent<Button>().onClick.AddListener(settings.Call);
+            HudButton(hud, "Settings", new CallOpenWindowCommandMessage(Content.SettingsWindow));
+            BuildAreaMainScene(hud);
         }
+
+        /// <summary>A HUD button that publishes a message, as a scene's MessageCaller does.</summary>
+        public static MessageCaller HudButton(Canvas hud, string name, IMessage message)
+        {
+            var caller = Build.Child<MessageCaller>(hud, name).Set("_message", message);
+            caller.gameObject.AddComponent<Button>().onClick.AddListener(caller.Call);
+            return caller;
+        }
+
+        // Each area's scenes (added to _builders), its managers in the scene that keeps them, and its part of scene 194.
+        private static void AddAreaScenes()
+        {
+            AddQuestScenes(); AddDialogScenes(); AddAchievementScenes(); AddEncyclopediaScenes();
+            AddCustomizationScenes(); AddFurnitureScenes(); AddMiniGameScenes(); AddClassScenes();
+        }
+
+        private static void BuildAreaManagers()
+        {
+            BuildQuestManagers(); BuildDialogManagers(); BuildAchievementManagers(); BuildEncyclopediaManagers();
+            BuildCustomizationManagers(); BuildFurnitureManagers(); BuildMiniGameManagers(); BuildClassManagers();
+        }
+
+        private static void BuildAreaMainScene(Canvas hud)
+        {
+            BuildQuestMainScene(hud); BuildDialogMainScene(hud); BuildAchievementMainScene(hud); BuildEncyclopediaMainScene(hud);
+            BuildCustomizationMainScene(hud); BuildFurnitureMainScene(hud); BuildMiniGameMainScene(hud); BuildClassMainScene(hud);
+        }
+
+        static partial void AddQuestScenes();
+        static partial void AddDialogScenes();
+        static partial void AddAchievementScenes();
+        static partial void AddEncyclopediaScenes();
+        static partial void AddCustomizationScenes();
+        static partial void AddFurnitureScenes();
+        static partial void AddMiniGameScenes();
+        static partial void AddClassScenes();
+        static partial void BuildQuestManagers();
+        static partial void BuildDialogManagers();
+        static partial void BuildAchievementManagers();
+        static partial void BuildEncyclopediaManagers();
+        static partial void BuildCustomizationManagers();
+        static partial void BuildFurnitureManagers();
+        static partial void BuildMiniGameManagers();
+        static partial void BuildClassManagers();
+        static partial void BuildQuestMainScene(Canvas hud);
+        static partial void BuildDialogMainScene(Canvas hud);
+        static partial void BuildAchievementMainScene(Canvas hud);
+        static partial void BuildEncyclopediaMainScene(Canvas hud);
+        static partial void BuildCustomizationMainScene(Canvas hud);
+        static partial void BuildFurnitureMainScene(Canvas hud);
+        static partial void BuildMiniGameMainScene(Canvas hud);
+        static partial void BuildClassMainScene(Canvas hud);
     }
 }
