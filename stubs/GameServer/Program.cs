@@ -75,6 +75,17 @@ namespace GameServer
                 };
             });
             On(app, "GET", "/epoches", (c, f, p) => new { epoches = _store.State.Epoches.ToList() });
+            On(app, "POST", "/player/inventory/create-transfer-request", CreateTransfer);
+            On(app, "GET", "/player/inventory/transfer-requests", (c, f, p) => _store.State.Transfers.Where(t => t.TargetId == p.Id)
+                .Select(t => new { transaction_id = t.Id, ingame_id = t.IngameId, amount = t.Amount, player = Brief(_store.State.Players.First(m => m.Id == t.FromId)) }).ToList());
+            On(app, "GET", "/player/notifications/alerts", (c, f, p) => p.Alerts.Select(a => new { type = a.Key, count = a.Value }).ToList());
+            On(app, "POST", "/player/notifications/alerts/delete", (c, f, p) =>
+            {
+                string type = f["type"];
+                Check(!string.IsNullOrEmpty(type), "type_required");
+                if (p.Alerts.Remove(type)) _store.Save();
+                return Done;
+            });
             app.MapFallback(ctx => Send(ctx, 404, Error("not_found")));
 
             app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine("GameServer listening on http://127.0.0.1:" + port));
@@ -148,6 +159,7 @@ namespace GameServer
             Check(FindUser(username) == null, "username_already_used");
             var player = new Player { Id = ++_store.State.LastId, Username = username, Code = knownCode, FirstName = firstName, LastName = lastName };
             Store.SetPassword(player, password);
+            foreach (var mate in Classmates(player)) Alert(mate, "new_classmate_joined");
             _store.State.Players.Add(player);
             return NewTokens(player);
         }
@@ -192,6 +204,24 @@ namespace GameServer
             _store.Save();
             return Done;
         }
+
+        // A gift: form target_player_id (a classmate), amount and ingame_id. The request is kept for the target, who
+        // gets an alert; the amount has left the sender's items on the client, which keeps them (DataProvider).
+        private static object CreateTransfer(HttpContext c, IFormCollection f, Player p)
+        {
+            Check(int.TryParse(f["target_player_id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out var targetId), "target_player_id_invalid");
+            var target = Classmates(p).FirstOrDefault(m => m.Id == targetId && m != p);
+            Check(target != null, "target_player_not_found");
+            Check(int.TryParse(f["amount"], NumberStyles.Integer, CultureInfo.InvariantCulture, out var amount) && amount > 0, "amount_invalid");
+            Check(int.TryParse(f["ingame_id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out var ingameId), "ingame_id_invalid");
+            _store.State.Transfers.Add(new Transfer { Id = ++_store.State.LastTransferId, FromId = p.Id, TargetId = target.Id, IngameId = ingameId, Amount = amount });
+            Alert(target, "inventory_item_transfer_request");
+            _store.Save();
+            return Done;
+        }
+
+        // A notification for the player: the count of its type grows until the client deletes the type.
+        private static void Alert(Player p, string type) => p.Alerts[type] = p.Alerts.GetValueOrDefault(type) + 1;
 
         // Form identifier (game name) and value (score); a player's best score per game is kept.
         // Leaderboards list the player's class, as every other list of players here does.

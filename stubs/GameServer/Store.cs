@@ -1,4 +1,4 @@
-// The stand-in for the game's REST server: its state (accounts, tokens, saves, scores, epochs), kept in memory
+// The stand-in for the game's REST server: its state (accounts, tokens, saves, scores, epochs, gifts, alerts), kept in memory
 // and, with --data FILE, written to that JSON file after every change and read back at the next start.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,8 @@ namespace GameServer
         public List<RawItem> Raw = new List<RawItem>();
         // Best score per game identifier.
         public Dictionary<string, int> Scores = new Dictionary<string, int>();
+        // Unread notifications: type -> count.
+        public Dictionary<string, int> Alerts = new Dictionary<string, int>();
 
         // The client splits the nickname at the space into first and last name.
         public string Nickname() => (FirstName + " " + LastName).Trim();
@@ -35,9 +37,21 @@ namespace GameServer
         public string Data;
     }
 
+    // A gift sent from one player to another (POST /player/inventory/create-transfer-request).
+    public class Transfer
+    {
+        public int Id;
+        public int FromId;
+        public int TargetId;
+        public int IngameId;
+        public int Amount;
+    }
+
     public class State
     {
         public int LastId;
+        public int LastTransferId;
+        public List<Transfer> Transfers = new List<Transfer>();
         public List<Player> Players = new List<Player>();
         // access token -> player id
         public Dictionary<string, int> Tokens = new Dictionary<string, int>();

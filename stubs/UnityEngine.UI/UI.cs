@@ -1,5 +1,5 @@
-// Stand-in for Unity's UI package (UnityEngine.UI): graphics, images, texts, masks, raycaster and layout;
-// and Canvas, CanvasGroup (namespace UnityEngine, Unity's UI module).
+// Stand-in for Unity's UI package (UnityEngine.UI): graphics, images, texts, masks, raycaster and layout (rows and
+// columns laid out each frame); and Canvas, CanvasGroup (namespace UnityEngine, Unity's UI module).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -85,7 +85,27 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour { }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        [SerializeField] private float _spacing;
+
+        public float spacing { get => _spacing; set => _spacing = value; }
+
+        /// <summary>Each frame, before drawing: the active children one after another from the left (top) edge, centred across.</summary>
+        private void LateUpdate()
+        {
+            var area = ((RectTransform) transform).rect;
+            var vertical = this is VerticalLayoutGroup;
+            var at = vertical ? area.yMax : area.xMin;
+            foreach (Transform child in transform)
+            {
+                if (!child.gameObject.activeSelf || !(child is RectTransform r)) continue;
+                var size = r.rect.size;
+                r.localPosition = vertical ? new Vector3(area.center.x, at - size.y / 2) : new Vector3(at + size.x / 2, area.center.y);
+                at += vertical ? -(size.y + _spacing) : size.x + _spacing;
+            }
+        }
+    }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 

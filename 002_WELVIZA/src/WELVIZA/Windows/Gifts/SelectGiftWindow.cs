@@ -229,12 +229,12 @@ namespace WELVIZA.Windows.Gifts
         }
 
         /// <summary>
-        /// With _maxValueAmount 0 Mathf.Clamp returns the max, so the buttons yield 0 before any
-        /// item is picked.
+        /// The max bounds last, so with _maxValueAmount 0 the buttons yield 0 before any item is
+        /// picked.
         /// </summary>
         private int ClampAmount(int amount)
         {
-            return Mathf.Clamp(amount, MIN_VALUE_AMOUNT, _maxValueAmount);
+            return Mathf.Min(Mathf.Max(amount, MIN_VALUE_AMOUNT), _maxValueAmount);
         }
 
         private void OnSelectItem(CollectionItemPrototype obj)
