@@ -60,6 +60,17 @@ public class HiddenObjectsTask : Task<HiddenObjectsTaskPrototype>
         _playerInactivity = StartCoroutine(Helper());
     }
 
+    /// <summary>
+    /// A task activated again (its location loaded again) registers its objects anew, so the
+    /// ones registered before and their hint loop go.
+    /// </summary>
+    public override void Deactivate()
+    {
+        StopHelperCoroutine();
+        _hiddenObjects.Clear();
+        base.Deactivate();
+    }
+
     private void SetNewAwaitStamp(float time) => _nextHelpTimeStamp = time +
         UnityEngine.Random.Range(AssetModel.MinTimeForHelp, AssetModel.MaxTimeForHelp);
 

@@ -58,7 +58,12 @@ namespace WELVIZA.Camera
 
             var position = transform.position;
             position.x = Mathf.Lerp(position.x, player.transform.position.x, _followSpeed * Time.deltaTime);
+            if (position == transform.position)
+                return;
+
+            // Following moves the camera as a drag does, so it is announced the same way.
             transform.position = position;
+            new CameraMoveMessage(transform.position).Publish();
         }
 
         /// <summary>
