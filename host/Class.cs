@@ -141,7 +141,14 @@ namespace Host
 
     public static partial class Scenes
     {
-        static partial void BuildClassManagers() => Build.Root<NotificationManager>("NotificationManager");
+        static partial void BuildClassManagers()
+        {
+            Build.Root<NotificationManager>("NotificationManager");
+            // The collections whose owned items can be given, unless the encyclopedia's managers hold them already.
+            if (UnityEngine.Object.FindObjectOfType<CollectionManager>() == null)
+                Build.Root<CollectionManager>("CollectionManager").Set("_referencesSO", ScriptableObject.CreateInstance<CollectionReferencesSO>()
+                    .Set("_collections", new[] { Content.Mushrooms, Content.Shells }));
+        }
 
         static partial void BuildClassMainScene(Canvas hud)
         {

@@ -1,4 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using WELVIZA.Windows.Gifts;
 using Xunit;
 
 namespace Tests
@@ -26,7 +34,7 @@ namespace Tests
 
             Play.Do($"drop {Window}/Classmates/Students/Student1 {Window}/{Place}");
             Assert.NotNull(Play.Find($"{Window}/Classmates/Students/Student1"));
-            var seated = Play.Find($"{Window}/{Place}/Name").GetComponent<TMPro.TMP_Text>().text;
+            var seated = Play.Find($"{Window}/{Place}/Name").GetComponent<TMP_Text>().text;
             Assert.Equal(PlayerProfile.Instance.Name + " " + PlayerProfile.Instance.Surname, seated);
             Engine.Run(1);
 
@@ -37,6 +45,43 @@ namespace Tests
             Play.Do("click HUD/Class");
             Play.WaitFor($"{Window}/{Place}/Name");
             Assert.Null(Play.Find("Windows/TutorialBlackLayer"));
+        }
+
+        [Fact]
+        public void GiftIsTakenFromThePlayersItemsAndSentToTheChosenClassmate()
+        {
+            const string select = "Windows/SelectGiftWindow(Clone)";
+            var name = Play.NewName();
+            using var http = new HttpClient { BaseAddress = new System.Uri(_server.Url) };
+            var token = JsonDocument.Parse(http.PostAsync("auth/register", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["username"] = name, ["password"] = "secret1", ["code"] = "1A", ["first_name"] = name, ["last_name"] = "Смирнова",
+                ["local_datetime"] = "2026-12-13T16:00:00Z",
+            })).Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("access_token").GetString();
+            Play.Register(_server.Url);
+            var item = Host.Content.Mushrooms.Items[0];
+            DataProvider.Instance.SaveCollectableItem(item.Id, 3);
+
+            Play.Do("click HUD/Gifts");
+            Engine.Run(2);
+            var classmate = Play.WaitFor("Windows/GiftsWindow(Clone)/SendGiftTab/List").GetComponentsInChildren<SendGiftWidget>()
+                .Single(w => w.GetComponentInChildren<TMP_Text>().text.StartsWith(name));
+            classmate.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Play.WaitFor(select);
+            // With no item chosen the amount stays 0 and Present sends nothing.
+            Play.Do($"click {select}/Minus", $"click {select}/Present");
+            Assert.Equal("0/0", Play.Find($"{select}/Amount").GetComponent<TMP_Text>().text);
+
+            Play.Do($"click {select}/Next", $"click {select}/Items/Item(Clone)", $"click {select}/Plus", $"click {select}/Present");
+            Assert.Null(Play.Find(select));
+            Assert.Equal(1, DataProvider.Instance.ReturnQuantity(item.Id));
+            Engine.Run(3);
+            var request = new HttpRequestMessage(HttpMethod.Get, "player/inventory/transfer-requests");
+            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+            var gift = JsonDocument.Parse(http.Send(request).Content.ReadAsStringAsync().Result).RootElement.EnumerateArray().Single();
+            Assert.Equal(item.Id, gift.GetProperty("ingame_id").GetInt32());
+            Assert.Equal(2, gift.GetProperty("amount").GetInt32());
+            Assert.Equal(PlayerProfile.Instance.PlayerId, gift.GetProperty("player").GetProperty("player_id").GetInt32());
         }
     }
 }
