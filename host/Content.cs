@@ -60,6 +60,10 @@ namespace Host
             RegisterFurniture();
             RegisterMiniGames();
             RegisterClass();
+            RegisterQuestEnd();
+            RegisterTaskGames();
+            RegisterActionGames();
+            RegisterMasterGames();
         }
 
         static partial void RegisterQuests();
@@ -70,6 +74,10 @@ namespace Host
         static partial void RegisterFurniture();
         static partial void RegisterMiniGames();
         static partial void RegisterClass();
+        static partial void RegisterQuestEnd();
+        static partial void RegisterTaskGames();
+        static partial void RegisterActionGames();
+        static partial void RegisterMasterGames();
 
         /// <summary>The sounds the game plays by name.</summary>
         public static List<SoundCell> Sounds() => new List<SoundCell>

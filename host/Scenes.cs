@@ -169,18 +169,21 @@ namespace Host
         {
             AddQuestScenes(); AddDialogScenes(); AddAchievementScenes(); AddEncyclopediaScenes();
             AddCustomizationScenes(); AddFurnitureScenes(); AddMiniGameScenes(); AddClassScenes();
+            AddQuestEndScenes(); AddTaskGameScenes(); AddActionGameScenes(); AddMasterGameScenes();
         }
 
         private static void BuildAreaManagers()
         {
             BuildQuestManagers(); BuildDialogManagers(); BuildAchievementManagers(); BuildEncyclopediaManagers();
             BuildCustomizationManagers(); BuildFurnitureManagers(); BuildMiniGameManagers(); BuildClassManagers();
+            BuildQuestEndManagers(); BuildTaskGameManagers(); BuildActionGameManagers(); BuildMasterGameManagers();
         }
 
         private static void BuildAreaMainScene(Canvas hud)
         {
             BuildQuestMainScene(hud); BuildDialogMainScene(hud); BuildAchievementMainScene(hud); BuildEncyclopediaMainScene(hud);
             BuildCustomizationMainScene(hud); BuildFurnitureMainScene(hud); BuildMiniGameMainScene(hud); BuildClassMainScene(hud);
+            BuildQuestEndMainScene(hud); BuildTaskGameMainScene(hud); BuildActionGameMainScene(hud); BuildMasterGameMainScene(hud);
         }
 
         static partial void AddQuestScenes();
@@ -207,5 +210,17 @@ namespace Host
         static partial void BuildFurnitureMainScene(Canvas hud);
         static partial void BuildMiniGameMainScene(Canvas hud);
         static partial void BuildClassMainScene(Canvas hud);
+        static partial void AddQuestEndScenes();
+        static partial void AddTaskGameScenes();
+        static partial void AddActionGameScenes();
+        static partial void AddMasterGameScenes();
+        static partial void BuildQuestEndManagers();
+        static partial void BuildTaskGameManagers();
+        static partial void BuildActionGameManagers();
+        static partial void BuildMasterGameManagers();
+        static partial void BuildQuestEndMainScene(Canvas hud);
+        static partial void BuildTaskGameMainScene(Canvas hud);
+        static partial void BuildActionGameMainScene(Canvas hud);
+        static partial void BuildMasterGameMainScene(Canvas hud);
     }
 }
