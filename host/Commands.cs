@@ -1,10 +1,11 @@
-// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT, drag PATH X Y,
+// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT (\n enter, \b backspace), drag PATH X Y,
 // drop PATH TARGETPATH, key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -57,7 +58,7 @@ namespace Host
                     break;
                 case "type":
                     var field = Find(arg).GetComponent<TMP_InputField>() ?? throw new ArgumentException($"{arg} is no input field");
-                    field.SimulateTyping((parts.Length > 2 ? parts[2] : "").Replace("\\n", "\n"));
+                    field.SimulateTyping((parts.Length > 2 ? parts[2] : "").Replace("\\n", "\n").Replace("\\b", "\b"));
                     break;
                 case "key":
                     var key = Enum.Parse<KeyCode>(arg, true);
@@ -93,10 +94,22 @@ namespace Host
             var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : null;
             foreach (var root in Engine.Roots().Where(r => r.name == first && r.activeInHierarchy))
             {
-                var t = rest is null ? root.transform : root.transform.Find(rest);
+                var t = rest is null ? root.transform : Walk(root.transform, rest);
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             throw new ArgumentException($"no active object at {path}");
+        }
+
+        /// <summary>Transform.Find, where a part "Name[N]" is the Nth shown child of that name (from 1), as clones of one prefab are.</summary>
+        private static Transform Walk(Transform t, string path)
+        {
+            foreach (var part in path.Split('/'))
+            {
+                var indexed = Regex.Match(part, @"^(.+)\[(\d+)\]$");
+                t = !indexed.Success ? t?.Find(part) : t?.Cast<Transform>()
+                    .Where(c => c.name == indexed.Groups[1].Value && c.gameObject.activeSelf).ElementAtOrDefault(int.Parse(indexed.Groups[2].Value) - 1);
+            }
+            return t;
         }
 
         private static PointerEventData Pointer(Vector2 position) =>
@@ -162,6 +175,9 @@ namespace Host
             return sb.ToString();
         }
 
+        /// <summary>A character's skin: the skins it is made of.</summary>
+        private static string Skin(Spine.Skin skin) => $" [skin {string.Join(" ", skin.Names.Skip(1))}]";
+
         private static void Describe(Transform t, int indent, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
@@ -183,6 +199,8 @@ namespace Host
                     case Toggle g: sb.Append(g.isOn ? " [x]" : " [ ]"); break;
                     case Slider s: sb.Append($" [slider {s.value:0.##}]"); break;
                     case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
+                    case Spine.Unity.SkeletonRenderer r when r.Skeleton?.Skin != null: sb.Append(Skin(r.Skeleton.Skin)); break;
+                    case Spine.Unity.SkeletonGraphic g when g.Skeleton?.Skin != null: sb.Append(Skin(g.Skeleton.Skin)); break;
                 }
             }
             sb.AppendLine();

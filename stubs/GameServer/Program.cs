@@ -5,13 +5,18 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.IO;
+using System.Text;
+using System.Text.Json;
 using System.Xml;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using Microsoft.Net.Http.Headers;
 
 namespace GameServer
 {
@@ -43,7 +48,7 @@ namespace GameServer
             // Every route but /auth/* needs "Authorization: Bearer <token>" with a token the server handed out.
             app.Use(async (ctx, next) =>
             {
-                if (!ctx.Request.Path.StartsWithSegments("/auth"))
+                if (!ctx.Request.Path.StartsWithSegments("/auth") && !ctx.Request.Path.StartsWithSegments("/avatars"))
                 {
                     var header = ctx.Request.Headers.Authorization.ToString();
                     var token = header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header.Substring(7).Trim() : "";
@@ -60,9 +65,19 @@ namespace GameServer
             On(app, "GET", "/player", (c, f, p) => new
             {
                 player_id = p.Id, nickname = p.Nickname(), first_name = p.FirstName, last_name = p.LastName,
-                customization = (object)null, room = new object[0], avatar = p.Avatar, raw_data = p.Raw.Select(r => r.Data).ToList()
+                customization = p.Customization == null ? (object)null : JsonDocument.Parse(p.Customization).RootElement, room = new object[0], avatar = p.Avatar, raw_data = p.Raw.Select(r => r.Data).ToList()
             });
             On(app, "PUT", "/player/set-raw-data", SetRawData);
+            On(app, "PUT", "/player/set-customization", SetCustomization);
+            // The avatars the players sent, as the URLs in "avatar" name them (images load without a token).
+            app.MapGet("/avatars/{id:int}.png", (int id) =>
+            {
+                lock (_store)
+                {
+                    var player = _store.State.Players.FirstOrDefault(p => p.Id == id && p.AvatarPng != null);
+                    return player == null ? Results.NotFound() : Results.Bytes(Convert.FromBase64String(player.AvatarPng), "image/png");
+                }
+            });
             On(app, "GET", "/player/class", (c, f, p) => new { players = Classmates(p).Select(Brief).ToList() });
             On(app, "PUT", "/player/score", SetScore);
             On(app, "GET", "/score/leaders/{game}", (c, f, p) =>
@@ -86,13 +101,30 @@ namespace GameServer
         {
             app.MapMethods(pattern, new[] { method }, async ctx =>
             {
-                var form = ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : FormCollection.Empty;
+                // A multipart body (only set-customization's) is kept as raw sections by name: its avatar is binary.
+                var multipart = ctx.Request.ContentType?.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase) == true;
+                if (multipart) ctx.Items["sections"] = await Sections(ctx.Request);
+                var form = ctx.Request.HasFormContentType && !multipart ? await ctx.Request.ReadFormAsync() : FormCollection.Empty;
                 int status = 200;
                 object body;
                 try { lock (_store) body = handler(ctx, form, ctx.Items["player"] as Player); }
                 catch (ApiError e) { status = e.Status; body = Error(e.Code); }
                 await Send(ctx, status, body);
             });
+        }
+
+        private static async System.Threading.Tasks.Task<Dictionary<string, byte[]>> Sections(HttpRequest request)
+        {
+            var sections = new Dictionary<string, byte[]>();
+            var boundary = HeaderUtilities.RemoveQuotes(MediaTypeHeaderValue.Parse(request.ContentType).Boundary).Value;
+            var reader = new MultipartReader(boundary, request.Body);
+            for (var section = await reader.ReadNextSectionAsync(); section != null; section = await reader.ReadNextSectionAsync())
+            {
+                using var bytes = new MemoryStream();
+                await section.Body.CopyToAsync(bytes);
+                sections[HeaderUtilities.RemoveQuotes(ContentDispositionHeaderValue.Parse(section.ContentDisposition).Name).Value] = bytes.ToArray();
+            }
+            return sections;
         }
 
         private static System.Threading.Tasks.Task Send(HttpContext ctx, int status, object body)
@@ -189,6 +221,22 @@ namespace GameServer
             catch (XmlException) { type = ""; }
             p.Raw.RemoveAll(r => r.IngameId == ingameId && r.Type == type);
             p.Raw.Add(new RawItem { IngameId = ingameId, Type = type, Data = data });
+            _store.Save();
+            return Done;
+        }
+
+        // Multipart: customization (the JSON of the client's CustomizationSaveData) and avatar (the picture's bytes).
+        // GET /player hands the customization back; the avatar is served at the URL the player's "avatar" names.
+        private static object SetCustomization(HttpContext c, IFormCollection f, Player p)
+        {
+            var sections = c.Items["sections"] as Dictionary<string, byte[]> ?? new Dictionary<string, byte[]>();
+            Check(sections.TryGetValue("customization", out var customization) && customization.Length > 0, "customization_required");
+            try { Check(JsonDocument.Parse(customization).RootElement.ValueKind == JsonValueKind.Object, "customization_invalid"); }
+            catch (JsonException) { throw new ApiError(400, "customization_invalid"); }
+            Check(sections.TryGetValue("avatar", out var avatar) && avatar.Length > 0, "avatar_required");
+            p.Customization = Encoding.UTF8.GetString(customization);
+            p.AvatarPng = Convert.ToBase64String(avatar);
+            p.Avatar = $"{c.Request.Scheme}://{c.Request.Host}/avatars/{p.Id}.png";
             _store.Save();
             return Done;
         }

@@ -17,6 +17,9 @@ namespace GameServer
         public string FirstName;
         public string LastName;
         public string Avatar = "";
+        // The last PUT /player/set-customization: the customization's JSON and the avatar's bytes in base64.
+        public string Customization;
+        public string AvatarPng;
         public string Salt;
         public string Hash;
         // The client's saves in the order the client last wrote them (see Program.SetRawData).

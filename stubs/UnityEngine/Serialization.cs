@@ -16,7 +16,8 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(Flags))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.Name.Contains('<')
+                    // A property's backing field is private: it counts with [field: SerializeField], as in Unity.
+                    if (!f.IsInitOnly && !f.IsNotSerialized
                         && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference))))
                         yield return f;
         }
