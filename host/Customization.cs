@@ -121,9 +121,14 @@ namespace Host
             Build.Root<GameAssetsManager>("GameAssetsManager").Set("_references", Content.GameAssets);
         }
 
-        /// <summary>The dressing room's HUD button, and one that loads character creation as the game's SceneManager does.</summary>
+        /// <summary>
+        /// The player wears the outfit; the dressing room's HUD button, and one that loads character creation as the
+        /// game's SceneManager does.
+        /// </summary>
         static partial void BuildCustomizationMainScene(Canvas hud)
         {
+            var player = GameObject.Find("Player");
+            player.AddComponent<global::Customization>().Set("skeletonAnimation", player.GetComponent<SkeletonAnimation>());
             HudButton(hud, "DressingRoom", new CallOpenWindowCommandMessage(Content.DressingRoomWindow));
             Build.Child<Button>(hud, "CreateCharacter").onClick.AddListener(() => SceneManager.Instance.LoadScene(Content.CharacterSetupSceneId));
         }

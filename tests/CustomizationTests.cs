@@ -76,17 +76,21 @@ namespace Tests
             Engine.Run(2);
 
             using var http = new HttpClient { BaseAddress = new System.Uri(_server.Url) };
-            var login = http.PostAsync("/auth/login-by-username", new FormUrlEncodedContent(new Dictionary<string, string>
+            var login = Answer(http, new HttpRequestMessage(HttpMethod.Post, "/auth/login-by-username")
             {
-                ["local_datetime"] = "2026-01-01T00:00:00Z", ["username"] = user, ["password"] = "secret1", ["save_user_local"] = "0",
-            })).Result.Content.ReadAsStringAsync().Result;
+                Content = new FormUrlEncodedContent(new Dictionary<string, string>
+                    { ["local_datetime"] = "2026-01-01T00:00:00Z", ["username"] = user, ["password"] = "secret1", ["save_user_local"] = "0" }),
+            });
             http.DefaultRequestHeaders.Add("Authorization", "Bearer " + JsonDocument.Parse(login).RootElement.GetProperty("access_token").GetString());
-            var player = JsonDocument.Parse(http.GetStringAsync("/player").Result).RootElement;
+            var player = JsonDocument.Parse(Answer(http, new HttpRequestMessage(HttpMethod.Get, "/player"))).RootElement;
             var outfit = player.GetProperty("customization").GetProperty("epochSelectedCustomization")[0];
             Assert.Equal("girl/hair_curly", outfit.GetProperty("Hair").GetString());
             Assert.Equal((int) Gender.Female, player.GetProperty("customization").GetProperty("Gender").GetInt32());
-            Assert.NotEmpty(http.GetByteArrayAsync(player.GetProperty("avatar").GetString()).Result);
+            Assert.NotEmpty(Answer(http, new HttpRequestMessage(HttpMethod.Get, player.GetProperty("avatar").GetString())));
         }
+
+        private static string Answer(HttpClient http, HttpRequestMessage request) =>
+            new System.IO.StreamReader(http.Send(request).EnsureSuccessStatusCode().Content.ReadAsStream()).ReadToEnd();
 
         private static int SelectedInterests() =>
             Play.Find($"{Setup}/Interests").GetComponentsInChildren<UnityEngine.UI.Toggle>().Count(t => t.isOn);
