@@ -22,11 +22,12 @@ namespace Host
 
         /// <summary>
         /// The wardrobe: the player's skins per slot for both genders (a base, two eyes, two hair styles, two open
-        /// clothes and a locked one each); its Assets list them all. Mini-games and tasks open the locked ones.
+        /// clothes and a locked one each); its Assets list them all. Mini-games and tasks open the locked ones: a
+        /// CustomizationMiniGameAssetSO takes WardrobeAsset("boy/cloth_knight") and WardrobeAsset("girl/cloth_knight").
         /// </summary>
         public static CustomizationSO Wardrobe { get; private set; }
 
-        /// <summary>The references GameAssetsManager hands out: the hobbies and the nickname parts.</summary>
+        /// <summary>The references GameAssetsManager hands out: the hobbies and the nickname parts (other areas set the rest).</summary>
         public static GameAssetsReferencesSO GameAssets { get; private set; }
 
         /// <summary>The dressing room: tabs for clothes, eyes and hair, the open items of the tab, accept and exit.</summary>
@@ -39,6 +40,7 @@ namespace Host
         {
             Scenes.Add(Scene(CharacterSetupSceneId, CharacterSetupSceneName));
             var skeleton = PlayerSkeleton.GetSkeletonData(true);
+            // The character admires new clothes (AdmireAnimation).
             skeleton.Animations.Add(new Spine.Animation("clothes", 1));
 
             Wardrobe = ScriptableObject.CreateInstance<CustomizationSO>();
