@@ -34,6 +34,7 @@ using WELVIZA.Epochs;
 using WELVIZA.MasterGame;
 using WELVIZA.Messages;
 using WELVIZA.QuestSystem;
+using WELVIZA.UiElements;
 using WELVIZA.Windows;
 
 namespace Host
@@ -56,6 +57,8 @@ namespace Host
         public static CurrencyPrototype Knowledge { get; private set; }
         public static DialogTaskPrototype DialogTask { get; private set; }
         public static TaskMiniGamePrototype MiniGameTask { get; private set; }
+        public static CollectTaskPrototype CollectMushrooms { get; private set; }
+        public static TakeAssetTaskPrototype TakeShells { get; private set; }
 
         /// <summary>The world objects of the quests: the pest, the well, the hidden objects.</summary>
         public static WorldObjectAssetPrototype Well { get; private set; }
@@ -91,6 +94,10 @@ namespace Host
 
             var arrow = Engine.NewPrefab("TutorialArrow");
             arrow.AddComponent<SpriteRenderer>();
+            CollectMushrooms = Task<CollectTaskPrototype>(81121, "CollectMushrooms", "Собрать грибы", Reward(0, 2), 2)
+                .Set("_collection", Mushrooms);
+            TakeShells = Task<TakeAssetTaskPrototype>(81212, "TakeShells", "Собрать ракушки", null, 2)
+                .Set("_items", Shells.Items.Select(item => new TakeAssetTaskPrototype.Item { Asset = item, Position = item.Position }).ToList());
 
             QuestLine = Line(8100, "ForestPath", "Лесная тропа",
                 Group(8110, "MeadowGroup", "На поляне", Meadow, null,
@@ -102,17 +109,14 @@ namespace Host
                         Task<AwaitCutsceneTaskPrototype>(81114, "Watch", "Посмотреть сценку", null)
                             .Set("_cutscenePrefab", Cutscene())),
                     Quest(8112, "Gather", "Сбор", Reward(10, 3),
-                        Task<CollectTaskPrototype>(81121, "CollectMushrooms", "Собрать грибы", Reward(0, 2), 2)
-                            .Set("_collection", Mushrooms),
+                        CollectMushrooms,
                         Task<InteractTaskPrototype>(81122, "UseWell", "Набрать воды в колодце", null).Set("_target", Well),
                         Task<KillPestTaskPrototype>(81123, "Pests", "Прогнать жуков", Reward(5, 0), 2),
                         Task<TaskNewLocationPrototype>(81124, "GoToVillage", "Пойти в деревню", null).Set("_location", Village))),
                 Group(8120, "VillageGroup", "В деревне", Village, Reward(20, 5),
                     Quest(8121, "Search", "Поиски", null,
                         Task<HiddenObjectsTaskPrototype>(81211, "FindThings", "Найти спрятанные вещи", Reward(5, 2))
-                            .Set("_hiddenObjectId", 1).Set("tutorialArrow", arrow),
-                        Task<TakeAssetTaskPrototype>(81212, "TakeShells", "Собрать ракушки", null, 2)
-                            .Set("_items", Shells.Items.Select(item => new TakeAssetTaskPrototype.Item { Asset = item, Position = item.Position }).ToList())),
+                            .Set("_hiddenObjectId", 1).Set("tutorialArrow", arrow), TakeShells),
                     Quest(8122, "Home", "Домой", Reward(0, 0, RewardFurniture),
                         Task<TaskNewLocationPrototype>(81221, "GoHome", "Вернуться домой", null).Set("_location", main))));
 
@@ -295,6 +299,7 @@ namespace Host
             sign.gameObject.AddComponent<Button>();
             foreach (var item in Content.Mushrooms.Items) Collectable(item);
             Collectable(Content.Shells.Items[0]);
+            Counter(Content.CollectMushrooms);
             Interactable<InteractableWorldObjectAsset>(Content.Well, new Vector3(-7, -1, -1));
             for (var i = 1; i <= 2; i++)
             {
@@ -313,6 +318,19 @@ namespace Host
             for (var i = 0; i < Content.HiddenThings.Count; i++)
                 Interactable<HiddenObject>(Content.HiddenThings[i], new Vector3(-6 + 4 * i, -1, -1)).Set("_id", 1);
             foreach (var item in Content.Shells.Items.Skip(1)) Collectable(item);
+            Counter(Content.TakeShells);
+        }
+
+        /// <summary>The count of a collect task's items, shown while the task is active.</summary>
+        private static void Counter(TaskPrototype task)
+        {
+            var go = new GameObject(task.AssetName + "Count");
+            go.SetActive(false);
+            var text = Build.Child<TextMeshProUGUI>(go.transform, "Count");
+            go.AddComponent<ProgressBarUpdaterAction>().Set("_taskPrototype", task).Set("_progressBar", go.AddComponent<ProgressBar>())
+                .Set("_view", go.AddComponent<Canvas>()).Set("isUsingCounter", true).Set("_counterText", text);
+            text.text = $"0/{task.NeedAmount}";
+            go.SetActive(true);
         }
 
         private static void Collectable(CollectionItemPrototype item)
