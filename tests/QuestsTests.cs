@@ -58,7 +58,10 @@ namespace Tests
         public void QuestLineRunsThroughItsTasksCreditsItsRewardsAndOpensTheSecond()
         {
             Register();
-            Play.Do("click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line2");
+            Play.Do("click HUD/Epochs");
+            Assert.True(Play.Find($"{Window}/Pages/EpochPage(Clone)/Line1").GetComponent<Animator>().GetBool("Available"));
+            Assert.True(Play.Find($"{Window}/Pages/EpochPage(Clone)/Line2").GetComponent<Animator>().GetBool("Disabled"));
+            Play.Do($"click {Window}/Pages/EpochPage(Clone)/Line2");
             Assert.NotNull(Play.Find($"{Card}/Locked"));
             Assert.False(Play.Find($"{Card}/Start").GetComponent<Button>().interactable);
             Play.Do($"click {Card}/Close", $"click {Window}/Close");
@@ -73,7 +76,9 @@ namespace Tests
             Assert.Equal(12, Amount(Currency.KnowledgeMagic));
             Assert.Equal(1, FurnitureInventory.GetInventoryAmount(Host.Content.RewardFurnitureId));
 
-            Play.Do("click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line2");
+            Play.Do("click HUD/Epochs");
+            Assert.True(Play.Find($"{Window}/Pages/EpochPage(Clone)/Line2").GetComponent<Animator>().GetBool("Available"));
+            Play.Do($"click {Window}/Pages/EpochPage(Clone)/Line2");
             Assert.Null(Play.Find($"{Card}/Locked"));
             Play.Do($"click {Card}/Start", "wait 3");
             Assert.Equal(Host.Content.DialogTask.Id, _activated.Last());
