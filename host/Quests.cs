@@ -6,7 +6,7 @@
 // - Content.AddQuest(quest[, line]) adds a QuestPrototype with its task prototypes to a quest line (default
 //   Content.QuestLine, the first) before the line's end, its last quest (the walk back to scene 194). Give every
 //   prototype an id of its own: ids 8000-8999 are taken here. A world object a task needs is added to a location
-//   with Scenes.AddToLocation(scene, build).
+//   with Scenes.AddToLocation(Content.Meadow or Content.Village, build), from the Register or AddXScenes hook.
 // - Content.QuestLine, Content.SecondQuestLine: the quest lines; Content.Epoch: the epoch (era Age.First).
 // - Content.DialogTask and Content.MiniGameTask (in the second line) complete once their areas fill them in
 //   (`_dialogPref`/`_character`, `_miniGameProto`).
@@ -253,6 +253,7 @@ namespace Host
 
     public static partial class Scenes
     {
+        // By the location's GameSceneSO, made anew at each start.
         private static readonly Dictionary<GameSceneSO, List<Action>> _locationObjects = new Dictionary<GameSceneSO, List<Action>>();
 
         /// <summary>Adds objects to a location scene: build runs when the location is built.</summary>
@@ -264,7 +265,6 @@ namespace Host
 
         static partial void AddQuestScenes()
         {
-            _locationObjects.Clear();
             _builders[Content.Meadow.AssetName] = () => BuildLocation(Content.Meadow, BuildMeadow);
             _builders[Content.Village.AssetName] = () => BuildLocation(Content.Village, BuildVillage);
         }
