@@ -91,12 +91,31 @@ namespace Host
             if (string.IsNullOrEmpty(path)) throw new ArgumentException("a path is needed");
             var first = path.Split('/')[0];
             var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : null;
-            foreach (var root in Engine.Roots().Where(r => r.name == first && r.activeInHierarchy))
+            foreach (var root in Engine.Roots().Where(r => r.name == first && Shown(r.transform)))
             {
-                var t = rest is null ? root.transform : root.transform.Find(rest);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                var t = rest is null ? root.transform : Find(root.transform, rest.Split('/'), 0);
+                if (t != null) return t.gameObject;
             }
             throw new ArgumentException($"no active object at {path}");
+        }
+
+        /// <summary>Among shown children of the same name, the path goes on in the first that holds the rest of it.</summary>
+        private static Transform Find(Transform parent, string[] names, int i)
+        {
+            if (i == names.Length) return parent;
+            foreach (Transform child in parent)
+                if (child.name == names[i] && Shown(child) && Find(child, names, i + 1) is Transform found)
+                    return found;
+            return null;
+        }
+
+        /// <summary>Active and under no switched-off canvas, which draws nothing.</summary>
+        private static bool Shown(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy) return false;
+            for (; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() is Canvas canvas && !canvas.enabled) return false;
+            return true;
         }
 
         private static PointerEventData Pointer(Vector2 position) =>
@@ -164,7 +183,7 @@ namespace Host
 
         private static void Describe(Transform t, int indent, StringBuilder sb)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            if (!t.gameObject.activeInHierarchy || t.GetComponent<Canvas>() is Canvas canvas && !canvas.enabled) return;
             sb.Append(' ', indent * 2).Append(t.name);
             // A world object: where it stands.
             if (t.GetComponent<Collider>() || t.GetComponent<Collider2D>() || t.GetComponent<Renderer>() || t.GetComponent<Spine.Unity.SkeletonRenderer>())

@@ -76,6 +76,10 @@ namespace Host
         {
             new SoundCell { cellName = "clickable_item_click_sound", cellClip = AudioClip.Create("click", 0.2f) },
             new SoundCell { cellName = "new_player_movement_position_sound", cellClip = AudioClip.Create("step", 0.3f) },
+            new SoundCell { cellName = "minigame_drag_start", cellClip = AudioClip.Create("drag", 0.2f) },
+            new SoundCell { cellName = "minigame_drag_end_success", cellClip = AudioClip.Create("placed", 0.5f) },
+            new SoundCell { cellName = "minigame_drag_end_failure", cellClip = AudioClip.Create("wrong", 0.5f) },
+            new SoundCell { cellName = "minigame_victory_panel_show", cellClip = AudioClip.Create("victory", 2) },
         };
 
         private static GameSceneSO Scene(int id, string name)

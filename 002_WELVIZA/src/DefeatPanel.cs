@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 using WELVIZA.Messages;
@@ -6,6 +7,28 @@ public class DefeatPanel : MonoBehaviour
 {
     [SerializeField] private Button _replayGameButton;
     [SerializeField] private Button _continueButton;
+
+    private IDisposable _continueButtonListener;
+
+    private void OnEnable()
+    {
+        _continueButtonListener = MessageUtility.Subscribe<ActivateContinueButtonMessage>(OnMessage);
+    }
+
+    private void OnDisable()
+    {
+        _continueButtonListener?.Dispose();
+        _continueButtonListener = null;
+    }
+
+    /// <summary>
+    /// The wrong attempts have run out: the continue button is offered alone, and the game goes
+    /// on until it is pressed.
+    /// </summary>
+    private void OnMessage(ActivateContinueButtonMessage message)
+    {
+        _continueButton.gameObject.SetActive(true);
+    }
 
     private void Start()
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using WELVIZA.Architecture;
@@ -28,6 +29,18 @@ public class HelperFungusDialog : BaseMonoBehaviour
             speech.Phrases.ForEach(_phrases.Enqueue);
 
         CharacterPortraitWithActionActivationFungusCommand.OnComplete += NextPhrase;
+        StartCoroutine(FirstPhrase());
+    }
+
+    /// <summary>
+    /// The first phrase goes out once the dialog's flowchart has reached the command that waits
+    /// for it; handed out earlier, the command would not wait for the phrase to be read.
+    /// </summary>
+    private IEnumerator FirstPhrase()
+    {
+        var command = GetComponentInChildren<CharacterPortraitWithActionActivationFungusCommand>();
+        while (command != null && !command.IsExecuting)
+            yield return null;
         NextPhrase();
     }
 

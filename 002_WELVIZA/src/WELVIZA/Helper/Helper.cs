@@ -260,6 +260,14 @@ namespace WELVIZA.Helper
             CallHelper(message.HelperSpeechSO);
         }
 
+        /// <summary>
+        /// A mini-game hint has started: the helper's panel opens with its hint text.
+        /// </summary>
+        private void OnMessage(ActivateHintMessage message)
+        {
+            OpenWindow();
+        }
+
         private void OnMessage(StartMiniGameMessage message)
         {
             Init(message.MiniGamePrototype);
@@ -271,6 +279,7 @@ namespace WELVIZA.Helper
             {
                 MessageUtility.Subscribe<HideMiniGameHelperMessage>(OnMessage),
                 MessageUtility.Subscribe<CallHelperMinigameMessage>(OnMessage),
+                MessageUtility.Subscribe<ActivateHintMessage>(OnMessage),
             };
             _startMiniGameListener = MessageUtility.Subscribe<StartMiniGameMessage>(OnMessage);
             _button.onClick.AddListener(SwitchPanelVisible);

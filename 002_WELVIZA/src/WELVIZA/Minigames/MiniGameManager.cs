@@ -24,6 +24,7 @@ namespace WELVIZA.Minigames
         protected IDisposable _startMiniGameListener = null;
 
         private IDisposable _destroyHintListener = null;
+        private IDisposable _helperHintListener = null;
         private IDisposable _stopDialogListener = null;
         private YieldInstruction _second = new WaitForSeconds(1f);
 
@@ -48,6 +49,8 @@ namespace WELVIZA.Minigames
                 MessageUtility.Subscribe<StartMiniGameMessage>(messageHandler: OnMessage);
             _destroyHintListener =
                 MessageUtility.Subscribe<DestroyHintMessage>(messageHandler: OnMessage);
+            _helperHintListener =
+                MessageUtility.Subscribe<CallHelperHintMinigameMessage>(messageHandler: OnMessage);
         }
 
         protected virtual void OnDisable()
@@ -57,6 +60,9 @@ namespace WELVIZA.Minigames
 
             _destroyHintListener?.Dispose();
             _destroyHintListener = null;
+
+            _helperHintListener?.Dispose();
+            _helperHintListener = null;
         }
 
         private void OnMessage(StartMiniGameMessage message)
@@ -68,6 +74,18 @@ namespace WELVIZA.Minigames
         private void OnMessage(DestroyHintMessage message)
         {
             CloseHint();
+        }
+
+        /// <summary>
+        /// The player opened the helper: the hint comes now instead of after the idle countdown,
+        /// unless one is showing or hints are held back.
+        /// </summary>
+        private void OnMessage(CallHelperHintMinigameMessage message)
+        {
+            if (_miniGamePrototype != null && !IsHintNotNeeded())
+            {
+                StartCoroutine(StartHint());
+            }
         }
 
         private void OnMessage(EndDialogMessage message)

@@ -95,10 +95,8 @@ namespace WELVIZA.Minigames.Puzzle
         
         protected override IEnumerator StartHint()
         {
-            // PuzzleManager.StartHint hints sprite fragments of the scroll view, which a column
-            // puzzle has not, so only the shared hint start of MiniGameManager is repeated here.
-            new ActivateHintMessage().Publish();
-            _checker = _puzzlePrototype.hintTimer;
+            // The shared hint start: the hint speech, ActivateHintMessage and the countdown reload.
+            yield return base.StartHint();
             int childIndex = 0;
             // Finds the first active fragment; if all are inactive there is nothing to hint.
             for (; childIndex < _fragments.Count; childIndex++)
@@ -112,7 +110,6 @@ namespace WELVIZA.Minigames.Puzzle
             {
                 yield break;
             }
-            PlayNotifierSpeech(_hintSpeech);
             var puzzleItemText = _fragments[childIndex].GetComponent<PuzzleItemWithText>();
             foreach (var pivot in _pivots)
             {

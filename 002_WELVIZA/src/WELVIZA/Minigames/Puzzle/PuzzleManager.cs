@@ -258,13 +258,26 @@ namespace WELVIZA.Minigames.Puzzle
         {
             yield return base.StartHint();
 
+            // A puzzle with no scroll view of picture fragments (the column puzzle) has no picture
+            // hint; its own hint follows.
+            if (_scrollViewSystem == null)
+            {
+                yield break;
+            }
+
             // Shows a hint for the first visible item that still has an open pivot, then stops;
             // wrong fragments are skipped.
             foreach (GameObject item in _scrollViewSystem.GetActiveItems())
             {
-                // FirstOrDefault returns null if a visible item is not in the fragment list, and
-                // the chained call would then throw.
-                GameObject fragmentPicture = _fragments.FirstOrDefault(f => f == item.GetComponent<PuzzleItem>()).GetFragmentImage().gameObject;
+                // A visible item no longer in the fragment list (delivered and destroyed) is
+                // skipped.
+                PuzzleItem listedItem = item == null ? null : _fragments.FirstOrDefault(f => f == item.GetComponent<PuzzleItem>());
+                if (listedItem == null)
+                {
+                    continue;
+                }
+
+                GameObject fragmentPicture = listedItem.GetFragmentImage().gameObject;
                 Sprite fragmentSprite = fragmentPicture.GetComponent<Image>().sprite;
                 IPivot rightPivot = _pivots.FirstOrDefault(p => p.GetRightSprite() == fragmentSprite);
 
