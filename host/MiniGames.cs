@@ -6,11 +6,14 @@
 //   frame: the helper (HelperMinigame: the speeches, hints and its button), the victory panel whose button publishes
 //   EndMiniGameMessage, and the continue button (DefeatPanel) offered when the wrong attempts run out. The builder
 //   then adds the game's own objects under the root. Add it in AddMiniGameScenes: `_builders[name] = BuildX;`.
-// - `Content.MiniGameTasks(sceneId, sceneName, firstTaskId, prototype)` makes that scene loadable by id (a
+// - `Content.MiniGameTasks(sceneId, sceneName, firstTaskId, prototype, back)` makes that scene loadable by id (a
 //   GameSceneSO) and returns the three tasks a quest lists to play it, as a quest line holds them: a TaskNewLocation
 //   that loads the game's scene, the TaskMiniGame with the game's prototype (it publishes StartMiniGameMessage once
-//   the scene and its manager are there, and completes on EndMiniGameMessage), and a TaskNewLocation back to the
-//   quest's scene 194.
+//   the scene and its manager are there, and completes on EndMiniGameMessage, which the victory panel's button
+//   publishes), and, given a scene `back`, a TaskNewLocation to it. Put them in a quest with Content.AddQuest
+//   (host/Quests.cs). Two TaskNewLocation in a row load their scene twice (QuestManager activates the line again at
+//   the end of the frame a location of the line loads in), so leave out `back` where the next task loads a scene:
+//   another mini-game's, or the line's way home. Ids 3000-3999 are taken here.
 // The game's own dialog for the helper's intro and outro is `Content.HelperDialog` (the manager's _dialogForHelperSpeech).
 using System;
 using System.Collections.Generic;
@@ -52,7 +55,7 @@ namespace Host
         {
             HelperDialog = NewHelperDialog();
 
-            PicturePuzzle = Puzzle("Собери картинку", "Собери картинку: перетащи каждый кусочек на его место.",
+            PicturePuzzle = Puzzle(3001, "Собери картинку", "Собери картинку: перетащи каждый кусочек на его место.",
                 "Картинка собрана!", "Этот кусочек подойдёт сюда.");
             PicturePuzzle.wrongSpeech = Speech("Не сюда. Посмотри на образец.");
             PicturePuzzle.wrongFragmentSpeech = Speech("Этот кусочек лишний.");
@@ -60,43 +63,51 @@ namespace Host
             PicturePuzzle.SamplePuzzle = Picture("образец");
             PicturePuzzleTasks = MiniGameTasks(PicturePuzzleSceneId, PicturePuzzleScene, 3010, PicturePuzzle);
 
-            ColumnPuzzle = Puzzle("Разложи по столбцам", "Разложи слова: оружие налево, одежда направо.",
+            ColumnPuzzle = Puzzle(3002, "Разложи по столбцам", "Разложи слова: оружие налево, одежда направо.",
                 "Всё на своих местах!", "Это слово из этого столбца.");
             ColumnPuzzle.wrongSpeech = Speech("Это слово из другого столбца.");
             ColumnPuzzle.offsetX = 1.5f;
             ColumnPuzzle.offsetY = 3;
             ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle);
+
+            // Both puzzles in the first quest line, in the village, before the way home (scene 194), which leaves the
+            // column puzzle's scene.
+            var puzzles = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", PicturePuzzleTasks.Concat(ColumnPuzzleTasks).ToList());
+            puzzles.Initialize(3000, "Puzzles", "Головоломки", "", null);
+            puzzles.name = puzzles.AssetName;
+            AddQuest(puzzles);
         }
 
         /// <summary>
-        /// The mini-game's scene, loadable by id, and the tasks that reach it: load it, play the game, go back to scene 194.
+        /// The mini-game's scene, loadable by id, and the tasks that reach it: load it and play the game; with a scene to
+        /// go back to, a third task loads it.
         /// </summary>
-        public static TaskPrototype[] MiniGameTasks(int sceneId, string sceneName, int firstTaskId, MiniGamePrototype game)
+        public static TaskPrototype[] MiniGameTasks(int sceneId, string sceneName, int firstTaskId, MiniGamePrototype game, GameSceneSO back = null)
         {
             var scene = Scene(sceneId, sceneName);
             Scenes.Add(scene);
-            var main = Scenes.First(s => s.Id == MainSceneId);
-            return new TaskPrototype[]
+            var tasks = new List<TaskPrototype>
             {
-                Task<TaskNewLocationPrototype>(firstTaskId, sceneName).Set("_location", scene),
-                Task<TaskMiniGamePrototype>(firstTaskId + 1, game.Title).Set("_miniGameProto", game),
-                Task<TaskNewLocationPrototype>(firstTaskId + 2, MainSceneName).Set("_location", main),
+                GameTask<TaskNewLocationPrototype>(firstTaskId, "Go" + sceneName, "Пойти играть").Set("_location", scene),
+                GameTask<TaskMiniGamePrototype>(firstTaskId + 1, sceneName, game.Title).Set("_miniGameProto", game),
             };
+            if (back != null) tasks.Add(GameTask<TaskNewLocationPrototype>(firstTaskId + 2, "Back" + sceneName, "Вернуться").Set("_location", back));
+            return tasks.ToArray();
         }
 
-        private static T Task<T>(int id, string title) where T : TaskPrototype
+        private static T GameTask<T>(int id, string name, string title) where T : TaskPrototype
         {
             var task = ScriptableObject.CreateInstance<T>();
-            task.Initialize(id, typeof(T).Name + id, title, "", null);
-            task.name = task.AssetName;
+            task.Initialize(id, name, title, "", null);
+            task.name = name;
             return task;
         }
 
         /// <summary>A puzzle with its intro (speech 0), outro (speech 1) and hint, two attempts and a hint after 5 idle seconds.</summary>
-        private static PuzzlePrototype Puzzle(string title, string intro, string outro, string hint)
+        private static PuzzlePrototype Puzzle(int id, string title, string intro, string outro, string hint)
         {
             var puzzle = ScriptableObject.CreateInstance<PuzzlePrototype>();
-            puzzle.Initialize(0, title, title, "", null);
+            puzzle.Initialize(id, title, title, "", null);
             puzzle.name = title;
             puzzle.attemptQuantity = 2;
             puzzle.hintTimer = 5;
@@ -137,7 +148,7 @@ namespace Host
             say.titlePositionChanger = say.gameObject.AddComponent<TitlePositionChanger>();
 
             var helper = ScriptableObject.CreateInstance<CharacterPrototype>().Set("_uiSkeletonDataAsset", ScriptableObject.CreateInstance<SkeletonDataAsset>());
-            helper.Initialize(900, "Helper", "Помощник", "", null);
+            helper.Initialize(3900, "Helper", "Помощник", "", null);
             var flowchart = Build.Child<Flowchart>(dialog.transform, "Flowchart");
             var command = flowchart.gameObject.AddComponent<CharacterPortraitWithActionActivationFungusCommand>()
                 .Set("characterPrototype", helper).Set("setSayDialog", say);
@@ -224,7 +235,8 @@ namespace Host
             {
                 var pivot = Build.Child<Image>(pivots, "Pivot" + i);
                 pivot.transform.localPosition = new Vector3(i * 2 - 3, 0, 0);
-                pivot.gameObject.AddComponent<DynamicPivotForFragmentImage>().Set("_sprite", Content.Picture("часть " + (i + 1)));
+                pivot.sprite = Content.Picture("часть " + (i + 1));
+                pivot.gameObject.AddComponent<DynamicPivotForFragmentImage>();
             }
 
             var item = Engine.NewPrefab("PuzzleItem").AddComponent<Image>().gameObject.AddComponent<PuzzleItem>();
