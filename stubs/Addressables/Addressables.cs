@@ -96,7 +96,11 @@ namespace UnityEngine.AddressableAssets
 
         public static void Release<T>(T obj) { }
 
-        public static void Release(AsyncOperationHandle handle) { }
+        /// <summary>The handle and its copies are no longer valid.</summary>
+        public static void Release(AsyncOperationHandle handle)
+        {
+            if (handle.op != null) handle.op.released = true;
+        }
 
         private sealed class Locator : IResourceLocator
         {
@@ -185,7 +189,12 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public float Percent => IsDone ? 1 : 0;
     }
 
-    internal sealed class Operation<T>
+    internal class Operation
+    {
+        internal bool released;
+    }
+
+    internal sealed class Operation<T> : Operation
     {
         internal readonly TaskCompletionSource<T> source = new TaskCompletionSource<T>();
         internal T result;
@@ -224,7 +233,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             return new AsyncOperationHandle<TObject>(op);
         }
 
-        public bool IsValid() => op != null;
+        public bool IsValid() => op != null && !op.released;
         public bool IsDone => op?.done ?? false;
         public TObject Result => op is null ? default : op.result;
         public Exception OperationException => op?.error;
@@ -251,7 +260,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         }
 
         public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> h) =>
-            new AsyncOperationHandle(() => h.IsDone, () => h.OperationException, () => h.Result, h.op?.source.Task);
+            new AsyncOperationHandle(() => h.IsDone, () => h.OperationException, () => h.Result, h.op?.source.Task, h.op);
     }
 
     public readonly struct AsyncOperationHandle
@@ -260,16 +269,18 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         private readonly Func<Exception> _error;
         private readonly Func<object> _result;
         internal readonly Task task;
+        internal readonly Operation op;
 
-        internal AsyncOperationHandle(Func<bool> isDone, Func<Exception> error, Func<object> result, Task task)
+        internal AsyncOperationHandle(Func<bool> isDone, Func<Exception> error, Func<object> result, Task task, Operation op)
         {
+            this.op = op;
             _isDone = isDone;
             _error = error;
             _result = result;
             this.task = task;
         }
 
-        public bool IsValid() => _isDone != null;
+        public bool IsValid() => _isDone != null && !(op?.released ?? false);
         public bool IsDone => _isDone?.Invoke() ?? false;
         public object Result => _result?.Invoke();
         public Exception OperationException => _error?.Invoke();

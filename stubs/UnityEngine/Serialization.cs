@@ -16,7 +16,8 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(Flags))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.Name.Contains('<')
+                    // An auto-property's backing field only with [field: SerializeField].
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (!f.Name.Contains('<') || f.IsDefined(typeof(SerializeField)))
                         && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference))))
                         yield return f;
         }

@@ -124,6 +124,12 @@ namespace WELVIZA.Encyclopedia
 
         private void OnEnable()
         {
+            // Set at run time when the scene holds none, so unlocking works in a built game too.
+            if (_unlockListeners == null || _unlockListeners.Length == 0)
+            {
+                _unlockListeners = new IArticleUnlockListener[] { new WordArticleUnlockListener() };
+            }
+
             foreach (var unlockListener in _unlockListeners)
             {
                 unlockListener.Initialize(this);
