@@ -1,6 +1,7 @@
-// The encyclopedia's content and scenes: articles over two ages and two categories, registered with the
-// Addressables stand-in under their age's label; the encyclopedia window; its manager; and in scene 194 the
-// HUD button that opens the window, with the badge that shows unread articles.
+// The encyclopedia's and the collections' content and scenes: articles over two ages and two categories,
+// registered with the Addressables stand-in under their age's label; the encyclopedia window and its manager; the
+// collections window, the pop-up of a collected item and the collections' manager; and in scene 194 the HUD
+// buttons that open the two windows, the badge that shows unread articles, and the pop-up.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -30,6 +31,8 @@ namespace Host
             Article(2, "Кольчуга", Age.First, Category.Word, "Рубаха из железных колец.", AudioClip.Create("Кольчуга_voice", 3));
             Article(3, "Усадьба", Age.Second, Category.Location, "Дом с садом и хозяйством.", null);
             Article(4, "Перо", Age.Second, Category.Word, "Им писали чернилами.", AudioClip.Create("Перо_voice", 2));
+
+            RegisterCollections();
 
             var window = Engine.NewPrefab("EncyclopediaWindow").AddComponent<EncyclopediaUI>();
             EncyclopediaWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) window);
@@ -64,6 +67,62 @@ namespace Host
                 .Set("<SpeakerButton>k__BackingField", speaker.gameObject);
         }
 
+        public static WindowPrototype CollectionsWindow { get; private set; }
+
+        /// <summary>A collection's panel: its items with their counts and, in the window, its reward.</summary>
+        public static GameObject CollectionPanel { get; private set; }
+
+        /// <summary>The pop-up's frame, whose animation lights the new item, counts it and closes the pop-up.</summary>
+        public static GameObject CollectionNotice { get; private set; }
+
+        private static void RegisterCollections()
+        {
+            var item = Engine.NewPrefab("CollectionItem").AddComponent<CollectionItemUI>();
+            var count = Build.Child<TextMeshProUGUI>(item, "Count", false);
+            count.gameObject.AddComponent<Animator>();
+            item.Set("itemImage", Build.Child<Image>(item, "Image")).Set("itemTitle", Build.Child<TextMeshProUGUI>(item, "Title"))
+                .Set("itemCountText", count).Set("itemCountObject", count.gameObject)
+                .Set("cover", Build.Child<Transform>(item, "Cover", false).gameObject);
+
+            var reward = Engine.NewPrefab("CollectionReward").AddComponent<CollectionRewardUI>();
+            reward.Set("rewardTitle", Build.Child<TextMeshProUGUI>(reward, "Title")).Set("rewardImage", Build.Child<Image>(reward, "Image"))
+                .Set("collectCounter", Build.Child<TextMeshProUGUI>(reward, "Counter")).Set("getRewardButton", Build.Child<Button>(reward, "Claim"))
+                .Set("buttonCover", Build.Child<Transform>(reward, "ButtonCover").gameObject)
+                .Set("imageCover", Build.Child<Transform>(reward, "ImageCover").gameObject)
+                .Set("notifierPlate", Build.Child<Transform>(reward, "Ready", false).gameObject);
+
+            var panel = Engine.NewPrefab("CollectionPanel").AddComponent<CollectionPanelUI>();
+            panel.Set("title", Build.Child<TextMeshProUGUI>(panel, "Title"))
+                .Set("itemsContainer", Build.Child<RectTransform>(panel, "Items"))
+                .Set("rewardContainer", Build.Child<RectTransform>(panel, "Reward"))
+                .Set("collectionItemUIPrefab", item.gameObject).Set("collectionRewardUIPrefab", reward.gameObject)
+                .Set("ItemSparkleYellow", Engine.NewPrefab("Sparkle"));
+            CollectionPanel = panel.gameObject;
+
+            var notice = Engine.NewPrefab("CollectionNotice").AddComponent<CollectionNotificationEventer>();
+            var clip = new AnimationClip { events = new[] { Event(0.3f, "TurnOnVFX"), Event(0.6f, "FireUpdateCount"), Event(2, "DeleteVfx"), Event(2.5f, "UpdatePane") } };
+            notice.gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { clip } };
+            CollectionNotice = notice.gameObject;
+
+            var window = Engine.NewPrefab("CollectionsWindow").AddComponent<CollectionWindow>();
+            CollectionsWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) window);
+            Host.Scenes.HudButton(window.gameObject.AddComponent<Canvas>(), "Close", new CallCloseWindowCommandMessage(CollectionsWindow));
+            // Toggle 0 shows the hobby collections, toggle i the collections of the i-th epoch.
+            var eras = Build.Child<ToggleGroup>(window, "Eras");
+            var toggles = new List<Toggle>();
+            foreach (var era in new[] { "Hobby", "Epoch1" })
+            {
+                var toggle = Build.Child<Toggle>(eras, era);
+                toggle.group = eras;
+                Build.Child<Transform>(toggle, "Background");
+                toggles.Add(toggle);
+            }
+            window.Set("collectionPanelPrefab", CollectionPanel).Set("container", Build.Child<RectTransform>(window, "Collections"))
+                .Set("_toggles", toggles);
+        }
+
+        private static AnimationEvent Event(float time, string function) => new AnimationEvent { time = time, functionName = function };
+
         private static void Article(int id, string title, Age age, Category category, string description, AudioClip voice)
         {
             var article = ScriptableObject.CreateInstance<WordArticleSO>();
@@ -97,6 +156,9 @@ namespace Host
         static partial void BuildEncyclopediaManagers()
         {
             Build.Root<EncyclopediaManager>("EncyclopediaManager").Set("_ageToAddressableLabel", Content.ArticleLabels);
+            Build.Root<CollectionManager>("CollectionManager")
+                .Set("_referencesSO", ScriptableObject.CreateInstance<CollectionReferencesSO>().Set("_collections", new CollectionPrototype[0]));
+            Build.Root<RewardManager>("RewardManager");
         }
 
         static partial void BuildEncyclopediaMainScene(Canvas hud)
@@ -104,6 +166,9 @@ namespace Host
             var button = HudButton(hud, "Encyclopedia", new CallOpenWindowCommandMessage(Content.EncyclopediaWindow));
             button.gameObject.AddComponent<EncyclopediaButtonNotify>()
                 .Set("notifyVisualDisplay", Build.Child<Transform>(button, "Unread", false).gameObject);
+            HudButton(hud, "Collections", new CallOpenWindowCommandMessage(Content.CollectionsWindow));
+            Build.Child<CollectionNotifictation>(hud, "CollectionPopUp")
+                .Set("container", Content.CollectionNotice).Set("collectionPanelPrefab", Content.CollectionPanel);
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; no state machine is played),
-// AnimationCurve and AudioClip (a clip has a name and a length).
+// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; no state machine is played, but
+// the first clip of its controller sends its animation events when the object is shown), AnimationCurve and
+// AudioClip (a clip has a name and a length).
 using System;
 using System.Collections.Generic;
 
@@ -19,8 +20,30 @@ namespace UnityEngine
             }
         }
 
+        [SerializeField] private RuntimeAnimatorController _controller;
+
         public float speed { get; set; } = 1;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get => _controller; set => _controller = value; }
+
+        /// <summary>Plays the controller's first clip: each event calls its function on the object's scripts at its time.</summary>
+        internal void Awaken()
+        {
+            if (_controller is null || _controller.animationClips.Length == 0) return;
+            var events = _controller.animationClips[0].events;
+            var start = Time.time;
+            var next = 0;
+            void Tick()
+            {
+                if (this == null || !isActiveAndEnabled || next >= events.Length)
+                {
+                    Engine.BeforeFrame -= Tick;
+                    return;
+                }
+                for (; next < events.Length && events[next].time <= (Time.time - start) * speed; next++)
+                    foreach (var mb in GetComponents<MonoBehaviour>()) Lifecycle.Call(mb, events[next].functionName);
+            }
+            Engine.BeforeFrame += Tick;
+        }
 
         public void SetTrigger(int id) => _parameters[id] = true;
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
@@ -39,7 +62,22 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public class AnimationClip : Object
+    {
+        /// <summary>In the order of their times.</summary>
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+    }
 
     public struct AnimatorStateInfo
     {

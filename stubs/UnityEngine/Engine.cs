@@ -415,7 +415,10 @@ namespace UnityEngine
                 if (t.go.activeSelf == false && !ReferenceEquals(t.go, g)) continue;
                 if (t.go.activeInHierarchy != active) continue;
                 if (active)
+                {
                     foreach (var s in t.go.components.OfType<AudioSource>().ToList()) s.Awaken();
+                    foreach (var a in t.go.components.OfType<Animator>().ToList()) a.Awaken();
+                }
                 foreach (var mb in t.go.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (active) Activate(mb);
