@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using WELVIZA.Encyclopedia;
+using WELVIZA.QuestSystem;
 using WELVIZA.Messages;
 using WELVIZA.Windows;
 
@@ -19,6 +20,11 @@ namespace Host
 
         /// <summary>The articles by title.</summary>
         public static Dictionary<string, WordArticleSO> Articles { get; } = new Dictionary<string, WordArticleSO>();
+
+        /// <summary>The task of the content quest line that names a new word, the article Кольчуга.</summary>
+        public static AwaitTaskPrototype WordTask { get; private set; }
+
+        public static SerializedDictionary<int, Age> QuestLineAges { get; private set; }
 
         /// <summary>The Addressables label of each age's articles; the other ages have none.</summary>
         public static SerializedDictionary<Age, string> ArticleLabels { get; private set; }
@@ -32,6 +38,12 @@ namespace Host
             Article(3, "Усадьба", Age.Second, Category.Location, "Дом с садом и хозяйством.", null);
             Article(4, "Перо", Age.Second, Category.Word, "Им писали чернилами.", AudioClip.Create("Перо_voice", 2));
 
+            // The age of each quest line is its epoch's, as the editor's sync of the manager sets it; 414 is the quest
+            // line the manager takes before any has started, here the first era.
+            QuestLineAges = new SerializedDictionary<int, Age> { [QuestLine.Id] = Epoch.Age, [SecondQuestLine.Id] = Epoch.Age, [414] = Age.First };
+            WordTask = Task<AwaitTaskPrototype>(12011, "LookAtMail", "Рассмотреть кольчугу", null).Set("_awaitTime", 2f)
+                .Set("_articlesToUnlockReferences", new List<AssetReferenceT<WordArticleSO>> { new AssetReferenceT<WordArticleSO>(Articles["Кольчуга"].Guid) });
+            AddQuest(Quest(12010, "NewWord", "Новое слово", null, WordTask));
             RegisterCollections();
 
             var window = Engine.NewPrefab("EncyclopediaWindow").AddComponent<EncyclopediaUI>();
@@ -77,6 +89,10 @@ namespace Host
 
         private static void RegisterCollections()
         {
+            // A full set is exchanged for coins or knowledge, which go to the player's currencies.
+            Mushrooms.Set("_reward", ItemReward(12021, "15 монет", Coins, 15));
+            Shells.Set("_reward", ItemReward(12022, "5 знаний", Knowledge, 5));
+
             var item = Engine.NewPrefab("CollectionItem").AddComponent<CollectionItemUI>();
             var count = Build.Child<TextMeshProUGUI>(item, "Count", false);
             count.gameObject.AddComponent<Animator>();
@@ -121,6 +137,10 @@ namespace Host
                 .Set("_toggles", toggles);
         }
 
+        private static RewardPrototype ItemReward(int id, string title, GameAssetPrototype asset, int amount) =>
+            Proto<RewardPrototype>(id, "Reward" + id, title).Set("_allRewards", new List<CurrencyReward>())
+                .Set("_itemRewards", new List<RewardPrototype.ItemRewardData> { new RewardPrototype.ItemRewardData { _asset = asset, Amount = amount } });
+
         private static AnimationEvent Event(float time, string function) => new AnimationEvent { time = time, functionName = function };
 
         private static void Article(int id, string title, Age age, Category category, string description, AudioClip voice)
@@ -155,10 +175,10 @@ namespace Host
     {
         static partial void BuildEncyclopediaManagers()
         {
-            Build.Root<EncyclopediaManager>("EncyclopediaManager").Set("_ageToAddressableLabel", Content.ArticleLabels);
+            Build.Root<EncyclopediaManager>("EncyclopediaManager").Set("_ageToAddressableLabel", Content.ArticleLabels)
+                .Set("_questLineIdToAge", Content.QuestLineAges);
             Build.Root<CollectionManager>("CollectionManager")
-                .Set("_referencesSO", ScriptableObject.CreateInstance<CollectionReferencesSO>().Set("_collections", new CollectionPrototype[0]));
-            Build.Root<RewardManager>("RewardManager");
+                .Set("_referencesSO", ScriptableObject.CreateInstance<CollectionReferencesSO>().Set("_collections", new[] { Content.Mushrooms, Content.Shells }));
         }
 
         static partial void BuildEncyclopediaMainScene(Canvas hud)

@@ -86,6 +86,7 @@ namespace Host
             Shells = Collection(8020, "Shells", "Ракушки", 2, "Shell", new Vector3(-5, -2, -1), new Vector3(2, -2, -1), new Vector3(5, -2, -1));
             Well = Proto<WorldObjectAssetPrototype>(8030, "Well", "Колодец");
             Pest = Proto<WorldObjectAssetPrototype>(8031, "Pest", "Жук");
+            HiddenThings.Clear();
             for (var i = 1; i <= 3; i++)
                 HiddenThings.Add(Proto<WorldObjectAssetPrototype>(8031 + i, "Hidden" + i, "Спрятанная вещь " + i));
 
