@@ -33,10 +33,10 @@ namespace Host
         {
             ArticleLabels = new SerializedDictionary<Age, string> { [Age.First] = "articles_first", [Age.Second] = "articles_second" };
             Articles.Clear();
-            Article(1, "Крепость", Age.First, Category.Location, "Город за стеной из брёвен.", null);
-            Article(2, "Кольчуга", Age.First, Category.Word, "Рубаха из железных колец.", AudioClip.Create("Кольчуга_voice", 3));
-            Article(3, "Усадьба", Age.Second, Category.Location, "Дом с садом и хозяйством.", null);
-            Article(4, "Перо", Age.Second, Category.Word, "Им писали чернилами.", AudioClip.Create("Перо_voice", 2));
+            Article(12001, "Крепость", Age.First, Category.Location, "Город за стеной из брёвен.", null);
+            Article(12002, "Кольчуга", Age.First, Category.Word, "Рубаха из железных колец.", AudioClip.Create("Кольчуга_voice", 3));
+            Article(12003, "Усадьба", Age.Second, Category.Location, "Дом с садом и хозяйством.", null);
+            Article(12004, "Перо", Age.Second, Category.Word, "Им писали чернилами.", AudioClip.Create("Перо_voice", 2));
 
             // The age of each quest line is its epoch's, as the editor's sync of the manager sets it; 414 is the quest
             // line the manager takes before any has started, here the first era.
