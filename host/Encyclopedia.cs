@@ -23,6 +23,7 @@ namespace Host
 
         /// <summary>The task of the content quest line that names a new word, the article Кольчуга.</summary>
         public static AwaitTaskPrototype WordTask { get; private set; }
+        public static QuestPrototype WordQuest { get; private set; }
 
         public static SerializedDictionary<int, Age> QuestLineAges { get; private set; }
 
@@ -43,7 +44,8 @@ namespace Host
             QuestLineAges = new SerializedDictionary<int, Age> { [QuestLine.Id] = Epoch.Age, [SecondQuestLine.Id] = Epoch.Age, [414] = Age.First };
             WordTask = Task<AwaitTaskPrototype>(12011, "LookAtMail", "Рассмотреть кольчугу", null).Set("_awaitTime", 2f)
                 .Set("_articlesToUnlockReferences", new List<AssetReferenceT<WordArticleSO>> { new AssetReferenceT<WordArticleSO>(Articles["Кольчуга"].Guid) });
-            AddQuest(Quest(12010, "NewWord", "Новое слово", null, WordTask));
+            WordQuest = Quest(12010, "NewWord", "Новое слово", null, WordTask);
+            AddQuest(WordQuest);
             RegisterCollections();
 
             var window = Engine.NewPrefab("EncyclopediaWindow").AddComponent<EncyclopediaUI>();

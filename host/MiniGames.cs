@@ -50,6 +50,7 @@ namespace Host
         /// <summary>Go to the picture puzzle, play it, come back; and the same for the column puzzle.</summary>
         public static TaskPrototype[] PicturePuzzleTasks { get; private set; }
         public static TaskPrototype[] ColumnPuzzleTasks { get; private set; }
+        public static QuestPrototype PuzzlesQuest { get; private set; }
 
         static partial void RegisterMiniGames()
         {
@@ -62,20 +63,21 @@ namespace Host
             PicturePuzzle.wrongFragments.Add(Picture("лишний"));
             PicturePuzzle.SamplePuzzle = Picture("образец");
             PicturePuzzleTasks = MiniGameTasks(PicturePuzzleSceneId, PicturePuzzleScene, 3010, PicturePuzzle);
+            // The second line's mini-game task (host/Quests.cs) is the picture puzzle.
+            PicturePuzzleTasks[1] = MiniGameTask.Set("_miniGameProto", PicturePuzzle);
 
             ColumnPuzzle = Puzzle(3002, "Разложи по столбцам", "Разложи слова: оружие налево, одежда направо.",
                 "Всё на своих местах!", "Это слово из этого столбца.");
             ColumnPuzzle.wrongSpeech = Speech("Это слово из другого столбца.");
             ColumnPuzzle.offsetX = 1.5f;
             ColumnPuzzle.offsetY = 3;
-            ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle);
+            ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle, Village);
 
-            // Both puzzles in the first quest line, in the village, before the way home (scene 194), which leaves the
-            // column puzzle's scene.
-            var puzzles = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", PicturePuzzleTasks.Concat(ColumnPuzzleTasks).ToList());
-            puzzles.Initialize(3000, "Puzzles", "Головоломки", "", null);
-            puzzles.name = puzzles.AssetName;
-            AddQuest(puzzles);
+            // Both puzzles in the second quest line, from the village and back to it, where the line's last quest goes on.
+            PuzzlesQuest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", PicturePuzzleTasks.Concat(ColumnPuzzleTasks).ToList());
+            PuzzlesQuest.Initialize(3000, "Puzzles", "Головоломки", "", null);
+            PuzzlesQuest.name = PuzzlesQuest.AssetName;
+            AddQuest(PuzzlesQuest);
         }
 
         /// <summary>

@@ -2,14 +2,22 @@
 // first is done; their location scenes Meadow (Content.Meadow, id 201) and Village (Content.Village, id 202),
 // built like scene 194; the epoch window, opened by the HUD button "Epochs"; the managers that run quest lines.
 //
+// Reaching a quest in the content line (for areas): the first line stays issue 8's own tour of the task kinds; the
+// areas' quests go to the second line (Content.AddQuest's default), in the order of the Register hooks, before its
+// last quest (the dialog, then home). A test reaches its quest with tests/Play.cs `Play.StartLineAt(line, quest)`,
+// which saves the line's progress at that quest (the lines before it completed) through the game's save classes and
+// starts the line from the epoch window, so the game resumes there; a test never plays other areas' quests by clicks.
+//
 // For other areas (from their own Register hook, which runs after RegisterQuests):
 // - Content.AddQuest(quest[, line]) adds a QuestPrototype with its task prototypes to a quest line (default
-//   Content.QuestLine, the first) before the line's end, its last quest (the walk back to scene 194). Give every
-//   prototype an id of its own: ids 8000-8999 are taken here. A world object a task needs is added to a location
-//   with Scenes.AddToLocation(Content.Meadow or Content.Village, build), from the Register or AddXScenes hook.
+//   Content.SecondQuestLine) before the line's last quest, in its last group (the village). Leave the player in the
+//   village at the quest's end (a mini-game's quest goes back there). Give every prototype an id of its own: ids
+//   8000-8999 are taken here. A world object a task needs is added to a location with
+//   Scenes.AddToLocation(Content.Meadow or Content.Village, build), from the Register or AddXScenes hook.
 // - Content.QuestLine, Content.SecondQuestLine: the quest lines; Content.Epoch: the epoch (era Age.First).
-// - Content.DialogTask and Content.MiniGameTask (in the second line) complete once their areas fill them in
-//   (`_dialogPref`/`_character`, `_miniGameProto`).
+// - Content.DialogTask (the second line's last quest, before the way home) completes once the dialog area fills it in
+//   (`_dialogPref`/`_character`); Content.MiniGameTask is filled (`_miniGameProto`) and placed by the mini-games area
+//   (host/MiniGames.cs: the picture puzzle).
 // - Content.Mushrooms and Content.Shells: two collections of the epoch's era (Age.First) with their items
 //   (Content.Mushrooms.Items...), collected in Meadow and Village.
 // - Content.RewardFurniture: the furniture piece (id 7001) that finishing the first line grants to
@@ -65,12 +73,13 @@ namespace Host
         public static WorldObjectAssetPrototype Pest { get; private set; }
         public static List<WorldObjectAssetPrototype> HiddenThings { get; } = new List<WorldObjectAssetPrototype>();
 
-        /// <summary>Adds a quest to a quest line before its last quest, in the line's last group.</summary>
+        /// <summary>Adds a quest to a quest line (the second by default) before its last quest, in the line's last group.</summary>
         public static void AddQuest(QuestPrototype quest, QuestLinePrototype line = null)
         {
-            var quests = (line ?? QuestLine).GetCollection().Last().GetCollection();
+            line ??= SecondQuestLine;
+            var quests = line.GetCollection().Last().GetCollection();
             quests.Insert(quests.Count - 1, quest);
-            CountTasks(line ?? QuestLine);
+            CountTasks(line);
         }
 
         static partial void RegisterQuests()
@@ -121,12 +130,13 @@ namespace Host
                     Quest(8122, "Home", "Домой", Reward(0, 0, RewardFurniture),
                         Task<TaskNewLocationPrototype>(81221, "GoHome", "Вернуться домой", null).Set("_location", main))));
 
+            // The areas' quests go before the last quest, which talks (the dialog area fills DialogTask) and goes home;
+            // MiniGameTask is filled and placed by the mini-games area (host/MiniGames.cs: the picture puzzle).
             DialogTask = Task<DialogTaskPrototype>(82111, "Talk", "Поговорить", Reward(5, 0));
             MiniGameTask = Task<TaskMiniGamePrototype>(82112, "Play", "Сыграть", Reward(5, 0));
             SecondQuestLine = Line(8200, "VillageFair", "Ярмарка",
                 Group(8210, "FairGroup", "На ярмарке", Village, null,
-                    Quest(8211, "Fair", "Ярмарка", null, DialogTask, MiniGameTask),
-                    Quest(8212, "BackHome", "Домой", null,
+                    Quest(8211, "Fair", "Ярмарка", null, DialogTask,
                         Task<TaskNewLocationPrototype>(82121, "ReturnHome", "Вернуться домой", null).Set("_location", main))));
 
             Epoch = Proto<EpochPrototype>(8000, "FirstEpoch", "Первая эпоха").Set("_age", Age.First).Set("_order", 1)

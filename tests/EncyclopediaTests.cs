@@ -54,22 +54,19 @@ namespace Tests
         [Fact]
         public void AWordNamedByATaskIsUnlockedOnceAndCountedUnreadUntilRead()
         {
-            Play.Register(_server.Url);
+            var data = Play.Register(_server.Url);
             var unlocked = new List<string>();
             EncyclopediaManager.OnNewArticleUnlocked += a => unlocked.Add(a.Title);
-            StartTheLine();
-            Play.Do("click Signpost", "mouse 10 -2", "click Floor");
-            Engine.Run(6);
-            Reach("Mushroom1", "Mushroom2", "Well", "Pest1", "Pest2");
-            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village")), Host.Commands.Show());
-            Reach("Hidden1", "Hidden2", "Hidden3", "Shell2");
-            Assert.Empty(unlocked);
             Assert.Null(Play.Find("HUD/Encyclopedia/Unread"));
-
-            Reach("Shell3");
-            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main")), Host.Commands.Show());
+            Play.StartLineAt(Host.Content.SecondQuestLine, Host.Content.WordQuest);
             Assert.Equal(new[] { "Кольчуга" }, unlocked);
-            // The word named again, as the task does when the line resumes at it, unlocks nothing new.
+
+            // The player comes back: the word named again, as the task does when the line resumes at it, unlocks nothing new.
+            Engine.Run(1);
+            Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ContinueView");
+            Play.Do("click MainMenu/ContinueView/Continue");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main"), 20));
             new NewWordMessage(Host.Content.WordTask.ArticlesToUnlock[0]).Publish();
             Engine.Run(1);
             Assert.Single(unlocked);
@@ -146,6 +143,7 @@ namespace Tests
             Assert.False(Claim(Host.Content.Shells).interactable);
             Assert.True(Claim(Host.Content.Mushrooms).interactable);
 
+            added.Clear(); // the line's first task has credited its own coins
             Play.Do($"click {Collections}/Collections/CollectionPanel(Clone)/Reward/CollectionReward(Clone)/Claim");
             Assert.All(Host.Content.Mushrooms.Items, item => Assert.Equal(0, DataProvider.Instance.ReturnQuantity(item.Id)));
             Assert.Equal(1, DataProvider.Instance.ReturnQuantity(Host.Content.Shells.Items[0].Id));

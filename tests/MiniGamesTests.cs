@@ -15,27 +15,17 @@ namespace Tests
     {
         private const string Dialog = "HelperDialog(Clone)/Canvas/SayDialog";
         private const string Fragments = "Puzzle/ScrollView/Fragments";
-        private const string Window = "Windows/EpochSelectionWindow(Clone)";
-
-        // The first quest line up to the puzzles, in the village.
-        private static readonly string[] ToThePuzzles =
-        {
-            "wait 3", "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line1", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
-            "wait 3", "click Signpost", "mouse 4 -3", "click Floor", "wait 2", "wait 3",
-            "click Mushroom1", "wait 2", "click Mushroom2", "wait 2", "click Well", "wait 5", "click Pest1", "click Pest2", "wait 3",
-            "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 2",
-        };
 
         private readonly GameServerFixture _server;
         private readonly List<string> _heard = new List<string>();
 
         public MiniGamesTests(GameServerFixture server) => _server = server;
 
-        /// <summary>Plays the quest line to its picture puzzle and listens to what the frame says.</summary>
+        /// <summary>Resumes the quest line at its puzzles, goes to the picture puzzle and listens to what the frame says.</summary>
         private void ReachPicturePuzzle()
         {
             Play.Register(_server.Url);
-            Play.Do(ToThePuzzles);
+            Play.StartLineAt(Content.SecondQuestLine, Content.PuzzlesQuest);
             Assert.True(Play.SceneLoaded(Content.PicturePuzzleScene), Commands.Show());
             MessageUtility.Subscribe<CallHelperMinigameMessage>(m => _heard.Add(m.HelperSpeechSO.name));
             MessageUtility.Subscribe<TaskCompleteMessage>(m => _heard.Add("completed " + m.Task.Id));
@@ -75,8 +65,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// One run of the quest line (a second run in the same process stalls in the line's hidden objects): the picture
-        /// puzzle, then the column puzzle.
+        /// One run of the quest line's puzzles: the picture puzzle, then the column puzzle, then back to the village.
         /// </summary>
         [Fact]
         public void PuzzlesOfTheQuestLineKeepRightFragmentsRevertWrongOnesHintOfferContinueAndCompleteTheirTasks()
@@ -117,7 +106,7 @@ namespace Tests
 
             // All placed: the outro, the victory panel, whose button completes the task; the quest goes on to the next game.
             PlacePictures(Enumerable.Range(0, 4).Where(i => i != pointed).ToArray());
-            OutroAndVictory(Content.PicturePuzzle, 3011);
+            OutroAndVictory(Content.PicturePuzzle, Content.MiniGameTask.Id);
             Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
             Assert.False(Play.SceneLoaded(Content.PicturePuzzleScene));
 
@@ -138,7 +127,7 @@ namespace Tests
             Assert.Null(Play.Find("Continue/Continue"));
             Play.Do($"drop {words}/2 Columns/Pivots/Оружие", "click Continue/Continue", "wait 3");
             Assert.Contains("completed 3021", _heard);
-            Assert.True(Play.SceneLoaded("Main"));
+            Assert.True(Play.SceneLoaded("Village"));
             Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
         }
     }

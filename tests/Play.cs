@@ -1,5 +1,9 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using WELVIZA.Epochs;
+using WELVIZA.Preservation;
+using WELVIZA.QuestSystem;
 
 namespace Tests
 {
@@ -41,6 +45,46 @@ namespace Tests
                 "click MainMenu/RegisterView/Enter");
             Xunit.Assert.True(Engine.RunUntil(() => SceneLoaded("Main") && !SceneLoaded("MainMenu"), 20), Host.Commands.Show());
             return data;
+        }
+
+        /// <summary>
+        /// After login, starts a quest line of the content epoch at one of its quests, as a player who quit there resumes:
+        /// the lines before it completed as QuestLine.Complete records it (their progress saved completed, then
+        /// QuestLinePrototype.OnStateChanged, on which EpochController opens the next line), the line's progress saved as
+        /// QuestController saves it (the ids of the line, the group, the quest and its first task; the group's location),
+        /// all through the game's SaveDataController (and so sent to the game server, as CrutchSaver does); then the line
+        /// is started from the epoch window and the game resumes at the quest.
+        /// </summary>
+        public static void StartLineAt(QuestLinePrototype line, QuestPrototype quest)
+        {
+            Xunit.Assert.True(Engine.RunUntil(() => EpochManager.Instance.GetAllControllers().Any()), "no epochs from the server");
+            var lines = Host.Content.Epoch.GetQuestLines().Select(l => l.Id).ToList();
+            var index = lines.IndexOf(line.Id);
+            foreach (var previous in lines.Take(index))
+            {
+                Saved(previous, data =>
+                {
+                    data.SaveIds.Clear();
+                    data.SceneId = 0;
+                    data.MarkCompleted();
+                });
+                QuestLinePrototype.OnStateChanged?.Invoke(previous, Status.Completed);
+            }
+            var group = line.GetCollection().First(g => g.GetCollection().Contains(quest));
+            Saved(line.Id, data =>
+            {
+                data.SaveIds = new System.Collections.Generic.List<int> { line.Id, group.Id, quest.Id, quest.GetCollection().First().Id };
+                data.SceneId = group.GetScenePrototype().Id;
+            });
+            const string window = "Windows/EpochSelectionWindow(Clone)";
+            Do("click HUD/Epochs", $"click {window}/Pages/EpochPage(Clone)/Line{index + 1}", $"click {window}/QuestLineCard(Clone)/Start", "wait 3");
+        }
+
+        private static void Saved(int line, System.Action<QuestLineData> change)
+        {
+            var saved = new SaveDataController<QuestLineData>(line, () => new QuestLineData { Id = line });
+            change(saved.GetData());
+            saved.SaveData();
         }
 
         public static void Do(params string[] commands)

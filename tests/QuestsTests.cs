@@ -80,8 +80,9 @@ namespace Tests
             Assert.True(Play.Find($"{Window}/Pages/EpochPage(Clone)/Line2").GetComponent<Animator>().GetBool("Available"));
             Play.Do($"click {Window}/Pages/EpochPage(Clone)/Line2");
             Assert.Null(Play.Find($"{Card}/Locked"));
+            _activated.Clear();
             Play.Do($"click {Card}/Start", "wait 3");
-            Assert.Equal(Host.Content.DialogTask.Id, _activated.Last());
+            Assert.Equal(Host.Content.SecondQuestLine.QuestIds[0], _activated.First());
         }
 
         [Fact]
