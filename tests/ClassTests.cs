@@ -63,9 +63,10 @@ namespace Tests
             DataProvider.Instance.SaveCollectableItem(item.Id, 3);
 
             Play.Do("click HUD/Gifts");
-            Engine.Run(2);
-            var classmate = Play.WaitFor("Windows/GiftsWindow(Clone)/SendGiftTab/List").GetComponentsInChildren<SendGiftWidget>()
-                .Single(w => w.GetComponentInChildren<TMP_Text>().text.StartsWith(name));
+            // The classmates come from the game server when the requests queued before (the saves) have been answered.
+            SendGiftWidget classmate = null;
+            Assert.True(Engine.RunUntil(() => (classmate = Play.Find("Windows/GiftsWindow(Clone)/SendGiftTab/List")?.GetComponentsInChildren<SendGiftWidget>()
+                .SingleOrDefault(w => w.GetComponentInChildren<TMP_Text>().text.StartsWith(name))) != null), Host.Commands.Show());
             classmate.GetComponent<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
             Play.WaitFor(select);
             // With no item chosen the amount stays 0 and Present sends nothing.

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using WELVIZA.Epochs;
+using WELVIZA.Messages;
 using WELVIZA.Preservation;
 using WELVIZA.QuestSystem;
 
@@ -77,7 +78,10 @@ namespace Tests
                 data.SceneId = group.GetScenePrototype().Id;
             });
             const string window = "Windows/EpochSelectionWindow(Clone)";
-            Do("click HUD/Epochs", $"click {window}/Pages/EpochPage(Clone)/Line{index + 1}", $"click {window}/QuestLineCard(Clone)/Start", "wait 3");
+            var activated = new System.Collections.Generic.List<int>();
+            using (MessageUtility.Subscribe<TaskActivateMessage>(m => activated.Add(m.Task.Id)))
+                Do("click HUD/Epochs", $"click {window}/Pages/EpochPage(Clone)/Line{index + 1}", $"click {window}/QuestLineCard(Clone)/Start", "wait 3");
+            Xunit.Assert.Equal(quest.GetCollection().First().Id, activated.FirstOrDefault());
         }
 
         private static void Saved(int line, System.Action<QuestLineData> change)
