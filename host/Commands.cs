@@ -85,16 +85,24 @@ namespace Host
 
         private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        /// <summary>A GameObject by its path from a scene root, among the active objects of the loaded scenes.</summary>
+        /// <summary>
+        /// A GameObject by its path from a scene root, among the active objects of the loaded scenes. Of children with
+        /// one name (the copies of a list's item), NAME#N is the N-th shown one, NAME the first.
+        /// </summary>
         public static GameObject Find(string path)
         {
             if (string.IsNullOrEmpty(path)) throw new ArgumentException("a path is needed");
-            var first = path.Split('/')[0];
-            var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : null;
-            foreach (var root in Engine.Roots().Where(r => r.name == first && r.activeInHierarchy))
+            var parts = path.Split('/');
+            foreach (var root in Engine.Roots().Where(r => r.name == parts[0] && r.activeInHierarchy))
             {
-                var t = rest is null ? root.transform : root.transform.Find(rest);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                var t = root.transform;
+                foreach (var part in parts.Skip(1))
+                {
+                    var name = part.Split('#');
+                    var index = name.Length > 1 ? int.Parse(name[1]) : 1;
+                    t = t?.Cast<Transform>().Where(c => c.name == name[0] && c.gameObject.activeInHierarchy).Skip(index - 1).FirstOrDefault();
+                }
+                if (t != null) return t.gameObject;
             }
             throw new ArgumentException($"no active object at {path}");
         }

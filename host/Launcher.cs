@@ -38,20 +38,31 @@ namespace Host
         }
 
         private static List<(FieldInfo field, object value)> _firstStatics;
+        private static List<FieldInfo> _ownReadonlyStatics;
 
         /// <summary>
-        /// As Unity's domain reload at each start: the game's static fields get back the values they had first.
+        /// As Unity's domain reload at each start: the game's static fields get back the values they had first, and an
+        /// object of the game's own in a readonly one (a cache of saved data) the fields of a new one.
         /// </summary>
         private static void ReloadStatics()
         {
             if (_firstStatics == null)
             {
                 const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-                _firstStatics = typeof(WELVIZA.SceneLoader).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
-                    .SelectMany(t => t.GetFields(flags)).Where(f => !f.IsLiteral && !f.IsInitOnly)
-                    .Select(f => (f, f.GetValue(null))).ToList();
+                var game = typeof(WELVIZA.SceneLoader).Assembly;
+                var fields = game.GetTypes().Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(flags)).Where(f => !f.IsLiteral).ToList();
+                _firstStatics = fields.Where(f => !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+                _ownReadonlyStatics = fields.Where(f => f.IsInitOnly && f.FieldType.Assembly == game && f.FieldType.IsClass
+                    && f.FieldType.GetConstructor(Type.EmptyTypes) != null).ToList();
             }
             foreach (var (field, value) in _firstStatics) field.SetValue(null, value);
+            foreach (var field in _ownReadonlyStatics)
+            {
+                var current = field.GetValue(null);
+                var fresh = Activator.CreateInstance(current.GetType());
+                foreach (var f in current.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    f.SetValue(current, f.GetValue(fresh));
+            }
         }
 
         private static void RunInitializers(Func<RuntimeInitializeLoadType, bool> which)

@@ -137,6 +137,15 @@ namespace Host
         /// <summary>The game's main scene (id 194): the floor, the player, the camera and the settings button.</summary>
         private static void BuildMainScene()
         {
+            BuildFloorAndPlayer();
+            var hud = Build.Root<Canvas>("HUD");
+            HudButton(hud, "Settings", new CallOpenWindowCommandMessage(Content.SettingsWindow));
+            BuildAreaMainScene(hud);
+        }
+
+        /// <summary>A room the player walks in: the floor, the player, the camera and the input.</summary>
+        private static void BuildFloorAndPlayer()
+        {
             var floor = Build.Root<BoxCollider>("Floor");
             floor.size = new Vector3(40, 6, 1);
             floor.transform.position = new Vector3(0, -3, 0);
@@ -150,14 +159,10 @@ namespace Host
 
             Build.Root<CameraController>("CameraRig").mainCamera = Camera.main;
             Build.Root<InputManager>("InputManager");
-
-            var hud = Build.Root<Canvas>("HUD");
-            HudButton(hud, "Settings", new CallOpenWindowCommandMessage(Content.SettingsWindow));
-            BuildAreaMainScene(hud);
         }
 
         /// <summary>A HUD button that publishes a message, as a scene's MessageCaller does.</summary>
-        public static MessageCaller HudButton(Canvas hud, string name, IMessage message)
+        public static MessageCaller HudButton(Component hud, string name, IMessage message)
         {
             var caller = Build.Child<MessageCaller>(hud, name).Set("_message", message);
             caller.gameObject.AddComponent<Button>().onClick.AddListener(caller.Call);

@@ -73,6 +73,11 @@ namespace UnityEngine
                     var list = (IList) Activator.CreateInstance(value.GetType());
                     foreach (var item in l) list.Add(Copy(item, map, depth + 1));
                     return list;
+                // A SerializedDictionary is kept by Unity's serializer as its keys and values, so the copy points at the clones.
+                case IDictionary d when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(SerializedDictionary<,>):
+                    var dictionary = (IDictionary) Activator.CreateInstance(value.GetType());
+                    foreach (DictionaryEntry entry in d) dictionary[Copy(entry.Key, map, depth + 1)] = Copy(entry.Value, map, depth + 1);
+                    return dictionary;
             }
             var type = value.GetType();
             if (depth > 10 || !(type.IsSerializable && (type.IsClass || !type.IsPrimitive)) || type.IsPrimitive || type.IsEnum) return value;

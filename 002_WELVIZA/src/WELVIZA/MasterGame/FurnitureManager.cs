@@ -342,6 +342,7 @@ namespace WELVIZA.MasterGame
 			var go = Instantiate(prototype.Prefab, _controller.transform);
 			var furniture = go.AddComponentOnce<FurnitureConfigHolder>();
 			furniture.Prototype = prototype;
+			furniture.SetManager(this);
 			
 			var placer = PlaceFurniture(furniture);
 			
