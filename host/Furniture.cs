@@ -8,9 +8,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using WELVIZA.Architecture.Addressables;
 using WELVIZA.Currencies;
+using WELVIZA.Epochs;
 using WELVIZA.MasterGame;
 using WELVIZA.MasterGame.Furniture;
 using WELVIZA.Messages;
+using WELVIZA.QuestSystem;
+using WELVIZA.UiElements;
 using WELVIZA.Windows;
 
 namespace Host
@@ -23,13 +26,8 @@ namespace Host
         /// <summary>The unlock a new profile holds from the start (PlayerInventoryDataController's default inventory).</summary>
         public const int StartUnlockId = -10001;
 
-        /// <summary>The piece the content quest line grants: its item reward and its unlock.</summary>
-        public const int GrantedFurnitureId = 1401;
         public const int CoinsFurnitureId = 1402;
         public const int DearFurnitureId = 1403;
-
-        /// <summary>The quest line whose end unlocks the granted piece (FinalWindowByQuestLine adds its id to the inventory).</summary>
-        public const int GrantingQuestLineId = 801;
 
         public static GameSceneSO MasterRoom { get; private set; }
 
@@ -40,18 +38,23 @@ namespace Host
         /// <summary>The place helper: dragged at the foot of the piece being placed, with apply and cancel.</summary>
         public static FurniturePlaceHelper PlaceHelper { get; private set; }
 
+        public static WindowPrototype EpochProgressWindow { get; private set; }
+
         static partial void RegisterFurniture()
         {
             MasterRoom = Scene(MasterRoomSceneId, MasterRoomSceneName);
             Scenes.Add(MasterRoom);
+            // The story goes on where the player was last (the story companies load it): scene 194 or a quest location.
+            foreach (var scene in new[] { Scenes.First(s => s.Id == MainSceneId), Meadow, Village })
+                scene.NeedSaveLocation = true;
 
-            var fromStart = UnlockLine(StartUnlockId, "");
-            var granting = UnlockLine(GrantingQuestLineId, "первой линии");
+            // The tapestry is the first quest line's reward; the other two are for coins from the start.
+            var fromStart = new QuestLineAssetReference("").Set("_id", StartUnlockId);
             Furniture = ScriptableObject.CreateInstance<FurnitureReferencesSO>().Set("_prototypes", new[]
             {
-                Piece(GrantedFurnitureId, "Armchair", "Кресло", 40, FurnitureGroup.Group_1, FurniturePlaceType.Floor, granting, new Vector2(150, 120)),
-                Piece(CoinsFurnitureId, "Lamp", "Лампа", 10, FurnitureGroup.Group_2, FurniturePlaceType.Wall, fromStart, new Vector2(60, 100)),
-                Piece(DearFurnitureId, "Piano", "Рояль", 1000, FurnitureGroup.Group_1, FurniturePlaceType.Floor, fromStart, new Vector2(250, 180)),
+                Piece(RewardFurniture, 40, FurnitureGroup.Group_2, FurniturePlaceType.Wall, new QuestLineAssetReference(QuestLine), new Vector2(120, 100)),
+                Piece(Proto<FurniturePrototype>(CoinsFurnitureId, "Armchair", "Кресло"), 10, FurnitureGroup.Group_1, FurniturePlaceType.Floor, fromStart, new Vector2(150, 120)),
+                Piece(Proto<FurniturePrototype>(DearFurnitureId, "Piano", "Рояль"), 1000, FurnitureGroup.Group_1, FurniturePlaceType.Floor, fromStart, new Vector2(250, 180)),
             });
 
             PlaceHelper = Engine.NewPrefab("PlaceHelper").AddComponent<FurniturePlaceHelper>();
@@ -59,29 +62,39 @@ namespace Host
 
             FurnitureWindow = ScriptableObject.CreateInstance<WindowPrototype>();
             FurnitureWindow.Set("_prefab", (BaseWindow) SelectFurnitureWindow());
+            EpochProgressWindow = ScriptableObject.CreateInstance<WindowPrototype>();
+            EpochProgressWindow.Set("_prefab", (BaseWindow) ProgressWindow());
         }
 
-        private static QuestLineAssetReference UnlockLine(int id, string title) =>
-            new QuestLineAssetReference("").Set("_id", id).Set("_title", title);
-
-        private static FurniturePrototype Piece(int id, string name, string title, int price, FurnitureGroup group,
-            FurniturePlaceType placeType, QuestLineAssetReference unlock, Vector2 size)
+        /// <summary>A piece: its prefab holds a sprite of its size, the collider around it and the holder of both.</summary>
+        private static FurniturePrototype Piece(FurniturePrototype prototype, int price, FurnitureGroup group, FurniturePlaceType placeType,
+            QuestLineAssetReference unlock, Vector2 size)
         {
-            var sprite = Sprite.Create(new Texture2D((int) size.x, (int) size.y), new Rect(Vector2.zero, size), Vector2.one / 2);
-            sprite.name = name;
-            var prefab = Engine.NewPrefab(name);
-            var collider = prefab.AddComponent<PolygonCollider2D>();
+            prototype.Sprite = Sprite.Create(new Texture2D((int) size.x, (int) size.y), new Rect(Vector2.zero, size), Vector2.one / 2);
+            prototype.Sprite.name = prototype.AssetName;
+            prototype.Prefab = Engine.NewPrefab(prototype.AssetName);
+            var collider = prototype.Prefab.AddComponent<PolygonCollider2D>();
             var half = size / 200;
             collider.points = new[] { -half, new Vector2(half.x, -half.y), half, new Vector2(-half.x, half.y) };
-            var renderer = prefab.AddComponent<SpriteRenderer>();
-            renderer.sprite = sprite;
-            var prototype = ScriptableObject.CreateInstance<FurniturePrototype>();
-            prototype.Initialize(id, name, title, "", sprite);
-            prototype.name = name;
-            prototype.Prefab = prefab;
-            prefab.AddComponent<FurnitureConfigHolder>().Set("_prototype", prototype).Set("_collider", collider).Set("_renderer", renderer);
+            var renderer = prototype.Prefab.AddComponent<SpriteRenderer>();
+            renderer.sprite = prototype.Sprite;
+            prototype.Prefab.AddComponent<FurnitureConfigHolder>().Set("_prototype", prototype).Set("_collider", collider).Set("_renderer", renderer);
             return prototype.Set("_price", price).Set("_buyCurrency", Currency.Coins).Set("_furnitureGroup", group).Set("_placeType", placeType)
-                .Set("_unlockQuestLinePrototype", unlock).Set("_unAvailableDescription", unlock.Id == StartUnlockId ? "" : "Откроется после");
+                .Set("_unlockQuestLinePrototype", unlock).Set("_unAvailableDescription", "Награда за линию");
+        }
+
+        /// <summary>An epoch's progress, for a school room not open yet: the player's and the class's, and a button to the epochs.</summary>
+        private static EpochProgressWindow ProgressWindow()
+        {
+            var window = Engine.NewPrefab("EpochProgressWindow").AddComponent<EpochProgressWindow>();
+            window.Set("_personalProgress", Build.Child<ProgressBar>(window, "PersonalProgress"))
+                .Set("_groupProgress", Build.Child<ProgressBar>(window, "GroupProgress"))
+                .Set("_roomNameText", Build.Child<TextMeshProUGUI>(window, "RoomName"))
+                .Set("_personalTaskText", Build.Child<TextMeshProUGUI>(window, "PersonalTask"))
+                .Set("_roomEnemyText", Build.Child<TextMeshProUGUI>(window, "RoomEnemy"))
+                .Set("_button", Build.Child<Button>(window, "ToEpochs"));
+            Host.Scenes.HudButton(window, "Close", new CallCloseWindowCommandMessage(EpochProgressWindow));
+            return window;
         }
 
         /// <summary>The furniture window: a tab per group (All shows every piece), the list of pieces and a close button.</summary>
@@ -116,12 +129,6 @@ namespace Host
         static partial void AddFurnitureScenes()
         {
             _builders[Content.MasterRoomSceneName] = BuildMasterRoom;
-        }
-
-        /// <summary>The player's coins, which the furniture window spends.</summary>
-        static partial void BuildFurnitureManagers()
-        {
-            Build.Root<CurrenciesManager>("CurrenciesManager");
         }
 
         static partial void BuildFurnitureMainScene(Canvas hud)
@@ -164,7 +171,22 @@ namespace Host
             var hud = Build.Root<Canvas>("HUD");
             HudButton(hud, "Furniture", new CallOpenWindowCommandMessage(Content.FurnitureWindow));
             Door(hud, "Exit", Content.Scenes.First(s => s.Id == Content.MainSceneId));
+            SchoolRoom(hud, "SchoolRoom", false);
+            SchoolRoom(hud, "SpyRoom", true);
             BuildStoryCompanies(hud);
+        }
+
+        /// <summary>
+        /// The entry of the epoch's school room: open (to the meadow) once the epoch is completed; before, its progress
+        /// window, or with a spy enemy in it, unavailable.
+        /// </summary>
+        private static void SchoolRoom(Component hud, string name, bool spyEnemy)
+        {
+            var entry = Build.Child<SchoolRoomView>(hud, name);
+            entry.Set("_clickButton", entry.gameObject.AddComponent<Button>()).Set("_stateViews", StateViews(entry))
+                .Set("_progressWindow", Content.EpochProgressWindow).Set("_epochSelectorWindow", Content.EpochWindow)
+                .Set("_tagretScene", Content.Meadow).Set("_epochDepence", Content.Epoch).Set("_spyEnemy", spyEnemy)
+                .Set("_roomData", new SchoolRoomData { RoomName = "Класс первой эпохи", EnemyName = "Клякса" });
         }
 
         /// <summary>Where pieces of a place type stand: its z is their sorting order; mouse clicks pass through it.</summary>

@@ -1,7 +1,9 @@
 using System.Linq;
 using UnityEngine;
 using WELVIZA.Currencies;
+using WELVIZA.Epochs;
 using WELVIZA.MasterGame;
+using WELVIZA.QuestSystem;
 using Xunit;
 using static Host.Content;
 
@@ -11,7 +13,7 @@ namespace Tests
     public class FurnitureTests
     {
         private const string Window = "Windows/SelectFurnitureWindow(Clone)";
-        private const string Armchair = "Room/Furniture/Armchair(Clone)";
+        private const string Tapestry = "Room/Furniture/Tapestry(Clone)";
         private readonly GameServerFixture _server;
 
         public FurnitureTests(GameServerFixture server) => _server = server;
@@ -26,7 +28,7 @@ namespace Tests
             if (data == null)
             {
                 data = Play.Register(_server.Url);
-                FurnitureInventory.AddInventoryAmount(Piece(GrantedFurnitureId), 1);
+                FurnitureInventory.AddInventoryAmount(Piece(RewardFurnitureId), 1);
             }
             else
             {
@@ -44,24 +46,27 @@ namespace Tests
         private static void Place(string piece, float x, float y) =>
             Play.Do($"drag {piece}/PlaceHelper(Clone) {x} {y}", $"click {piece}/PlaceHelper(Clone)/Apply");
 
+        private static void At(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.001f, $"{actual}");
+
         [Fact]
         public void AppliedPlacementIsSavedTakesOneFromTheInventoryAndStaysAfterARestart()
         {
             var data = EnterRoomWithTheGrantedPiece();
             Play.Do("click HUD/Furniture", $"click {Window}/Items/Item(Clone)");
-            Place(Armchair, 2, -3);
+            // Dragged down to the floor, it stays on the wall, its place type.
+            Place(Tapestry, 2, -3);
 
             var placed = Assert.Single(Room().Furnitures);
-            Assert.Equal(GrantedFurnitureId, placed.FurnitureId);
-            Assert.Equal(new Vector3(2, -2.4f, 2), placed.Position);
-            Assert.Equal(0, FurnitureInventory.GetInventoryAmount(GrantedFurnitureId));
-            Assert.Null(Play.Find($"{Armchair}/PlaceHelper(Clone)"));
+            Assert.Equal(RewardFurnitureId, placed.FurnitureId);
+            At(new Vector3(2, 0.5f, 1), placed.Position);
+            Assert.Equal(0, FurnitureInventory.GetInventoryAmount(RewardFurnitureId));
+            Assert.Null(Play.Find($"{Tapestry}/PlaceHelper(Clone)"));
 
             // The save reaches the game server, whose copy a new start takes.
             Engine.Run(3);
             EnterRoomWithTheGrantedPiece(data);
-            Assert.Equal(new Vector3(2, -2.4f, -1), Play.Find(Armchair).transform.position);
-            Assert.Equal(2, Play.Find(Armchair).GetComponent<SpriteRenderer>().sortingOrder);
+            At(new Vector3(2, 0.5f, -1), Play.Find(Tapestry).transform.position);
+            Assert.Equal(1, Play.Find(Tapestry).GetComponent<SpriteRenderer>().sortingOrder);
         }
 
         [Fact]
@@ -69,17 +74,17 @@ namespace Tests
         {
             EnterRoomWithTheGrantedPiece();
             Play.Do("click HUD/Furniture", $"click {Window}/Items/Item(Clone)");
-            Place(Armchair, 2, -3);
+            Place(Tapestry, 2, 1);
 
-            Play.Do("mouse 2 -2.4", $"click {Armchair}");
-            Place(Armchair, -4, -4);
+            Play.Do("mouse 2 1.5", $"click {Tapestry}");
+            Place(Tapestry, -4, 0.5f);
             // Moved once more, in the same visit.
-            Play.Do("mouse -4 -3.4", $"click {Armchair}");
-            Place(Armchair, -5, -4);
+            Play.Do("mouse -4 1", $"click {Tapestry}");
+            Place(Tapestry, -5, 0.5f);
 
             var placed = Assert.Single(Room().Furnitures);
-            Assert.Equal(new Vector3(-5, -3.4f, 2), placed.Position);
-            Assert.Equal(0, FurnitureInventory.GetInventoryAmount(GrantedFurnitureId));
+            At(new Vector3(-5, 1, 1), placed.Position);
+            Assert.Equal(0, FurnitureInventory.GetInventoryAmount(RewardFurnitureId));
             Assert.Single(Play.Find("Room/Furniture").transform.Cast<Transform>());
         }
 
@@ -103,6 +108,49 @@ namespace Tests
             Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 40));
             Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 41));
             Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)#2/Exist"));
+        }
+
+        /// <summary>The content epoch, once the epoch manager has the game server's epochs.</summary>
+        private static EpochController TheEpoch()
+        {
+            Assert.True(Engine.RunUntil(() => IEpochManager.Instance.GetControllerById(Epoch.Id) != null, 10));
+            return IEpochManager.Instance.GetControllerById(Epoch.Id);
+        }
+
+        [Fact]
+        public void TheSchoolRoomOfAnEpochNotCompletedOpensItsProgressThenTheEpochs()
+        {
+            Play.Register(_server.Url);
+            // An epoch switched off counts as not opened yet.
+            TheEpoch().Status = Status.Disable;
+            Play.Do("click HUD/MasterRoom");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(MasterRoomSceneName), 10));
+            Assert.NotNull(Play.Find("HUD/SchoolRoom/Locked"));
+            Assert.Null(Play.Find("HUD/SchoolRoom/Available"));
+            Assert.NotNull(Play.Find("HUD/SpyRoom/Unavailable"));
+
+            Play.Do("click HUD/SchoolRoom");
+            Assert.Contains("Первая эпоха", Play.Find("Windows/EpochProgressWindow(Clone)/PersonalTask").GetComponent<TMPro.TMP_Text>().text);
+            Play.Do("click Windows/EpochProgressWindow(Clone)/ToEpochs");
+            Assert.Null(Play.Find("Windows/EpochProgressWindow(Clone)"));
+            Assert.NotNull(Play.Find("Windows/EpochSelectionWindow(Clone)"));
+        }
+
+        [Fact]
+        public void ACompletedEpochsSchoolRoomAndAStoryCompanyLoadTheirScenes()
+        {
+            Play.Register(_server.Url);
+            TheEpoch().Status = Status.Completed;
+            Play.Do("click HUD/MasterRoom");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(MasterRoomSceneName), 10));
+
+            Play.Do("click HUD/SchoolRoom");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Meadow.AssetName), 10));
+            // The story goes on where the player was last before the master room: the meadow.
+            Play.Do("click HUD/MasterRoom");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(MasterRoomSceneName), 10));
+            Play.Do("click HUD/Stories/Story(Clone)#2");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Meadow.AssetName) && !Play.SceneLoaded(MasterRoomSceneName), 10));
         }
     }
 }

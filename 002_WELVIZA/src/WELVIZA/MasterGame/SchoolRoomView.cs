@@ -113,6 +113,7 @@ namespace WELVIZA.MasterGame
 		{
 			switch (_epochController.Status)
 			{
+				case Status.Disable:
 				case Status.Inactive:
 				case Status.Ready:
 				case Status.Active:
