@@ -1,6 +1,10 @@
-// The furniture area: the master room (scene MasterRoom, loaded by its GameSceneSO through a door of scene 194),
-// with the placed furniture, the furniture window and its place helper, the school-room entries and the story
-// companies; and its content: three pieces in two groups and two place types.
+// The furniture area: the master room (scene MasterRoom, Content.MasterRoom, id 301, loaded by its GameSceneSO through
+// the door "MasterRoom" of scene 194), with the placed furniture, the furniture window and its place helper, the
+// school-room entries and the story companies; and its content: three pieces in two groups and two place types.
+//
+// For other areas: objects of the room (the master games' doors) are added with
+// Scenes.AddToLocation(Content.MasterRoom, build), whose build runs when the room is built; Scenes.Door(parent, name,
+// scene) makes a door to a scene, as the room's own.
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
@@ -139,7 +143,7 @@ namespace Host
         /// <summary>
         /// A door to a scene: a button that calls the scene changer, whose own key (a cutscene's skip) is off.
         /// </summary>
-        private static void Door(Component parent, string name, GameSceneSO scene)
+        public static void Door(Component parent, string name, GameSceneSO scene)
         {
             var changer = Build.Child<CutsceneSceneChanger>(parent, name).Set("_nextScene", scene);
             changer.enabled = false;
@@ -174,6 +178,8 @@ namespace Host
             SchoolRoom(hud, "SchoolRoom", false);
             SchoolRoom(hud, "SpyRoom", true);
             BuildStoryCompanies(hud);
+            if (_locationObjects.TryGetValue(Content.MasterRoom, out var builds))
+                foreach (var build in builds) build();
         }
 
         /// <summary>

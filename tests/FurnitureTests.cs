@@ -95,19 +95,19 @@ namespace Tests
             CurrenciesManager.Instance.AddToCurrency(Currency.Coins, 50);
             Play.Do("click HUD/Furniture");
             // Owned first, then what the coins buy, then what they don't.
-            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)#1/Exist"));
-            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)#2/CanBuy"));
+            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)[1]/Exist"));
+            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)[2]/CanBuy"));
 
-            Play.Do($"click {Window}/Items/Item(Clone)#3");
-            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)#3/CanNotBuy_NotEnought"));
+            Play.Do($"click {Window}/Items/Item(Clone)[3]");
+            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)[3]/CanNotBuy_NotEnought"));
             Assert.Equal(0, FurnitureInventory.GetInventoryAmount(DearFurnitureId));
             Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 50));
 
-            Play.Do($"click {Window}/Items/Item(Clone)#2");
+            Play.Do($"click {Window}/Items/Item(Clone)[2]");
             Assert.Equal(1, FurnitureInventory.GetInventoryAmount(CoinsFurnitureId));
             Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 40));
             Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 41));
-            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)#2/Exist"));
+            Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)[2]/Exist"));
         }
 
         /// <summary>The content epoch, once the epoch manager has the game server's epochs.</summary>
@@ -149,7 +149,7 @@ namespace Tests
             // The story goes on where the player was last before the master room: the meadow.
             Play.Do("click HUD/MasterRoom");
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded(MasterRoomSceneName), 10));
-            Play.Do("click HUD/Stories/Story(Clone)#2");
+            Play.Do("click HUD/Stories/Story(Clone)[2]");
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Meadow.AssetName) && !Play.SceneLoaded(MasterRoomSceneName), 10));
         }
     }

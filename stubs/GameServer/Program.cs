@@ -5,13 +5,18 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.IO;
+using System.Text;
+using System.Text.Json;
 using System.Xml;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using Microsoft.Net.Http.Headers;
 
 namespace GameServer
 {
@@ -43,7 +48,7 @@ namespace GameServer
             // Every route but /auth/* needs "Authorization: Bearer <token>" with a token the server handed out.
             app.Use(async (ctx, next) =>
             {
-                if (!ctx.Request.Path.StartsWithSegments("/auth"))
+                if (!ctx.Request.Path.StartsWithSegments("/auth") && !ctx.Request.Path.StartsWithSegments("/avatars"))
                 {
                     var header = ctx.Request.Headers.Authorization.ToString();
                     var token = header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header.Substring(7).Trim() : "";
@@ -60,9 +65,19 @@ namespace GameServer
             On(app, "GET", "/player", (c, f, p) => new
             {
                 player_id = p.Id, nickname = p.Nickname(), first_name = p.FirstName, last_name = p.LastName,
-                customization = (object)null, room = new object[0], avatar = p.Avatar, raw_data = p.Raw.Select(r => r.Data).ToList()
+                customization = p.Customization == null ? (object)null : JsonDocument.Parse(p.Customization).RootElement, room = new object[0], avatar = p.Avatar, raw_data = p.Raw.Select(r => r.Data).ToList()
             });
             On(app, "PUT", "/player/set-raw-data", SetRawData);
+            On(app, "PUT", "/player/set-customization", SetCustomization);
+            // The avatars the players sent, as the URLs in "avatar" name them (images load without a token).
+            app.MapGet("/avatars/{id:int}.png", (int id) =>
+            {
+                lock (_store)
+                {
+                    var player = _store.State.Players.FirstOrDefault(p => p.Id == id && p.AvatarPng != null);
+                    return player == null ? Results.NotFound() : Results.Bytes(Convert.FromBase64String(player.AvatarPng), "image/png");
+                }
+            });
             On(app, "GET", "/player/class", (c, f, p) => new { players = Classmates(p).Select(Brief).ToList() });
             On(app, "PUT", "/player/score", SetScore);
             On(app, "GET", "/score/leaders/{game}", (c, f, p) =>
@@ -75,6 +90,17 @@ namespace GameServer
                 };
             });
             On(app, "GET", "/epoches", (c, f, p) => new { epoches = _store.State.Epoches.ToList() });
+            On(app, "POST", "/player/inventory/create-transfer-request", CreateTransfer);
+            On(app, "GET", "/player/inventory/transfer-requests", (c, f, p) => _store.State.Transfers.Where(t => t.TargetId == p.Id)
+                .Select(t => new { transaction_id = t.Id, ingame_id = t.IngameId, amount = t.Amount, player = Brief(_store.State.Players.First(m => m.Id == t.FromId)) }).ToList());
+            On(app, "GET", "/player/notifications/alerts", (c, f, p) => p.Alerts.Select(a => new { type = a.Key, count = a.Value }).ToList());
+            On(app, "POST", "/player/notifications/alerts/delete", (c, f, p) =>
+            {
+                string type = f["type"];
+                Check(!string.IsNullOrEmpty(type), "type_required");
+                if (p.Alerts.Remove(type)) _store.Save();
+                return Done;
+            });
             app.MapFallback(ctx => Send(ctx, 404, Error("not_found")));
 
             app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine("GameServer listening on http://127.0.0.1:" + port));
@@ -86,13 +112,30 @@ namespace GameServer
         {
             app.MapMethods(pattern, new[] { method }, async ctx =>
             {
-                var form = ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : FormCollection.Empty;
+                // A multipart body (only set-customization's) is kept as raw sections by name: its avatar is binary.
+                var multipart = ctx.Request.ContentType?.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase) == true;
+                if (multipart) ctx.Items["sections"] = await Sections(ctx.Request);
+                var form = ctx.Request.HasFormContentType && !multipart ? await ctx.Request.ReadFormAsync() : FormCollection.Empty;
                 int status = 200;
                 object body;
                 try { lock (_store) body = handler(ctx, form, ctx.Items["player"] as Player); }
                 catch (ApiError e) { status = e.Status; body = Error(e.Code); }
                 await Send(ctx, status, body);
             });
+        }
+
+        private static async System.Threading.Tasks.Task<Dictionary<string, byte[]>> Sections(HttpRequest request)
+        {
+            var sections = new Dictionary<string, byte[]>();
+            var boundary = HeaderUtilities.RemoveQuotes(MediaTypeHeaderValue.Parse(request.ContentType).Boundary).Value;
+            var reader = new MultipartReader(boundary, request.Body);
+            for (var section = await reader.ReadNextSectionAsync(); section != null; section = await reader.ReadNextSectionAsync())
+            {
+                using var bytes = new MemoryStream();
+                await section.Body.CopyToAsync(bytes);
+                sections[HeaderUtilities.RemoveQuotes(ContentDispositionHeaderValue.Parse(section.ContentDisposition).Name).Value] = bytes.ToArray();
+            }
+            return sections;
         }
 
         private static System.Threading.Tasks.Task Send(HttpContext ctx, int status, object body)
@@ -148,6 +191,7 @@ namespace GameServer
             Check(FindUser(username) == null, "username_already_used");
             var player = new Player { Id = ++_store.State.LastId, Username = username, Code = knownCode, FirstName = firstName, LastName = lastName };
             Store.SetPassword(player, password);
+            foreach (var mate in Classmates(player)) Alert(mate, "new_classmate_joined");
             _store.State.Players.Add(player);
             return NewTokens(player);
         }
@@ -192,6 +236,40 @@ namespace GameServer
             _store.Save();
             return Done;
         }
+
+        // A gift: form target_player_id (a classmate), amount and ingame_id. The request is kept for the target, who
+        // gets an alert; the amount has left the sender's items on the client, which keeps them (DataProvider).
+        private static object CreateTransfer(HttpContext c, IFormCollection f, Player p)
+        {
+            Check(int.TryParse(f["target_player_id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out var targetId), "target_player_id_invalid");
+            var target = Classmates(p).FirstOrDefault(m => m.Id == targetId && m != p);
+            Check(target != null, "target_player_not_found");
+            Check(int.TryParse(f["amount"], NumberStyles.Integer, CultureInfo.InvariantCulture, out var amount) && amount > 0, "amount_invalid");
+            Check(int.TryParse(f["ingame_id"], NumberStyles.Integer, CultureInfo.InvariantCulture, out var ingameId), "ingame_id_invalid");
+            _store.State.Transfers.Add(new Transfer { Id = ++_store.State.LastTransferId, FromId = p.Id, TargetId = target.Id, IngameId = ingameId, Amount = amount });
+            Alert(target, "inventory_item_transfer_request");
+            _store.Save();
+            return Done;
+        }
+
+        // Multipart: customization (the JSON of the client's CustomizationSaveData) and avatar (the picture's bytes).
+        // GET /player hands the customization back; the avatar is served at the URL the player's "avatar" names.
+        private static object SetCustomization(HttpContext c, IFormCollection f, Player p)
+        {
+            var sections = c.Items["sections"] as Dictionary<string, byte[]> ?? new Dictionary<string, byte[]>();
+            Check(sections.TryGetValue("customization", out var customization) && customization.Length > 0, "customization_required");
+            try { Check(JsonDocument.Parse(customization).RootElement.ValueKind == JsonValueKind.Object, "customization_invalid"); }
+            catch (JsonException) { throw new ApiError(400, "customization_invalid"); }
+            Check(sections.TryGetValue("avatar", out var avatar) && avatar.Length > 0, "avatar_required");
+            p.Customization = Encoding.UTF8.GetString(customization);
+            p.AvatarPng = Convert.ToBase64String(avatar);
+            p.Avatar = $"{c.Request.Scheme}://{c.Request.Host}/avatars/{p.Id}.png";
+            _store.Save();
+            return Done;
+        }
+
+        // A notification for the player: the count of its type grows until the client deletes the type.
+        private static void Alert(Player p, string type) => p.Alerts[type] = p.Alerts.GetValueOrDefault(type) + 1;
 
         // Form identifier (game name) and value (score); a player's best score per game is kept.
         // Leaderboards list the player's class, as every other list of players here does.
