@@ -48,9 +48,8 @@ namespace Host
         {
             MasterRoom = Scene(MasterRoomSceneId, MasterRoomSceneName);
             Scenes.Add(MasterRoom);
-            // The story goes on where the player was last (the story companies load it): scene 194 or a quest location.
-            foreach (var scene in new[] { Scenes.First(s => s.Id == MainSceneId), Meadow, Village })
-                scene.NeedSaveLocation = true;
+            // The story goes on at the quest location the player was in last (the story companies load it).
+            Meadow.NeedSaveLocation = Village.NeedSaveLocation = true;
 
             // The tapestry is the first quest line's reward; the other two are for coins from the start.
             var fromStart = new QuestLineAssetReference("").Set("_id", StartUnlockId);
