@@ -1,4 +1,4 @@
-// The furniture area: the master room (scene MasterRoom, Content.MasterRoom, id 301, loaded by its GameSceneSO through
+// The furniture area: the master room (scene MasterRoom, Content.MasterRoom, id 1400, loaded by its GameSceneSO through
 // the door "MasterRoom" of scene 194), with the placed furniture, the furniture window and its place helper, the
 // school-room entries and the story companies; and its content: three pieces in two groups and two place types.
 //
@@ -24,7 +24,7 @@ namespace Host
 {
     public static partial class Content
     {
-        public const int MasterRoomSceneId = 301;
+        public const int MasterRoomSceneId = 1400;
         public const string MasterRoomSceneName = "MasterRoom";
 
         /// <summary>The unlock a new profile holds from the start (PlayerInventoryDataController's default inventory).</summary>
