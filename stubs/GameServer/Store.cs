@@ -1,4 +1,4 @@
-// The stand-in for the game's REST server: its state (accounts, tokens, saves, scores, epochs), kept in memory
+// The stand-in for the game's REST server: its state (accounts, tokens, saves, scores, epochs, gifts, alerts), kept in memory
 // and, with --data FILE, written to that JSON file after every change and read back at the next start.
 using System;
 using System.Collections.Generic;
@@ -17,12 +17,17 @@ namespace GameServer
         public string FirstName;
         public string LastName;
         public string Avatar = "";
+        // The last PUT /player/set-customization: the customization's JSON and the avatar's bytes in base64.
+        public string Customization;
+        public string AvatarPng;
         public string Salt;
         public string Hash;
         // The client's saves in the order the client last wrote them (see Program.SetRawData).
         public List<RawItem> Raw = new List<RawItem>();
         // Best score per game identifier.
         public Dictionary<string, int> Scores = new Dictionary<string, int>();
+        // Unread notifications: type -> count.
+        public Dictionary<string, int> Alerts = new Dictionary<string, int>();
 
         // The client splits the nickname at the space into first and last name.
         public string Nickname() => (FirstName + " " + LastName).Trim();
@@ -35,9 +40,21 @@ namespace GameServer
         public string Data;
     }
 
+    // A gift sent from one player to another (POST /player/inventory/create-transfer-request).
+    public class Transfer
+    {
+        public int Id;
+        public int FromId;
+        public int TargetId;
+        public int IngameId;
+        public int Amount;
+    }
+
     public class State
     {
         public int LastId;
+        public int LastTransferId;
+        public List<Transfer> Transfers = new List<Transfer>();
         public List<Player> Players = new List<Player>();
         // access token -> player id
         public Dictionary<string, int> Tokens = new Dictionary<string, int>();
