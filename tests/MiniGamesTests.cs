@@ -74,17 +74,13 @@ namespace Tests
             Assert.Contains("completed " + taskId, _heard);
         }
 
-        /// <summary>
-        /// One run of the quest line (a second run in the same process stalls in the line's hidden objects): the picture
-        /// puzzle, then the column puzzle.
-        /// </summary>
         [Fact]
-        public void PuzzlesOfTheQuestLineKeepRightFragmentsRevertWrongOnesHintOfferContinueAndCompleteTheirTasks()
+        public void PicturePuzzleKeepsRightPartsRevertsWrongOnesOffersContinueAndCompletesItsTask()
         {
             ReachPicturePuzzle();
             Intro(Content.PicturePuzzle);
 
-            // Wrong place, wrong fragment: back to their places, an attempt each; out of attempts, continue is offered.
+            // Wrong place, wrong part: back to their places, an attempt each; out of attempts, continue is offered.
             Play.Do($"drag {Fragments}/0/Fragment 5 5");
             Assert.NotNull(Play.Find($"{Fragments}/0/Fragment"));
             Assert.Equal(new[] { Content.PicturePuzzle.wrongSpeech.name }, _heard);
@@ -94,34 +90,54 @@ namespace Tests
             Assert.Equal(Content.PicturePuzzle.wrongFragmentSpeech.name, _heard.Last());
             Assert.NotNull(Play.Find("Continue/Continue"));
 
-            // The helper's button asks for a hint: it points at a fragment that has a place.
-            _heard.Clear();
-            Play.Do("wait 5", "click Helper/Button");
+            // A right part stays on its pivot and counts.
+            PlacePictures(2);
+            Assert.Null(Play.Find($"{Fragments}/2"));
+            Assert.True(Play.Find("Puzzle/Pivots/Pivot2").GetComponent<Image>().enabled);
+            Play.Do("wait 2");
+            Assert.Equal("25%", Text("Puzzle/Progress/Percent"));
+
+            // All placed: the outro, the victory panel, whose button completes the task; the quest goes on to the next game.
+            PlacePictures(0, 1, 3);
+            OutroAndVictory(Content.PicturePuzzle, 3011);
+            Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
+            Assert.False(Play.SceneLoaded(Content.PicturePuzzleScene));
+        }
+
+        [Fact]
+        public void HintPointsAtAPartWhenAskedOrIdleAndLeavesOutPlacedOnes()
+        {
+            ReachPicturePuzzle();
+            Intro(Content.PicturePuzzle);
+
+            // The helper's button asks for a hint: it points at a part that has a place.
+            Play.Do("click Helper/Button");
             var hint = Play.Find("Puzzle/Hint(Clone)");
             Assert.NotNull(hint);
             var pointed = int.Parse(PointedAt(hint).transform.parent.name);
             Assert.InRange(pointed, 0, 3);
             Assert.Equal(new[] { Content.PicturePuzzle.hintSpeech.name }, _heard);
 
-            // A right fragment stays on its pivot and counts; the hint goes, and the next idle hint leaves it out.
+            // Placed, the part takes the hint with it; the next idle hint points at another part.
             PlacePictures(pointed);
             Assert.Null(Play.Find("Puzzle/Hint(Clone)"));
-            Assert.Null(Play.Find($"{Fragments}/{pointed}"));
-            Assert.True(Play.Find($"Puzzle/Pivots/Pivot{pointed}").GetComponent<Image>().enabled);
-            Play.Do("wait 2");
-            Assert.Equal("25%", Text("Puzzle/Progress/Percent"));
-            Play.Do("wait 4");
+            Play.Do("wait 6");
             hint = Play.Find("Puzzle/Hint(Clone)");
             Assert.NotNull(hint);
             Assert.Contains(int.Parse(PointedAt(hint).transform.parent.name), Enumerable.Range(0, 4).Where(i => i != pointed));
+            Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
+        }
 
-            // All placed: the outro, the victory panel, whose button completes the task; the quest goes on to the next game.
-            PlacePictures(Enumerable.Range(0, 4).Where(i => i != pointed).ToArray());
-            OutroAndVictory(Content.PicturePuzzle, 3011);
+        [Fact]
+        public void ContinueEndsAGameAndColumnPuzzleTakesWordsInTheirColumnWithOneHint()
+        {
+            ReachPicturePuzzle();
+            Intro(Content.PicturePuzzle);
+            Play.Do($"drag {Fragments}/0/Fragment 5 5", $"drag {Fragments}/1/Fragment 5 5", "click Continue/Continue", "wait 3");
+            Assert.Contains("completed 3011", _heard);
             Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
-            Assert.False(Play.SceneLoaded(Content.PicturePuzzleScene));
 
-            // The column puzzle: a word dropped in the other column goes back; one hint, with one hint speech.
+            // A word dropped in the other column goes back; one hint, with one hint speech.
             _heard.Clear();
             Intro(Content.ColumnPuzzle);
             const string words = "Columns/Words/Holder(Clone)";
@@ -131,13 +147,12 @@ namespace Tests
             Assert.Single(Object.FindObjectsOfType<PuzzleHint>());
             Assert.Equal(new[] { Content.ColumnPuzzle.hintSpeech.name }, _heard);
 
-            // A word dropped in its column shows in its block; a second wrong drop offers continue, which ends the game.
+            // A word dropped in its column shows in its block; all in: outro, victory, the task done, the line goes home.
             Play.Do($"drop {words}/0 Columns/Pivots/Оружие");
             Assert.Null(Play.Find($"{words}/0"));
             Assert.Equal("Лук", Text("Columns/Pivots/Оружие/Block/Label"));
-            Assert.Null(Play.Find("Continue/Continue"));
-            Play.Do($"drop {words}/2 Columns/Pivots/Оружие", "click Continue/Continue", "wait 3");
-            Assert.Contains("completed 3021", _heard);
+            Play.Do($"drop {words}/1 Columns/Pivots/Оружие", $"drop {words}/2 Columns/Pivots/Одежда", $"drop {words}/3 Columns/Pivots/Одежда");
+            OutroAndVictory(Content.ColumnPuzzle, 3021);
             Assert.True(Play.SceneLoaded("Main"));
             Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
         }
