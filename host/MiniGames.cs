@@ -5,9 +5,9 @@
 //   enabled as the scene is built, so that it hears the task's StartMiniGameMessage, and around it the shared
 //   frame: the helper (HelperMinigame: the speeches, hints and its button), the victory panel whose button publishes
 //   EndMiniGameMessage, and the continue button (DefeatPanel) offered when the wrong attempts run out. The builder
-//   then adds the game's own objects under the root. Add it in AddMiniGameScenes: `_builders[name] = BuildX;`.
+//   then adds the game's own objects under the root. Add it in the area's Add...Scenes hook: `_builders[name] = BuildX;`.
 // - `Content.MiniGameTasks(sceneId, sceneName, firstTaskId, prototype, back)` makes that scene loadable by id (a
-//   GameSceneSO) and returns the three tasks a quest lists to play it, as a quest line holds them: a TaskNewLocation
+//   GameSceneSO) and returns the tasks a quest lists to play it, as a quest line holds them: a TaskNewLocation
 //   that loads the game's scene, the TaskMiniGame with the game's prototype (it publishes StartMiniGameMessage once
 //   the scene and its manager are there, and completes on EndMiniGameMessage, which the victory panel's button
 //   publishes), and, given a scene `back`, a TaskNewLocation to it. Put them in a quest with Content.AddQuest
@@ -15,7 +15,6 @@
 //   the end of the frame a location of the line loads in), so leave out `back` where the next task loads a scene:
 //   another mini-game's, or the line's way home. Ids 3000-3999 are taken here.
 // The game's own dialog for the helper's intro and outro is `Content.HelperDialog` (the manager's _dialogForHelperSpeech).
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fungus;
@@ -27,7 +26,6 @@ using WELVIZA.Dialogs;
 using WELVIZA.Helper;
 using WELVIZA.Minigames;
 using WELVIZA.Minigames.Puzzle;
-using WELVIZA.QuestSystem;
 
 namespace Host
 {
@@ -47,7 +45,7 @@ namespace Host
         /// <summary>Four words to put into their columns.</summary>
         public static PuzzlePrototype ColumnPuzzle { get; private set; }
 
-        /// <summary>Go to the picture puzzle, play it, come back; and the same for the column puzzle.</summary>
+        /// <summary>Go to the picture puzzle and play it; the same for the column puzzle.</summary>
         public static TaskPrototype[] PicturePuzzleTasks { get; private set; }
         public static TaskPrototype[] ColumnPuzzleTasks { get; private set; }
 
@@ -65,7 +63,6 @@ namespace Host
 
             ColumnPuzzle = Puzzle(3002, "Разложи по столбцам", "Разложи слова: оружие налево, одежда направо.",
                 "Всё на своих местах!", "Это слово из этого столбца.");
-            ColumnPuzzle.wrongSpeech = Speech("Это слово из другого столбца.");
             ColumnPuzzle.offsetX = 1.5f;
             ColumnPuzzle.offsetY = 3;
             ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle);
