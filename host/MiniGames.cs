@@ -15,6 +15,8 @@
 //   the end of the frame a location of the line loads in), so leave out `back` where the next task loads a scene:
 //   another mini-game's, or the line's way home. Ids 3000-3999 are taken here.
 // The game's own dialog for the helper's intro and outro is `Content.HelperDialog` (the manager's _dialogForHelperSpeech).
+// VictoryPanel arms itself in Start, at the first StartMiniGameMessage it hears after it: the task's first one comes in
+// the frame the scene loads, before Start; QuestManager's activation of the line at that frame's end publishes it again.
 using System.Collections.Generic;
 using System.Linq;
 using Fungus;
