@@ -94,25 +94,25 @@ namespace Host
             var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : null;
             foreach (var root in Engine.Roots().Where(r => r.name == first && Shown(r.transform)))
             {
-                var t = rest is null ? root.transform : Walk(root.transform, rest.Split('/'), 0);
+                var t = rest is null ? root.transform : Find(root.transform, rest.Split('/'), 0);
                 if (t != null) return t.gameObject;
             }
             throw new ArgumentException($"no active object at {path}");
         }
 
         /// <summary>
-        /// Transform.Find, where a part "Name[N]" is the Nth shown child of that name (from 1), as clones of one prefab are;
-        /// among shown children of the same name, the path goes on in the first that holds the rest of it.
+        /// Among shown children of the same name, the path goes on in the first that holds the rest of it; a part
+        /// "Name[N]" is the Nth shown child of that name (from 1), as clones of one prefab are.
         /// </summary>
-        private static Transform Walk(Transform t, string[] parts, int i)
+        private static Transform Find(Transform parent, string[] names, int i)
         {
-            if (i == parts.Length) return t;
-            var indexed = Regex.Match(parts[i], @"^(.+)\[(\d+)\]$");
-            var name = indexed.Success ? indexed.Groups[1].Value : parts[i];
-            var children = t.Cast<Transform>().Where(c => c.name == name && Shown(c));
-            if (indexed.Success) children = children.Skip(int.Parse(indexed.Groups[2].Value) - 1).Take(1);
-            foreach (var child in children)
-                if (Walk(child, parts, i + 1) is Transform found)
+            if (i == names.Length) return parent;
+            var indexed = Regex.Match(names[i], @"^(.+)\[(\d+)\]$");
+            var name = indexed.Success ? indexed.Groups[1].Value : names[i];
+            var shown = parent.Cast<Transform>().Where(c => c.name == name && Shown(c));
+            if (indexed.Success) shown = shown.Skip(int.Parse(indexed.Groups[2].Value) - 1).Take(1);
+            foreach (var child in shown)
+                if (Find(child, names, i + 1) is Transform found)
                     return found;
             return null;
         }
