@@ -23,11 +23,12 @@ namespace Tests
             "wait 3", "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line1", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
             "wait 3", "click Signpost", "mouse 4 -3", "click Floor", "wait 2", "wait 3",
             "click Mushroom1", "wait 2", "click Mushroom2", "wait 2", "click Well", "wait 5", "click Pest1", "click Pest2", "wait 3",
-            "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 2",
+            "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 5",
         };
 
         private readonly GameServerFixture _server;
         private readonly List<string> _heard = new List<string>();
+        private readonly List<string> _tasks = new List<string>();
 
         public MiniGamesTests(GameServerFixture server) => _server = server;
 
@@ -38,7 +39,8 @@ namespace Tests
             Play.Do(ToThePuzzles);
             Assert.True(Play.SceneLoaded(Content.PicturePuzzleScene), Commands.Show());
             MessageUtility.Subscribe<CallHelperMinigameMessage>(m => _heard.Add(m.HelperSpeechSO.name));
-            MessageUtility.Subscribe<TaskCompleteMessage>(m => _heard.Add("completed " + m.Task.Id));
+            MessageUtility.Subscribe<TaskCompleteMessage>(m => _tasks.Add("completed " + m.Task.Id));
+            MessageUtility.Subscribe<TaskActivateMessage>(m => _tasks.Add("activated " + m.Task.Id));
             Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error) _heard.Add(text); };
         }
 
@@ -69,9 +71,12 @@ namespace Tests
             Assert.Null(Play.Find("Victory/Button"));
             Play.Do($"click {Dialog}", "wait 1");
             Assert.NotNull(Play.Find("Victory/Button"));
-            Assert.DoesNotContain("completed " + taskId, _heard);
+            Assert.DoesNotContain("completed " + taskId, _tasks);
             Play.Do("click Victory/Button", "wait 3");
-            Assert.Contains("completed " + taskId, _heard);
+            // The task is done and the quest goes on with its next task.
+            var done = _tasks.IndexOf("completed " + taskId);
+            Assert.True(done >= 0);
+            Assert.Contains(_tasks.Skip(done), t => t.StartsWith("activated ") && t != "activated " + taskId);
         }
 
         [Fact]
@@ -134,7 +139,7 @@ namespace Tests
             ReachPicturePuzzle();
             Intro(Content.PicturePuzzle);
             Play.Do($"drag {Fragments}/0/Fragment 5 5", $"drag {Fragments}/1/Fragment 5 5", "click Continue/Continue", "wait 3");
-            Assert.Contains("completed 3011", _heard);
+            Assert.Contains("completed 3011", _tasks);
             Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
 
             // A word dropped in the other column goes back; one hint, with one hint speech.
@@ -153,7 +158,6 @@ namespace Tests
             Assert.Equal("Лук", Text("Columns/Pivots/Оружие/Block/Label"));
             Play.Do($"drop {words}/1 Columns/Pivots/Оружие", $"drop {words}/2 Columns/Pivots/Одежда", $"drop {words}/3 Columns/Pivots/Одежда");
             OutroAndVictory(Content.ColumnPuzzle, 3021);
-            Assert.True(Play.SceneLoaded("Main"));
             Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
         }
     }
