@@ -6,12 +6,12 @@
 //   frame: the helper (HelperMinigame: the speeches, hints and its button), the victory panel whose button publishes
 //   EndMiniGameMessage, and the continue button (DefeatPanel) offered when the wrong attempts run out. The builder
 //   then adds the game's own objects under the root. Add it in the area's Add...Scenes hook: `_builders[name] = BuildX;`.
-// - `Content.MiniGameTasks(sceneId, sceneName, firstTaskId, prototype, back)` makes that scene loadable by id (a
-//   GameSceneSO) and returns the tasks a quest lists to play it, as a quest line holds them: a TaskNewLocation
-//   that loads the game's scene, the TaskMiniGame with the game's prototype (it publishes StartMiniGameMessage once
-//   the scene and its manager are there, and completes on EndMiniGameMessage, which the victory panel's button
-//   publishes), and, given a scene `back`, a TaskNewLocation to it. Put them in a quest with Content.AddQuest
-//   (host/Quests.cs). Two TaskNewLocation in a row load their scene twice (QuestManager activates the line again at
+// - `Content.MiniGameTasks(sceneId, sceneName, firstTaskId, prototype[, play][, back])` makes that scene loadable by id
+//   (a GameSceneSO) and returns the tasks a quest lists to play it, as a quest line holds them: a TaskNewLocation
+//   that loads the game's scene, the TaskMiniGame with the game's prototype (`play`, else a new one; it publishes
+//   StartMiniGameMessage once the scene and its manager are there, and completes on EndMiniGameMessage, which the
+//   victory panel's button publishes), and, given a scene `back`, a TaskNewLocation to it. Put them in a quest of a
+//   line (Content.AddQuest, host/Quests.cs; the puzzles are in the second line's fair quest, around its mini-game task). Two TaskNewLocation in a row load their scene twice (QuestManager activates the line again at
 //   the end of the frame a location of the line loads in), so leave out `back` where the next task loads a scene:
 //   another mini-game's, or the line's way home. Ids 3000-3999 are taken here.
 // The game's own dialog for the helper's intro and outro is `Content.HelperDialog` (the manager's _dialogForHelperSpeech).
@@ -47,7 +47,7 @@ namespace Host
         /// <summary>Four words to put into their columns.</summary>
         public static PuzzlePrototype ColumnPuzzle { get; private set; }
 
-        /// <summary>Go to the picture puzzle and play it; the same for the column puzzle.</summary>
+        /// <summary>Go to the picture puzzle and play it (in Content.MiniGameTask); the same for the column puzzle.</summary>
         public static TaskPrototype[] PicturePuzzleTasks { get; private set; }
         public static TaskPrototype[] ColumnPuzzleTasks { get; private set; }
 
@@ -61,7 +61,7 @@ namespace Host
             PicturePuzzle.wrongFragmentSpeech = Speech("Этот кусочек лишний.");
             PicturePuzzle.wrongFragments.Add(Picture("лишний"));
             PicturePuzzle.SamplePuzzle = Picture("образец");
-            PicturePuzzleTasks = MiniGameTasks(PicturePuzzleSceneId, PicturePuzzleScene, 3010, PicturePuzzle);
+            PicturePuzzleTasks = MiniGameTasks(PicturePuzzleSceneId, PicturePuzzleScene, 3010, PicturePuzzle, MiniGameTask);
 
             ColumnPuzzle = Puzzle(3002, "Разложи по столбцам", "Разложи слова: оружие налево, одежда направо.",
                 "Всё на своих местах!", "Это слово из этого столбца.");
@@ -69,26 +69,30 @@ namespace Host
             ColumnPuzzle.offsetY = 3;
             ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle);
 
-            // Both puzzles in the first quest line, in the village, before the way home (scene 194), which leaves the
-            // column puzzle's scene.
-            var puzzles = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", PicturePuzzleTasks.Concat(ColumnPuzzleTasks).ToList());
-            puzzles.Initialize(3000, "Puzzles", "Головоломки", "", null);
-            puzzles.name = puzzles.AssetName;
-            AddQuest(puzzles);
+            // The second quest line's mini-game task (Content.MiniGameTask, after the fair's dialog) plays the picture
+            // puzzle, its scene loaded by the task before it; the column puzzle follows; the line's way home (scene 194)
+            // leaves the column puzzle's scene.
+            var fair = SecondQuestLine.GetCollection().SelectMany(group => group.GetCollection())
+                .First(quest => quest.GetCollection().Contains(MiniGameTask)).GetCollection();
+            var at = fair.IndexOf(MiniGameTask);
+            fair.Insert(at, PicturePuzzleTasks[0]);
+            foreach (var task in ColumnPuzzleTasks.Reverse()) fair.Insert(at + 2, task);
+            CountTasks(SecondQuestLine);
         }
 
         /// <summary>
-        /// The mini-game's scene, loadable by id, and the tasks that reach it: load it and play the game; with a scene to
-        /// go back to, a third task loads it.
+        /// The mini-game's scene, loadable by id, and the tasks that reach it: load it and play the game (in the given
+        /// mini-game task, else a new one); with a scene to go back to, a third task loads it.
         /// </summary>
-        public static TaskPrototype[] MiniGameTasks(int sceneId, string sceneName, int firstTaskId, MiniGamePrototype game, GameSceneSO back = null)
+        public static TaskPrototype[] MiniGameTasks(int sceneId, string sceneName, int firstTaskId, MiniGamePrototype game,
+            TaskMiniGamePrototype play = null, GameSceneSO back = null)
         {
             var scene = Scene(sceneId, sceneName);
             Scenes.Add(scene);
             var tasks = new List<TaskPrototype>
             {
                 GameTask<TaskNewLocationPrototype>(firstTaskId, "Go" + sceneName, "Пойти играть").Set("_location", scene),
-                GameTask<TaskMiniGamePrototype>(firstTaskId + 1, sceneName, game.Title).Set("_miniGameProto", game),
+                (play ?? GameTask<TaskMiniGamePrototype>(firstTaskId + 1, sceneName, game.Title)).Set("_miniGameProto", game),
             };
             if (back != null) tasks.Add(GameTask<TaskNewLocationPrototype>(firstTaskId + 2, "Back" + sceneName, "Вернуться").Set("_location", back));
             return tasks.ToArray();

@@ -17,13 +17,14 @@ namespace Tests
         private const string Fragments = "Puzzle/ScrollView/Fragments";
         private const string Window = "Windows/EpochSelectionWindow(Clone)";
 
-        // The first quest line up to the puzzles, in the village.
-        private static readonly string[] ToThePuzzles =
+        // The first quest line to its end, then the second one, to its fair in the village.
+        private static readonly string[] ToTheFair =
         {
             "wait 3", "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line1", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
             "wait 3", "click Signpost", "mouse 4 -3", "click Floor", "wait 2", "wait 3",
             "click Mushroom1", "wait 2", "click Mushroom2", "wait 2", "click Well", "wait 5", "click Pest1", "click Pest2", "wait 3",
             "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 5",
+            "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line2", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
         };
 
         private readonly GameServerFixture _server;
@@ -32,11 +33,15 @@ namespace Tests
 
         public MiniGamesTests(GameServerFixture server) => _server = server;
 
-        /// <summary>Plays the quest line to its picture puzzle and listens to what the frame says.</summary>
+        /// <summary>Plays the quest lines to the picture puzzle and listens to what the frame says.</summary>
         private void ReachPicturePuzzle()
         {
             Play.Register(_server.Url);
-            Play.Do(ToThePuzzles);
+            Play.Do(ToTheFair);
+            Assert.True(Play.SceneLoaded("Village"), Commands.Show());
+            // The end of the fair's dialog, whose content is the dialogs' area's (the dialog task completes on it).
+            new EndDialogMessage().Publish();
+            Play.Do("wait 3");
             Assert.True(Play.SceneLoaded(Content.PicturePuzzleScene), Commands.Show());
             MessageUtility.Subscribe<CallHelperMinigameMessage>(m => _heard.Add(m.HelperSpeechSO.name));
             MessageUtility.Subscribe<TaskCompleteMessage>(m => _tasks.Add("completed " + m.Task.Id));
@@ -104,7 +109,7 @@ namespace Tests
 
             // All placed: the outro, the victory panel, whose button completes the task; the quest goes on to the next game.
             PlacePictures(0, 1, 3);
-            OutroAndVictory(Content.PicturePuzzle, 3011);
+            OutroAndVictory(Content.PicturePuzzle, Content.MiniGameTask.Id);
             Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
             Assert.False(Play.SceneLoaded(Content.PicturePuzzleScene));
         }
@@ -139,7 +144,7 @@ namespace Tests
             ReachPicturePuzzle();
             Intro(Content.PicturePuzzle);
             Play.Do($"drag {Fragments}/0/Fragment 5 5", $"drag {Fragments}/1/Fragment 5 5", "click Continue/Continue", "wait 3");
-            Assert.Contains("completed 3011", _tasks);
+            Assert.Contains("completed " + Content.MiniGameTask.Id, _tasks);
             Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
 
             // A word dropped in the other column goes back; one hint, with one hint speech.
