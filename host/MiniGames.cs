@@ -5,17 +5,19 @@
 //   enabled as the scene is built, so that it hears the task's StartMiniGameMessage, and around it the shared
 //   frame: the helper (HelperMinigame: the speeches, hints and its button), the victory panel whose button publishes
 //   EndMiniGameMessage, and the continue button (DefeatPanel) offered when the wrong attempts run out. The builder
-//   then adds the game's own objects under the root. Add it in AddMiniGameScenes: `_builders[name] = BuildX;`.
-// - `Content.MiniGameTasks(sceneId, sceneName, firstTaskId, prototype, back)` makes that scene loadable by id (a
-//   GameSceneSO) and returns the three tasks a quest lists to play it, as a quest line holds them: a TaskNewLocation
-//   that loads the game's scene, the TaskMiniGame with the game's prototype (it publishes StartMiniGameMessage once
-//   the scene and its manager are there, and completes on EndMiniGameMessage, which the victory panel's button
-//   publishes), and, given a scene `back`, a TaskNewLocation to it. Put them in a quest with Content.AddQuest
-//   (host/Quests.cs). Two TaskNewLocation in a row load their scene twice (QuestManager activates the line again at
-//   the end of the frame a location of the line loads in), so leave out `back` where the next task loads a scene:
-//   another mini-game's, or the line's way home. Ids 3000-3999 are taken here.
+//   then adds the game's own objects under the root. Add it in the area's Add...Scenes hook: `_builders[name] = BuildX;`.
+// - `Content.MiniGameTasks(sceneId, sceneName, firstTaskId, prototype[, play][, back])` makes that scene loadable by id
+//   (a GameSceneSO) and returns the tasks a quest lists to play it, as a quest line holds them: a TaskNewLocation
+//   that loads the game's scene, the TaskMiniGame with the game's prototype (`play`, else a new one; it publishes
+//   StartMiniGameMessage once the scene and its manager are there, and completes on EndMiniGameMessage, which the
+//   victory panel's button publishes), and, given a scene `back`, a TaskNewLocation to it. Put them in a quest of a
+//   line (Content.AddQuest, host/Quests.cs; the puzzles are a quest of the second line, from the village and back to
+//   it). Two TaskNewLocation in a row load their scene twice (QuestManager activates the line again at the end of the
+//   frame a location of the line loads in), so leave out `back` where the next task loads a scene: another
+//   mini-game's, or the line's way home. Ids 3000-3999 are taken here.
 // The game's own dialog for the helper's intro and outro is `Content.HelperDialog` (the manager's _dialogForHelperSpeech).
-using System;
+// VictoryPanel arms itself in Start, at the first StartMiniGameMessage it hears after it: the task's first one comes in
+// the frame the scene loads, before Start; QuestManager's activation of the line at that frame's end publishes it again.
 using System.Collections.Generic;
 using System.Linq;
 using Fungus;
@@ -27,7 +29,6 @@ using WELVIZA.Dialogs;
 using WELVIZA.Helper;
 using WELVIZA.Minigames;
 using WELVIZA.Minigames.Puzzle;
-using WELVIZA.QuestSystem;
 
 namespace Host
 {
@@ -47,7 +48,7 @@ namespace Host
         /// <summary>Four words to put into their columns.</summary>
         public static PuzzlePrototype ColumnPuzzle { get; private set; }
 
-        /// <summary>Go to the picture puzzle, play it, come back; and the same for the column puzzle.</summary>
+        /// <summary>Go to the picture puzzle and play it (in Content.MiniGameTask); the same for the column puzzle.</summary>
         public static TaskPrototype[] PicturePuzzleTasks { get; private set; }
         public static TaskPrototype[] ColumnPuzzleTasks { get; private set; }
         public static QuestPrototype PuzzlesQuest { get; private set; }
@@ -62,18 +63,16 @@ namespace Host
             PicturePuzzle.wrongFragmentSpeech = Speech("Этот кусочек лишний.");
             PicturePuzzle.wrongFragments.Add(Picture("лишний"));
             PicturePuzzle.SamplePuzzle = Picture("образец");
-            PicturePuzzleTasks = MiniGameTasks(PicturePuzzleSceneId, PicturePuzzleScene, 3010, PicturePuzzle);
-            // The second line's mini-game task (host/Quests.cs) is the picture puzzle.
-            PicturePuzzleTasks[1] = MiniGameTask.Set("_miniGameProto", PicturePuzzle);
+            PicturePuzzleTasks = MiniGameTasks(PicturePuzzleSceneId, PicturePuzzleScene, 3010, PicturePuzzle, MiniGameTask);
 
             ColumnPuzzle = Puzzle(3002, "Разложи по столбцам", "Разложи слова: оружие налево, одежда направо.",
                 "Всё на своих местах!", "Это слово из этого столбца.");
-            ColumnPuzzle.wrongSpeech = Speech("Это слово из другого столбца.");
             ColumnPuzzle.offsetX = 1.5f;
             ColumnPuzzle.offsetY = 3;
-            ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle, Village);
+            ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle, back: Village);
 
-            // Both puzzles in the second quest line, from the village and back to it, where the line's last quest goes on.
+            // Both puzzles in the second quest line (the picture puzzle in its mini-game task, Content.MiniGameTask), from
+            // the village and back to it, where the line goes on.
             PuzzlesQuest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", PicturePuzzleTasks.Concat(ColumnPuzzleTasks).ToList());
             PuzzlesQuest.Initialize(3000, "Puzzles", "Головоломки", "", null);
             PuzzlesQuest.name = PuzzlesQuest.AssetName;
@@ -81,17 +80,18 @@ namespace Host
         }
 
         /// <summary>
-        /// The mini-game's scene, loadable by id, and the tasks that reach it: load it and play the game; with a scene to
-        /// go back to, a third task loads it.
+        /// The mini-game's scene, loadable by id, and the tasks that reach it: load it and play the game (in the given
+        /// mini-game task, else a new one); with a scene to go back to, a third task loads it.
         /// </summary>
-        public static TaskPrototype[] MiniGameTasks(int sceneId, string sceneName, int firstTaskId, MiniGamePrototype game, GameSceneSO back = null)
+        public static TaskPrototype[] MiniGameTasks(int sceneId, string sceneName, int firstTaskId, MiniGamePrototype game,
+            TaskMiniGamePrototype play = null, GameSceneSO back = null)
         {
             var scene = Scene(sceneId, sceneName);
             Scenes.Add(scene);
             var tasks = new List<TaskPrototype>
             {
                 GameTask<TaskNewLocationPrototype>(firstTaskId, "Go" + sceneName, "Пойти играть").Set("_location", scene),
-                GameTask<TaskMiniGamePrototype>(firstTaskId + 1, sceneName, game.Title).Set("_miniGameProto", game),
+                (play ?? GameTask<TaskMiniGamePrototype>(firstTaskId + 1, sceneName, game.Title)).Set("_miniGameProto", game),
             };
             if (back != null) tasks.Add(GameTask<TaskNewLocationPrototype>(firstTaskId + 2, "Back" + sceneName, "Вернуться").Set("_location", back));
             return tasks.ToArray();
