@@ -183,6 +183,7 @@ namespace Host
                     case Toggle g: sb.Append(g.isOn ? " [x]" : " [ ]"); break;
                     case Slider s: sb.Append($" [slider {s.value:0.##}]"); break;
                     case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
+                    case AudioSource a when a.isPlaying: sb.Append($" [playing {a.clip.name}]"); break;
                 }
             }
             sb.AppendLine();

@@ -11,10 +11,13 @@ using SolroLix.Helpers;
 public class InteractableCharacter : InteractableWorldObjectAsset<CharacterPrototype>
 {
     private const string IDLE_ANIMATION = "idle";
+    /// <summary> The scene's move points are named "move point" and their id, as MoveSpineModel names them. </summary>
+    private const string MOVE_POINT_NAME = "move point";
 
     /// <summary> Dialogue portrait; characters without one take no part in dialogues. </summary>
     public SkeletonGraphic _characterUi;
     [SerializeField] private SkeletonAnimation _locationSkeleton;
+    [SerializeField] private float _speed = 3f;
 
     public PortraitPositions currentPosition;
 
@@ -30,6 +33,7 @@ public class InteractableCharacter : InteractableWorldObjectAsset<CharacterProto
         {
             MessageUtility.Subscribe<ShowPortraitCharacterMessage>(OnMessage),
             MessageUtility.Subscribe<MoveSpineCharacterMessage>(OnMessage),
+            MessageUtility.Subscribe<ChangeCharacterSkinMessage>(OnMessage),
             MessageUtility.Subscribe<SetActiveCharacterMessage>(OnMessage),
             MessageUtility.Subscribe<SetPositionCharacterMessage>(OnMessage)
         };
@@ -89,8 +93,9 @@ public class InteractableCharacter : InteractableWorldObjectAsset<CharacterProto
     }
 
     /// <summary>
-    /// Plays the animation on the location model; a negative point other than -999 (animation
-    /// only) hides the character. FinalAction runs when the animation ends.
+    /// Walks the location model to its move point playing the animation, and publishes
+    /// EndCommandMessage on arrival; -999 only plays the animation, and FinalAction runs when it
+    /// ends; another negative point hides the character.
     /// </summary>
     private void OnMessage(MoveSpineCharacterMessage message)
     {
@@ -104,16 +109,51 @@ public class InteractableCharacter : InteractableWorldObjectAsset<CharacterProto
             return;
         }
 
+        if (message.MovePointID >= 0)
+        {
+            Vector3 point = GameObject.Find(MOVE_POINT_NAME + message.MovePointID).transform.position;
+            StartCoroutine(Walk(new Vector3(point.x, point.y, transform.position.z), message.AnimationName));
+            return;
+        }
+
         _locationSkeleton.AnimationState.SetAnimation(0, message.AnimationName, false);
         _locationSkeleton.AnimationState.AddAnimation(0, IDLE_ANIMATION, true, 0);
         float duration = _locationSkeleton.Skeleton.Data.FindAnimation(message.AnimationName).Duration;
         StartCoroutine(Invoke(message.FinalAction, duration));
     }
 
+    private System.Collections.IEnumerator Walk(Vector3 target, string animationName)
+    {
+        _locationSkeleton.AnimationState.SetAnimation(0, animationName, true);
+        while (transform.position != target)
+        {
+            transform.position = Vector3.MoveTowards(transform.position, target, _speed * Time.deltaTime);
+            yield return null;
+        }
+
+        _locationSkeleton.AnimationState.SetAnimation(0, IDLE_ANIMATION, true);
+        new EndCommandMessage().Publish();
+    }
+
     private System.Collections.IEnumerator Invoke(Action action, float delay)
     {
         yield return new WaitForSeconds(delay);
         action?.Invoke();
+    }
+
+    /// <summary> The skin is put on the location model and on the portrait. </summary>
+    private void OnMessage(ChangeCharacterSkinMessage message)
+    {
+        if (message.CharacterID != Id)
+            return;
+
+        _locationSkeleton.Skeleton.SetSkin(message.SkinName);
+        _locationSkeleton.Skeleton.SetSlotsToSetupPose();
+        if (_characterUi == null)
+            return;
+
+        _characterUi.Skeleton.SetSkin(message.SkinName);
+        _characterUi.Skeleton.SetSlotsToSetupPose();
     }
 
     private void OnMessage(SetActiveCharacterMessage message)

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -198,6 +199,18 @@ namespace Fungus
             }
             if (target) target.localScale = to;
             if (waitUntilFinished) Continue();
+        }
+    }
+
+    /// <summary>Invokes its event (the methods a scene names in it), then continues.</summary>
+    public class InvokeEvent : Command
+    {
+        [SerializeField] protected UnityEvent staticEvent;
+
+        public override void OnEnter()
+        {
+            staticEvent.Invoke();
+            Continue();
         }
     }
 

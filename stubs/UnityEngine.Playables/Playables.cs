@@ -1,7 +1,10 @@
 // Stand-in for Unity's Playables and Timeline (UnityEngine.Playables, UnityEngine.Timeline): the types SubtitleClip.cs
-// builds on. A graph is plain nodes (a behaviour, inputs and their weights); nothing plays them.
+// builds on. A graph is plain nodes (a behaviour, inputs and their weights). A PlayableDirector plays a timeline: each
+// frame, for every track, the clips under the play head weigh 1 and the others 0, and the track's mixer processes
+// the frame for the object bound to the track.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Playables;
 
 namespace UnityEngine.Playables
@@ -57,14 +60,106 @@ namespace UnityEngine.Playables
     {
         public abstract Playable CreatePlayable(PlayableGraph graph, GameObject owner);
     }
+
+    public enum PlayState { Paused, Playing }
+
+    public class PlayableDirector : Behaviour
+    {
+        public PlayableAsset playableAsset;
+        public bool playOnAwake = true;
+        private readonly Dictionary<Object, Object> _bindings = new Dictionary<Object, Object>();
+        private List<(Timeline.TrackAsset track, Playable mixer)> _mixers;
+
+        public double time { get; set; }
+        public PlayState state { get; private set; }
+        public double duration => playableAsset is Timeline.TimelineAsset t ? t.duration : 0;
+
+        public void SetGenericBinding(Object key, Object value) => _bindings[key] = value;
+
+        public void Play()
+        {
+            var timeline = (Timeline.TimelineAsset) playableAsset;
+            _mixers = new List<(Timeline.TrackAsset, Playable)>();
+            foreach (var track in timeline.GetOutputTracks())
+            {
+                var mixer = track.CreateTrackMixer(default, gameObject, track.clips.Count);
+                for (var i = 0; i < track.clips.Count; i++) mixer.node.inputs[i] = (track.clips[i].asset.CreatePlayable(default, gameObject), 0);
+                _mixers.Add((track, mixer));
+            }
+            time = 0;
+            state = PlayState.Playing;
+        }
+
+        public void Stop() => state = PlayState.Paused;
+
+        private void Awake()
+        {
+            if (playOnAwake && playableAsset) Play();
+        }
+
+        private void Update()
+        {
+            if (state != PlayState.Playing) return;
+            time += Time.deltaTime;
+            foreach (var (track, mixer) in _mixers)
+            {
+                for (var i = 0; i < track.clips.Count; i++)
+                {
+                    var clip = track.clips[i];
+                    mixer.node.inputs[i] = (mixer.node.inputs[i].input, time >= clip.start && time < clip.end ? 1 : 0);
+                }
+                _bindings.TryGetValue(track, out var bound);
+                ((PlayableBehaviour) mixer.node.behaviour).ProcessFrame(mixer, new FrameData { weight = 1 }, bound);
+            }
+            if (time >= duration) Stop();
+        }
+    }
 }
 
 namespace UnityEngine.Timeline
 {
+    public class TimelineClip
+    {
+        public double start { get; set; }
+        public double duration { get; set; }
+        public double end => start + duration;
+        public PlayableAsset asset { get; set; }
+    }
+
     public abstract class TrackAsset : PlayableAsset
     {
+        internal readonly List<TimelineClip> clips = new List<TimelineClip>();
+
+        public IEnumerable<TimelineClip> GetClips() => clips;
+
+        public TimelineClip CreateClip<T>() where T : PlayableAsset
+        {
+            var clip = new TimelineClip { asset = CreateInstance<T>(), duration = 5 };
+            clips.Add(clip);
+            return clip;
+        }
+
         public override Playable CreatePlayable(PlayableGraph graph, GameObject go) => Playable.Null;
         public virtual Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount) => Playable.Null;
+    }
+
+    public class TimelineAsset : PlayableAsset
+    {
+        private readonly List<TrackAsset> _tracks = new List<TrackAsset>();
+
+        public double duration => _tracks.SelectMany(t => t.clips).Select(c => c.end).DefaultIfEmpty(0).Max();
+
+        public IEnumerable<TrackAsset> GetOutputTracks() => _tracks;
+
+        public T CreateTrack<T>(string name) where T : TrackAsset, new()
+        {
+            var track = CreateInstance<T>();
+            track.name = name;
+            _tracks.Add(track);
+            return track;
+        }
+
+        public override Playable CreatePlayable(PlayableGraph graph, GameObject owner) => Playable.Null;
     }
 
     [AttributeUsage(AttributeTargets.Class)]

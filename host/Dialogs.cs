@@ -1,0 +1,238 @@
+// Dialogs: the two characters and their conversation (a Fungus flowchart with portraits, a skin change and a walk to a
+// move point), the helper's hint speech, the tutorial of scene 194 and the cutscene scene with its voice and subtitles.
+using System.Collections.Generic;
+using Fungus;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
+using UnityEngine.UI;
+using WELVIZA.Dialogs;
+using WELVIZA.Helper;
+using WELVIZA.Messages;
+using WELVIZA.Tutorial;
+
+namespace Host
+{
+    public static partial class Content
+    {
+        public const int CutsceneSceneId = 195;
+        public const string CutsceneSceneName = "Cutscene";
+        public const int TutorialId = 194;
+
+        public static CharacterPrototype Sofia { get; private set; }
+        public static CharacterPrototype Luka { get; private set; }
+
+        /// <summary>The conversation of the two characters, as a dialog task instantiates it.</summary>
+        public static GameObject Conversation { get; private set; }
+
+        public static HelperSpeechSO HintSpeech { get; private set; }
+
+        /// <summary>The global references of GameAssetsManager (the mark over a character to talk to...).</summary>
+        public static GameAssetsReferencesSO GameAssets { get; private set; }
+
+        public static SkeletonDataAsset CutsceneSkeleton { get; private set; }
+
+        static partial void RegisterDialogs()
+        {
+            Scenes.Add(Scene(CutsceneSceneId, CutsceneSceneName));
+            var mark = Engine.NewPrefab("ExclamationMark");
+            mark.AddComponent<SpriteRenderer>();
+            GameAssets = ScriptableObject.CreateInstance<GameAssetsReferencesSO>().Set("_exclamationMark", mark);
+
+            Sofia = Character(501, "Sofia", "Сова Софья");
+            Luka = Character(502, "Luka", "Лис Лука");
+            Conversation = NewConversation();
+
+            HintSpeech = ScriptableObject.CreateInstance<HelperSpeechSO>().Set("Phrases", new List<HelperSpeechSO.PhrasesStruct>
+            {
+                new HelperSpeechSO.PhrasesStruct { text = "Кликни по сове, чтобы поговорить с ней.", clip = AudioClip.Create("hint_1", 2), position = HelperPosition.Bottom },
+                new HelperSpeechSO.PhrasesStruct { text = "Восклицательный знак показывает, кто тебя ждёт.", clip = AudioClip.Create("hint_2", 3), position = HelperPosition.TopRight },
+            });
+            HintSpeech.Initialize(601, "HintSpeech", "Подсказка", "", null);
+
+            CutsceneSkeleton = Skeleton("Cutscene", "fly", "land");
+        }
+
+        private static SkeletonDataAsset Skeleton(string name, params string[] animations)
+        {
+            var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            asset.name = name;
+            var data = asset.GetSkeletonData(true);
+            foreach (var animation in animations)
+                data.Animations.Add(new Spine.Animation(animation, 1));
+            data.Skins.Add(new Spine.Skin("default"));
+            data.Skins.Add(new Spine.Skin("scarf"));
+            return asset;
+        }
+
+        private static CharacterPrototype Character(int id, string name, string title)
+        {
+            var character = ScriptableObject.CreateInstance<CharacterPrototype>()
+                .Set("_locationSkeletonDataAsset", Skeleton(name, "idle", "walk"))
+                .Set("_uiSkeletonDataAsset", Skeleton(name + "Portrait", "idle", "talk"));
+            character.Initialize(id, name, title, "", null);
+            return character;
+        }
+
+        /// <summary>Sofia greets, Luka answers in a new scarf and walks to move point 1, Sofia ends.</summary>
+        private static GameObject NewConversation()
+        {
+            var root = Engine.NewPrefab("Conversation");
+            Dialog(root);
+            Flow(root,
+                Line(root, Sofia, PortraitPositions.Left, "Здравствуй! Я Сова Софья, я учу зверят грамоте."),
+                Line(root, Luka, PortraitPositions.Right, "А я Лис Лука. Смотри, какой у меня новый шарф!").Set("changeSkin", true).Set("skinToChange", "scarf"),
+                root.AddComponent<MoveSpineModel>().Set("characterPrototype", Luka).Set("movePointId", 1).Set("animationName", "walk").Set("waitForFinish", true),
+                Line(root, Sofia, PortraitPositions.Left, "Лука уже у доски. Приходи и ты на урок!"),
+                root.AddComponent<StopDialogFungusCommand>().Set("DialogPrefab", root));
+            return root;
+        }
+
+        private static Command Line(GameObject root, CharacterPrototype character, PortraitPositions position, string text) =>
+            root.AddComponent<CharacterPortraitFungusCommand>().Set("characterPrototype", character).Set("portraitPositions", position)
+                .Set("animationName", "talk").Set("isTalking", true).Set("storyText", text)
+                .Set("voiceOverClip", AudioClip.Create(character.AssetName + "_voice", 2));
+
+        /// <summary>A dialog's canvas and its say dialog: the speaker's name and the text; a click on it goes on.</summary>
+        public static SayDialog Dialog(GameObject root)
+        {
+            root.AddComponent<Canvas>();
+            root.AddComponent<GraphicRaycaster>();
+            var say = Build.Child<SayDialog>(root.transform, "SayDialog");
+            say.gameObject.AddComponent<DialogInput>().SetClickMode(ClickMode.ClickOnDialog);
+            say.titlePositionChanger = say.gameObject.AddComponent<TitlePositionChanger>();
+            return say.Set("nameText", Build.Child<TextMeshProUGUI>(say, "Name")).Set("storyText", Build.Child<TextMeshProUGUI>(say, "Story"));
+        }
+
+        /// <summary>A flowchart whose one block runs the commands when the game starts.</summary>
+        public static void Flow(GameObject root, params Command[] commands)
+        {
+            root.AddComponent<Flowchart>();
+            var block = root.AddComponent<Block>();
+            block.CommandList.AddRange(commands);
+            root.AddComponent<GameStarted>().ParentBlock = block;
+        }
+
+        /// <summary>A tutorial step's dialog: one line; the step's click ends it through its stop command.</summary>
+        public static GameObject TutorialDialog(string name, string text)
+        {
+            var root = Engine.NewPrefab(name);
+            var say = Dialog(root);
+            root.AddComponent<StopDialogFungusCommand>().Set("DialogPrefab", root).Set("hideCharacters", false);
+            Flow(root, root.AddComponent<Say>().Set("storyText", text).Set("setSayDialog", say));
+            return root;
+        }
+    }
+
+    public static partial class Scenes
+    {
+        static partial void AddDialogScenes() => _builders[Content.CutsceneSceneName] = BuildCutscene;
+
+        /// <summary>The mark over characters and the helper's hint window.</summary>
+        static partial void BuildDialogManagers()
+        {
+            Build.Root<GameAssetsManager>("GameAssetsManager").Set("_references", Content.GameAssets);
+            var helper = Build.Root<Helper>("Helper");
+            var window = Build.Child<Canvas>(helper, "Window");
+            var panel = Build.Child<RectTransform>(window, "Panel");
+            var offsets = new SerializedDictionary<HelperPosition, Vector2>();
+            foreach (HelperPosition position in System.Enum.GetValues(typeof(HelperPosition)))
+                offsets[position] = Vector2.zero;
+            helper.Set("_canvas", window.gameObject).Set("_helperWinRectTransform", panel)
+                .Set("_storyText", Build.Child<TextMeshProUGUI>(panel, "Text")).Set("_skipButton", Build.Child<Button>(panel, "Skip"))
+                .Set("_defaultPosition", HelperPosition.Bottom).Set("_positionDictionary", offsets);
+        }
+
+        /// <summary>
+        /// The dialog scene's portrait anchors, the two characters and a move point, the hint button, and the tutorial
+        /// that lifts the settings and hint buttons above a dim layer, one step a click, when the scene opens.
+        /// </summary>
+        static partial void BuildDialogMainScene(Canvas hud)
+        {
+            var dialogScene = Build.Root<DialogScene>("DialogScene");
+            dialogScene.gameObject.AddComponent<Canvas>();
+            var anchors = new (string name, float x)[]
+            {
+                ("left", -5), ("leftBack", -7), ("offscreenLeft", -20), ("right", 5), ("rightBack", 7), ("offscreenRight", 20),
+                ("smallLeft", -3), ("smallRight", 3), ("parent", 0),
+            };
+            foreach (var (name, x) in anchors)
+                dialogScene.Set(name, Build.Child<Transform>(dialogScene, name)).transform.Find(name).localPosition = new Vector3(x, 0, 0);
+            dialogScene.blackout = Build.Child<Image>(dialogScene, "blackout").gameObject;
+
+            Character(dialogScene, Content.Sofia, -6);
+            Character(dialogScene, Content.Luka, 9);
+            Build.Root<Transform>("move point1").position = new Vector3(-3, -2, 0);
+
+            HudButton(hud, "Hint", new CallHelperMessage(Content.HintSpeech));
+
+            // After the dialog scene, whose blackout a step turns off.
+            var tutorial = Build.Root<TutorialManager>("Tutorial").Set("_tutorialSteps", new List<TutorialStep>
+            {
+                new TutorialStep { DialogPrefab = Content.TutorialDialog("TutorialSettings", "Здесь настройки: громкость музыки и голосов."), TutorialObjectNames = { "HUD/Settings" } },
+                new TutorialStep { DialogPrefab = Content.TutorialDialog("TutorialHint", "Не знаешь, что делать? Нажми на подсказку."), TutorialObjectNames = { "HUD/Hint" } },
+            });
+            var start = new UnityEvent();
+            start.AddListener(() => tutorial.Initialize(Content.TutorialId).ShowTutorial(() => tutorial.ShowTutorial(() => { })));
+            tutorial.gameObject.AddComponent<AwakeEvent>().Set("_action", start);
+        }
+
+        private static void Character(DialogScene dialogScene, CharacterPrototype prototype, float x)
+        {
+            var character = Build.Root<InteractableCharacter>(prototype.AssetName);
+            character.transform.position = new Vector3(x, -2, 0);
+            character.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 3, 2);
+            var skeleton = character.gameObject.AddComponent<SkeletonAnimation>();
+            skeleton.skeletonDataAsset = prototype.LocationSkeletonDataAsset;
+            var portrait = Build.Child<SkeletonGraphic>(dialogScene, prototype.AssetName + "Portrait", false);
+            portrait.skeletonDataAsset = prototype.UISkeletonDataAsset;
+            character.Set("_locationSkeleton", skeleton);
+            character._characterUi = portrait;
+            character.AssetModel = prototype;
+        }
+
+        /// <summary>
+        /// The cutscene: the owl flies in to its voice-over and lands while a timeline shows the subtitles; then, or at
+        /// Space, the game goes back to scene 194.
+        /// </summary>
+        private static void BuildCutscene()
+        {
+            var cutscene = Build.Root<Canvas>("Cutscene");
+            var art = Build.Child<SkeletonGraphic>(cutscene, "Art");
+            art.skeletonDataAsset = Content.CutsceneSkeleton;
+            var root = cutscene.gameObject;
+            root.AddComponent<CutsceneManager>().Set("_targetCutscene", art).Set("transforms", new List<CutsceneManager.CutsceneTransform>
+            {
+                new CutsceneManager.CutsceneTransform { Position = new Vector3(-8, 4, 0), Scale = Vector3.one / 2 },
+            });
+            var changer = root.AddComponent<CutsceneSceneChanger>().Set("_nextScene", Content.Scenes.Find(s => s.Id == Content.MainSceneId));
+            var next = new UnityEvent();
+            next.AddListener(changer.GoToNextScene);
+            Content.Flow(root,
+                root.AddComponent<CutsceneCommand>().Set("_targetCutscene", art).Set("_skeletonDataAsset", Content.CutsceneSkeleton)
+                    .Set("_controlType", CutsceneCommand.ControlType.TransformAndPlayAnimation).Set("_moveDuration", 1f)
+                    .Set("_targetTransform", Vector3.zero).Set("_targetScale", Vector3.one).Set("_animationName", "fly").Set("_animationDuration", 1f)
+                    .Set("_dialogueAudioClip", AudioClip.Create("cutscene_voice", 3)).Set("_waitUntilVOIsFinished", true),
+                root.AddComponent<F_PlayAnimation>().Set("_target", art).Set("_skeletonDataAsset", Content.CutsceneSkeleton).Set("_animationName", "land"),
+                root.AddComponent<InvokeEvent>().Set("staticEvent", next));
+
+            var subtitle = Build.Child<TextMeshProUGUI>(cutscene, "Subtitle");
+            var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+            var track = timeline.CreateTrack<SubtitleTrack>("Subtitles");
+            var lines = new[] { "Давным-давно в лесной школе…", "…сова Софья учила зверят грамоте." };
+            for (var i = 0; i < lines.Length; i++)
+            {
+                var clip = track.CreateClip<SubtitleClip>();
+                clip.start = i * 2;
+                clip.duration = 2;
+                ((SubtitleClip) clip.asset).subtitleText = lines[i];
+            }
+            var director = Build.Child<PlayableDirector>(cutscene, "Timeline");
+            director.playableAsset = timeline;
+            director.SetGenericBinding(track, subtitle);
+        }
+    }
+}
