@@ -63,7 +63,8 @@ namespace UnityEngine.Playables
 
     public enum PlayState { Paused, Playing }
 
-    public class PlayableDirector : Behaviour
+    /// <summary>A MonoBehaviour here, so that the frame loop drives it.</summary>
+    public class PlayableDirector : MonoBehaviour
     {
         public PlayableAsset playableAsset;
         public bool playOnAwake = true;

@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using WELVIZA.Messages;
+using WELVIZA.Movement;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("server")]
+    public class DialogsTests
+    {
+        private const string Say = "Conversation(Clone)/SayDialog";
+        private readonly GameServerFixture _server;
+
+        public DialogsTests(GameServerFixture server) => _server = server;
+
+        private static string Text(string path) => Play.Find(path)?.GetComponent<TMP_Text>().text;
+
+        private static bool Playing(string clip) => Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == clip);
+
+        /// <summary>Enters scene 194 and clicks through its tutorial.</summary>
+        private string Enter()
+        {
+            var data = Play.Register(_server.Url);
+            Play.Do("click HUD/TutorialBlackLayer", "click HUD/TutorialBlackLayer");
+            return data;
+        }
+
+        [Fact]
+        public void ConversationShowsWhoSpeaksWalksLukaToHisPointAndEndsTheDialog()
+        {
+            Enter();
+            var ended = 0;
+            MessageUtility.Subscribe<EndDialogMessage>(_ => ended++);
+            Object.Instantiate(Content.Conversation);
+
+            Engine.Run(1.5f);
+            Assert.Equal("Сова Софья", Text(Say + "/Name"));
+            Assert.Equal("Здравствуй! Я Сова Софья, я учу зверят грамоте.", Text(Say + "/Story"));
+            Assert.True(Play.Find("DialogScene/left/SofiaPortrait").activeSelf);
+            Assert.False(Player.Instance.gameObject.activeSelf);
+
+            Play.Do($"click {Say}");
+            Engine.Run(1.5f);
+            Assert.Equal("Лис Лука", Text(Say + "/Name"));
+            Assert.Equal("scarf", Play.Find("Luka").GetComponent<SkeletonAnimation>().Skeleton.Skin.Name);
+            Assert.NotNull(Play.Find("DialogScene/right/LukaPortrait"));
+
+            // The move waits for Luka to reach move point 1 (12 units at 3 a second) before the next line.
+            Play.Do($"click {Say}");
+            Engine.Run(2);
+            Assert.Equal("Лис Лука", Text(Say + "/Name"));
+            Engine.Run(3);
+            Assert.Equal(new Vector3(-3, -2, 0), Play.Find("Luka").transform.position);
+            Assert.Equal("Сова Софья", Text(Say + "/Name"));
+
+            Play.Do($"click {Say}");
+            Engine.Run(0.5f);
+            Assert.Equal(1, ended);
+            Assert.Null(Play.Find("Conversation(Clone)"));
+            Assert.NotNull(Play.Find("DialogScene/offscreenLeft/SofiaPortrait"));
+            Assert.True(Player.Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TutorialStepDoneIsSavedAndNotShownAgainAfterARestart()
+        {
+            var data = Play.Register(_server.Url);
+            Assert.Equal("Здесь настройки: громкость музыки и голосов.", Text("TutorialSettings(Clone)/SayDialog/Story"));
+            Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Settings"));
+
+            Play.Do("click HUD/TutorialBlackLayer");
+            Assert.NotNull(Play.Find("HUD/Settings"));
+            Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Hint"));
+            Engine.Run(3);
+
+            Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ContinueView");
+            Play.Do("click MainMenu/ContinueView/Continue");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main"), 20));
+            Engine.Run(1);
+            Assert.Null(Play.Find("TutorialSettings(Clone)"));
+            Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Hint"));
+
+            Play.Do("click HUD/TutorialBlackLayer");
+            Assert.Null(Play.Find("HUD/TutorialBlackLayer"));
+            Assert.Null(Play.Find("TutorialHint(Clone)"));
+        }
+
+        [Fact]
+        public void HelperPlaysItsPhrasesInOrderWithTheirVoicesAndEndsWithEndDialogMessage()
+        {
+            Enter();
+            var events = new List<string>();
+            MessageUtility.Subscribe<PlaySpeechAudioClipMessage>(m => events.Add(m.AudioClip.name));
+            MessageUtility.Subscribe<EndDialogMessage>(_ => events.Add("end"));
+            MessageUtility.Subscribe<HideHelperMessage>(_ => events.Add("hide"));
+
+            Play.Do("click HUD/Hint");
+            Assert.Equal("Кликни по сове, чтобы поговорить с ней.", Text("Helper/Window/Panel/Text"));
+            Assert.True(Playing("hint_1"));
+            Engine.Run(2);
+            Assert.Equal("Восклицательный знак показывает, кто тебя ждёт.", Text("Helper/Window/Panel/Text"));
+            Assert.Equal(new[] { "hint_1", "hint_2" }, events);
+
+            Engine.Run(3.1f);
+            Assert.Equal(new[] { "hint_1", "hint_2", "end", "hide" }, events);
+            Assert.Null(Play.Find("Helper/Window"));
+        }
+
+        [Fact]
+        public void CutscenePlaysItsVoiceAndSubtitlesThenGoesBackToTheMainScene()
+        {
+            Enter();
+            SceneManager.Instance.LoadScene(Content.CutsceneSceneId);
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Content.CutsceneSceneName), 5));
+
+            Engine.Run(1);
+            Assert.Equal("Давным-давно в лесной школе…", Text("Cutscene/Subtitle"));
+            Assert.True(Playing("cutscene_voice"));
+            Engine.Run(1.5f);
+            Assert.Equal("…сова Софья учила зверят грамоте.", Text("Cutscene/Subtitle"));
+            // The tween moves the art in from (-8, 4) and stops a frame short of the centre.
+            Assert.True(Vector3.Distance(Vector3.zero, Play.Find("Cutscene/Art").transform.localPosition) < 0.5f);
+            Assert.Equal("fly", Play.Find("Cutscene/Art").GetComponent<SkeletonGraphic>().AnimationState.GetCurrent(0).Animation.Name);
+
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main") && !Play.SceneLoaded(Content.CutsceneSceneName), 5));
+        }
+
+        [Fact]
+        public void SpaceSkipsTheCutscene()
+        {
+            Enter();
+            SceneManager.Instance.LoadScene(Content.CutsceneSceneId);
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Content.CutsceneSceneName), 5));
+            Engine.Run(0.5f);
+
+            Play.Do("key Space");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main") && !Play.SceneLoaded(Content.CutsceneSceneName), 1));
+        }
+    }
+}
