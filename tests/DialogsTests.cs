@@ -30,6 +30,14 @@ namespace Tests
             return data;
         }
 
+        /// <summary>Loads the cutscene scene, as the quest line's location task does.</summary>
+        private void EnterTheCutscene()
+        {
+            Enter();
+            SceneManager.Instance.LoadScene(Content.CutsceneSceneId);
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Content.CutsceneSceneName), 5));
+        }
+
         [Fact]
         public void ConversationShowsWhoSpeaksWalksLukaToHisPointAndEndsTheDialog()
         {
@@ -115,9 +123,7 @@ namespace Tests
         [Fact]
         public void CutscenePlaysItsVoiceAndSubtitlesThenGoesBackToTheMainScene()
         {
-            Enter();
-            SceneManager.Instance.LoadScene(Content.CutsceneSceneId);
-            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Content.CutsceneSceneName), 5));
+            EnterTheCutscene();
 
             Engine.Run(1);
             Assert.Equal("Давным-давно в лесной школе…", Text("Cutscene/Subtitle"));
@@ -134,9 +140,7 @@ namespace Tests
         [Fact]
         public void SpaceSkipsTheCutscene()
         {
-            Enter();
-            SceneManager.Instance.LoadScene(Content.CutsceneSceneId);
-            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Content.CutsceneSceneName), 5));
+            EnterTheCutscene();
             Engine.Run(0.5f);
 
             Play.Do("key Space");
