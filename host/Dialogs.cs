@@ -1,6 +1,8 @@
 // Dialogs: the two characters and their conversation (a Fungus flowchart with portraits, a skin change and a walk to a
-// move point), the helper's hint speech, the tutorial of scene 194 and the cutscene scene with its voice and subtitles.
+// move point) for the second quest line's dialog task in the village, the helper's hint speech, the tutorial of scene
+// 194, and the cutscene scene with its voice and subtitles, at the end of that line.
 using System.Collections.Generic;
+using System.Linq;
 using Fungus;
 using Spine.Unity;
 using TMPro;
@@ -37,7 +39,8 @@ namespace Host
 
         static partial void RegisterDialogs()
         {
-            Scenes.Add(Scene(CutsceneSceneId, CutsceneSceneName));
+            var cutscene = Scene(CutsceneSceneId, CutsceneSceneName);
+            Scenes.Add(cutscene);
             var mark = Engine.NewPrefab("ExclamationMark");
             mark.AddComponent<SpriteRenderer>();
             GameAssets = ScriptableObject.CreateInstance<GameAssetsReferencesSO>().Set("_exclamationMark", mark);
@@ -54,6 +57,12 @@ namespace Host
             HintSpeech.Initialize(601, "HintSpeech", "Подсказка", "", null);
 
             CutsceneSkeleton = Skeleton("Cutscene", "fly", "land");
+
+            // The second line's dialog task: a click on Sofia starts the conversation; the line ends with the cutscene.
+            DialogTask.Set("_needClickToStart", true).Set("_dialogPref", Conversation).Set("_character", Sofia);
+            SecondQuestLine.GetCollection().Last().GetCollection().Add(Quest(9101, "Epilogue", "Сценка", null,
+                Task<TaskNewLocationPrototype>(91011, "WatchCutscene", "Посмотреть сценку", null).Set("_location", cutscene)));
+            CountTasks(SecondQuestLine);
         }
 
         private static SkeletonDataAsset Skeleton(string name, params string[] animations)
@@ -129,7 +138,11 @@ namespace Host
 
     public static partial class Scenes
     {
-        static partial void AddDialogScenes() => _builders[Content.CutsceneSceneName] = BuildCutscene;
+        static partial void AddDialogScenes()
+        {
+            _builders[Content.CutsceneSceneName] = BuildCutscene;
+            AddToLocation(Content.Village, BuildCharacters);
+        }
 
         /// <summary>The mark over characters and the helper's hint window.</summary>
         static partial void BuildDialogManagers()
@@ -147,7 +160,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The dialog scene's portrait anchors, the two characters and a move point, the hint button, and the tutorial
+        /// The dialog scene's portrait anchors, the hint button, and the tutorial
         /// that lifts the settings and hint buttons above a dim layer, one step a click, when the scene opens.
         /// </summary>
         static partial void BuildDialogMainScene(Canvas hud)
@@ -163,10 +176,6 @@ namespace Host
                 dialogScene.Set(name, Build.Child<Transform>(dialogScene, name)).transform.Find(name).localPosition = new Vector3(x, 0, 0);
             dialogScene.blackout = Build.Child<Image>(dialogScene, "blackout").gameObject;
 
-            Character(dialogScene, Content.Sofia, -6);
-            Character(dialogScene, Content.Luka, 9);
-            Build.Root<Transform>("move point1").position = new Vector3(-3, -2, 0);
-
             HudButton(hud, "Hint", new CallHelperMessage(Content.HintSpeech));
 
             // After the dialog scene, whose blackout a step turns off.
@@ -178,6 +187,15 @@ namespace Host
             var start = new UnityEvent();
             start.AddListener(() => tutorial.Initialize(Content.TutorialId).ShowTutorial(() => tutorial.ShowTutorial(() => { })));
             tutorial.gameObject.AddComponent<AwakeEvent>().Set("_action", start);
+        }
+
+        /// <summary>The village's two characters and the point Luka walks to.</summary>
+        private static void BuildCharacters()
+        {
+            var dialogScene = UnityEngine.Object.FindObjectOfType<DialogScene>();
+            Character(dialogScene, Content.Sofia, -9);
+            Character(dialogScene, Content.Luka, 8);
+            Build.Root<Transform>("move point1").position = new Vector3(-4, -2, 0);
         }
 
         private static void Character(DialogScene dialogScene, CharacterPrototype prototype, float x)

@@ -39,14 +39,22 @@ namespace Tests
         }
 
         [Fact]
-        public void ConversationShowsWhoSpeaksWalksLukaToHisPointAndEndsTheDialog()
+        public void ClickOnSofiaRunsTheConversationAndItsEndCompletesTheDialogTask()
         {
             Enter();
             var ended = 0;
+            var completed = new List<int>();
             MessageUtility.Subscribe<EndDialogMessage>(_ => ended++);
-            Object.Instantiate(Content.Conversation);
+            MessageUtility.Subscribe<TaskCompleteMessage>(m => completed.Add(m.Task.Id));
+            QuestManager.Instance.StartQuests(Content.SecondQuestLine);
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village"), 5));
+            Engine.Run(1);
+            Assert.NotNull(Play.Find("Sofia/ExclamationMark(Clone)"));
 
-            Engine.Run(1.5f);
+            // The player walks from 0 to Sofia at -9, 3 units a second, and clicks her.
+            Play.Do("click Sofia");
+            Engine.Run(4.5f);
+            Assert.Null(Play.Find("Sofia/ExclamationMark(Clone)"));
             Assert.Equal("Сова Софья", Text(Say + "/Name"));
             Assert.Equal("Здравствуй! Я Сова Софья, я учу зверят грамоте.", Text(Say + "/Story"));
             Assert.True(Play.Find("DialogScene/left/SofiaPortrait").activeSelf);
@@ -62,13 +70,15 @@ namespace Tests
             Play.Do($"click {Say}");
             Engine.Run(2);
             Assert.Equal("Лис Лука", Text(Say + "/Name"));
+            Assert.Empty(completed);
             Engine.Run(3);
-            Assert.Equal(new Vector3(-3, -2, 0), Play.Find("Luka").transform.position);
+            Assert.Equal(new Vector3(-4, -2, 0), Play.Find("Luka").transform.position);
             Assert.Equal("Сова Софья", Text(Say + "/Name"));
 
             Play.Do($"click {Say}");
             Engine.Run(0.5f);
             Assert.Equal(1, ended);
+            Assert.Equal(new[] { Content.DialogTask.Id }, completed);
             Assert.Null(Play.Find("Conversation(Clone)"));
             Assert.NotNull(Play.Find("DialogScene/offscreenLeft/SofiaPortrait"));
             Assert.True(Player.Instance.gameObject.activeSelf);
