@@ -184,6 +184,7 @@ namespace Host
                     case Slider s: sb.Append($" [slider {s.value:0.##}]"); break;
                     case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
                     case AudioSource a when a.isPlaying: sb.Append($" [playing {a.clip.name}]"); break;
+                    case Spine.Unity.SkeletonRenderer r when r.Skeleton?.Skin != null: sb.Append($" [skin {r.Skeleton.Skin.Name}]"); break;
                 }
             }
             sb.AppendLine();

@@ -1,6 +1,6 @@
 // Dialogs: the two characters and their conversation (a Fungus flowchart with portraits, a skin change and a walk to a
 // move point) for the second quest line's dialog task in the village, the helper's hint speech, the tutorial of scene
-// 194, and the cutscene scene with its voice and subtitles, at the end of that line.
+// 194, and the cutscene scene with its voice and subtitles, on that line's way home.
 using System.Collections.Generic;
 using System.Linq;
 using Fungus;
@@ -58,11 +58,11 @@ namespace Host
 
             CutsceneSkeleton = Skeleton("Cutscene", "fly", "land");
 
-            // The second line's dialog task: a click on Sofia starts the conversation; the line ends with the cutscene.
+            // The second line's dialog task: a click on Sofia starts the conversation. Its way home goes through the
+            // cutscene, which ends in scene 194.
             DialogTask.Set("_needClickToStart", true).Set("_dialogPref", Conversation).Set("_character", Sofia);
-            SecondQuestLine.GetCollection().Last().GetCollection().Add(Quest(9101, "Epilogue", "Сценка", null,
-                Task<TaskNewLocationPrototype>(91011, "WatchCutscene", "Посмотреть сценку", null).Set("_location", cutscene)));
-            CountTasks(SecondQuestLine);
+            SecondQuestLine.GetCollection().Last().GetCollection().Last().GetCollection().OfType<TaskNewLocationPrototype>().Last()
+                .Set("_location", cutscene);
         }
 
         private static SkeletonDataAsset Skeleton(string name, params string[] animations)
