@@ -32,8 +32,10 @@ namespace Host
 
         public static HelperSpeechSO HintSpeech { get; private set; }
 
-        /// <summary>The global references of GameAssetsManager (the mark over a character to talk to...).</summary>
-        public static GameAssetsReferencesSO GameAssets { get; private set; }
+        public static List<TutorialStep> TutorialSteps { get; private set; }
+
+        /// <summary>The mark over a character to talk to, one of GameAssetsManager's references.</summary>
+        public static GameObject ExclamationMark { get; private set; }
 
         public static SkeletonDataAsset CutsceneSkeleton { get; private set; }
 
@@ -41,9 +43,8 @@ namespace Host
         {
             var cutscene = Scene(CutsceneSceneId, CutsceneSceneName);
             Scenes.Add(cutscene);
-            var mark = Engine.NewPrefab("ExclamationMark");
-            mark.AddComponent<SpriteRenderer>();
-            GameAssets = ScriptableObject.CreateInstance<GameAssetsReferencesSO>().Set("_exclamationMark", mark);
+            ExclamationMark = Engine.NewPrefab("ExclamationMark");
+            ExclamationMark.AddComponent<SpriteRenderer>();
 
             Sofia = Character(501, "Sofia", "Сова Софья");
             Luka = Character(502, "Luka", "Лис Лука");
@@ -55,6 +56,11 @@ namespace Host
                 new HelperSpeechSO.PhrasesStruct { text = "Восклицательный знак показывает, кто тебя ждёт.", clip = AudioClip.Create("hint_2", 3), position = HelperPosition.TopRight },
             });
             HintSpeech.Initialize(601, "HintSpeech", "Подсказка", "", null);
+            TutorialSteps = new List<TutorialStep>
+            {
+                TutorialStep("TutorialHint", "Это подсказка: помощник скажет, что делать."),
+                TutorialStep("TutorialHintAgain", "Не знаешь, что дальше? Нажми на неё."),
+            };
 
             CutsceneSkeleton = Skeleton("Cutscene", "fly", "land");
 
@@ -125,14 +131,15 @@ namespace Host
             root.AddComponent<GameStarted>().ParentBlock = block;
         }
 
-        /// <summary>A tutorial step's dialog: one line; the step's click ends it through its stop command.</summary>
-        public static GameObject TutorialDialog(string name, string text)
+        /// <summary>A tutorial step: its text on a canvas, lifting the hint button; the step's click ends it through its stop command.</summary>
+        private static TutorialStep TutorialStep(string name, string text)
         {
             var root = Engine.NewPrefab(name);
-            var say = Dialog(root);
+            root.AddComponent<Canvas>();
+            root.AddComponent<GraphicRaycaster>();
             root.AddComponent<StopDialogFungusCommand>().Set("DialogPrefab", root).Set("hideCharacters", false);
-            Flow(root, root.AddComponent<Say>().Set("storyText", text).Set("setSayDialog", say));
-            return root;
+            Build.Child<TextMeshProUGUI>(root.transform, "Text").text = text;
+            return new TutorialStep { DialogPrefab = root, TutorialObjectNames = { "HUD/Hint" } };
         }
     }
 
@@ -140,14 +147,21 @@ namespace Host
     {
         static partial void AddDialogScenes()
         {
+            // Content.GameAssets is made by the customization area's Register hook, which runs after this area's.
+            Content.GameAssets.Set("_exclamationMark", Content.ExclamationMark);
             _builders[Content.CutsceneSceneName] = BuildCutscene;
+            var main = _builders[Content.MainSceneName];
+            _builders[Content.MainSceneName] = () =>
+            {
+                main();
+                BuildTutorial();
+            };
             AddToLocation(Content.Village, BuildCharacters);
         }
 
-        /// <summary>The mark over characters and the helper's hint window.</summary>
+        /// <summary>The helper's hint window.</summary>
         static partial void BuildDialogManagers()
         {
-            Build.Root<GameAssetsManager>("GameAssetsManager").Set("_references", Content.GameAssets);
             var helper = Build.Root<Helper>("Helper");
             var window = Build.Child<Canvas>(helper, "Window");
             var panel = Build.Child<RectTransform>(window, "Panel");
@@ -159,10 +173,7 @@ namespace Host
                 .Set("_defaultPosition", HelperPosition.Bottom).Set("_positionDictionary", offsets);
         }
 
-        /// <summary>
-        /// The dialog scene's portrait anchors, the hint button, and the tutorial
-        /// that lifts the settings and hint buttons above a dim layer, one step a click, when the scene opens.
-        /// </summary>
+        /// <summary>The dialog scene's portrait anchors and the hint button.</summary>
         static partial void BuildDialogMainScene(Canvas hud)
         {
             var dialogScene = Build.Root<DialogScene>("DialogScene");
@@ -177,13 +188,15 @@ namespace Host
             dialogScene.blackout = Build.Child<Image>(dialogScene, "blackout").gameObject;
 
             HudButton(hud, "Hint", new CallHelperMessage(Content.HintSpeech));
+        }
 
-            // After the dialog scene, whose blackout a step turns off.
-            var tutorial = Build.Root<TutorialManager>("Tutorial").Set("_tutorialSteps", new List<TutorialStep>
-            {
-                new TutorialStep { DialogPrefab = Content.TutorialDialog("TutorialSettings", "Здесь настройки: громкость музыки и голосов."), TutorialObjectNames = { "HUD/Settings" } },
-                new TutorialStep { DialogPrefab = Content.TutorialDialog("TutorialHint", "Не знаешь, что делать? Нажми на подсказку."), TutorialObjectNames = { "HUD/Hint" } },
-            });
+        /// <summary>
+        /// Scene 194's tutorial, started when the scene opens, as the mini-games start theirs: two steps, each dimming
+        /// the screen around the hint button; a click goes on; the steps done are saved.
+        /// </summary>
+        private static void BuildTutorial()
+        {
+            var tutorial = Build.Root<TutorialManager>("Tutorial").Set("_tutorialSteps", Content.TutorialSteps);
             var start = new UnityEvent();
             start.AddListener(() => tutorial.Initialize(Content.TutorialId).ShowTutorial(() => tutorial.ShowTutorial(() => { })));
             tutorial.gameObject.AddComponent<AwakeEvent>().Set("_action", start);

@@ -88,12 +88,13 @@ namespace Tests
         public void TutorialStepDoneIsSavedAndNotShownAgainAfterARestart()
         {
             var data = Play.Register(_server.Url);
-            Assert.Equal("Здесь настройки: громкость музыки и голосов.", Text("TutorialSettings(Clone)/SayDialog/Story"));
-            Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Settings"));
+            Assert.Equal("Это подсказка: помощник скажет, что делать.", Text("TutorialHint(Clone)/Text"));
+            Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Hint"));
+            Assert.NotNull(Play.Find("HUD/Tutorial_Hint(Clone)"));
 
             Play.Do("click HUD/TutorialBlackLayer");
-            Assert.NotNull(Play.Find("HUD/Settings"));
-            Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Hint"));
+            Assert.Null(Play.Find("TutorialHint(Clone)"));
+            Assert.Equal("Не знаешь, что дальше? Нажми на неё.", Text("TutorialHintAgain(Clone)/Text"));
             Engine.Run(3);
 
             Play.Start(server: _server.Url, data: data);
@@ -101,12 +102,14 @@ namespace Tests
             Play.Do("click MainMenu/ContinueView/Continue");
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main"), 20));
             Engine.Run(1);
-            Assert.Null(Play.Find("TutorialSettings(Clone)"));
+            Assert.Null(Play.Find("TutorialHint(Clone)"));
+            Assert.NotNull(Play.Find("TutorialHintAgain(Clone)"));
             Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Hint"));
 
             Play.Do("click HUD/TutorialBlackLayer");
             Assert.Null(Play.Find("HUD/TutorialBlackLayer"));
-            Assert.Null(Play.Find("TutorialHint(Clone)"));
+            Assert.NotNull(Play.Find("HUD/Hint"));
+            Assert.Null(Play.Find("TutorialHintAgain(Clone)"));
         }
 
         [Fact]
