@@ -150,12 +150,6 @@ namespace Host
             // Content.GameAssets is made by the customization area's Register hook, which runs after this area's.
             Content.GameAssets.Set("_exclamationMark", Content.ExclamationMark);
             _builders[Content.CutsceneSceneName] = BuildCutscene;
-            var main = _builders[Content.MainSceneName];
-            _builders[Content.MainSceneName] = () =>
-            {
-                main();
-                BuildTutorial();
-            };
             AddToLocation(Content.Village, BuildCharacters);
         }
 
@@ -173,7 +167,7 @@ namespace Host
                 .Set("_defaultPosition", HelperPosition.Bottom).Set("_positionDictionary", offsets);
         }
 
-        /// <summary>The dialog scene's portrait anchors and the hint button.</summary>
+        /// <summary>The dialog scene's portrait anchors, the hint button and, in scene 194 (not in the locations), the tutorial.</summary>
         static partial void BuildDialogMainScene(Canvas hud)
         {
             var dialogScene = Build.Root<DialogScene>("DialogScene");
@@ -188,6 +182,8 @@ namespace Host
             dialogScene.blackout = Build.Child<Image>(dialogScene, "blackout").gameObject;
 
             HudButton(hud, "Hint", new CallHelperMessage(Content.HintSpeech));
+            if (hud.gameObject.scene.name == Content.MainSceneName)
+                BuildTutorial();
         }
 
         /// <summary>
