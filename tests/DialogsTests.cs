@@ -85,6 +85,32 @@ namespace Tests
         }
 
         [Fact]
+        public void AnimationOnlyMoveEndsWithTheAnimationAndANegativePointHidesTheCharacter()
+        {
+            Enter();
+            QuestManager.Instance.StartQuests(Content.SecondQuestLine);
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village"), 5));
+            var luka = Play.Find("Luka");
+            var ends = 0;
+            MessageUtility.Subscribe<EndCommandMessage>(_ => ends++);
+            var done = 0;
+
+            // As MoveSpineModel publishes it: -999 plays the animation (1 s) where the character stands.
+            new MoveSpineCharacterMessage(Content.Luka.Id, -999, "walk", () => done++).Publish();
+            Engine.Run(0.5f);
+            Assert.Equal(0, done);
+            Engine.Run(0.7f);
+            Assert.Equal(1, done);
+            Assert.Equal(new Vector3(8, -2, 0), luka.transform.position);
+            Assert.Equal("idle", luka.GetComponent<SkeletonAnimation>().AnimationState.GetCurrent(0).Animation.Name);
+
+            new MoveSpineCharacterMessage(Content.Luka.Id, -1, "walk", () => done++).Publish();
+            Assert.Equal(2, done);
+            Assert.False(luka.activeSelf);
+            Assert.Equal(0, ends);
+        }
+
+        [Fact]
         public void TutorialStepDoneIsSavedAndNotShownAgainAfterARestart()
         {
             var data = Play.Register(_server.Url);
