@@ -112,14 +112,14 @@ namespace Host
                 .Set("voiceOverClip", AudioClip.Create(character.AssetName + "_voice", 2));
 
         /// <summary>A dialog's canvas and its say dialog: the speaker's name and the text; a click on it goes on.</summary>
-        public static SayDialog Dialog(GameObject root)
+        private static void Dialog(GameObject root)
         {
             root.AddComponent<Canvas>();
             root.AddComponent<GraphicRaycaster>();
             var say = Build.Child<SayDialog>(root.transform, "SayDialog");
             say.gameObject.AddComponent<DialogInput>().SetClickMode(ClickMode.ClickOnDialog);
             say.titlePositionChanger = say.gameObject.AddComponent<TitlePositionChanger>();
-            return say.Set("nameText", Build.Child<TextMeshProUGUI>(say, "Name")).Set("storyText", Build.Child<TextMeshProUGUI>(say, "Story"));
+            say.Set("nameText", Build.Child<TextMeshProUGUI>(say, "Name")).Set("storyText", Build.Child<TextMeshProUGUI>(say, "Story"));
         }
 
         /// <summary>A flowchart whose one block runs the commands when the game starts.</summary>
