@@ -17,28 +17,35 @@ namespace Tests
         private const string Fragments = "Puzzle/ScrollView/Fragments";
         private const string Window = "Windows/EpochSelectionWindow(Clone)";
 
-        // The first quest line up to the puzzles, in the village.
-        private static readonly string[] ToThePuzzles =
+        // The first quest line to its end, then the second one, to its fair in the village.
+        private static readonly string[] ToTheFair =
         {
             "wait 3", "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line1", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
             "wait 3", "click Signpost", "mouse 4 -3", "click Floor", "wait 2", "wait 3",
             "click Mushroom1", "wait 2", "click Mushroom2", "wait 2", "click Well", "wait 5", "click Pest1", "click Pest2", "wait 3",
-            "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 2",
+            "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 5",
+            "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line2", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
         };
 
         private readonly GameServerFixture _server;
         private readonly List<string> _heard = new List<string>();
+        private readonly List<string> _tasks = new List<string>();
 
         public MiniGamesTests(GameServerFixture server) => _server = server;
 
-        /// <summary>Plays the quest line to its picture puzzle and listens to what the frame says.</summary>
+        /// <summary>Plays the quest lines to the picture puzzle and listens to what the frame says.</summary>
         private void ReachPicturePuzzle()
         {
             Play.Register(_server.Url);
-            Play.Do(ToThePuzzles);
+            Play.Do(ToTheFair);
+            Assert.True(Play.SceneLoaded("Village"), Commands.Show());
+            // The end of the fair's dialog, whose content is the dialogs' area's (the dialog task completes on it).
+            new EndDialogMessage().Publish();
+            Play.Do("wait 3");
             Assert.True(Play.SceneLoaded(Content.PicturePuzzleScene), Commands.Show());
             MessageUtility.Subscribe<CallHelperMinigameMessage>(m => _heard.Add(m.HelperSpeechSO.name));
-            MessageUtility.Subscribe<TaskCompleteMessage>(m => _heard.Add("completed " + m.Task.Id));
+            MessageUtility.Subscribe<TaskCompleteMessage>(m => _tasks.Add("completed " + m.Task.Id));
+            MessageUtility.Subscribe<TaskActivateMessage>(m => _tasks.Add("activated " + m.Task.Id));
             Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error) _heard.Add(text); };
         }
 
@@ -69,22 +76,21 @@ namespace Tests
             Assert.Null(Play.Find("Victory/Button"));
             Play.Do($"click {Dialog}", "wait 1");
             Assert.NotNull(Play.Find("Victory/Button"));
-            Assert.DoesNotContain("completed " + taskId, _heard);
+            Assert.DoesNotContain("completed " + taskId, _tasks);
             Play.Do("click Victory/Button", "wait 3");
-            Assert.Contains("completed " + taskId, _heard);
+            // The task is done and the quest goes on with its next task.
+            var done = _tasks.IndexOf("completed " + taskId);
+            Assert.True(done >= 0);
+            Assert.Contains(_tasks.Skip(done), t => t.StartsWith("activated ") && t != "activated " + taskId);
         }
 
-        /// <summary>
-        /// One run of the quest line (a second run in the same process stalls in the line's hidden objects): the picture
-        /// puzzle, then the column puzzle.
-        /// </summary>
         [Fact]
-        public void PuzzlesOfTheQuestLineKeepRightFragmentsRevertWrongOnesHintOfferContinueAndCompleteTheirTasks()
+        public void PicturePuzzleKeepsRightPartsRevertsWrongOnesOffersContinueAndCompletesItsTask()
         {
             ReachPicturePuzzle();
             Intro(Content.PicturePuzzle);
 
-            // Wrong place, wrong fragment: back to their places, an attempt each; out of attempts, continue is offered.
+            // Wrong place, wrong part: back to their places, an attempt each; out of attempts, continue is offered.
             Play.Do($"drag {Fragments}/0/Fragment 5 5");
             Assert.NotNull(Play.Find($"{Fragments}/0/Fragment"));
             Assert.Equal(new[] { Content.PicturePuzzle.wrongSpeech.name }, _heard);
@@ -94,34 +100,54 @@ namespace Tests
             Assert.Equal(Content.PicturePuzzle.wrongFragmentSpeech.name, _heard.Last());
             Assert.NotNull(Play.Find("Continue/Continue"));
 
-            // The helper's button asks for a hint: it points at a fragment that has a place.
-            _heard.Clear();
-            Play.Do("wait 5", "click Helper/Button");
+            // A right part stays on its pivot and counts.
+            PlacePictures(2);
+            Assert.Null(Play.Find($"{Fragments}/2"));
+            Assert.True(Play.Find("Puzzle/Pivots/Pivot2").GetComponent<Image>().enabled);
+            Play.Do("wait 2");
+            Assert.Equal("25%", Text("Puzzle/Progress/Percent"));
+
+            // All placed: the outro, the victory panel, whose button completes the task; the quest goes on to the next game.
+            PlacePictures(0, 1, 3);
+            OutroAndVictory(Content.PicturePuzzle, Content.MiniGameTask.Id);
+            Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
+            Assert.False(Play.SceneLoaded(Content.PicturePuzzleScene));
+        }
+
+        [Fact]
+        public void HintPointsAtAPartWhenAskedOrIdleAndLeavesOutPlacedOnes()
+        {
+            ReachPicturePuzzle();
+            Intro(Content.PicturePuzzle);
+
+            // The helper's button asks for a hint: it points at a part that has a place.
+            Play.Do("click Helper/Button");
             var hint = Play.Find("Puzzle/Hint(Clone)");
             Assert.NotNull(hint);
             var pointed = int.Parse(PointedAt(hint).transform.parent.name);
             Assert.InRange(pointed, 0, 3);
             Assert.Equal(new[] { Content.PicturePuzzle.hintSpeech.name }, _heard);
 
-            // A right fragment stays on its pivot and counts; the hint goes, and the next idle hint leaves it out.
+            // Placed, the part takes the hint with it; the next idle hint points at another part.
             PlacePictures(pointed);
             Assert.Null(Play.Find("Puzzle/Hint(Clone)"));
-            Assert.Null(Play.Find($"{Fragments}/{pointed}"));
-            Assert.True(Play.Find($"Puzzle/Pivots/Pivot{pointed}").GetComponent<Image>().enabled);
-            Play.Do("wait 2");
-            Assert.Equal("25%", Text("Puzzle/Progress/Percent"));
-            Play.Do("wait 4");
+            Play.Do("wait 6");
             hint = Play.Find("Puzzle/Hint(Clone)");
             Assert.NotNull(hint);
             Assert.Contains(int.Parse(PointedAt(hint).transform.parent.name), Enumerable.Range(0, 4).Where(i => i != pointed));
+            Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
+        }
 
-            // All placed: the outro, the victory panel, whose button completes the task; the quest goes on to the next game.
-            PlacePictures(Enumerable.Range(0, 4).Where(i => i != pointed).ToArray());
-            OutroAndVictory(Content.PicturePuzzle, 3011);
+        [Fact]
+        public void ContinueEndsAGameAndColumnPuzzleTakesWordsInTheirColumnWithOneHint()
+        {
+            ReachPicturePuzzle();
+            Intro(Content.PicturePuzzle);
+            Play.Do($"drag {Fragments}/0/Fragment 5 5", $"drag {Fragments}/1/Fragment 5 5", "click Continue/Continue", "wait 3");
+            Assert.Contains("completed " + Content.MiniGameTask.Id, _tasks);
             Assert.True(Play.SceneLoaded(Content.ColumnPuzzleScene), Commands.Show());
-            Assert.False(Play.SceneLoaded(Content.PicturePuzzleScene));
 
-            // The column puzzle: a word dropped in the other column goes back; one hint, with one hint speech.
+            // A word dropped in the other column goes back; one hint, with one hint speech.
             _heard.Clear();
             Intro(Content.ColumnPuzzle);
             const string words = "Columns/Words/Holder(Clone)";
@@ -131,14 +157,12 @@ namespace Tests
             Assert.Single(Object.FindObjectsOfType<PuzzleHint>());
             Assert.Equal(new[] { Content.ColumnPuzzle.hintSpeech.name }, _heard);
 
-            // A word dropped in its column shows in its block; a second wrong drop offers continue, which ends the game.
+            // A word dropped in its column shows in its block; all in: outro, victory, the task done, the line goes home.
             Play.Do($"drop {words}/0 Columns/Pivots/Оружие");
             Assert.Null(Play.Find($"{words}/0"));
             Assert.Equal("Лук", Text("Columns/Pivots/Оружие/Block/Label"));
-            Assert.Null(Play.Find("Continue/Continue"));
-            Play.Do($"drop {words}/2 Columns/Pivots/Оружие", "click Continue/Continue", "wait 3");
-            Assert.Contains("completed 3021", _heard);
-            Assert.True(Play.SceneLoaded("Main"));
+            Play.Do($"drop {words}/1 Columns/Pivots/Оружие", $"drop {words}/2 Columns/Pivots/Одежда", $"drop {words}/3 Columns/Pivots/Одежда");
+            OutroAndVictory(Content.ColumnPuzzle, 3021);
             Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
         }
     }
