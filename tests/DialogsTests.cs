@@ -42,9 +42,10 @@ namespace Tests
         public void ClickOnSofiaRunsTheConversationAndItsEndCompletesTheDialogTask()
         {
             Enter();
-            var ended = 0;
+            var ended = new List<bool>();
             var completed = new List<int>();
-            MessageUtility.Subscribe<EndDialogMessage>(_ => ended++);
+            // At the end: the portraits gone offscreen and the player shown again.
+            MessageUtility.Subscribe<EndDialogMessage>(_ => ended.Add(Play.Find("DialogScene/offscreenLeft/SofiaPortrait") != null && Player.Instance.gameObject.activeSelf));
             MessageUtility.Subscribe<TaskCompleteMessage>(m => completed.Add(m.Task.Id));
             QuestManager.Instance.StartQuests(Content.SecondQuestLine);
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village"), 5));
@@ -75,13 +76,13 @@ namespace Tests
             Assert.Equal(new Vector3(-4, -2, 0), Play.Find("Luka").transform.position);
             Assert.Equal("Сова Софья", Text(Say + "/Name"));
 
+            // The end; the line goes on to its next task, the way to the picture puzzle.
             Play.Do($"click {Say}");
             Engine.Run(0.5f);
-            Assert.Equal(1, ended);
-            Assert.Equal(new[] { Content.DialogTask.Id }, completed);
+            Assert.Equal(new[] { true }, ended);
+            Assert.Equal(Content.DialogTask.Id, completed[0]);
+            Assert.Single(completed, id => id == Content.DialogTask.Id);
             Assert.Null(Play.Find("Conversation(Clone)"));
-            Assert.NotNull(Play.Find("DialogScene/offscreenLeft/SofiaPortrait"));
-            Assert.True(Player.Instance.gameObject.activeSelf);
         }
 
         [Fact]

@@ -39,9 +39,9 @@ namespace Tests
             Play.Register(_server.Url);
             Play.Do(ToTheFair);
             Assert.True(Play.SceneLoaded("Village"), Commands.Show());
-            // The end of the fair's dialog, whose content is the dialogs' area's (the dialog task completes on it).
-            new EndDialogMessage().Publish();
-            Play.Do("wait 3");
+            // The fair's dialog (the dialogs' area's): a click on Sofia, then a click a line; the third waits for Luka's walk.
+            Play.Do("click Sofia", "wait 4.5", "click Conversation(Clone)/SayDialog", "wait 1.5", "click Conversation(Clone)/SayDialog",
+                "wait 5", "click Conversation(Clone)/SayDialog", "wait 3");
             Assert.True(Play.SceneLoaded(Content.PicturePuzzleScene), Commands.Show());
             MessageUtility.Subscribe<CallHelperMinigameMessage>(m => _heard.Add(m.HelperSpeechSO.name));
             MessageUtility.Subscribe<TaskCompleteMessage>(m => _tasks.Add("completed " + m.Task.Id));
