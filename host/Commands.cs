@@ -190,7 +190,7 @@ namespace Host
         }
 
         /// <summary>A character's skin: the skins it is made of.</summary>
-        private static string Skin(Spine.Skin skin) => $" [skin {string.Join(" ", skin.Names.Skip(1))}]";
+        private static string Skin(Spine.Skin skin) => $" [skin {string.Join(" ", skin.Names.Skip(1).DefaultIfEmpty(skin.Name))}]";
 
         private static void Describe(Transform t, int indent, StringBuilder sb)
         {
@@ -213,6 +213,7 @@ namespace Host
                     case Toggle g: sb.Append(g.isOn ? " [x]" : " [ ]"); break;
                     case Slider s: sb.Append($" [slider {s.value:0.##}]"); break;
                     case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
+                    case AudioSource a when a.isPlaying: sb.Append($" [playing {a.clip.name}]"); break;
                     case Spine.Unity.SkeletonRenderer r when r.Skeleton?.Skin != null: sb.Append(Skin(r.Skeleton.Skin)); break;
                     case Spine.Unity.SkeletonGraphic g when g.Skeleton?.Skin != null: sb.Append(Skin(g.Skeleton.Skin)); break;
                 }
