@@ -47,7 +47,8 @@ namespace Tests
             // At the end: the portraits gone offscreen and the player shown again.
             MessageUtility.Subscribe<EndDialogMessage>(_ => ended.Add(Play.Find("DialogScene/offscreenLeft/SofiaPortrait") != null && Player.Instance.gameObject.activeSelf));
             MessageUtility.Subscribe<TaskCompleteMessage>(m => completed.Add(m.Task.Id));
-            QuestManager.Instance.StartQuests(Content.SecondQuestLine);
+            // The fair, the line's last quest, after the areas' quests.
+            Play.StartLineAt(Content.SecondQuestLine, Content.SecondQuestLine.GetCollection().Last().GetCollection().Last());
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village"), 5));
             Engine.Run(1);
             Assert.NotNull(Play.Find("Sofia/ExclamationMark(Clone)"));
@@ -89,7 +90,8 @@ namespace Tests
         public void AnimationOnlyMoveEndsWithTheAnimationAndANegativePointHidesTheCharacter()
         {
             Enter();
-            QuestManager.Instance.StartQuests(Content.SecondQuestLine);
+            // The fair, the line's last quest, after the areas' quests.
+            Play.StartLineAt(Content.SecondQuestLine, Content.SecondQuestLine.GetCollection().Last().GetCollection().Last());
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village"), 5));
             var luka = Play.Find("Luka");
             var ends = 0;
