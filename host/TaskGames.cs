@@ -1,0 +1,84 @@
+// The task mini-games of the second set (colouring, ...): each a small level on the MiniGameManager frame, built as
+// host/MiniGames.cs tells (`Scenes.MiniGame<T>`, `Content.MiniGameTasks`), all in one quest of the first quest line,
+// after the puzzles: each task loads its game's scene and plays it; the line's way home leaves the last one.
+// Ids 1600-1699 and scenes 1601-1609 are taken here.
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using WELVIZA.Minigames;
+using WELVIZA.QuestSystem;
+
+namespace Host
+{
+    public static partial class Content
+    {
+        public const string ColoringScene = "Coloring";
+
+        /// <summary>Three parts to colour, each only with its own colour of the palette's three.</summary>
+        public static ColoringBookPrototype Coloring { get; private set; }
+
+        static partial void RegisterTaskGames()
+        {
+            Coloring = TaskGame<ColoringBookPrototype>(1620, "Раскраска", "Раскрась картинку: выбери цвет и нажми на часть с его номером.",
+                "Какая красивая картинка!", "Этот цвет сюда не подходит.").Set("_timeUntilSkipButtonOpens", 60f);
+
+            var tasks = MiniGameTasks(1601, ColoringScene, 1601, Coloring);
+            var quest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
+            quest.Initialize(1600, "TaskGames", "Мини-игры", "", null);
+            quest.name = quest.AssetName;
+            AddQuest(quest);
+        }
+
+        /// <summary>A game with its intro (speech 0), outro (speech 1) and wrong move's speech, three attempts and no idle hint.</summary>
+        private static T TaskGame<T>(int id, string title, string intro, string outro, string wrong) where T : MiniGamePrototype
+        {
+            var game = ScriptableObject.CreateInstance<T>();
+            game.Initialize(id, title, title, "", null);
+            game.name = title;
+            game.attemptQuantity = 3;
+            game.wrongActionSpeech = Speech(wrong);
+            game.speeches.Add(new Speech { index = 0, helperSpeech = Speech(intro) });
+            game.speeches.Add(new Speech { index = 1, helperSpeech = Speech(outro) });
+            return game;
+        }
+    }
+
+    public static partial class Scenes
+    {
+        static partial void AddTaskGameScenes()
+        {
+            _builders[Content.ColoringScene] = BuildColoring;
+        }
+
+        /// <summary>The colouring book: a palette of three numbered colours and a picture of three numbered parts.</summary>
+        private static void BuildColoring()
+        {
+            var book = MiniGame<ColoringBookManager>(Content.ColoringScene);
+            // No colour is chosen at the start.
+            var palette = Build.Child<ToggleGroup>(book, "Palette");
+            palette.allowSwitchOff = true;
+            var buttons = new List<ColoringButton>();
+            var fragments = new List<ColoringFragment>();
+            for (var i = 1; i <= 3; i++)
+            {
+                var button = Build.Child<ColoringButton>(palette, "Colour" + i);
+                var toggle = button.GetComponent<Toggle>();
+                toggle.group = palette;
+                button.transform.localPosition = new Vector3(i * 2 - 4, -4, 0);
+                var halo = Build.Child<Image>(button, "Halo");
+                halo.enabled = false;
+                buttons.Add(button.Set("_number", i).Set("_textNumber", Build.Child<TextMeshProUGUI>(button, "Number")).Set("_halo", halo).Set("_toggle", toggle));
+
+                // The parts stand in the picture in another order than the palette's.
+                var part = Build.Child<ColoringFragment>(book, "Part" + i);
+                part.transform.localPosition = new Vector3(((i + 1) % 3) * 2 - 2, 1, 0);
+                part.GetComponent<SpriteRenderer>().sprite = Content.Picture("часть " + i);
+                fragments.Add(part.Set("_number", i).Set("_textNumber", Build.Child<TextMeshProUGUI>(part, "Number"))
+                    .Set("_spriteRenderer", part.GetComponent<SpriteRenderer>()).Set("_polygonCollider", part.GetComponent<PolygonCollider2D>()));
+            }
+            book.Set("_fragments", fragments).Set("_colorButtons", buttons);
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using TMPro;
+using UnityEngine;
+using WELVIZA.Messages;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("server")]
+    public class TaskGamesTests
+    {
+        private const string Dialog = "HelperDialog(Clone)/Canvas/SayDialog";
+        private const string Window = "Windows/EpochSelectionWindow(Clone)";
+
+        private readonly GameServerFixture _server;
+        private readonly List<string> _heard = new List<string>();
+
+        public TaskGamesTests(GameServerFixture server) => _server = server;
+
+        private void Listen()
+        {
+            MessageUtility.Subscribe<CallHelperMinigameMessage>(m => _heard.Add(m.HelperSpeechSO.name));
+            MessageUtility.Subscribe<TaskCompleteMessage>(m => _heard.Add("completed " + m.Task.Id));
+            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) _heard.Add(text); };
+        }
+
+        /// <summary>Opens the game's scene as host/ builds it and starts it as its task does.</summary>
+        private void Open(string scene, MiniGamePrototype game)
+        {
+            Play.Start(scene);
+            Listen();
+            Engine.Frame();
+            new StartMiniGameMessage(game).Publish();
+            Intro(game);
+        }
+
+        private static string Text(string path) => Play.Find(path)?.GetComponent<TMP_Text>().text;
+
+        private static void Intro(MiniGamePrototype game)
+        {
+            Play.Do("wait 1");
+            Assert.Equal(game.speeches[0].helperSpeech.name, Text(Dialog + "/Story"));
+            Play.Do($"click {Dialog}", "wait 1");
+        }
+
+        /// <summary>A wrong move was refused with the game's wrong speech, nothing else said.</summary>
+        private void Refused(MiniGamePrototype game)
+        {
+            Assert.Equal(new[] { game.wrongActionSpeech.name }, _heard);
+            _heard.Clear();
+        }
+
+        /// <summary>The outro, then the victory panel, whose button ends the game.</summary>
+        private void OutroAndVictory(MiniGamePrototype game)
+        {
+            Play.Do("wait 1");
+            Assert.Equal(game.speeches[1].helperSpeech.name, Text(Dialog + "/Story"));
+            Play.Do($"click {Dialog}", "wait 2");
+            Assert.NotNull(Play.Find("Victory/Button"));
+            Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
+        }
+
+        /// <summary>
+        /// Through the quest line: its puzzles played, the colouring task loads the book; a part takes only its own colour.
+        /// </summary>
+        [Fact]
+        public void ColoringFromItsTaskColoursAPartOnlyWithItsColourAndCompletesTheTask()
+        {
+            Play.Register(_server.Url);
+            Play.Do("wait 3", "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line1", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
+                "wait 3", "click Signpost", "mouse 4 -3", "click Floor", "wait 2", "wait 3",
+                "click Mushroom1", "wait 2", "click Mushroom2", "wait 2", "click Well", "wait 5", "click Pest1", "click Pest2", "wait 3",
+                "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 2");
+            Play.Do($"click {Dialog}", "wait 1");
+            for (var i = 0; i < 4; i++) Play.Do($"drop Puzzle/ScrollView/Fragments/{i}/Fragment Puzzle/Pivots/Pivot{i}");
+            Play.Do("wait 1", $"click {Dialog}", "wait 1", "click Victory/Button", "wait 3", $"click {Dialog}", "wait 1");
+            const string words = "Columns/Words/Holder(Clone)";
+            Play.Do($"drop {words}/0 Columns/Pivots/Одежда", $"drop {words}/0 Columns/Pivots/Одежда", "click Continue/Continue", "wait 3");
+            Assert.True(Play.SceneLoaded(Content.ColoringScene), Commands.Show());
+            Listen();
+            Intro(Content.Coloring);
+
+            // No colour chosen, then the wrong one: refused, the part stays blank.
+            Play.Do("click Coloring/Part1");
+            Refused(Content.Coloring);
+            Play.Do("click Coloring/Palette/Colour2", "click Coloring/Part1", "wait 1");
+            Refused(Content.Coloring);
+            Assert.Equal(0, Play.Find("Coloring/Part1").GetComponent<SpriteRenderer>().color.a);
+
+            Play.Do("click Coloring/Palette/Colour1", "click Coloring/Part1", "wait 1");
+            Assert.True(Play.Find("Coloring/Part1").GetComponent<SpriteRenderer>().color.a >= 1);
+            Play.Do("click Coloring/Palette/Colour2", "click Coloring/Part2", "click Coloring/Palette/Colour3", "click Coloring/Part3");
+            OutroAndVictory(Content.Coloring);
+            Assert.Empty(_heard);
+            Play.Do("click Victory/Button", "wait 3");
+            Assert.Contains("completed 1602", _heard);
+        }
+    }
+}
