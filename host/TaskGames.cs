@@ -15,16 +15,24 @@ namespace Host
     public static partial class Content
     {
         public const string ColoringScene = "Coloring";
+        public const string DifferencesScene = "Differences";
 
         /// <summary>Three parts to colour, each only with its own colour of the palette's three.</summary>
         public static ColoringBookPrototype Coloring { get; private set; }
+
+        /// <summary>Two pictures with two differences, and a spot in each that is none.</summary>
+        public static ColoringBookPrototype Differences { get; private set; }
 
         static partial void RegisterTaskGames()
         {
             Coloring = TaskGame<ColoringBookPrototype>(1620, "Раскраска", "Раскрась картинку: выбери цвет и нажми на часть с его номером.",
                 "Какая красивая картинка!", "Этот цвет сюда не подходит.").Set("_timeUntilSkipButtonOpens", 60f);
 
-            var tasks = MiniGameTasks(1601, ColoringScene, 1601, Coloring);
+            Differences = TaskGame<ColoringBookPrototype>(1621, "Найди отличия", "Найди на картинках два отличия.",
+                "Все отличия найдены!", "Здесь картинки одинаковые.").Set("_timeUntilSkipButtonOpens", 60f);
+
+            var tasks = MiniGameTasks(1601, ColoringScene, 1601, Coloring)
+                .Concat(MiniGameTasks(1602, DifferencesScene, 1603, Differences));
             var quest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             quest.Initialize(1600, "TaskGames", "Мини-игры", "", null);
             quest.name = quest.AssetName;
@@ -50,6 +58,7 @@ namespace Host
         static partial void AddTaskGameScenes()
         {
             _builders[Content.ColoringScene] = BuildColoring;
+            _builders[Content.DifferencesScene] = BuildDifferences;
         }
 
         /// <summary>The colouring book: a palette of three numbered colours and a picture of three numbered parts.</summary>
@@ -79,6 +88,30 @@ namespace Host
                     .Set("_spriteRenderer", part.GetComponent<SpriteRenderer>()).Set("_polygonCollider", part.GetComponent<PolygonCollider2D>()));
             }
             book.Set("_fragments", fragments).Set("_colorButtons", buttons);
+        }
+
+        /// <summary>
+        /// Find the differences: two pictures, left and right, each with the two parts that differ (a pair a difference)
+        /// and a spot that is no difference; the count of differences left.
+        /// </summary>
+        private static void BuildDifferences()
+        {
+            var game = MiniGame<FindDifferencesManager>(Content.DifferencesScene);
+            var sides = new[] { "Left", "Right" }.Select(side => Build.Child<RectTransform>(game, side)).ToArray();
+            var differences = new List<Difference>();
+            for (var d = 1; d <= 3; d++)
+            {
+                var pair = sides.Select((side, i) =>
+                {
+                    var part = Build.Child<ColoringFragment>(side, d < 3 ? "Difference" + d : "Spot");
+                    part.transform.localPosition = new Vector3(i * 6 - 5 + d, d - 1, 0);
+                    part.GetComponent<SpriteRenderer>().sprite = Content.Picture(part.name);
+                    return part.Set("_isWrongFragment", d == 3).Set("_spriteRenderer", part.GetComponent<SpriteRenderer>())
+                        .Set("_polygonCollider", part.GetComponent<PolygonCollider2D>());
+                }).ToArray();
+                if (d < 3) differences.Add(new Difference().Set("_leftFragment", pair[0]).Set("_rightFragment", pair[1]));
+            }
+            game.Set("_differences", differences).Set("_remainingDifferencesText", Build.Child<TextMeshProUGUI>(game, "Remaining"));
         }
     }
 }

@@ -26,14 +26,18 @@ namespace Tests
             Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) _heard.Add(text); };
         }
 
-        /// <summary>Opens the game's scene as host/ builds it and starts it as its task does.</summary>
-        private void Open(string scene, MiniGamePrototype game)
+        /// <summary>Opens the game's scene as host/ builds it, beside the game's managers, and starts it as its task does.</summary>
+        private MiniGamePrototype Open(string scene, System.Func<MiniGamePrototype> prototype)
         {
-            Play.Start(scene);
-            Listen();
+            Play.Start("PersistensManager");
+            Engine.LoadScene(scene, Scenes.Builder(scene));
+            var game = prototype();
+            // The managers' own start asks the game server, which isn't there without a login: what it says is left out.
             Engine.Frame();
+            Listen();
             new StartMiniGameMessage(game).Publish();
             Intro(game);
+            return game;
         }
 
         private static string Text(string path) => Play.Find(path)?.GetComponent<TMP_Text>().text;
@@ -48,7 +52,7 @@ namespace Tests
         /// <summary>A wrong move was refused with the game's wrong speech, nothing else said.</summary>
         private void Refused(MiniGamePrototype game)
         {
-            Assert.Equal(new[] { game.wrongActionSpeech.name }, _heard);
+            Assert.True(_heard.SequenceEqual(new[] { game.wrongActionSpeech.name }), string.Join("\n", _heard));
             _heard.Clear();
         }
 
@@ -96,6 +100,26 @@ namespace Tests
             Assert.Empty(_heard);
             Play.Do("click Victory/Button", "wait 3");
             Assert.Contains("completed 1602", _heard);
+        }
+
+        /// <summary>A tap on a spot that is no difference is refused; one on either side of a difference shows both.</summary>
+        [Fact]
+        public void FindTheDifferencesCountsEachPairOnceFromEitherSideAndEndsWithTheLast()
+        {
+            var game = Open(Content.DifferencesScene, () => Content.Differences);
+            Assert.Equal("2", Text("Differences/Remaining"));
+            Play.Do("click Differences/Left/Spot", "wait 1");
+            Refused(game);
+            Assert.Equal("2", Text("Differences/Remaining"));
+
+            Play.Do("click Differences/Right/Difference1", "wait 1");
+            Assert.Equal("1", Text("Differences/Remaining"));
+            Assert.True(Play.Find("Differences/Left/Difference1").GetComponent<SpriteRenderer>().color.a >= 1);
+            Play.Do("click Differences/Left/Difference1");
+            Assert.Equal("1", Text("Differences/Remaining"));
+            Play.Do("click Differences/Left/Difference2");
+            Assert.Equal("0", Text("Differences/Remaining"));
+            OutroAndVictory(game);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using WELVIZA.Architecture;
@@ -27,6 +28,8 @@ public class FindDifferencesManager : MiniGameManagerExtended
         {
             fragmentsList.AddRange(difference.GetFragments());
         }
+        // The wrong fragments belong to no difference: they are heard too, so a tap on one gets the wrong speech.
+        fragmentsList.AddRange(GetComponentsInChildren<ColoringFragment>(true).Where(fragment => fragment.IsWrongFragment()));
 
         foreach (var fragment in fragmentsList)
         {
