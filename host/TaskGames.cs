@@ -16,12 +16,20 @@ namespace Host
     {
         public const string ColoringScene = "Coloring";
         public const string DifferencesScene = "Differences";
+        public const string FindObjectsScene = "FindObjects";
+        public const string MakeWordScene = "MakeWord";
 
         /// <summary>Three parts to colour, each only with its own colour of the palette's three.</summary>
         public static ColoringBookPrototype Coloring { get; private set; }
 
         /// <summary>Two pictures with two differences, and a spot in each that is none.</summary>
         public static ColoringBookPrototype Differences { get; private set; }
+
+        /// <summary>Three things hidden in a picture, each with its silhouette in the panel.</summary>
+        public static FindObjectsPrototype FindObjects { get; private set; }
+
+        /// <summary>Two words with blank letters to scroll to: КОТ (the second) and ЛЕС (the first and the third).</summary>
+        public static MakeWordMiniGamePrototype MakeWord { get; private set; }
 
         static partial void RegisterTaskGames()
         {
@@ -30,14 +38,27 @@ namespace Host
 
             Differences = TaskGame<ColoringBookPrototype>(1621, "Найди отличия", "Найди на картинках два отличия.",
                 "Все отличия найдены!", "Здесь картинки одинаковые.").Set("_timeUntilSkipButtonOpens", 60f);
+            FindObjects = TaskGame<FindObjectsPrototype>(1622, "Найди предметы", "Найди на картинке предметы, чьи тени внизу.",
+                "Все предметы найдены!", "");
+            MakeWord = TaskGame<MakeWordMiniGamePrototype>(1623, "Составь слово", "Подбери пропущенные буквы.", "Все слова составлены!", "")
+                .Set("_words", new List<Words> { Word("КОТ", 2), Word("ЛЕС", 1, 3) }).Set("_wordPrefab", Host.Scenes.MakeWordPrefab())
+                .Set("_blankPrefab", Host.Scenes.BlankPrefab()).Set("_characterPrefab", Engine.NewPrefab("Letter").AddComponent<TextMeshProUGUI>().gameObject)
+                .Set("_hintPrefab", Engine.NewPrefab("Hint").AddComponent<MakeWordHint>().gameObject);
 
             var tasks = MiniGameTasks(1601, ColoringScene, 1601, Coloring)
-                .Concat(MiniGameTasks(1602, DifferencesScene, 1603, Differences));
+                .Concat(MiniGameTasks(1602, DifferencesScene, 1603, Differences))
+                .Concat(MiniGameTasks(1603, FindObjectsScene, 1605, FindObjects))
+                .Concat(MiniGameTasks(1604, MakeWordScene, 1607, MakeWord));
             var quest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             quest.Initialize(1600, "TaskGames", "Мини-игры", "", null);
             quest.name = quest.AssetName;
             AddQuest(quest);
         }
+
+        private static Words Word(string word, params int[] blanks) => new Words
+        {
+            word = word, blankLettersNumbers = blanks.ToList(), possibleCharacters = new List<char> { 'А', 'У' }, image = Picture(word),
+        };
 
         /// <summary>A game with its intro (speech 0), outro (speech 1) and wrong move's speech, three attempts and no idle hint.</summary>
         private static T TaskGame<T>(int id, string title, string intro, string outro, string wrong) where T : MiniGamePrototype
@@ -59,6 +80,8 @@ namespace Host
         {
             _builders[Content.ColoringScene] = BuildColoring;
             _builders[Content.DifferencesScene] = BuildDifferences;
+            _builders[Content.FindObjectsScene] = BuildFindObjects;
+            _builders[Content.MakeWordScene] = BuildMakeWord;
         }
 
         /// <summary>The colouring book: a palette of three numbered colours and a picture of three numbered parts.</summary>
@@ -112,6 +135,53 @@ namespace Host
                 if (d < 3) differences.Add(new Difference().Set("_leftFragment", pair[0]).Set("_rightFragment", pair[1]));
             }
             game.Set("_differences", differences).Set("_remainingDifferencesText", Build.Child<TextMeshProUGUI>(game, "Remaining"));
+        }
+
+        /// <summary>Find the objects: three things (buttons) in the picture, and the panel that gets a silhouette slot for each.</summary>
+        private static void BuildFindObjects()
+        {
+            var game = MiniGame<FindObjectsManager>(Content.FindObjectsScene);
+            var picture = Build.Child<Image>(game, "Picture");
+            foreach (var (thing, i) in new[] { "Ключ", "Кувшин", "Подкова" }.Select((thing, i) => (thing, i)))
+            {
+                var goal = Build.Child<FindObjectsGoal>(picture, thing);
+                goal.transform.localPosition = new Vector3(i * 3 - 3, 1, 0);
+                goal.GetComponent<Image>().sprite = Content.Picture(thing);
+                goal.Set("_shadow", Content.Picture("тень: " + thing)).Set("_button", goal.GetComponent<Button>());
+            }
+
+            var item = Engine.NewPrefab("Item").AddComponent<FindObjectItem>();
+            item.Set("_backgroundImage", item.GetComponent<Image>()).Set("_itemImage", Build.Child<Image>(item, "Thing"))
+                .Set("_foundItemSprite", Content.Picture("найдено"));
+            var panel = Build.Child<HorizontalLayoutGroup>(game, "Items");
+            panel.transform.localPosition = new Vector3(0, -4, 0);
+            game.Set("_itemPrefab", item).Set("_panelForItems", panel.gameObject);
+        }
+
+        /// <summary>Make the word: the words' row and the counter of words made.</summary>
+        private static void BuildMakeWord()
+        {
+            var game = MiniGame<MakeWordManager>(Content.MakeWordScene);
+            game.Set("_wordSpawnParent", Build.Child<VerticalLayoutGroup>(game, "Words").transform)
+                .Set("_wordCounterText", Build.Child<TextMeshProUGUI>(game, "Counter"));
+        }
+
+        /// <summary>A word: its picture and its letters in a row.</summary>
+        public static GameObject MakeWordPrefab()
+        {
+            var word = Engine.NewPrefab("Word").AddComponent<MakeWordItem>();
+            word.Set("_image", Build.Child<Image>(word, "Picture")).Set("_characterSpawnParent", Build.Child<HorizontalLayoutGroup>(word, "Letters").transform);
+            return word.gameObject;
+        }
+
+        /// <summary>A blank letter with its up and down buttons.</summary>
+        public static GameObject BlankPrefab()
+        {
+            var blank = Engine.NewPrefab("Blank").AddComponent<Image>().gameObject.AddComponent<MakeWordBlank>();
+            var letter = Build.Child<TextMeshProUGUI>(blank, "Letter");
+            letter.text = "?";
+            blank.Set("_currentChar", letter).Set("_upButton", Build.Child<Button>(blank, "Up")).Set("_downButton", Build.Child<Button>(blank, "Down"));
+            return blank.gameObject;
         }
     }
 }

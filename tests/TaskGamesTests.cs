@@ -121,5 +121,51 @@ namespace Tests
             Assert.Equal("0", Text("Differences/Remaining"));
             OutroAndVictory(game);
         }
+
+        /// <summary>A thing found fills the slot of its own silhouette and goes from the picture; the last one ends the game.</summary>
+        [Fact]
+        public void FindTheObjectsFillsTheSlotOfTheFoundThingAndEndsWithTheLast()
+        {
+            var game = Open(Content.FindObjectsScene, () => Content.FindObjects);
+            const string slots = "FindObjects/Items";
+            Assert.Equal(new[] { "тень: Ключ", "тень: Кувшин", "тень: Подкова" }, Play.Find(slots).transform.Cast<Transform>()
+                .Select(slot => slot.Find("Thing").GetComponent<UnityEngine.UI.Image>().sprite.name));
+
+            Play.Do("click FindObjects/Picture/Кувшин");
+            Assert.Null(Play.Find("FindObjects/Picture/Кувшин"));
+            Assert.Equal(new[] { "тень: Ключ", "Кувшин", "тень: Подкова" }, Play.Find(slots).transform.Cast<Transform>()
+                .Select(slot => slot.Find("Thing").GetComponent<UnityEngine.UI.Image>().sprite.name));
+            Assert.Equal("найдено", Play.Find(slots).transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Play.Do("click FindObjects/Picture/Ключ", "click FindObjects/Picture/Подкова");
+            OutroAndVictory(game);
+        }
+
+        /// <summary>Scrolls a blank up to the letter.</summary>
+        private static void Scroll(string blank, char letter)
+        {
+            for (var i = 0; i < 3 && Text(blank + "/Letter") != letter.ToString(); i++) Play.Do($"click {blank}/Up");
+            Assert.Equal(letter.ToString(), Text(blank + "/Letter"));
+        }
+
+        /// <summary>A word is made only with all its blanks right, and a letter scrolled away undoes it; both words end the game.</summary>
+        [Fact]
+        public void MakeTheWordCompletesAWordOnlyWithAllItsLettersAndEndsWithTheLastWord()
+        {
+            var game = Open(Content.MakeWordScene, () => Content.MakeWord);
+            const string les = "MakeWord/Words/Word(Clone)[2]/Letters";
+            Assert.Equal("0/2", Text("MakeWord/Counter"));
+            Scroll($"{les}/Blank(Clone)[1]", 'Л');
+            Assert.Equal("0/2", Text("MakeWord/Counter"));
+            Scroll($"{les}/Blank(Clone)[1]", 'А');
+            Scroll($"{les}/Blank(Clone)[2]", 'С');
+            Assert.Equal("0/2", Text("MakeWord/Counter"));
+            Scroll($"{les}/Blank(Clone)[1]", 'Л');
+            Assert.Equal("1/2", Text("MakeWord/Counter"));
+            Assert.Null(Play.Find($"{les}/Blank(Clone)/Up"));
+
+            Scroll("MakeWord/Words/Word(Clone)[1]/Letters/Blank(Clone)", 'О');
+            Assert.Equal("2/2", Text("MakeWord/Counter"));
+            OutroAndVictory(game);
+        }
     }
 }
