@@ -1,5 +1,5 @@
-// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT (\n enter, \b backspace), drag PATH X Y,
-// drop PATH TARGETPATH, key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
+// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT (\n enter, \b backspace), drag PATH X Y [X Y ...]
+// (through the points in turn), drop PATH TARGETPATH, key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
 using System;
 using System.Globalization;
 using System.IO;
@@ -72,7 +72,7 @@ namespace Host
                     break;
                 case "drag":
                     var d = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Drag(Find(d[1]), new Vector2(Number(d[2]), Number(d[3])));
+                    Drag(Find(d[1]), Enumerable.Range(0, (d.Length - 2) / 2).Select(i => new Vector2(Number(d[2 + 2 * i]), Number(d[3 + 2 * i]))).ToArray());
                     break;
                 case "drop":
                     var target = Find(parts[2]);
@@ -151,8 +151,10 @@ namespace Host
             Engine.Frame();
         }
 
-        private static void Drag(GameObject target, Vector2 to)
+        /// <summary>A drag through the points in turn, released at the last.</summary>
+        private static void Drag(GameObject target, params Vector2[] path)
         {
+            var to = path.Last();
             // A slider's handle: X is where it goes, from 0 (left) to 1 (right).
             if (target.GetComponent<Slider>() is Slider slider)
             {
@@ -163,12 +165,16 @@ namespace Host
             foreach (var h in target.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(Pointer(from));
             Engine.Frame();
             const int steps = 5;
-            for (var i = 1; i <= steps; i++)
+            foreach (var point in path)
             {
-                var p = Vector2.Lerp(from, to, i / (float) steps);
-                var delta = (to - from) / steps;
-                foreach (var h in target.GetComponents<IDragHandler>()) h.OnDrag(new PointerEventData(EventSystem.current) { position = p, delta = delta });
-                Engine.Frame();
+                for (var i = 1; i <= steps; i++)
+                {
+                    var p = Vector2.Lerp(from, point, i / (float) steps);
+                    var delta = (point - from) / steps;
+                    foreach (var h in target.GetComponents<IDragHandler>()) h.OnDrag(new PointerEventData(EventSystem.current) { position = p, delta = delta });
+                    Engine.Frame();
+                }
+                from = point;
             }
             foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(Pointer(to));
         }

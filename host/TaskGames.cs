@@ -4,9 +4,13 @@
 // Ids 1600-1699 and scenes 1601-1609 are taken here.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using WELVIZA.Minigames;
 using WELVIZA.QuestSystem;
 
@@ -18,6 +22,8 @@ namespace Host
         public const string DifferencesScene = "Differences";
         public const string FindObjectsScene = "FindObjects";
         public const string MakeWordScene = "MakeWord";
+        public const string CombinationScene = "Combination";
+        public const string PathRepeatScene = "PathRepeat";
 
         /// <summary>Three parts to colour, each only with its own colour of the palette's three.</summary>
         public static ColoringBookPrototype Coloring { get; private set; }
@@ -30,6 +36,12 @@ namespace Host
 
         /// <summary>Two words with blank letters to scroll to: КОТ (the second) and ЛЕС (the first and the third).</summary>
         public static MakeWordMiniGamePrototype MakeWord { get; private set; }
+
+        /// <summary>Four rows of two numbers, one to pick in each, summing to 13; the number 1 stands in two rows.</summary>
+        public static CombinationPrototype Combination { get; private set; }
+
+        /// <summary>The bee's way through three points, to trace with the pawn.</summary>
+        public static MiniGamePrototype PathRepeat { get; private set; }
 
         static partial void RegisterTaskGames()
         {
@@ -44,11 +56,22 @@ namespace Host
                 .Set("_words", new List<Words> { Word("КОТ", 2), Word("ЛЕС", 1, 3) }).Set("_wordPrefab", Host.Scenes.MakeWordPrefab())
                 .Set("_blankPrefab", Host.Scenes.BlankPrefab()).Set("_characterPrefab", Engine.NewPrefab("Letter").AddComponent<TextMeshProUGUI>().gameObject)
                 .Set("_hintPrefab", Engine.NewPrefab("Hint").AddComponent<MakeWordHint>().gameObject);
+            Combination = TaskGame<CombinationPrototype>(1624, "Комбинация", "Выбери в каждом ряду по числу, чтобы вместе вышло 13.",
+                "Верно, ровно 13!", "Не 13. Попробуй ещё раз.").Set("_requiredAmount", 13).Set("_tableStrings", new List<CombinationPrototype.TableString>
+                {
+                    Numbers(1, 2), Numbers(3, 6), Numbers(1, 5), Numbers(2, 4),
+                });
+            // The right combination, which the hint shows, is found by the prototype's solver, as the editor does on saving it.
+            typeof(CombinationPrototype).GetMethod("OnEditorValidate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Combination, null);
+            PathRepeat = TaskGame<MiniGamePrototype>(1625, "Повтори за пчелой", "Проведи шарик по пути пчелы: через все точки по порядку.",
+                "Ты прошёл весь путь!", "Не тот путь. Начни сначала.");
 
             var tasks = MiniGameTasks(1601, ColoringScene, 1601, Coloring)
                 .Concat(MiniGameTasks(1602, DifferencesScene, 1603, Differences))
                 .Concat(MiniGameTasks(1603, FindObjectsScene, 1605, FindObjects))
-                .Concat(MiniGameTasks(1604, MakeWordScene, 1607, MakeWord));
+                .Concat(MiniGameTasks(1604, MakeWordScene, 1607, MakeWord))
+                .Concat(MiniGameTasks(1605, CombinationScene, 1609, Combination))
+                .Concat(MiniGameTasks(1606, PathRepeatScene, 1611, PathRepeat));
             var quest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             quest.Initialize(1600, "TaskGames", "Мини-игры", "", null);
             quest.name = quest.AssetName;
@@ -59,6 +82,9 @@ namespace Host
         {
             word = word, blankLettersNumbers = blanks.ToList(), possibleCharacters = new List<char> { 'А', 'У' }, image = Picture(word),
         };
+
+        private static CombinationPrototype.TableString Numbers(params int[] numbers) =>
+            new CombinationPrototype.TableString { name = string.Join(" ", numbers), tableString = numbers.ToList() };
 
         /// <summary>A game with its intro (speech 0), outro (speech 1) and wrong move's speech, three attempts and no idle hint.</summary>
         private static T TaskGame<T>(int id, string title, string intro, string outro, string wrong) where T : MiniGamePrototype
@@ -82,6 +108,8 @@ namespace Host
             _builders[Content.DifferencesScene] = BuildDifferences;
             _builders[Content.FindObjectsScene] = BuildFindObjects;
             _builders[Content.MakeWordScene] = BuildMakeWord;
+            _builders[Content.CombinationScene] = BuildCombination;
+            _builders[Content.PathRepeatScene] = BuildPathRepeat;
         }
 
         /// <summary>The colouring book: a palette of three numbered colours and a picture of three numbered parts.</summary>
@@ -182,6 +210,80 @@ namespace Host
             letter.text = "?";
             blank.Set("_currentChar", letter).Set("_upButton", Build.Child<Button>(blank, "Up")).Set("_downButton", Build.Child<Button>(blank, "Down"));
             return blank.gameObject;
+        }
+
+        /// <summary>The combination: four rows (a toggle group each) of two number toggles, with an outline and a hint's pulsar.</summary>
+        private static void BuildCombination()
+        {
+            var game = MiniGame<CombinationManager>(Content.CombinationScene);
+            var rows = new List<CombinationRow>();
+            for (var r = 1; r <= 4; r++)
+            {
+                var row = Build.Child<CombinationRow>(game, "Row" + r);
+                var group = row.gameObject.AddComponent<ToggleGroup>();
+                group.allowSwitchOff = true;
+                row.transform.localPosition = new Vector3(0, 3 - r * 1.5f, 0);
+                var fragments = new List<CombinationFragment>();
+                for (var n = 1; n <= 2; n++)
+                {
+                    var fragment = Build.Child<CombinationFragment>(row, "Number" + n);
+                    fragment.transform.localPosition = new Vector3(n * 2 - 3, 0, 0);
+                    var toggle = fragment.gameObject.AddComponent<Toggle>();
+                    toggle.group = group;
+                    fragments.Add(fragment.Set("_toggle", toggle).Set("_tmpText", Build.Child<TextMeshProUGUI>(fragment, "Text"))
+                        .Set("_outline", Build.Child<Image>(fragment, "Outline", false).gameObject).Set("_pulsar", Build.Child<Image>(fragment, "Pulsar", false).gameObject));
+                }
+                rows.Add(row.Set("_fragments", fragments).Set("_manager", game));
+            }
+            game.Set("_rows", rows);
+        }
+
+        /// <summary>
+        /// Path repeat: the way's three points (small triggers) in order, the pawn that the player drags (an event trigger
+        /// hands it the drag, as the scene wires it), and the bee that shows the way along the line's Bezier segments.
+        /// </summary>
+        private static void BuildPathRepeat()
+        {
+            var game = MiniGame<PathRepeatMiniGame>(Content.PathRepeatScene);
+            var way = new[] { new Vector2(-3, -1), new Vector2(-1, 1), new Vector2(1, -1), new Vector2(3, 1) };
+
+            var path = Build.Child<PathToRepeat>(game, "Path");
+            var holder = Build.Child<RectTransform>(path, "PathPoints");
+            var points = way.Skip(1).Select((at, i) =>
+            {
+                var point = Build.Child<PathRepeatPoint>(holder, "Point" + (i + 1));
+                point.transform.localPosition = at;
+                var trigger = point.gameObject.AddComponent<BoxCollider2D>();
+                trigger.size = Vector2.one / 2;
+                trigger.isTrigger = true;
+                return point;
+            }).ToList();
+
+            var trail = Engine.NewPrefab("Trail").AddComponent<TrailRenderer>();
+            var pawn = Build.Child<DragUIPawn>(game, "Pawn");
+            pawn.transform.localPosition = way[0];
+            pawn.gameObject.AddComponent<Image>();
+            pawn.gameObject.AddComponent<BoxCollider2D>().size = Vector2.one / 2;
+            pawn.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+            var drag = pawn.gameObject.AddComponent<EventTrigger>();
+            foreach (var (id, handler) in new (EventTriggerType, UnityAction<BaseEventData>)[]
+                { (EventTriggerType.BeginDrag, pawn.StartDrag), (EventTriggerType.Drag, pawn.DragHandler), (EventTriggerType.EndDrag, pawn.EndDrag) })
+            {
+                var entry = new EventTrigger.Entry { eventID = id };
+                entry.callback.AddListener(handler);
+                drag.triggers.Add(entry);
+            }
+            pawn.Set("_canvas", game.GetComponent<Canvas>()).Set("_rectTransform", pawn.GetComponent<RectTransform>()).Set("_trailRenderer", trail);
+            path.Set("_dragUiPawn", pawn).Set("_pointHolder", holder.transform).Set("_points", points);
+
+            // The bee: straight segments (control points on the ends) from the pawn's place through the points.
+            var bee = Build.Child<LineMovement>(game, "Bee");
+            var line = Build.Child<UILineRenderer>(game, "Line");
+            line.Points = way.Take(1).Concat(way.Skip(1).SelectMany((at, i) => new[] { way[i], at, at })).ToArray();
+            bee.Set("_lineRenderer", line).Set("_rectTransform", bee.GetComponent<RectTransform>())
+                .Set("_trailRenderer", Build.Child<TrailRenderer>(bee, "Trail")).Set("_pointerDefault", Build.Child<Image>(bee, "Pointer"))
+                .Set("_pointerActive", Build.Child<Image>(bee, "PointerActive")).Set("_dragUiPawn", pawn);
+            game.Set("_path", path).Set("_pawn", pawn);
         }
     }
 }

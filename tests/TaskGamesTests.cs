@@ -167,5 +167,49 @@ namespace Tests
             Assert.Equal("2/2", Text("MakeWord/Counter"));
             OutroAndVictory(game);
         }
+
+        /// <summary>
+        /// The solver backs out of a dead end past a number that stands in an earlier row too; a full pick of another sum
+        /// is refused and every row cleared; the sum ends the game.
+        /// </summary>
+        [Fact]
+        public void CombinationRefusesAFullPickOfAnotherSumAndEndsAtItsSum()
+        {
+            var game = Open(Content.CombinationScene, () => Content.Combination);
+            Assert.Equal(new[] { 1, 3, 5, 4 }, Content.Combination.GetRightCombination());
+            Assert.Equal("5", Text("Combination/Row3/Number2/Text"));
+
+            Play.Do("click Combination/Row1/Number1", "click Combination/Row2/Number1", "click Combination/Row3/Number2");
+            Play.Do("click Combination/Row3/Number1", "click Combination/Row4/Number1", "wait 1");
+            Refused(game);
+            Assert.All(Object.FindObjectsOfType<UnityEngine.UI.Toggle>(), toggle => Assert.False(toggle.isOn));
+            Assert.Null(Play.Find("Combination/Row4/Number1/Outline"));
+
+            Play.Do("click Combination/Row1/Number1", "click Combination/Row2/Number1", "click Combination/Row3/Number2", "click Combination/Row4/Number2");
+            OutroAndVictory(game);
+        }
+
+        /// <summary>
+        /// The pawn counts the points only in order: a drag that skips one, or a release short of the end, is refused and
+        /// the pawn goes back; the way through all in order ends the game.
+        /// </summary>
+        [Fact]
+        public void PathRepeatTakesThePointsOnlyInOrderAndEndsAtTheLast()
+        {
+            var game = Open(Content.PathRepeatScene, () => Content.PathRepeat);
+            const string pawn = "PathRepeat/Pawn";
+            Play.Do("wait 3");
+            Assert.NotEqual(new Vector3(-3, -1), Play.Find("PathRepeat/Bee").transform.localPosition);
+
+            Play.Do($"drag {pawn} -1 1 3 1", "wait 1");
+            Refused(game);
+            Assert.Equal(new Vector3(-3, -1), Play.Find(pawn).transform.localPosition);
+            Play.Do($"drag {pawn} -1 1 1 -1", "wait 1");
+            Refused(game);
+
+            Play.Do($"drag {pawn} -1 1 1 -1 3 1");
+            OutroAndVictory(game);
+            Assert.Empty(_heard);
+        }
     }
 }

@@ -43,12 +43,13 @@ public class CombinationFragment: BaseMonoBehaviour
 
     private void ChangeFragment(bool toggleIsOn)
     {
+        // The outline is set first: the row's report can revert this fragment (a wrong full pick), which must not be
+        // outlined again afterwards.
+        _outline.SetActive(toggleIsOn);
         onFragmentClick?.Invoke(this);
         
         DestroyHintMessage message = default;
         message.Publish();
-        
-        _outline.SetActive(toggleIsOn);
     }
 
     public void SetActivePulsar(bool isActive)

@@ -51,3 +51,35 @@ namespace UnityEngine.EventSystems
         }
     }
 }
+
+namespace UnityEngine.EventSystems
+{
+    public enum EventTriggerType { BeginDrag = 13, Drag = 5, EndDrag = 14 }
+
+    /// <summary>Hands the drag events a scene wires in its entries to their callbacks, as Unity's EventTrigger does.</summary>
+    public class EventTrigger : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        [System.Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+
+        [System.Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        [SerializeField] private System.Collections.Generic.List<Entry> m_Delegates = new System.Collections.Generic.List<Entry>();
+
+        public System.Collections.Generic.List<Entry> triggers { get => m_Delegates; set => m_Delegates = value; }
+
+        private void Execute(EventTriggerType id, BaseEventData data)
+        {
+            foreach (var entry in m_Delegates)
+                if (entry.eventID == id) entry.callback.Invoke(data);
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData) => Execute(EventTriggerType.BeginDrag, eventData);
+        public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
+        public virtual void OnEndDrag(PointerEventData eventData) => Execute(EventTriggerType.EndDrag, eventData);
+    }
+}
