@@ -132,8 +132,9 @@ namespace Host
         private static void Click(GameObject target)
         {
             var position = (Vector2) target.transform.position;
-            var handlers = target.GetComponents<IPointerClickHandler>();
-            var downs = target.GetComponents<IPointerDownHandler>();
+            // As Unity's event system, only enabled components get the pointer's events.
+            var handlers = target.GetComponents<IPointerClickHandler>().Where(Enabled).ToArray();
+            var downs = target.GetComponents<IPointerDownHandler>().Where(Enabled).ToArray();
             if (handlers.Length + downs.Length > 0)
             {
                 foreach (var h in downs) h.OnPointerDown(Pointer(position));
@@ -150,6 +151,8 @@ namespace Host
             Input.Release(KeyCode.Mouse0);
             Engine.Frame();
         }
+
+        private static bool Enabled(object handler) => !(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled;
 
         /// <summary>A drag through the points in turn, released at the last.</summary>
         private static void Drag(GameObject target, params Vector2[] path)

@@ -11,6 +11,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
+using WELVIZA.PipesMiniGame;
 using WELVIZA.Minigames;
 using WELVIZA.QuestSystem;
 
@@ -24,6 +25,7 @@ namespace Host
         public const string MakeWordScene = "MakeWord";
         public const string CombinationScene = "Combination";
         public const string PathRepeatScene = "PathRepeat";
+        public const string PipesScene = "Pipes";
 
         /// <summary>Three parts to colour, each only with its own colour of the palette's three.</summary>
         public static ColoringBookPrototype Coloring { get; private set; }
@@ -42,6 +44,9 @@ namespace Host
 
         /// <summary>The bee's way through three points, to trace with the pawn.</summary>
         public static MiniGamePrototype PathRepeat { get; private set; }
+
+        /// <summary>Two straight pipes to turn until the water's way from the start to the end is whole.</summary>
+        public static MiniGamePrototype Pipes { get; private set; }
 
         static partial void RegisterTaskGames()
         {
@@ -65,13 +70,15 @@ namespace Host
             typeof(CombinationPrototype).GetMethod("OnEditorValidate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Combination, null);
             PathRepeat = TaskGame<MiniGamePrototype>(1625, "Повтори за пчелой", "Проведи шарик по пути пчелы: через все точки по порядку.",
                 "Ты прошёл весь путь!", "Не тот путь. Начни сначала.");
+            Pipes = TaskGame<MiniGamePrototype>(1626, "Трубы", "Поверни трубы, чтобы вода дошла до конца.", "Вода течёт!", "");
 
             var tasks = MiniGameTasks(1601, ColoringScene, 1601, Coloring)
                 .Concat(MiniGameTasks(1602, DifferencesScene, 1603, Differences))
                 .Concat(MiniGameTasks(1603, FindObjectsScene, 1605, FindObjects))
                 .Concat(MiniGameTasks(1604, MakeWordScene, 1607, MakeWord))
                 .Concat(MiniGameTasks(1605, CombinationScene, 1609, Combination))
-                .Concat(MiniGameTasks(1606, PathRepeatScene, 1611, PathRepeat));
+                .Concat(MiniGameTasks(1606, PathRepeatScene, 1611, PathRepeat))
+                .Concat(MiniGameTasks(1607, PipesScene, 1613, Pipes));
             var quest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             quest.Initialize(1600, "TaskGames", "Мини-игры", "", null);
             quest.name = quest.AssetName;
@@ -110,6 +117,7 @@ namespace Host
             _builders[Content.MakeWordScene] = BuildMakeWord;
             _builders[Content.CombinationScene] = BuildCombination;
             _builders[Content.PathRepeatScene] = BuildPathRepeat;
+            _builders[Content.PipesScene] = BuildPipes;
         }
 
         /// <summary>The colouring book: a palette of three numbered colours and a picture of three numbered parts.</summary>
@@ -284,6 +292,77 @@ namespace Host
                 .Set("_trailRenderer", Build.Child<TrailRenderer>(bee, "Trail")).Set("_pointerDefault", Build.Child<Image>(bee, "Pointer"))
                 .Set("_pointerActive", Build.Child<Image>(bee, "PointerActive")).Set("_dragUiPawn", pawn);
             game.Set("_path", path).Set("_pawn", pawn);
+        }
+
+        /// <summary>
+        /// Pipes: the start and end points and, between them, two cells with a straight pipe each (its two ends small
+        /// triggers) and a cell of clutter; the rotators are off until the game starts them. The water's trail runs
+        /// along the points at the end. The pipes' images are laid out as the editor does (ElementUI's validation).
+        /// </summary>
+        private static void BuildPipes()
+        {
+            var game = MiniGame<PipeGamePlay>(Content.PipesScene);
+            var board = Build.Child<RectTransform>(game, "Board");
+            var path = new List<RectTransform>();
+            var rotators = new List<ElementRotator>();
+            void End(string name, float x)
+            {
+                var point = Build.Child<WELVIZA.PipesMiniGame.Point>(board, name);
+                point.transform.localPosition = new Vector3(x, 0, 0);
+                var trigger = point.gameObject.AddComponent<BoxCollider2D>();
+                trigger.size = Vector2.one / 5;
+                trigger.isTrigger = true;
+                path.Add(point.GetComponent<RectTransform>());
+            }
+            Element Cell(string name, float x, ElementType type)
+            {
+                var cell = Build.Child<Element>(board, name);
+                cell.transform.localPosition = new Vector3(x, 0, 0);
+                cell.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+                var rotator = cell.gameObject.AddComponent<ElementRotator>().Set("_rectTransform", cell.GetComponent<RectTransform>());
+                rotator.enabled = false;
+                rotators.Add(rotator);
+                var image = Build.Child<ElementUI>(cell, "Pipe");
+                image.Set("_rt", image.GetComponent<RectTransform>()).Set("_image", image.GetComponent<Image>()).Set("_pipeGamePlay", game).Set("_element", cell);
+                return cell.Set("_type", type).Set("_elementUI", image).Set("_rotator", rotator);
+            }
+
+            End("Start", -1);
+            for (var i = 1; i <= 2; i++)
+            {
+                var cell = Cell("Cell" + i, i - 1.5f, ElementType.RotatablePipe);
+                var pipe = cell.ElementUI.gameObject.AddComponent<Pipe>().Set("_element", cell).Set("<Shape>k__BackingField", Shapes.TwoSided);
+                foreach (var side in new[] { -0.5f, 0.5f })
+                {
+                    var end = Build.Child<CollisionBroadcaster2D>(pipe, side < 0 ? "Left" : "Right");
+                    end.transform.localPosition = new Vector3(side, 0, 0);
+                    var trigger = end.gameObject.AddComponent<BoxCollider2D>();
+                    trigger.size = Vector2.one / 5;
+                    trigger.isTrigger = true;
+                }
+                cell.Set("_pipe", pipe);
+                path.Add(cell.GetComponent<RectTransform>());
+                // The second pipe stands upright, else the tiles, all turning at once as the game starts, would lie
+                // across together and lay the way by themselves.
+                if (i == 2)
+                {
+                    cell.transform.localEulerAngles = new Vector3(0, 0, -90);
+                    cell.GetComponent<ElementRotator>().Set("_currentRotation", cell.transform.localEulerAngles);
+                }
+            }
+            End("End", 1);
+            var clutter = Cell("Clutter", 0, ElementType.RotatableGarbage);
+            clutter.transform.localPosition = new Vector3(0, -1.5f, 0);
+            clutter.ElementUI.GetComponent<Image>().sprite = Content.Picture("камень");
+
+            var water = Build.Child<PipesPathVisualization>(game, "Water");
+            water.Set("_trailTransform", Build.Child<RectTransform>(water, "Trail")).Set("_points", path)
+                .Set("_trail", Particles(water, "TrailParticles")).Set("_poof", Particles(water, "Poof"));
+            var sprites = new SerializedDictionary<Shapes, Sprite> { [Shapes.TwoSided] = Content.Picture("прямая труба") };
+            game.Set("_sprites", sprites).Set("_garbageSprites", new List<Sprite> { Content.Picture("камень") })
+                .Set("_finalVisualization", water).Set("_rotators", rotators);
+            foreach (var image in board.GetComponentsInChildren<ElementUI>())
+                typeof(ElementUI).GetMethod("OnEditorValidate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(image, null);
         }
     }
 }

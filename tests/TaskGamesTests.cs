@@ -211,5 +211,40 @@ namespace Tests
             OutroAndVictory(game);
             Assert.Empty(_heard);
         }
+
+        /// <summary>
+        /// A pipe is connected only when both its ends touch (the start or the other pipe); the way whole, the clutter fades
+        /// and the water runs, then the game ends.
+        /// </summary>
+        [Fact]
+        public void PipesConnectOnlyWhenBothEndsTouchAndEndWhenTheWayIsWhole()
+        {
+            UnityEngine.Random.InitState(16);
+            var game = Open(Content.PipesScene, () => Content.Pipes);
+            Play.Do("wait 6");
+            WELVIZA.PipesMiniGame.Pipe Pipe(int cell) => Play.Find($"Pipes/Board/Cell{cell}/Pipe").GetComponent<WELVIZA.PipesMiniGame.Pipe>();
+            bool Across(int cell) => Mathf.Abs(Mathf.Sin(Play.Find($"Pipes/Board/Cell{cell}").transform.localEulerAngles.z * Mathf.Deg2Rad)) < 0.2f;
+            void TurnAcross(int cell)
+            {
+                for (var i = 0; i < 2 && !Across(cell); i++) Play.Do($"click Pipes/Board/Cell{cell}", "wait 1");
+            }
+            Assert.Equal("прямая труба", Play.Find("Pipes/Board/Cell1/Pipe").GetComponent<UnityEngine.UI.Image>().sprite.name);
+
+            // The second pipe upright: the first one across touches the start only.
+            if (Across(2)) Play.Do("click Pipes/Board/Cell2", "wait 1");
+            TurnAcross(1);
+            Assert.True(Across(1));
+            Assert.False(Pipe(1).IsConnected);
+            Assert.False(Pipe(2).IsConnected);
+
+            TurnAcross(2);
+            Assert.True(Pipe(1).IsConnected);
+            Assert.True(Pipe(2).IsConnected);
+            Play.Do("wait 2");
+            Assert.Equal(0, Play.Find("Pipes/Board/Clutter/Pipe").GetComponent<UnityEngine.UI.Image>().color.a);
+            Play.Do("click Pipes/Board/Cell2", "wait 1");
+            Assert.True(Across(2));
+            OutroAndVictory(game);
+        }
     }
 }

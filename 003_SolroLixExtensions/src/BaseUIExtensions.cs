@@ -5,8 +5,28 @@ using UnityEngine.UI;
 
 namespace SolroLix.Extensions
 {
+    /// <summary>Where a RectTransform's anchors stand in its parent.</summary>
+    public enum AnchorPresets
+    {
+        StretchAll
+    }
+
     public static class BaseUIExtensions
     {
+        public static void SetAnchor(this RectTransform rectTransform, AnchorPresets preset)
+        {
+            // StretchAll: the anchors at the parent's corners, so the offsets are measured from its edges.
+            rectTransform.anchorMin = Vector2.zero;
+            rectTransform.anchorMax = Vector2.one;
+        }
+
+        /// <summary>The same offset from every edge of the anchors' rect.</summary>
+        public static void SetOffset(this RectTransform rectTransform, float all)
+        {
+            rectTransform.offsetMin = new Vector2(all, all);
+            rectTransform.offsetMax = new Vector2(-all, -all);
+        }
+
         public static RectTransform ResetLocal(this RectTransform rectTransform)
         {
             rectTransform.anchorMin = Vector2.zero;

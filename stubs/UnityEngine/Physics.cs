@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics modules (UnityEngine): colliders, rigidbodies, raycasts, LayerMask, trigger and OnMouseDown
 // messages. A collider's bounds are its transform's position and lossyScale times its size and offset. Once a frame:
 // a rigidbody that is not kinematic falls (velocity grows by gravity times delta time); trigger messages go out for
-// bounds that start to overlap (as in Unity, one of the two a trigger and one with a rigidbody on its object or a parent);
+// bounds that start or stop to overlap (as in Unity, one of the two a trigger and one with a rigidbody on its object or a parent);
 // OnMouseDown goes to the object whose collider is under Input.mousePosition when mouse button 0 goes down.
 using System;
 using System.Collections.Generic;
@@ -293,7 +293,13 @@ namespace UnityEngine
                         now.Add((a, b));
                 }
             var entered = now.Where(p => !_touching.Contains(p)).ToList();
+            var exited = _touching.Where(p => !now.Contains(p)).ToList();
             _touching = now;
+            foreach (var (a, b) in exited)
+            {
+                Send(a, b, "Exit");
+                Send(b, a, "Exit");
+            }
             foreach (var (a, b) in entered)
             {
                 Send(a, b);
@@ -305,10 +311,10 @@ namespace UnityEngine
 
         private static bool HasBody(Component c) => c is Collider2D c2 ? c2.attachedRigidbody != null : ((Collider) c).attachedRigidbody != null;
 
-        private static void Send(Component self, Component other)
+        private static void Send(Component self, Component other, string what = "Enter")
         {
             if (self.destroyed) return;
-            var message = other is Collider2D ? "OnTriggerEnter2D" : "OnTriggerEnter";
+            var message = other is Collider2D ? $"OnTrigger{what}2D" : $"OnTrigger{what}";
             foreach (var mb in self.GetComponents<MonoBehaviour>()) Lifecycle.Call(mb, message, other);
         }
     }

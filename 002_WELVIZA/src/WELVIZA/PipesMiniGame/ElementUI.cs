@@ -51,7 +51,8 @@ namespace WELVIZA.PipesMiniGame
 				return;
 			}
 
-			_rt.ResetLocal();
+			_rt.SetAnchor(AnchorPresets.StretchAll);
+			_rt.SetOffset(0);
 		}
 
 		private void ImageSettings()
