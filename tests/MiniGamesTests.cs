@@ -138,7 +138,8 @@ namespace Tests
             Assert.Null(Play.Find("Continue/Continue"));
             Play.Do($"drop {words}/2 Columns/Pivots/Оружие", "click Continue/Continue", "wait 3");
             Assert.Contains("completed 3021", _heard);
-            Assert.True(Play.SceneLoaded("Main"));
+            // The line goes on to its next quest, the task games (host/TaskGames.cs).
+            Assert.True(Play.SceneLoaded(Content.ColoringScene));
             Assert.DoesNotContain(_heard, h => h.Contains("Exception"));
         }
     }
