@@ -48,6 +48,9 @@ namespace Host
         /// <summary>Two straight pipes to turn until the water's way from the start to the end is whole.</summary>
         public static MiniGamePrototype Pipes { get; private set; }
 
+        /// <summary>The quest of the seven games, in the second line after the puzzles.</summary>
+        public static QuestPrototype TaskGamesQuest { get; private set; }
+
         static partial void RegisterTaskGames()
         {
             Coloring = TaskGame<ColoringBookPrototype>(1620, "Раскраска", "Раскрась картинку: выбери цвет и нажми на часть с его номером.",
@@ -79,10 +82,10 @@ namespace Host
                 .Concat(MiniGameTasks(1605, CombinationScene, 1609, Combination))
                 .Concat(MiniGameTasks(1606, PathRepeatScene, 1611, PathRepeat))
                 .Concat(MiniGameTasks(1607, PipesScene, 1613, Pipes));
-            var quest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
-            quest.Initialize(1600, "TaskGames", "Мини-игры", "", null);
-            quest.name = quest.AssetName;
-            AddQuest(quest);
+            TaskGamesQuest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
+            TaskGamesQuest.Initialize(1600, "TaskGames", "Мини-игры", "", null);
+            TaskGamesQuest.name = TaskGamesQuest.AssetName;
+            AddQuest(TaskGamesQuest);
         }
 
         private static Words Word(string word, params int[] blanks) => new Words

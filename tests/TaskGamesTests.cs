@@ -73,15 +73,7 @@ namespace Tests
         public void ColoringFromItsTaskColoursAPartOnlyWithItsColourAndCompletesTheTask()
         {
             Play.Register(_server.Url);
-            Play.Do("wait 3", "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line1", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
-                "wait 3", "click Signpost", "mouse 4 -3", "click Floor", "wait 2", "wait 3",
-                "click Mushroom1", "wait 2", "click Mushroom2", "wait 2", "click Well", "wait 5", "click Pest1", "click Pest2", "wait 3",
-                "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 2");
-            Play.Do($"click {Dialog}", "wait 1");
-            for (var i = 0; i < 4; i++) Play.Do($"drop Puzzle/ScrollView/Fragments/{i}/Fragment Puzzle/Pivots/Pivot{i}");
-            Play.Do("wait 1", $"click {Dialog}", "wait 1", "click Victory/Button", "wait 3", $"click {Dialog}", "wait 1");
-            const string words = "Columns/Words/Holder(Clone)";
-            Play.Do($"drop {words}/0 Columns/Pivots/Одежда", $"drop {words}/0 Columns/Pivots/Одежда", "click Continue/Continue", "wait 3");
+            Play.StartLineAt(Content.SecondQuestLine, Content.TaskGamesQuest);
             Assert.True(Play.SceneLoaded(Content.ColoringScene), Commands.Show());
             Listen();
             Intro(Content.Coloring);
