@@ -1,6 +1,7 @@
 // The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT (\n enter, \b backspace), drag PATH X Y,
-// drop PATH TARGETPATH, key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
+// drop PATH TARGETPATH, swipe PATH PATH..., key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -77,6 +78,9 @@ namespace Host
                 case "drop":
                     var target = Find(parts[2]);
                     Drag(Find(arg), target.transform.position);
+                    break;
+                case "swipe":
+                    Swipe(line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(Find).ToList());
                     break;
                 default:
                     throw new ArgumentException($"unknown command '{parts[0]}'");
@@ -157,6 +161,19 @@ namespace Host
                 Engine.Frame();
             }
             foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(Pointer(to));
+        }
+
+        /// <summary>A press on the first object, the pointer over the others in turn, the release: down, enter and up as the event system sends them.</summary>
+        private static void Swipe(List<GameObject> over)
+        {
+            foreach (var h in over[0].GetComponents<IPointerDownHandler>()) h.OnPointerDown(Pointer(over[0].transform.position));
+            foreach (var target in over.Skip(1))
+            {
+                Engine.Frame();
+                foreach (var h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(Pointer(target.transform.position));
+            }
+            Engine.Frame();
+            foreach (var h in over[0].GetComponents<IPointerUpHandler>()) h.OnPointerUp(Pointer(over.Last().transform.position));
         }
 
         /// <summary>The screen: the active objects with their texts, images and states.</summary>

@@ -53,11 +53,7 @@ namespace Tests
             const string select = "Windows/SelectGiftWindow(Clone)";
             var name = Play.NewName();
             using var http = new HttpClient { BaseAddress = new System.Uri(_server.Url) };
-            var token = JsonDocument.Parse(http.PostAsync("auth/register", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["username"] = name, ["password"] = "secret1", ["code"] = "1A", ["first_name"] = name, ["last_name"] = "Смирнова",
-                ["local_datetime"] = "2026-12-13T16:00:00Z",
-            })).Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("access_token").GetString();
+            var token = Play.RegisterOverHttp(http, name, "Смирнова");
             Play.Register(_server.Url);
             var item = Host.Content.Mushrooms.Items[0];
             DataProvider.Instance.SaveCollectableItem(item.Id, 3);

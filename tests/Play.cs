@@ -43,6 +43,14 @@ namespace Tests
             return data;
         }
 
+        /// <summary>Registers another player of class 1A over HTTP, as another client does, and returns its access token.</summary>
+        public static string RegisterOverHttp(System.Net.Http.HttpClient http, string name, string lastName) =>
+            System.Text.Json.JsonDocument.Parse(http.PostAsync("auth/register", new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["username"] = name, ["password"] = "secret1", ["code"] = "1A", ["first_name"] = name, ["last_name"] = lastName,
+                ["local_datetime"] = "2026-12-13T16:00:00Z",
+            })).Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("access_token").GetString();
+
         public static void Do(params string[] commands)
         {
             foreach (var command in commands) Host.Commands.Execute(command, TextWriter.Null);

@@ -28,8 +28,9 @@ public class TimerHandlerInUI : BaseMonoBehaviour
 
     public void StartTimer()
     {
-        // Ignores repeat calls so only one countdown runs at a time.
-        if (_timerRoutine != null)
+        // Ignores repeat calls so only one countdown runs at a time, and a start with no time left, which has
+        // ended already.
+        if (_timerRoutine != null || _timeInSec <= 0)
         {
             return;
         }
