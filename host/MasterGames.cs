@@ -257,7 +257,9 @@ namespace Host
         internal static void BuildBasketball()
         {
             var manager = GameScene<GameManagerBB>(BasketballGame, "Leaders", "Leaders", "Leaders", "Progress", "Progress", "Progress");
-            Build.Child<SoundManagerBB>(manager, "Sounds");
+            var sounds = Build.Child<SoundManagerBB>(manager, "Sounds");
+            foreach (var clip in new[] { "_ballSpawn", "_ballThrow", "_ballHitOther", "_ballHitRing", "_successfulAttempt", "_unsuccessfulAttempt", "_gameEnd" })
+                sounds.Set(clip, AudioClip.Create(clip.Substring(1), .5f));
             var gameplay = Engine.NewPrefab("Gameplay").AddComponent<GameplayBB>();
 
             var zone = Build.Child<SpawnZoneBB>(gameplay, "Zone");

@@ -33,6 +33,8 @@ namespace Tests
         private void Open(string game, int tutorialClicks = 1)
         {
             Play.Register(_server.Url);
+            // Find words draws from the epochs the server sent at the start.
+            Assert.True(Engine.RunUntil(() => WELVIZA.Epochs.EpochManager.Instance.GetAllControllers().Any()));
             Play.Do($"click HUD/{game}");
             Play.WaitFor(Levels);
             Engine.Run(1);
