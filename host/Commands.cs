@@ -96,24 +96,38 @@ namespace Host
             if (string.IsNullOrEmpty(path)) throw new ArgumentException("a path is needed");
             var first = path.Split('/')[0];
             var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : null;
-            foreach (var root in Engine.Roots().Where(r => r.name == first && r.activeInHierarchy))
+            foreach (var root in Engine.Roots().Where(r => r.name == first && Shown(r.transform)))
             {
-                var t = rest is null ? root.transform : Walk(root.transform, rest);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                var t = rest is null ? root.transform : Find(root.transform, rest.Split('/'), 0);
+                if (t != null) return t.gameObject;
             }
             throw new ArgumentException($"no active object at {path}");
         }
 
-        /// <summary>Transform.Find, where a part "Name[N]" is the Nth shown child of that name (from 1), as clones of one prefab are.</summary>
-        private static Transform Walk(Transform t, string path)
+        /// <summary>
+        /// Among shown children of the same name, the path goes on in the first that holds the rest of it; a part
+        /// "Name[N]" is the Nth shown child of that name (from 1), as clones of one prefab are.
+        /// </summary>
+        private static Transform Find(Transform parent, string[] names, int i)
         {
-            foreach (var part in path.Split('/'))
-            {
-                var indexed = Regex.Match(part, @"^(.+)\[(\d+)\]$");
-                t = !indexed.Success ? t?.Find(part) : t?.Cast<Transform>()
-                    .Where(c => c.name == indexed.Groups[1].Value && c.gameObject.activeSelf).ElementAtOrDefault(int.Parse(indexed.Groups[2].Value) - 1);
-            }
-            return t;
+            if (i == names.Length) return parent;
+            var indexed = Regex.Match(names[i], @"^(.+)\[(\d+)\]$");
+            var name = indexed.Success ? indexed.Groups[1].Value : names[i];
+            var shown = parent.Cast<Transform>().Where(c => c.name == name && Shown(c));
+            if (indexed.Success) shown = shown.Skip(int.Parse(indexed.Groups[2].Value) - 1).Take(1);
+            foreach (var child in shown)
+                if (Find(child, names, i + 1) is Transform found)
+                    return found;
+            return null;
+        }
+
+        /// <summary>Active and under no switched-off canvas, which draws nothing.</summary>
+        private static bool Shown(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy) return false;
+            for (; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() is Canvas canvas && !canvas.enabled) return false;
+            return true;
         }
 
         private static PointerEventData Pointer(Vector2 position) =>
@@ -197,7 +211,7 @@ namespace Host
 
         private static void Describe(Transform t, int indent, StringBuilder sb)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            if (!t.gameObject.activeInHierarchy || t.GetComponent<Canvas>() is Canvas canvas && !canvas.enabled) return;
             sb.Append(' ', indent * 2).Append(t.name);
             // A world object: where it stands.
             if (t.GetComponent<Collider>() || t.GetComponent<Collider2D>() || t.GetComponent<Renderer>() || t.GetComponent<Spine.Unity.SkeletonRenderer>())
