@@ -1,8 +1,8 @@
 // The master room's leaderboard games: find words, memory, quiz and basketball, each in a scene of its own (ids
-// 1801-1804) run by its MasterMiniGameManager, with two difficulties, the first-play tutorial its manager steps
-// through, and an Exit button; the windows they share (difficulty with the game's leaderboard, win, lose, exit);
-// the articles of the first era whose titles are the words, cards and answers. The games are opened as the master
-// room's doors open them: a click loads the game prototype's scene through the game's SceneManager.
+// 1801-1804) run by its MasterMiniGameManager, with two difficulties and the first-play tutorial its manager steps
+// through, and their interface scene with the Exit button back to the master room; the windows they share (difficulty with the game's
+// leaderboard, win, lose, exit); the articles of the first era whose titles are the words, cards and answers. The
+// master room has a door to each game's scene (the scene of its MasterGameMiniGamePrototype), as its own doors are.
 using System.Collections.Generic;
 using System.Linq;
 using Spine.Unity;
@@ -30,14 +30,17 @@ namespace Host
         public static MasterGameMiniGamePrototype QuizGame { get; private set; }
         public static MasterGameMiniGamePrototype BasketballGame { get; private set; }
 
+        /// <summary>
+        /// The games' interface scene: the Exit button. SceneManager loads it after the game's scene, so the game's
+        /// objects have started (and made what their handlers use) when LoadedSceneMessage comes.
+        /// </summary>
+        public static GameSceneSO MasterGameHud { get; private set; }
+
         /// <summary>The difficulty window (a button per level, the leaderboard), the win, lose and exit windows.</summary>
         public static WindowPrototype MasterDifficultyWindow { get; private set; }
         public static WindowPrototype MasterWinWindow { get; private set; }
         public static WindowPrototype MasterLoseWindow { get; private set; }
         public static WindowPrototype MasterExitWindow { get; private set; }
-
-        /// <summary>Where a game's exit leads: the master room, scene 194 while there is none.</summary>
-        public static GameSceneSO MasterGamesExit { get; set; }
 
         /// <summary>The first era's articles, in the order the quiz asks them (its tutorial asks the second, then the first).</summary>
         public static List<EncyclopediaArticleSO> GameArticles { get; } = new List<EncyclopediaArticleSO>();
@@ -71,7 +74,7 @@ namespace Host
             var closeLevels = exit.transform.Find("Yes").gameObject.AddComponent<MessageCaller>().Set("_message", new CallCloseWindowCommandMessage(MasterDifficultyWindow));
             exit.transform.Find("Yes").GetComponent<Button>().onClick.AddListener(closeLevels.Call);
             MasterExitWindow = Window(exit);
-            MasterGamesExit = Scenes.First(s => s.Id == MainSceneId);
+            MasterGameHud = Scene(1800, "MasterGameHUD");
 
             FindWordsGame = MasterGame(18001, "FindWords", "Найди слова",
                 WordsLevel("Лёгкий", 4, 8, 3, true, 120, 10), WordsLevel("Трудный", 6, 9, 5, false, 90, 25));
@@ -88,6 +91,7 @@ namespace Host
         private static MasterGameMiniGamePrototype MasterGame(int id, string name, string title, params BaseDifficultySO[] levels)
         {
             var scene = Scene(id - 18000 + 1800, name);
+            scene.InterfaceScene = MasterGameHud;
             Scenes.Add(scene);
             return Proto<MasterGameMiniGamePrototype>(id, name, title).Set("_scene", scene).Set("_listDifficulty", levels.ToList());
         }
@@ -156,8 +160,8 @@ namespace Host
         }
 
         /// <summary>
-        /// A game's scene: its manager with the shared windows, the exit to the master room, its tutorial (a step per
-        /// object it lifts) and an Exit button; its play lies in the child Game.
+        /// A game's scene: its manager with the shared windows, the exit to the master room and its tutorial (a step per
+        /// object it lifts); its play lies in the child Game.
         /// </summary>
         private static T GameScene<T>(MasterGameMiniGamePrototype game, params string[] tutorial) where T : MasterMiniGameManager
         {
@@ -165,9 +169,8 @@ namespace Host
             manager.gameObject.AddComponent<Canvas>();
             manager.gameObject.AddComponent<TutorialManager>()
                 .Set("_tutorialSteps", tutorial.Select(lifted => new TutorialStep { TutorialObjectNames = { lifted } }).ToList());
-            Host.Scenes.HudButton(manager.gameObject.GetComponent<Canvas>(), "Exit", new CallOpenWindowCommandMessage(MasterExitWindow));
             return manager.Set("_miniGamePrototype", game).Set("_windowSelectDifficulty", MasterDifficultyWindow)
-                .Set("_windowLose", MasterLoseWindow).Set("_windowWin", MasterWinWindow).Set("_exitRoomSO", MasterGamesExit);
+                .Set("_windowLose", MasterLoseWindow).Set("_windowWin", MasterWinWindow).Set("_exitRoomSO", MasterRoom);
         }
 
         private static TimerHandlerInUI Timer<T>(Component parent) where T : TimerHandlerInUI
@@ -314,6 +317,13 @@ namespace Host
             _builders[Content.MemoryGame.name] = Content.BuildMemory;
             _builders[Content.QuizGame.name] = Content.BuildQuiz;
             _builders[Content.BasketballGame.name] = Content.BuildBasketball;
+            _builders[Content.MasterGameHud.name] = () => HudButton(Build.Root<Canvas>("GameHUD"), "Exit", new CallOpenWindowCommandMessage(Content.MasterExitWindow));
+            AddToLocation(Content.MasterRoom, () =>
+            {
+                var doors = Build.Root<Canvas>("Games");
+                foreach (var game in Content.MasterGames)
+                    Door(doors, game.name, game.Scene);
+            });
         }
 
         /// <summary>The encyclopedia's manager that loads the articles by era, unless the encyclopedia's managers hold it already.</summary>
@@ -322,13 +332,6 @@ namespace Host
             if (UnityEngine.Object.FindObjectOfType<EncyclopediaManager>() == null)
                 Build.Root<EncyclopediaManager>("EncyclopediaManager").Set("_unlockListeners", new WELVIZA.Encyclopedia.ArticleUnlocker.IArticleUnlockListener[0])
                     .Set("_ageToAddressableLabel", new SerializedDictionary<Age, string> { [Age.First] = Content.ArticlesOfFirstEra });
-        }
-
-        /// <summary>Until the master room holds their doors: a HUD button per game that opens it as a door does.</summary>
-        static partial void BuildMasterGameMainScene(Canvas hud)
-        {
-            foreach (var game in Content.MasterGames)
-                Build.Child<Button>(hud, game.name).onClick.AddListener(() => SceneManager.Instance.LoadScene(game.Scene));
         }
     }
 }

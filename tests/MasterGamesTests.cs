@@ -29,13 +29,15 @@ namespace Tests
 
         private static bool LevelOpen(int level) => Play.WaitFor($"{Levels}/Level{level}").GetComponent<Button>().interactable;
 
-        /// <summary>A new player opens the game from scene 194 and goes through the difficulty window's tutorial steps.</summary>
+        /// <summary>A new player opens the game by its door in the master room and goes through the difficulty window's tutorial steps.</summary>
         private void Open(string game, int tutorialClicks = 1)
         {
             Play.Register(_server.Url);
             // Find words draws from the epochs the server sent at the start.
             Assert.True(Engine.RunUntil(() => WELVIZA.Epochs.EpochManager.Instance.GetAllControllers().Any()));
-            Play.Do($"click HUD/{game}");
+            Play.Do("click HUD/MasterRoom");
+            Play.WaitFor("Games");
+            Play.Do($"click Games/{game}");
             Play.WaitFor(Levels);
             Engine.Run(1);
             for (var i = 0; i < tutorialClicks; i++) Play.Do("click Windows/TutorialBlackLayer");
@@ -103,7 +105,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WhenTheTimeRunsOutTheLoseWindowStartsTheGameOverWithItsTimerRunning()
+        public void WhenTheTimeRunsOutTheLoseWindowStartsTheGameOverWithItsTimerRunningAndExitLeadsBackToTheRoom()
         {
             Open("FindWords");
             Play.Do($"click {Levels}/Level1");
@@ -117,6 +119,9 @@ namespace Tests
             Assert.Null(Play.Find("Windows/MasterGameLoseWindow(Clone)"));
             Assert.Equal("0/3", Text("FindWords/Game/State/Count"));
             Assert.Equal("01:57", Text("FindWords/Game/State/Timer"));
+
+            Play.Do("click GameHUD/Exit", "click Windows/MasterGameExitWindow(Clone)/Yes");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("MasterRoom") && !Play.SceneLoaded("FindWords")));
         }
 
         [Fact]

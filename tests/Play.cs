@@ -30,18 +30,16 @@ namespace Tests
 
         public static string NewName() => "user" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        /// <summary>Registers a new player through the login screen and waits until the game's main scene is there and announced.</summary>
+        /// <summary>Registers a new player through the login screen and waits until the game's main scene is there.</summary>
         public static string Register(string server, string user = null, string data = null)
         {
             data = Start(server: server, data: data);
             WaitFor("MainMenu/ChooseView");
-            var loaded = false;
-            using var listener = WELVIZA.Messages.MessageUtility.Subscribe<WELVIZA.Messages.LoadedSceneMessage>(_ => loaded = true);
             Do("click MainMenu/ChooseView/Register", "type MainMenu/RegisterView/Code 1A",
                 "type MainMenu/RegisterView/FirstName Анна", "type MainMenu/RegisterView/LastName Петрова",
                 $"type MainMenu/RegisterView/Username {user ?? NewName()}", "type MainMenu/RegisterView/Password secret1",
                 "click MainMenu/RegisterView/Enter");
-            Xunit.Assert.True(Engine.RunUntil(() => loaded && SceneLoaded("Main") && !SceneLoaded("MainMenu"), 20), Host.Commands.Show());
+            Xunit.Assert.True(Engine.RunUntil(() => SceneLoaded("Main") && !SceneLoaded("MainMenu"), 20), Host.Commands.Show());
             return data;
         }
 

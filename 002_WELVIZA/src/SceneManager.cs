@@ -75,8 +75,6 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
         {
             shownTransition.OnSceneLoaded();
         }
-        // A frame later, when the new scene's objects have started, as their handlers expect.
-        await UniTask.Yield();
         new LoadedSceneMessage(scene).Publish();
     }
 
