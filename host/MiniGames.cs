@@ -11,9 +11,10 @@
 //   that loads the game's scene, the TaskMiniGame with the game's prototype (`play`, else a new one; it publishes
 //   StartMiniGameMessage once the scene and its manager are there, and completes on EndMiniGameMessage, which the
 //   victory panel's button publishes), and, given a scene `back`, a TaskNewLocation to it. Put them in a quest of a
-//   line (Content.AddQuest, host/Quests.cs; the puzzles are in the second line's fair quest, around its mini-game task). Two TaskNewLocation in a row load their scene twice (QuestManager activates the line again at
-//   the end of the frame a location of the line loads in), so leave out `back` where the next task loads a scene:
-//   another mini-game's, or the line's way home. Ids 3000-3999 are taken here.
+//   line (Content.AddQuest, host/Quests.cs; the puzzles are a quest of the second line, from the village and back to
+//   it). Two TaskNewLocation in a row load their scene twice (QuestManager activates the line again at the end of the
+//   frame a location of the line loads in), so leave out `back` where the next task loads a scene: another
+//   mini-game's, or the line's way home. Ids 3000-3999 are taken here.
 // The game's own dialog for the helper's intro and outro is `Content.HelperDialog` (the manager's _dialogForHelperSpeech).
 // VictoryPanel arms itself in Start, at the first StartMiniGameMessage it hears after it: the task's first one comes in
 // the frame the scene loads, before Start; QuestManager's activation of the line at that frame's end publishes it again.
@@ -50,6 +51,7 @@ namespace Host
         /// <summary>Go to the picture puzzle and play it (in Content.MiniGameTask); the same for the column puzzle.</summary>
         public static TaskPrototype[] PicturePuzzleTasks { get; private set; }
         public static TaskPrototype[] ColumnPuzzleTasks { get; private set; }
+        public static QuestPrototype PuzzlesQuest { get; private set; }
 
         static partial void RegisterMiniGames()
         {
@@ -67,17 +69,14 @@ namespace Host
                 "Всё на своих местах!", "Это слово из этого столбца.");
             ColumnPuzzle.offsetX = 1.5f;
             ColumnPuzzle.offsetY = 3;
-            ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle);
+            ColumnPuzzleTasks = MiniGameTasks(ColumnPuzzleSceneId, ColumnPuzzleScene, 3020, ColumnPuzzle, back: Village);
 
-            // The second quest line's mini-game task (Content.MiniGameTask, after the fair's dialog) plays the picture
-            // puzzle, its scene loaded by the task before it; the column puzzle follows; the line's way home (scene 194)
-            // leaves the column puzzle's scene.
-            var fair = SecondQuestLine.GetCollection().SelectMany(group => group.GetCollection())
-                .First(quest => quest.GetCollection().Contains(MiniGameTask)).GetCollection();
-            var at = fair.IndexOf(MiniGameTask);
-            fair.Insert(at, PicturePuzzleTasks[0]);
-            foreach (var task in ColumnPuzzleTasks.Reverse()) fair.Insert(at + 2, task);
-            CountTasks(SecondQuestLine);
+            // Both puzzles in the second quest line (the picture puzzle in its mini-game task, Content.MiniGameTask), from
+            // the village and back to it, where the line goes on.
+            PuzzlesQuest = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", PicturePuzzleTasks.Concat(ColumnPuzzleTasks).ToList());
+            PuzzlesQuest.Initialize(3000, "Puzzles", "Головоломки", "", null);
+            PuzzlesQuest.name = PuzzlesQuest.AssetName;
+            AddQuest(PuzzlesQuest);
         }
 
         /// <summary>

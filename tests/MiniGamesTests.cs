@@ -15,33 +15,17 @@ namespace Tests
     {
         private const string Dialog = "HelperDialog(Clone)/Canvas/SayDialog";
         private const string Fragments = "Puzzle/ScrollView/Fragments";
-        private const string Window = "Windows/EpochSelectionWindow(Clone)";
-
-        // The first quest line to its end, then the second one, to its fair in the village.
-        private static readonly string[] ToTheFair =
-        {
-            "wait 3", "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line1", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
-            "wait 3", "click Signpost", "mouse 4 -3", "click Floor", "wait 2", "wait 3",
-            "click Mushroom1", "wait 2", "click Mushroom2", "wait 2", "click Well", "wait 5", "click Pest1", "click Pest2", "wait 3",
-            "click Hidden1", "wait 3", "click Hidden2", "wait 2", "click Hidden3", "wait 4", "click Shell2", "wait 1", "click Shell3", "wait 5",
-            "click HUD/Epochs", $"click {Window}/Pages/EpochPage(Clone)/Line2", $"click {Window}/QuestLineCard(Clone)/Start", "wait 3",
-        };
-
         private readonly GameServerFixture _server;
         private readonly List<string> _heard = new List<string>();
         private readonly List<string> _tasks = new List<string>();
 
         public MiniGamesTests(GameServerFixture server) => _server = server;
 
-        /// <summary>Plays the quest lines to the picture puzzle and listens to what the frame says.</summary>
+        /// <summary>Resumes the second quest line at its puzzles, goes to the picture puzzle and listens to what the frame says.</summary>
         private void ReachPicturePuzzle()
         {
             Play.Register(_server.Url);
-            Play.Do(ToTheFair);
-            Assert.True(Play.SceneLoaded("Village"), Commands.Show());
-            // The end of the fair's dialog, whose content is the dialogs' area's (the dialog task completes on it).
-            new EndDialogMessage().Publish();
-            Play.Do("wait 3");
+            Play.StartLineAt(Content.SecondQuestLine, Content.PuzzlesQuest);
             Assert.True(Play.SceneLoaded(Content.PicturePuzzleScene), Commands.Show());
             MessageUtility.Subscribe<CallHelperMinigameMessage>(m => _heard.Add(m.HelperSpeechSO.name));
             MessageUtility.Subscribe<TaskCompleteMessage>(m => _tasks.Add("completed " + m.Task.Id));
@@ -157,7 +141,7 @@ namespace Tests
             Assert.Single(Object.FindObjectsOfType<PuzzleHint>());
             Assert.Equal(new[] { Content.ColumnPuzzle.hintSpeech.name }, _heard);
 
-            // A word dropped in its column shows in its block; all in: outro, victory, the task done, the line goes home.
+            // A word dropped in its column shows in its block; all in: outro, victory, the task done, the quest goes back to the village.
             Play.Do($"drop {words}/0 Columns/Pivots/Оружие");
             Assert.Null(Play.Find($"{words}/0"));
             Assert.Equal("Лук", Text("Columns/Pivots/Оружие/Block/Label"));
