@@ -1,0 +1,142 @@
+using System;
+using System.Linq;
+using Host;
+using TMPro;
+using UnityEngine;
+using WELVIZA.Achievements;
+using WELVIZA.Currencies;
+using WELVIZA.Epochs;
+using WELVIZA.MasterGame;
+using WELVIZA.Messages;
+using WELVIZA.Preservation;
+using WELVIZA.QuestSystem;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("server")]
+    public class AchievementsTests
+    {
+        private const string Window = "Windows/AchievementWindow(Clone)";
+        private const string Popup = "Windows/AchievementRewardedWindow(Clone)";
+        private readonly GameServerFixture _server;
+
+        public AchievementsTests(GameServerFixture server) => _server = server;
+
+        [Fact]
+        public void ACompletedAchievementIsClaimedFromTheWindowWithThePopupAndItsReward()
+        {
+            Play.Register(_server.Url);
+            CurrenciesManager.Instance.AddToCurrency(Currency.Coins, 30);
+
+            Play.Do("click HUD/Achievements");
+            Assert.Equal("Задания", Text($"{Window}/Title"));
+            Assert.Matches(@"^\d\d:\d\d$", Text($"{Window}/Timer/Time"));
+            Play.Do($"click {Window}/Tabs/AchievementsTab");
+            Assert.Null(Play.Find($"{Window}/Timer"));
+            // The completed one comes first and offers its reward; the others show their progress.
+            var row = $"{Window}/Achievements/List/AchievementsPanel(Clone)";
+            Assert.Equal("Монетки", Text($"{row}/Title"));
+            Assert.Equal("30/30", Text($"{row}/Progress"));
+            Assert.Equal("5", Text($"{row}/Experience/Amount"));
+            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.PlayerExperience, 1));
+
+            Play.Do($"click {row}/GetReward");
+
+            Assert.Equal("5", Text($"{Popup}/Experience/Amount"));
+            Assert.Null(Play.Find($"{Popup}/Coins"));
+            Assert.NotNull(Play.Find($"{row}/Rewarded"));
+            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.PlayerExperience, 5));
+            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.PlayerExperience, 6));
+            Assert.Equal(StatusAchievement.Rewarded, Saved(AchievementManager.Instance, Id<AchievementByIdPrototype>()).Status);
+            Play.Do($"click {Popup}/Ok");
+            Assert.Null(Play.Find(Popup));
+        }
+
+        [Fact]
+        public void EachTypeCountsOnlyItsOwnEventsAndStopsAtItsTarget()
+        {
+            Play.Register(_server.Url);
+            var task = new GameObject("Task").AddComponent<Task<TaskPrototype>>();
+            task.AssetModel = ScriptableObject.CreateInstance<TaskPrototype>();
+
+            for (var i = 0; i < 2; i++) new TaskCompleteMessage(task).Publish();
+            Assert.Equal((StatusAchievement.Ready, 2), State(TypeAchievements.TaskPrototype));
+            new TaskCompleteMessage(task).Publish();
+            new TaskCompleteMessage(task).Publish();
+            Assert.Equal((StatusAchievement.Completed, 3), State(TypeAchievements.TaskPrototype));
+            Assert.Null(State(TypeAchievements.QuestLinePrototype));
+            Assert.Null(State(TypeAchievements.FurniturePrototype));
+
+            new QuestLineCompleteMessage(ScriptableObject.CreateInstance<QuestLinePrototype>()).Publish();
+            new EpochCompleteMessage(ScriptableObject.CreateInstance<EpochPrototype>()).Publish();
+            new FurniturePrototypeBuyMessage(ScriptableObject.CreateInstance<FurniturePrototype>()).Publish();
+            CurrenciesManager.Instance.AddToCurrency(Currency.KnowledgeMagic, 40);
+
+            Assert.Equal((StatusAchievement.Completed, 1), State(TypeAchievements.QuestLinePrototype));
+            Assert.Equal((StatusAchievement.Completed, 1), State(TypeAchievements.EpochPrototype));
+            Assert.Equal((StatusAchievement.Completed, 1), State(TypeAchievements.FurniturePrototype));
+            Assert.Equal((StatusAchievement.Ready, 40), State(TypeAchievements.CurrencyPrototype));
+            Assert.Equal((StatusAchievement.Completed, 3), State(TypeAchievements.TaskPrototype));
+        }
+
+        [Fact]
+        public void AnIdCountsOnlyItsPrototypeAndAListEachOfItsPrototypesOnce()
+        {
+            Play.Register(_server.Url);
+            var byId = Id<AchievementByIdPrototype>();
+            var byList = Id<AchievementByListIdPrototype>();
+
+            CurrenciesManager.Instance.AddToCurrency(Currency.KnowledgeMagic, 40);
+            CurrenciesManager.Instance.AddToCurrency(Currency.KnowledgeMagic, 40);
+            CurrenciesManager.Instance.AddToCurrency(Currency.Coins, 20);
+            Assert.Equal((StatusAchievement.Ready, 20), State(byId));
+            Assert.Equal((StatusAchievement.Ready, 2), State(byList));
+
+            CurrenciesManager.Instance.AddToCurrency(Currency.Coins, 10);
+            CurrenciesManager.Instance.AddToCurrency(Currency.PlayerExperience, 1);
+            Assert.Equal((StatusAchievement.Completed, 30), State(byId));
+            Assert.Equal((StatusAchievement.Completed, 3), State(byList));
+        }
+
+        [Fact]
+        public void AfterTheSavedResetDateARestartGrantsTheCompletedDailyTasksAndClearsThem()
+        {
+            var data = Play.Register(_server.Url);
+            new FurniturePrototypeBuyMessage(ScriptableObject.CreateInstance<FurniturePrototype>()).Publish();
+            var daily = Saved(DailyTasksManager.Instance, Content.Achievements.DailyTasks[1].Id);
+            Assert.Equal(StatusAchievement.Completed, daily.Status);
+            var saved = (SaveDataController<SaveDataDailyTasks>) typeof(DailyTasksManager).BaseType
+                .GetField("_saveDataController", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(DailyTasksManager.Instance);
+            saved.GetData().Date = DateTime.Now.AddMinutes(-1);
+            saved.SaveData();
+            Engine.Run(2);
+            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 1));
+
+            Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ContinueView");
+            Play.Do("click MainMenu/ContinueView/Continue");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main"), 20));
+            Engine.Run(1);
+
+            Assert.Empty(DailyTasksManager.Instance.GetSaveData());
+            Assert.Equal(DateTime.Today.AddDays(1), DailyTasksManager.Instance.GetUpdateTime);
+            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 3));
+        }
+
+        private static string Text(string path) => Play.Find(path).GetComponent<TMP_Text>().text;
+
+        private static int Id<T>() where T : AchievementPrototype => Content.Achievements.Achievements.OfType<T>().Single().Id;
+
+        private static AchievementData Saved<T, TSave>(BaseAchievementManager<T, TSave> manager, int id)
+            where T : MonoBehaviour where TSave : SaveDataAchievements, new() =>
+            manager.GetSaveData().TryGetValue(id, out var data) ? data : null;
+
+        private static (StatusAchievement, int)? State(int id) =>
+            Saved(AchievementManager.Instance, id) is AchievementData data ? (data.Status, data.Count) : null;
+
+        private static (StatusAchievement, int)? State(TypeAchievements type) =>
+            State(Content.Achievements.Achievements.OfType<AchievementByTypePrototype>().Single(a => a.TypePrototype == type).Id);
+    }
+}
