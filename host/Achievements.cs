@@ -9,6 +9,7 @@ using WELVIZA.Achievements;
 using WELVIZA.Achievements.Windows;
 using WELVIZA.Currencies;
 using WELVIZA.Messages;
+using WELVIZA.QuestSystem;
 using WELVIZA.Windows;
 
 namespace Host
@@ -24,14 +25,8 @@ namespace Host
         /// <summary>The popup that shows the amounts of a claimed reward.</summary>
         public static WindowPrototype AchievementRewardedWindow { get; private set; }
 
-        /// <summary>A prototype for each currency, which CurrenciesManager publishes with an added amount.</summary>
-        public static List<CurrencyPrototype> Currencies { get; private set; }
-
         static partial void RegisterAchievements()
         {
-            Currencies = new[] { Currency.Coins, Currency.KnowledgeMagic, Currency.PlayerExperience }
-                .Select((currency, i) => Asset<CurrencyPrototype>(11001 + i, currency.ToString()).Set("_currencyType", currency)).ToList();
-
             var popup = Engine.NewPrefab("AchievementRewardedWindow").AddComponent<AchievementRewardedWindow>();
             popup.Set("_button", Build.Child<Button>(popup, "Ok"));
             foreach (var currency in new[] { "Coins", "Magic", "Experience" })
@@ -55,7 +50,8 @@ namespace Host
                 .Set("_textTitle", Build.Child<TextMeshProUGUI>(window, "Title")).Set("_textTimer", timer);
             AchievementWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) window);
 
-            var coins = Currencies[0];
+            var tasks = new List<TaskPrototype>();
+            QuestLine.GetCollection().GrabOnlyTyped(ref tasks);
             Achievements = ScriptableObject.CreateInstance<AchievementsReferencesSO>()
                 .Set("_achievementsPrototypes", new AchievementPrototype[]
                 {
@@ -66,14 +62,16 @@ namespace Host
                     ByType(11105, "Новосёл", "Купи предмет мебели", TypeAchievements.FurniturePrototype, 1, Reward(Currency.Coins, 10)),
                     ByType(11106, "Словарик", "Открой 2 слова в энциклопедии", TypeAchievements.WordArticleSO, 2, Reward(Currency.PlayerExperience, 5)),
                     Achievement<AchievementByIdPrototype>(11107, "Монетки", "Получи 30 монет", 30, Reward(Currency.PlayerExperience, 5))
-                        .Set("_prototypeID", coins.Id),
-                    Achievement<AchievementByListIdPrototype>(11108, "Всего понемногу", "Получи монеты, магию знаний и опыт", 0, Reward(Currency.Coins, 15))
-                        .Set("_listPrototype", Currencies.Cast<GameAssetPrototype>().ToList()),
+                        .Set("_prototypeID", Coins.Id),
+                    Achievement<AchievementByListIdPrototype>(11108, "Хозяйственный", "Собери грибы, прогони жуков и найди спрятанные вещи", 0, Reward(Currency.Coins, 15))
+                        .Set("_listPrototype", tasks.Where(t => t.AssetName is "CollectMushrooms" or "Pests" or "FindThings").Cast<GameAssetPrototype>().ToList()),
                 })
                 .Set("_dailyTasksPrototypes", new AchievementPrototype[]
                 {
                     ByType(11201, "Задание дня", "Выполни задание", TypeAchievements.TaskPrototype, 1, Reward(Currency.Coins, 5)),
                     ByType(11202, "Мебель дня", "Купи предмет мебели", TypeAchievements.FurniturePrototype, 1, Reward(Currency.KnowledgeMagic, 3)),
+                    Achievement<AchievementByIdWithAccessPrototype>(11203, "Игра дня", "Сыграй на ярмарке", 1, Reward(Currency.Coins, 5), Reward(Currency.PlayerExperience, 2))
+                        .Set("_prototypeID", MiniGameTask.Id).Set("_prototypeForAccess", (GameAssetPrototype) Epoch),
                 });
         }
 
@@ -82,24 +80,14 @@ namespace Host
 
         private static T Achievement<T>(int id, string title, string description, int target, params CurrencyReward[] rewards) where T : AchievementPrototype
         {
-            var achievement = Asset<T>(id, title, description);
+            var achievement = Proto<T>(id, title, title);
+            achievement.Description = description;
             var reward = ScriptableObject.CreateInstance<RewardPrototype>().Set("_allRewards", rewards.ToList())
                 .Set("_itemRewards", new List<RewardPrototype.ItemRewardData>());
             return achievement.Set("maxcount", target).Set("_priority", id).Set("_rewardPrototype", reward);
         }
 
         private static CurrencyReward Reward(Currency currency, int amount) => new CurrencyReward { _type = currency, _current = amount };
-
-        /// <summary>A data asset with its id, title and a blank sprite named after it.</summary>
-        private static T Asset<T>(int id, string title, string description = "") where T : GameAssetPrototype
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            var sprite = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), Vector2.one / 2);
-            sprite.name = title;
-            asset.Initialize(id, title, title, description, sprite);
-            asset.name = title;
-            return asset;
-        }
 
         /// <summary>A row of the list: icon, texts, progress, the reward amounts and the widgets of each state.</summary>
         private static T Panel<T>() where T : BaseAchievementPanel
@@ -126,11 +114,10 @@ namespace Host
     public static partial class Scenes
     {
         /// <summary>
-        /// The currencies, the achievements and the daily tasks managers; their save ids as the editor hook sets them.
+        /// The achievements and the daily tasks managers, their save ids as the editor hook sets them.
         /// </summary>
         static partial void BuildAchievementManagers()
         {
-            Build.Root<CurrenciesManager>("CurrenciesManager").Set("_prototypes", Content.Currencies);
             Build.Root<AchievementManager>("AchievementManager")
                 .Set("_id", Animator.StringToHash(nameof(AchievementManager))).Set("_references", Content.Achievements);
             Build.Root<DailyTasksManager>("DailyTasksManager")

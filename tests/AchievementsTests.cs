@@ -57,8 +57,7 @@ namespace Tests
         public void EachTypeCountsOnlyItsOwnEventsAndStopsAtItsTarget()
         {
             Play.Register(_server.Url);
-            var task = new GameObject("Task").AddComponent<Task<TaskPrototype>>();
-            task.AssetModel = ScriptableObject.CreateInstance<TaskPrototype>();
+            var task = Task(ScriptableObject.CreateInstance<TaskPrototype>());
 
             for (var i = 0; i < 2; i++) new TaskCompleteMessage(task).Publish();
             Assert.Equal((StatusAchievement.Ready, 2), State(TypeAchievements.TaskPrototype));
@@ -87,14 +86,19 @@ namespace Tests
             var byId = Id<AchievementByIdPrototype>();
             var byList = Id<AchievementByListIdPrototype>();
 
-            CurrenciesManager.Instance.AddToCurrency(Currency.KnowledgeMagic, 40);
+            var listed = Content.Achievements.Achievements.OfType<AchievementByListIdPrototype>().Single().GetListPrototype.Cast<TaskPrototype>().ToList();
+
             CurrenciesManager.Instance.AddToCurrency(Currency.KnowledgeMagic, 40);
             CurrenciesManager.Instance.AddToCurrency(Currency.Coins, 20);
+            new TaskCompleteMessage(Task(listed[0])).Publish();
+            new TaskCompleteMessage(Task(listed[0])).Publish();
+            new TaskCompleteMessage(Task(Content.DialogTask)).Publish();
             Assert.Equal((StatusAchievement.Ready, 20), State(byId));
-            Assert.Equal((StatusAchievement.Ready, 2), State(byList));
+            Assert.Equal((StatusAchievement.Ready, 1), State(byList));
 
             CurrenciesManager.Instance.AddToCurrency(Currency.Coins, 10);
-            CurrenciesManager.Instance.AddToCurrency(Currency.PlayerExperience, 1);
+            new TaskCompleteMessage(Task(listed[1])).Publish();
+            new TaskCompleteMessage(Task(listed[2])).Publish();
             Assert.Equal((StatusAchievement.Completed, 30), State(byId));
             Assert.Equal((StatusAchievement.Completed, 3), State(byList));
         }
@@ -114,15 +118,47 @@ namespace Tests
             Engine.Run(2);
             Assert.False(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 1));
 
+            Restart(data);
+
+            Assert.Empty(DailyTasksManager.Instance.GetSaveData());
+            Assert.Equal(DateTime.Today.AddDays(1), DailyTasksManager.Instance.GetUpdateTime);
+            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 3));
+        }
+
+        [Fact]
+        public void OnceItsEpochIsCompletedTheMiniGameDailyTaskIsOfferedAfterARestartAndCountsItsGame()
+        {
+            var data = Play.Register(_server.Url);
+            AchievementPrototype Game() => Content.Achievements.DailyTasks.OfType<AchievementByIdWithAccessPrototype>().Single();
+            Assert.DoesNotContain(Game(), DailyTasksManager.Instance.GetListAchievements());
+            Assert.True(Engine.RunUntil(() => EpochManager.Instance.GetAllControllers().Any(), 10));
+            // As the epoch's last quest line does when it completes.
+            QuestLinePrototype.OnStateChanged(Content.SecondQuestLine.Id, Status.Completed);
+            Assert.Equal(Status.Completed, EpochManager.Instance.GetControllerById(Content.Epoch.Id).Status);
+            Engine.Run(2);
+
+            Restart(data);
+            Assert.True(Engine.RunUntil(() => EpochManager.Instance.GetAllControllers().Any(), 10));
+            Assert.Contains(Game(), DailyTasksManager.Instance.GetListAchievements());
+            new TaskCompleteMessage(Task(Content.MiniGameTask)).Publish();
+            Assert.Equal(StatusAchievement.Completed, Saved(DailyTasksManager.Instance, Game().Id).Status);
+        }
+
+        private void Restart(string data)
+        {
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");
             Play.Do("click MainMenu/ContinueView/Continue");
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main"), 20));
             Engine.Run(1);
+        }
 
-            Assert.Empty(DailyTasksManager.Instance.GetSaveData());
-            Assert.Equal(DateTime.Today.AddDays(1), DailyTasksManager.Instance.GetUpdateTime);
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 3));
+        /// <summary>A task of the quest system with the prototype, as a quest builds it.</summary>
+        private static ITask Task(TaskPrototype prototype)
+        {
+            var task = new GameObject(prototype.AssetName).AddComponent<Task<TaskPrototype>>();
+            task.AssetModel = prototype;
+            return task;
         }
 
         private static string Text(string path) => Play.Find(path).GetComponent<TMP_Text>().text;

@@ -11,22 +11,15 @@ namespace WELVIZA.Achievements
     {
         public override IAchievementController Initialize(SaveDataAchievements saveData, IEnumerable<AchievementPrototype> listAchievements)
         {
-            var epochs = SolroLix.Helpers.SingletonMonoBehaviour<WELVIZA.Epochs.EpochManager>
-                .           Instance.GetAllControllers();
-            var listDailyTasks = new List<AchievementPrototype>();
-            foreach (var task in listAchievements) 
-            {
-                var achievCollectForIdWithAccessSO = task as AchievementByIdWithAccessPrototype;
-                // Tasks of any other prototype type, or whose access epoch is not completed, are
-                // dropped, so with no completed epochs the controller tracks nothing.
-                if (achievCollectForIdWithAccessSO != null 
-                    && epochs.FirstOrDefault(x => x.Id == achievCollectForIdWithAccessSO.GetPrototypeForAccess().Id
-                    && x.Status == QuestSystem.Status.Completed) != null) 
-                    listDailyTasks.Add(task);
-            }
-
-            // The filtered list, not the full input, goes to the base so only unlocked tasks get
-            // save entries.
+            // Deferred, as in the other controllers: EpochManager builds its controllers only once the
+            // server has answered, after DailyTasksManager.Start, so the epochs are read at each use.
+            // Tasks of any other prototype type, or whose access epoch is not completed, are dropped,
+            // so with no completed epochs the controller tracks nothing and makes no save entries.
+            var listDailyTasks = listAchievements.Where(task =>
+                task is AchievementByIdWithAccessPrototype achievCollectForIdWithAccessSO
+                && SolroLix.Helpers.SingletonMonoBehaviour<WELVIZA.Epochs.EpochManager>.Instance.GetAllControllers()
+                    .Any(x => x.Id == achievCollectForIdWithAccessSO.GetPrototypeForAccess().Id
+                        && x.Status == QuestSystem.Status.Completed));
             base.Initialize(saveData, listDailyTasks);
             
             // Progress is counted per matching prototype id.

@@ -5,7 +5,7 @@ using WELVIZA.MasterGame;
 namespace WELVIZA.QuestSystem
 {
     /// <summary>
-    /// Grants item rewards and returns the reward list. Currency rewards are passed over here.
+    /// Grants currency and item rewards and returns the reward list.
     /// </summary>
     public interface IRewardGranter : IRewarder
     {
@@ -15,7 +15,8 @@ namespace WELVIZA.QuestSystem
             {
                 switch (reward)
                 {
-                    case CurrencyReward _:
+                    case CurrencyReward currencyReward:
+                        CurrenciesManager.Instance.AddToCurrency(currencyReward._type, currencyReward.Count);
                         break;
                     case ItemReward:
                         var itemReward = (ItemReward)reward;
