@@ -90,6 +90,7 @@ namespace Tests
             var data = Register();
             StartLine(1);
             PlaySteps(2);
+            Engine.Run(2); // the saves reach the game server, which hands them back at the next login
 
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");
