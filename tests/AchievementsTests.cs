@@ -115,7 +115,7 @@ namespace Tests
                 .GetValue(DailyTasksManager.Instance);
             saved.GetData().Date = DateTime.Now.AddMinutes(-1);
             saved.SaveData();
-            Engine.Run(2);
+            SentToTheServer();
             Assert.False(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 1));
 
             Restart(data);
@@ -135,7 +135,7 @@ namespace Tests
             // As the epoch's last quest line does when it completes.
             QuestLinePrototype.OnStateChanged(Content.SecondQuestLine.Id, Status.Completed);
             Assert.Equal(Status.Completed, EpochManager.Instance.GetControllerById(Content.Epoch.Id).Status);
-            Engine.Run(2);
+            SentToTheServer();
 
             Restart(data);
             Assert.True(Engine.RunUntil(() => EpochManager.Instance.GetAllControllers().Any(), 10));
@@ -143,6 +143,10 @@ namespace Tests
             new TaskCompleteMessage(Task(Content.MiniGameTask)).Publish();
             Assert.Equal(StatusAchievement.Completed, Saved(DailyTasksManager.Instance, Game().Id).Status);
         }
+
+        /// <summary>Runs until the saves have reached the game server, which hands them back at the next login.</summary>
+        private static void SentToTheServer() =>
+            Engine.RunUntil(() => WELVIZANetworkManagerHolder.Instance.GetNetworkManager().GetQueue().Count == 0);
 
         private void Restart(string data)
         {

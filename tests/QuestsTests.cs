@@ -90,7 +90,8 @@ namespace Tests
             var data = Register();
             StartLine(1);
             PlaySteps(2);
-            Engine.Run(2); // the saves reach the game server, which hands them back at the next login
+            // The saves reach the game server, which hands them back at the next login.
+            Engine.RunUntil(() => WELVIZANetworkManagerHolder.Instance.GetNetworkManager().GetQueue().Count == 0);
 
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");
