@@ -65,6 +65,9 @@ namespace Host
                         .Set("_prototypeID", Coins.Id),
                     Achievement<AchievementByListIdPrototype>(11108, "Хозяйственный", "Собери грибы, прогони жуков и найди спрятанные вещи", 0, Reward(Currency.Coins, 15))
                         .Set("_listPrototype", tasks.Where(t => t.AssetName is "CollectMushrooms" or "Pests" or "FindThings").Cast<GameAssetPrototype>().ToList()),
+                    // The master room's find-words game (host/MasterGames.cs, registered later), by its id.
+                    Achievement<AchievementByIdPrototype>(11109, "Мастер слов", "Выиграй в «Найди слова»", 1, Reward(Currency.Coins, 10))
+                        .Set("_prototypeID", 18001),
                 })
                 .Set("_dailyTasksPrototypes", new AchievementPrototype[]
                 {

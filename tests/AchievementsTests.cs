@@ -167,7 +167,7 @@ namespace Tests
 
         private static string Text(string path) => Play.Find(path).GetComponent<TMP_Text>().text;
 
-        private static int Id<T>() where T : AchievementPrototype => Content.Achievements.Achievements.OfType<T>().Single().Id;
+        private static int Id<T>() where T : AchievementPrototype => Content.Achievements.Achievements.OfType<T>().First().Id;
 
         private static AchievementData Saved<T, TSave>(BaseAchievementManager<T, TSave> manager, int id)
             where T : MonoBehaviour where TSave : SaveDataAchievements, new() =>

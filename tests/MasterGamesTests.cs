@@ -98,6 +98,8 @@ namespace Tests
             Assert.Equal(10, coins);
             Assert.InRange(points, 80, 90);
             Assert.True(HasCoins(10));
+            // The game's end counts for its achievement (host/Achievements.cs, by the game's id).
+            Assert.Equal(WELVIZA.Achievements.StatusAchievement.Completed, WELVIZA.Achievements.AchievementManager.Instance.GetSaveData()[11109].Status);
             Play.Do($"click {Won}/Ok");
             Assert.True(LevelOpen(2));
             var leaders = Leaders().Select(row => row.transform.Find("Score").GetComponent<TMP_Text>().text);
