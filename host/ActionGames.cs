@@ -3,9 +3,12 @@
 // and tasks 17000-17999.
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using WELVIZA.Minigames;
 using WELVIZA.Minigames.Clicker;
+using WELVIZA.Minigames.SwipeSorting;
 using WELVIZA.QuestSystem;
 using WELVIZA.UiElements;
 
@@ -15,9 +18,14 @@ namespace Host
     {
         public const int ClickerSceneId = 1701;
         public const string ClickerScene = "Clicker";
+        public const int SwipeSortingSceneId = 1702;
+        public const string SwipeSortingScene = "SwipeSorting";
 
         /// <summary>Knock on the drum four times.</summary>
         public static ClickerPrototype Clicker { get; private set; }
+
+        /// <summary>Village things to the left, rubbish to the right, four pictures in 20 seconds.</summary>
+        public static SwipeSortingPrototype SwipeSorting { get; private set; }
 
         /// <summary>The quest that plays the action games, one after another, and goes back to the village.</summary>
         public static QuestPrototype ActionGames { get; private set; }
@@ -28,7 +36,16 @@ namespace Host
             Clicker.RequiredNumberOfClicks = 4;
             Clicker.ProgressStep = 0.25f;
 
-            var tasks = MiniGameTasks(ClickerSceneId, ClickerScene, 17010, Clicker, back: Village);
+            SwipeSorting = ActionGame<SwipeSortingPrototype>(17002, "Разбери находки", "Нужное смахни влево, мусор вправо.", "Всё разобрано!");
+            SwipeSorting.wrongActionSpeech = Speech("Это не туда.");
+            var item = Engine.NewPrefab("Item").AddComponent<SwipeSortingItem>();
+            item.Image = item.gameObject.AddComponent<Image>();
+            item.RectT = item.GetComponent<RectTransform>();
+            SwipeSorting.Set("_rightItems", new List<Sprite> { Picture("кувшин") }).Set("_trashItems", new List<Sprite> { Picture("мусор") })
+                .Set("_totalNumberOfRightItems", 2).Set("_totalNumberOfTrashItems", 2).Set("_itemPrefab", item).Set("_gameTime", 20f);
+
+            var tasks = MiniGameTasks(ClickerSceneId, ClickerScene, 17010, Clicker)
+                .Concat(MiniGameTasks(SwipeSortingSceneId, SwipeSortingScene, 17020, SwipeSorting, back: Village));
             ActionGames = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             ActionGames.Initialize(17000, "ActionGames", "Весёлые игры", "", null);
             ActionGames.name = ActionGames.AssetName;
@@ -52,6 +69,7 @@ namespace Host
         static partial void AddActionGameScenes()
         {
             _builders[Content.ClickerScene] = BuildClicker;
+            _builders[Content.SwipeSortingScene] = BuildSwipeSorting;
         }
 
         /// <summary>The clicker: a drum in the world to click, the progress bar under the manager.</summary>
@@ -61,6 +79,31 @@ namespace Host
             clicker._progressBar = Build.Child<ProgressBar>(clicker, "Progress");
             var drum = Build.Root<ClickableObject>("Drum");
             drum.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+        }
+    
+        /// <summary>
+        /// The swipe sorting: the panel the pictures come on (dragged or sent by its Left and Right buttons), the places
+        /// they go to, the timer, the count left and the lose panel with its replay button.
+        /// </summary>
+        private static void BuildSwipeSorting()
+        {
+            var game = MiniGame<SwipeSortingManager>("Swipe");
+            var timer = Build.Child<SwipeSortingTimer>(game, "Timer");
+            timer.Set("_timerText", Build.Child<TextMeshProUGUI>(timer, "Text"));
+            var panel = Build.Child<SwipePanel>(game, "Panel");
+            panel.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 300);
+            panel.Set("_leftSwipeBut", Build.Child<Button>(panel, "Left")).Set("_rightSwipeBut", Build.Child<Button>(panel, "Right"))
+                .Set("_canvasGroup", panel.gameObject.AddComponent<CanvasGroup>());
+            var right = Build.Child<RectTransform>(game, "Right");
+            right.anchoredPosition = new Vector2(-300, 0);
+            var trash = Build.Child<RectTransform>(game, "Trash");
+            trash.anchoredPosition = new Vector2(300, 0);
+            var lose = Build.Child<SwipeSortingLosePanel>(game, "Lose");
+            var replay = Build.Child<Button>(lose, "Replay", false);
+            Build.Child<TextMeshProUGUI>(replay, "Label").text = "Ещё раз";
+            lose.Set("_replayBut", replay);
+            game.Set("_timer", timer).Set("_swipePanel", panel).Set("_losePanel", lose).Set("_rightTarget", right).Set("_trashTarget", trash)
+                .Set("_itemsAmountText", Build.Child<TextMeshProUGUI>(game, "Left"));
         }
     }
 }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using Host;
 using TMPro;
+using UnityEngine.UI;
 using WELVIZA.Messages;
 using WELVIZA.Minigames.Clicker;
 using Xunit;
@@ -31,11 +33,18 @@ namespace Tests
             MessageUtility.Subscribe<EndMiniGameMessage>(m => _heard.Add("end"));
             new StartMiniGameMessage(game).Publish();
             Play.Do("wait 1");
-            Assert.Equal(game.speeches[0].helperSpeech.name, Play.Find(Dialog + "/Story").GetComponent<TMP_Text>().text);
+        }
+
+        private static string Text(string path) => Play.Find(path)?.GetComponent<TMP_Text>().text;
+
+        /// <summary>The intro speech, said in the helper's dialog, is read and clicked away.</summary>
+        private static void Intro(MiniGamePrototype game)
+        {
+            Assert.Equal(game.speeches[0].helperSpeech.name, Text(Dialog + "/Story"));
             Play.Do($"click {Dialog}", "wait 1");
         }
 
-        /// <summary>The outro is clicked away; the victory panel's button ends the game (its task completes on that).</summary>
+        /// <summary>The outro, said by the helper's dialog, is clicked away; the victory panel's button ends the game (its task completes on that).</summary>
         private void Victory()
         {
             Play.Do("wait 1", $"click {Dialog}", "wait 1");
@@ -48,6 +57,7 @@ namespace Tests
         public void ClickerFillsItsBarAStepAClickAndWinsWhenFull()
         {
             Reach(Content.ClickerSceneId, Content.ClickerScene, () => Content.Clicker);
+            Intro(Content.Clicker);
             var bar = BaseClickerManager.Instance._progressBar;
             Play.Do("click Drum", "click Drum", "click Drum");
             Assert.Equal(0.75f, bar.Progress, 3);
@@ -55,6 +65,46 @@ namespace Tests
             Play.Do("click Drum");
             Assert.Equal(1f, bar.Progress, 3);
             Victory();
+        }
+    
+        [Fact]
+        public void SwipeSortingTakesRightSwipesBacksWrongOnesWinsOnTheLastAndOffersReplayWhenTimeRunsOut()
+        {
+            Reach(Content.SwipeSortingSceneId, Content.SwipeSortingScene, () => Content.SwipeSorting);
+            Assert.StartsWith("00:1", Text("Swipe/Timer/Text"));
+            Assert.Equal("4", Text("Swipe/Left"));
+
+            // A wrong swipe brings the picture back with the wrong speech; the count stays; the right one takes it.
+            var wrongWay = Play.Find("Swipe/Panel/Item(Clone)").GetComponent<Image>().sprite.name != "кувшин";
+            var heard = new List<string>();
+            MessageUtility.Subscribe<CallHelperMinigameMessage>(m => heard.Add(m.HelperSpeechSO.name));
+            Play.Do($"click Swipe/Panel/{(wrongWay ? "Left" : "Right")}", "wait 1");
+            Assert.Equal(new[] { Content.SwipeSorting.wrongActionSpeech.name }, heard);
+            Assert.NotNull(Play.Find("Swipe/Panel/Item(Clone)"));
+            Assert.Equal("4", Text("Swipe/Left"));
+            Play.Do($"click Swipe/Panel/{(wrongWay ? "Right" : "Left")}", "wait 1");
+            Assert.Equal("3", Text("Swipe/Left"));
+
+            // Time runs out: the lose panel's replay starts again with a full timer and count.
+            Play.Do("wait 20");
+            Assert.Null(Play.Find("Swipe/Panel/Item(Clone)"));
+            Assert.Equal("00:00", Text("Swipe/Timer/Text"));
+            Play.Do("click Swipe/Lose/Replay", "wait 1");
+            Assert.Null(Play.Find("Swipe/Lose/Replay"));
+            Assert.StartsWith("00:1", Text("Swipe/Timer/Text"));
+            Assert.Equal("4", Text("Swipe/Left"));
+
+            // Right swipes take the four pictures; the last one wins.
+            for (var i = 0; i < 4; i++)
+            {
+                var keep = Play.Find("Swipe/Panel/Item(Clone)").GetComponent<Image>().sprite.name == "кувшин";
+                Play.Do($"click Swipe/Panel/{(keep ? "Left" : "Right")}", "wait 1");
+            }
+            Assert.Null(Play.Find("Swipe/Left"));
+            Assert.Equal(Content.SwipeSorting.speeches[1].helperSpeech.name, heard.Last());
+            Assert.Empty(_heard);
+            Play.Do("click Victory/Button", "wait 1");
+            Assert.Equal(new[] { "end" }, _heard);
         }
     }
 }

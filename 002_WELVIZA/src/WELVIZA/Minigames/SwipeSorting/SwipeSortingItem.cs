@@ -48,6 +48,14 @@ namespace WELVIZA.Minigames.SwipeSorting
                 return;
             }
             
+            // Already there (a wrong swipe by a button leaves the item in the centre): the coroutine would end before
+            // StartCoroutine returned, and the routine stored after its end would block every later move.
+            if (RectT.anchoredPosition.Equals(target))
+            {
+                callback?.Invoke();
+                return;
+            }
+
             _moveToCor = StartCoroutine(MoveToIenum(target, callback));
         }
 
