@@ -8,8 +8,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using WELVIZA.Minigames;
 using WELVIZA.Minigames.Clicker;
+using WELVIZA.Minigames.Customization;
 using WELVIZA.Minigames.SwipeSorting;
 using WELVIZA.QuestSystem;
+using WELVIZA.Sounds;
 using WELVIZA.UiElements;
 
 namespace Host
@@ -20,12 +22,17 @@ namespace Host
         public const string ClickerScene = "Clicker";
         public const int SwipeSortingSceneId = 1702;
         public const string SwipeSortingScene = "SwipeSorting";
+        public const int OutfitQuizSceneId = 1703;
+        public const string OutfitQuizScene = "OutfitQuiz";
 
         /// <summary>Knock on the drum four times.</summary>
         public static ClickerPrototype Clicker { get; private set; }
 
         /// <summary>Village things to the left, rubbish to the right, four pictures in 20 seconds.</summary>
         public static SwipeSortingPrototype SwipeSorting { get; private set; }
+
+        /// <summary>Choose the knight's clothes among three for the tournament: the right one opens them in the wardrobe.</summary>
+        public static CustomizationMiniGamePrototype OutfitQuiz { get; private set; }
 
         /// <summary>The quest that plays the action games, one after another, and goes back to the village.</summary>
         public static QuestPrototype ActionGames { get; private set; }
@@ -44,12 +51,32 @@ namespace Host
             SwipeSorting.Set("_rightItems", new List<Sprite> { Picture("кувшин") }).Set("_trashItems", new List<Sprite> { Picture("мусор") })
                 .Set("_totalNumberOfRightItems", 2).Set("_totalNumberOfTrashItems", 2).Set("_itemPrefab", item).Set("_gameTime", 20f);
 
+            OutfitQuiz = ActionGame<CustomizationMiniGamePrototype>(17003, "Наряд для турнира", "", "");
+            OutfitQuiz.Clothes.Add(Outfit(17004, true, "Доспехи подойдут!"));
+            OutfitQuiz.Clothes.Add(Outfit(17005, false, "В пижаме на турнир нельзя.", "Пижама", "Ночная рубашка"));
+            OutfitQuiz.Clothes.Add(Outfit(17006, false, "Это для пляжа.", "Плавки", "Купальник"));
+
             var tasks = MiniGameTasks(ClickerSceneId, ClickerScene, 17010, Clicker)
-                .Concat(MiniGameTasks(SwipeSortingSceneId, SwipeSortingScene, 17020, SwipeSorting, back: Village));
+                .Concat(MiniGameTasks(SwipeSortingSceneId, SwipeSortingScene, 17020, SwipeSorting))
+                .Concat(MiniGameTasks(OutfitQuizSceneId, OutfitQuizScene, 17030, OutfitQuiz, back: Village));
             ActionGames = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             ActionGames.Initialize(17000, "ActionGames", "Весёлые игры", "", null);
             ActionGames.name = ActionGames.AssetName;
             AddQuest(ActionGames);
+        }
+
+        /// <summary>A choice of the outfit quiz: the wardrobe's knight clothes, or a wrong cloth for the boy and the girl.</summary>
+        private static CustomizationMiniGameAssetSO Outfit(int id, bool right, string speech, string boy = null, string girl = null)
+        {
+            var outfit = ScriptableObject.CreateInstance<CustomizationMiniGameAssetSO>();
+            outfit.Initialize(id, boy ?? "Доспехи", boy ?? "Доспехи", "", null);
+            outfit.isRightChoice = right;
+            outfit.helperSpeechAsset = Speech(speech);
+            outfit.customizationBoyAssetSo = WardrobeAsset("boy/cloth_knight");
+            outfit.customizationGirlAssetSo = WardrobeAsset("girl/cloth_knight");
+            (outfit.clothBoyName, outfit.clothGirlName) = (boy, girl);
+            (outfit.clothBoySprite, outfit.clothGirlSprite) = (Picture(boy ?? ""), Picture(girl ?? ""));
+            return outfit;
         }
 
         /// <summary>A game's prototype with its intro (speech 0) and outro (speech 1).</summary>
@@ -70,6 +97,7 @@ namespace Host
         {
             _builders[Content.ClickerScene] = BuildClicker;
             _builders[Content.SwipeSortingScene] = BuildSwipeSorting;
+            _builders[Content.OutfitQuizScene] = BuildOutfitQuiz;
         }
 
         /// <summary>The clicker: a drum in the world to click, the progress bar under the manager.</summary>
@@ -104,6 +132,40 @@ namespace Host
             lose.Set("_replayBut", replay);
             game.Set("_timer", timer).Set("_swipePanel", panel).Set("_losePanel", lose).Set("_rightTarget", right).Set("_trashTarget", trash)
                 .Set("_itemsAmountText", Build.Child<TextMeshProUGUI>(game, "Left"));
+        }
+    
+        /// <summary>
+        /// The outfit quiz: a title, the choices (toggles in a group, each with its title, picture and check mark) and the
+        /// button that puts the right one on.
+        /// </summary>
+        private static void BuildOutfitQuiz()
+        {
+            var quiz = Build.Root<Canvas>("Outfit").gameObject.AddComponent<CustomizationMiniGame>();
+            var title = Build.Child<TextMeshProUGUI>(quiz, "Title");
+            title.text = "Выбери наряд для турнира";
+            var choices = Build.Child<Animator>(quiz, "Choices");
+            choices.gameObject.AddComponent<ToggleGroup>().allowSwitchOff = true;
+
+            var toggle = Engine.NewPrefab("Choice").AddComponent<CustomizationMiniGameToggle>();
+            var choice = toggle.GetComponent<Toggle>();
+            choice.isOn = false;
+            toggle.Set("_toggle", choice).Set("_canvas", toggle.gameObject.AddComponent<Canvas>())
+                .Set("_title", Build.Child<TextMeshProUGUI>(toggle, "Title")).Set("_image", Build.Child<Image>(toggle, "Cloth"))
+                .Set("_checkMark", Build.Child<Image>(toggle, "CheckMark"))
+                .Set("_rightSelectionCheckMark", Content.Picture("верно")).Set("_wrongSelectionCheckMark", Content.Picture("неверно"));
+
+            var complete = Build.Child<Button>(quiz, "Complete");
+            var button = complete.gameObject.AddComponent<CustomizationCompleteButton>();
+            button.Set("_button", complete).Set("_image", complete.gameObject.AddComponent<Image>())
+                .Set("_animator", complete.GetComponent<Animator>())
+                .Set("_textEnabled", Build.Child<TextMeshProUGUI>(complete, "Ready")).Set("_textDisabled", Build.Child<TextMeshProUGUI>(complete, "Choose"))
+                .Set("_spriteEnabled", Content.Picture("надеть")).Set("_spriteDisabled", Content.Picture("выбери"));
+            complete.transform.Find("Ready").GetComponent<TextMeshProUGUI>().text = "Надеть";
+            complete.transform.Find("Choose").GetComponent<TextMeshProUGUI>().text = "Сначала выбери";
+
+            quiz.Set("_dialogForHelperSpeech", Content.HelperDialog).Set("customizationTogglePrefab", toggle)
+                .Set("_customizationButtonContainer", choices).Set("_title", title).Set("_customizationSo", Content.Wardrobe)
+                .Set("_outroText", "Теперь ты готов к турниру!").Set("_completeSound", quiz.gameObject.AddComponent<PlaySoundFromLocalLibrary>());
         }
     }
 }

@@ -106,5 +106,28 @@ namespace Tests
             Play.Do("click Victory/Button", "wait 1");
             Assert.Equal(new[] { "end" }, _heard);
         }
+    
+        [Fact]
+        public void OutfitQuizTakesOnlyTheRightChoiceAndOpensItsClothesInTheWardrobe()
+        {
+            Reach(Content.OutfitQuizSceneId, Content.OutfitQuizScene, () => Content.OutfitQuiz);
+            const string choice = "Outfit/Choices/Choice(Clone)";
+            Assert.Equal(new[] { "Доспехи рыцаря", "Пижама", "Плавки" }, new[] { 1, 2, 3 }.Select(i => Text($"{choice}[{i}]/Title")));
+
+            // Nothing chosen yet; a wrong choice: its speech, the complete button does nothing.
+            Assert.Null(Play.Find(Dialog));
+            Play.Do($"click {choice}[2]", "wait 1");
+            Assert.Equal(Content.OutfitQuiz.Clothes[1].helperSpeechAsset.name, Text(Dialog + "/Story"));
+            Play.Do($"click {Dialog}", "wait 1", "click Outfit/Complete", "wait 1");
+            Assert.Empty(_heard);
+
+            // The right one: its speech, then the outro title; complete opens the knight's clothes and ends the game.
+            Play.Do($"click {choice}[1]", "wait 1", $"click {Dialog}", "wait 1");
+            Assert.Equal("Теперь ты готов к турниру!", Text("Outfit/Title"));
+            Assert.DoesNotContain("boy/cloth_knight", Content.Wardrobe.Cloth);
+            Play.Do("click Outfit/Complete", "wait 1");
+            Assert.Contains("boy/cloth_knight", Content.Wardrobe.Cloth);
+            Assert.Equal(new[] { "end" }, _heard);
+        }
     }
 }
