@@ -10,8 +10,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The action games, each in its scene as its task loads it (SceneManager by the scene's id) and started by the
-    /// StartMiniGameMessage its TaskMiniGame publishes.
+    /// The action games: the first from its task in the content line; the others in their scenes as their tasks load
+    /// them (SceneManager by the scene's id), started by the StartMiniGameMessage their TaskMiniGame publishes.
     /// </summary>
     [Collection("server")]
     public class ActionGamesTests
@@ -56,7 +56,11 @@ namespace Tests
         [Fact]
         public void ClickerFillsItsBarAStepAClickAndWinsWhenFull()
         {
-            Reach(Content.ClickerSceneId, Content.ClickerScene, () => Content.Clicker);
+            // From the quest's first task in the content line: it loads the clicker's scene, the next starts the game.
+            Play.Register(_server.Url);
+            MessageUtility.Subscribe<EndMiniGameMessage>(m => _heard.Add("end"));
+            Play.StartLineAt(Content.SecondQuestLine, Content.ActionGames);
+            Assert.True(Play.SceneLoaded(Content.ClickerScene), Commands.Show());
             Intro(Content.Clicker);
             var bar = BaseClickerManager.Instance._progressBar;
             Play.Do("click Drum", "click Drum", "click Drum");
@@ -65,6 +69,8 @@ namespace Tests
             Play.Do("click Drum");
             Assert.Equal(1f, bar.Progress, 3);
             Victory();
+            Play.Do("wait 3");
+            Assert.True(Play.SceneLoaded(Content.SwipeSortingScene), Commands.Show());
         }
     
         [Fact]
