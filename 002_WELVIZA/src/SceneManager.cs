@@ -18,6 +18,7 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
 
     private readonly List<GameSceneSO> _loadedScenes = new List<GameSceneSO>();
     private GameSceneSO _currentScene;
+    private GameSceneSO _loadingScene;
 
     /// <summary>
     /// Unity's active scene; the game's class hides Unity's SceneManager in the global namespace.
@@ -37,13 +38,21 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
         LoadScene(scene, transition);
     }
 
+    /// <summary>
+    /// A scene asked for again while it loads (a location task activated again as its quest line is) is loaded once.
+    /// </summary>
     public void LoadScene(GameSceneSO scene, BaseTransition transition = null)
     {
+        if (scene == _loadingScene)
+        {
+            return;
+        }
         LoadSceneAsync(scene, transition).Forget();
     }
 
     private async UniTask LoadSceneAsync(GameSceneSO scene, BaseTransition transition)
     {
+        _loadingScene = scene;
         new LaunchSceneMessage(scene).Publish();
         var shownTransition = transition != null ? Instantiate(transition) : null;
         if (shownTransition != null)
@@ -66,6 +75,7 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
             await LoadAsync(scene.InterfaceScene);
         }
         _currentScene = scene;
+        _loadingScene = null;
 
         if (scene.NeedSaveLocation && DataProvider.Instance != null)
         {
