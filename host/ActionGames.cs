@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using WELVIZA.Minigames;
 using WELVIZA.Minigames.Clicker;
 using WELVIZA.Minigames.Customization;
+using WELVIZA.Minigames.EggCatching;
 using WELVIZA.Minigames.SwipeSorting;
 using WELVIZA.QuestSystem;
 using WELVIZA.Sounds;
@@ -24,6 +25,8 @@ namespace Host
         public const string SwipeSortingScene = "SwipeSorting";
         public const int OutfitQuizSceneId = 1703;
         public const string OutfitQuizScene = "OutfitQuiz";
+        public const int EggCatchingSceneId = 1704;
+        public const string EggCatchingScene = "EggCatching";
 
         /// <summary>Knock on the drum four times.</summary>
         public static ClickerPrototype Clicker { get; private set; }
@@ -33,6 +36,9 @@ namespace Host
 
         /// <summary>Choose the knight's clothes among three for the tournament: the right one opens them in the wardrobe.</summary>
         public static CustomizationMiniGamePrototype OutfitQuiz { get; private set; }
+
+        /// <summary>Catch three apples in the basket, not the stones; an apple that falls past costs one.</summary>
+        public static EggCatchingMiniGamePrototype EggCatching { get; private set; }
 
         /// <summary>The quest that plays the action games, one after another, and goes back to the village.</summary>
         public static QuestPrototype ActionGames { get; private set; }
@@ -56,9 +62,17 @@ namespace Host
             OutfitQuiz.Clothes.Add(Outfit(17005, false, "В пижаме на турнир нельзя.", "Пижама", "Ночная рубашка"));
             OutfitQuiz.Clothes.Add(Outfit(17006, false, "Это для пляжа.", "Плавки", "Купальник"));
 
+            EggCatching = ActionGame<EggCatchingMiniGamePrototype>(17007, "Поймай яблоки", "", "");
+            EggCatching.Set("_introPhrase", Speech("Лови яблоки корзиной, камни не лови!")).Set("_completePhrase", Speech("Полная корзина!"))
+                .Set("_spawnDelay", 1f).Set("_garbageProbability", 30f).Set("_potSpeed", 10f).Set("_targetCount", 3)
+                .Set("_targetItems", new List<Sprite> { Picture("яблоко") }).Set("_garbageItems", new List<Sprite> { Picture("камень") });
+            // The helper's dialog the egg catching (and the hidden objects' task) take from GameAssetsManager.
+            GameAssets.Set("_defaultMiniGameHelperDialog", HelperDialog);
+
             var tasks = MiniGameTasks(ClickerSceneId, ClickerScene, 17010, Clicker)
                 .Concat(MiniGameTasks(SwipeSortingSceneId, SwipeSortingScene, 17020, SwipeSorting))
-                .Concat(MiniGameTasks(OutfitQuizSceneId, OutfitQuizScene, 17030, OutfitQuiz, back: Village));
+                .Concat(MiniGameTasks(OutfitQuizSceneId, OutfitQuizScene, 17030, OutfitQuiz))
+                .Concat(MiniGameTasks(EggCatchingSceneId, EggCatchingScene, 17040, EggCatching, back: Village));
             ActionGames = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             ActionGames.Initialize(17000, "ActionGames", "Весёлые игры", "", null);
             ActionGames.name = ActionGames.AssetName;
@@ -98,6 +112,7 @@ namespace Host
             _builders[Content.ClickerScene] = BuildClicker;
             _builders[Content.SwipeSortingScene] = BuildSwipeSorting;
             _builders[Content.OutfitQuizScene] = BuildOutfitQuiz;
+            _builders[Content.EggCatchingScene] = BuildEggCatching;
         }
 
         /// <summary>The clicker: a drum in the world to click, the progress bar under the manager.</summary>
@@ -166,6 +181,50 @@ namespace Host
             quiz.Set("_dialogForHelperSpeech", Content.HelperDialog).Set("customizationTogglePrefab", toggle)
                 .Set("_customizationButtonContainer", choices).Set("_title", title).Set("_customizationSo", Content.Wardrobe)
                 .Set("_outroText", "Теперь ты готов к турниру!").Set("_completeSound", quiz.gameObject.AddComponent<PlaySoundFromLocalLibrary>());
+        }
+    
+        /// <summary>
+        /// The egg catching: the basket (moved by the mouse inside its field), three spawn points above, the ground that
+        /// takes what falls past, the progress slider with its count; the egg prefab falls (a Rigidbody2D) as a trigger.
+        /// </summary>
+        private static void BuildEggCatching()
+        {
+            var game = Build.Root<EggCatchingMiniGame>("Eggs");
+            var audio = game.GetComponent<AudioManager>();
+
+            var egg = Engine.NewPrefab("Egg").AddComponent<Egg>();
+            egg.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+            egg.gameObject.AddComponent<Rigidbody2D>();
+            Build.Child<ParticleSystem>(egg, "Fx");
+            var pickup = Engine.NewPrefab("Pickup");
+            egg.Set("_targetPickup", pickup).Set("_garbagePickup", pickup).Set("_audioManager", audio)
+                .Set("_fxRightCollect", Engine.NewPrefab("Right").AddComponent<ParticleSystem>())
+                .Set("_fxWrongCollect", Engine.NewPrefab("Wrong").AddComponent<ParticleSystem>());
+            var spawner = Build.Root<Spawner>("Spawner");
+            var points = new List<Transform>();
+            for (var i = 0; i < 3; i++)
+            {
+                var point = Build.Child<Transform>(spawner, "Point" + i);
+                point.position = new Vector3(i * 3 - 3, 5, 0);
+                points.Add(point);
+            }
+            spawner.Set("<EggPrefab>k__BackingField", egg).Set("_spawnPositions", points);
+
+            var basket = Build.Root<Control>("Basket");
+            basket.transform.position = new Vector3(0, -3, 0);
+            basket.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 1);
+            basket.Set("_fieldSize", new Vector2(8, 0)).Set("_fieldOffset", new Vector2(0, -3))
+                .Set("_targetCamera", Build.Child<Camera>(basket, "Camera")).Set("_animator", basket.gameObject.AddComponent<Animator>());
+            var ground = Build.Root<BoxCollider2D>("Ground");
+            ground.transform.position = new Vector3(0, -5, 0);
+            ground.size = new Vector2(20, 1);
+            ground.gameObject.AddComponent<Destroyer>();
+
+            var progression = Build.Root<Canvas>("Progress").gameObject.AddComponent<Progression>();
+            var counter = Build.Child<TextMeshProUGUI>(progression, "Count");
+            progression.Set("_slider", progression.gameObject.AddComponent<Slider>()).Set("_counter", counter.gameObject)
+                .Set("_counterText", counter).Set("_counterIcon", Build.Child<Image>(progression, "Icon"));
+            game.Set("_spawner", spawner).Set("_progression", progression).Set("_controlPawn", basket).Set("_audioManager", audio);
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Host;
 using TMPro;
+using UnityEngine;
 using UnityEngine.UI;
 using WELVIZA.Messages;
 using WELVIZA.Minigames.Clicker;
@@ -133,6 +134,36 @@ namespace Tests
             Assert.DoesNotContain("boy/cloth_knight", Content.Wardrobe.Cloth);
             Play.Do("click Outfit/Complete", "wait 1");
             Assert.Contains("boy/cloth_knight", Content.Wardrobe.Cloth);
+            Assert.Equal(new[] { "end" }, _heard);
+        }
+    
+        [Fact]
+        public void EggCatchingCountsCaughtApplesLessStonesAndMissedApplesAndEndsOnceAtItsTarget()
+        {
+            Reach(Content.EggCatchingSceneId, Content.EggCatchingScene, () => Content.EggCatching);
+            Assert.Equal(Content.EggCatching.IntroPhrase.name, Text(Dialog + "/Story"));
+            Play.Do($"click {Dialog}", "wait 1");
+            var progress = WELVIZA.Minigames.EggCatching.Progression.Instance;
+            var basket = Play.Find("Basket");
+            var seen = new List<int> { progress.Value };
+            // The basket follows the lowest apple and keeps away from stones; after the first catch it keeps away from
+            // everything until an apple falls past (one less).
+            for (var t = 0; t < 900 && !_heard.Any(); t++)
+            {
+                var eggs = Object.FindObjectsOfType<WELVIZA.Minigames.EggCatching.Egg>().OrderBy(e => e.transform.position.y).ToList();
+                var miss = seen.SequenceEqual(new[] { 0, 1 });
+                var apple = miss ? null : eggs.FirstOrDefault(e => e._isTarget);
+                var x = basket.transform.position.x;
+                if (apple != null) x = apple.transform.position.x;
+                else if (eggs.Any(e => System.Math.Abs(e.transform.position.x - x) < 2)) x = eggs.First().transform.position.x > 0 ? -4.5f : 4.5f;
+                Input.mousePosition = new Vector3(x, -3);
+                Play.Do("wait 0.1");
+                if (seen.Last() != progress.Value) seen.Add(progress.Value);
+                if (Play.Find(Dialog) != null && progress.Value == 3) Play.Do($"click {Dialog}", "wait 1");
+            }
+            Assert.Equal(new[] { 0, 1, 0, 1, 2, 3 }, seen);
+            Assert.False(Play.Find("Progress/Count") != null);
+            Play.Do("wait 3");
             Assert.Equal(new[] { "end" }, _heard);
         }
     }
