@@ -1,0 +1,230 @@
+// The action mini-games of the content quest line (issue 17): each a scene on the MiniGameManager frame of
+// host/MiniGames.cs, reached from its task in the second quest line's village group. Ids: scenes 1700-1799, prototypes
+// and tasks 17000-17999.
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using WELVIZA.Minigames;
+using WELVIZA.Minigames.Clicker;
+using WELVIZA.Minigames.Customization;
+using WELVIZA.Minigames.EggCatching;
+using WELVIZA.Minigames.SwipeSorting;
+using WELVIZA.QuestSystem;
+using WELVIZA.Sounds;
+using WELVIZA.UiElements;
+
+namespace Host
+{
+    public static partial class Content
+    {
+        public const int ClickerSceneId = 1701;
+        public const string ClickerScene = "Clicker";
+        public const int SwipeSortingSceneId = 1702;
+        public const string SwipeSortingScene = "SwipeSorting";
+        public const int OutfitQuizSceneId = 1703;
+        public const string OutfitQuizScene = "OutfitQuiz";
+        public const int EggCatchingSceneId = 1704;
+        public const string EggCatchingScene = "EggCatching";
+
+        /// <summary>Knock on the drum four times.</summary>
+        public static ClickerPrototype Clicker { get; private set; }
+
+        /// <summary>Village things to the left, rubbish to the right, four pictures in 20 seconds.</summary>
+        public static SwipeSortingPrototype SwipeSorting { get; private set; }
+
+        /// <summary>Choose the knight's clothes among three for the tournament: the right one opens them in the wardrobe.</summary>
+        public static CustomizationMiniGamePrototype OutfitQuiz { get; private set; }
+
+        /// <summary>Catch three apples in the basket, not the stones; an apple that falls past costs one.</summary>
+        public static EggCatchingMiniGamePrototype EggCatching { get; private set; }
+
+        /// <summary>The quest that plays the action games, one after another, and goes back to the village.</summary>
+        public static QuestPrototype ActionGames { get; private set; }
+
+        static partial void RegisterActionGames()
+        {
+            Clicker = ActionGame<ClickerPrototype>(17001, "Стучи в барабан", "Постучи в барабан, пока полоска не заполнится.", "Громко вышло!");
+            Clicker.RequiredNumberOfClicks = 4;
+            Clicker.ProgressStep = 0.25f;
+
+            SwipeSorting = ActionGame<SwipeSortingPrototype>(17002, "Разбери находки", "Нужное смахни влево, мусор вправо.", "Всё разобрано!");
+            SwipeSorting.wrongActionSpeech = Speech("Это не туда.");
+            var item = Engine.NewPrefab("Item").AddComponent<SwipeSortingItem>();
+            item.Image = item.gameObject.AddComponent<Image>();
+            item.RectT = item.GetComponent<RectTransform>();
+            SwipeSorting.Set("_rightItems", new List<Sprite> { Picture("кувшин") }).Set("_trashItems", new List<Sprite> { Picture("мусор") })
+                .Set("_totalNumberOfRightItems", 2).Set("_totalNumberOfTrashItems", 2).Set("_itemPrefab", item).Set("_gameTime", 20f);
+
+            OutfitQuiz = ActionGame<CustomizationMiniGamePrototype>(17003, "Наряд для турнира", "", "");
+            OutfitQuiz.Clothes.Add(Outfit(17004, true, "Доспехи подойдут!"));
+            OutfitQuiz.Clothes.Add(Outfit(17005, false, "В пижаме на турнир нельзя.", "Пижама", "Ночная рубашка"));
+            OutfitQuiz.Clothes.Add(Outfit(17006, false, "Это для пляжа.", "Плавки", "Купальник"));
+
+            EggCatching = ActionGame<EggCatchingMiniGamePrototype>(17007, "Поймай яблоки", "", "");
+            EggCatching.Set("_introPhrase", Speech("Лови яблоки корзиной, камни не лови!")).Set("_completePhrase", Speech("Полная корзина!"))
+                .Set("_spawnDelay", 1f).Set("_garbageProbability", 30f).Set("_potSpeed", 10f).Set("_targetCount", 3)
+                .Set("_targetItems", new List<Sprite> { Picture("яблоко") }).Set("_garbageItems", new List<Sprite> { Picture("камень") });
+            // The helper's dialog the egg catching (and the hidden objects' task) take from GameAssetsManager.
+            GameAssets.Set("_defaultMiniGameHelperDialog", HelperDialog);
+
+            var tasks = MiniGameTasks(ClickerSceneId, ClickerScene, 17010, Clicker)
+                .Concat(MiniGameTasks(SwipeSortingSceneId, SwipeSortingScene, 17020, SwipeSorting))
+                .Concat(MiniGameTasks(OutfitQuizSceneId, OutfitQuizScene, 17030, OutfitQuiz))
+                .Concat(MiniGameTasks(EggCatchingSceneId, EggCatchingScene, 17040, EggCatching, back: Village));
+            ActionGames = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
+            ActionGames.Initialize(17000, "ActionGames", "Весёлые игры", "", null);
+            ActionGames.name = ActionGames.AssetName;
+            AddQuest(ActionGames);
+        }
+
+        /// <summary>A choice of the outfit quiz: the wardrobe's knight clothes, or a wrong cloth for the boy and the girl.</summary>
+        private static CustomizationMiniGameAssetSO Outfit(int id, bool right, string speech, string boy = null, string girl = null)
+        {
+            var outfit = ScriptableObject.CreateInstance<CustomizationMiniGameAssetSO>();
+            outfit.Initialize(id, boy ?? "Доспехи", boy ?? "Доспехи", "", null);
+            outfit.isRightChoice = right;
+            outfit.helperSpeechAsset = Speech(speech);
+            outfit.customizationBoyAssetSo = WardrobeAsset("boy/cloth_knight");
+            outfit.customizationGirlAssetSo = WardrobeAsset("girl/cloth_knight");
+            (outfit.clothBoyName, outfit.clothGirlName) = (boy, girl);
+            (outfit.clothBoySprite, outfit.clothGirlSprite) = (Picture(boy ?? ""), Picture(girl ?? ""));
+            return outfit;
+        }
+
+        /// <summary>A game's prototype with its intro (speech 0) and outro (speech 1).</summary>
+        private static T ActionGame<T>(int id, string title, string intro, string outro) where T : MiniGamePrototype
+        {
+            var game = ScriptableObject.CreateInstance<T>();
+            game.Initialize(id, title, title, "", null);
+            game.name = title;
+            game.speeches.Add(new Speech { index = 0, helperSpeech = Speech(intro) });
+            game.speeches.Add(new Speech { index = 1, helperSpeech = Speech(outro) });
+            return game;
+        }
+    }
+
+    public static partial class Scenes
+    {
+        static partial void AddActionGameScenes()
+        {
+            _builders[Content.ClickerScene] = BuildClicker;
+            _builders[Content.SwipeSortingScene] = BuildSwipeSorting;
+            _builders[Content.OutfitQuizScene] = BuildOutfitQuiz;
+            _builders[Content.EggCatchingScene] = BuildEggCatching;
+        }
+
+        /// <summary>The clicker: a drum in the world to click, the progress bar under the manager.</summary>
+        private static void BuildClicker()
+        {
+            var clicker = MiniGame<ClickerManager>("Clicker");
+            clicker._progressBar = Build.Child<ProgressBar>(clicker, "Progress");
+            var drum = Build.Root<ClickableObject>("Drum");
+            drum.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+        }
+    
+        /// <summary>
+        /// The swipe sorting: the panel the pictures come on (dragged or sent by its Left and Right buttons), the places
+        /// they go to, the timer, the count left and the lose panel with its replay button.
+        /// </summary>
+        private static void BuildSwipeSorting()
+        {
+            var game = MiniGame<SwipeSortingManager>("Swipe");
+            var timer = Build.Child<SwipeSortingTimer>(game, "Timer");
+            timer.Set("_timerText", Build.Child<TextMeshProUGUI>(timer, "Text"));
+            var panel = Build.Child<SwipePanel>(game, "Panel");
+            panel.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 300);
+            panel.Set("_leftSwipeBut", Build.Child<Button>(panel, "Left")).Set("_rightSwipeBut", Build.Child<Button>(panel, "Right"))
+                .Set("_canvasGroup", panel.gameObject.AddComponent<CanvasGroup>());
+            var right = Build.Child<RectTransform>(game, "Right");
+            right.anchoredPosition = new Vector2(-300, 0);
+            var trash = Build.Child<RectTransform>(game, "Trash");
+            trash.anchoredPosition = new Vector2(300, 0);
+            var lose = Build.Child<SwipeSortingLosePanel>(game, "Lose");
+            var replay = Build.Child<Button>(lose, "Replay", false);
+            Build.Child<TextMeshProUGUI>(replay, "Label").text = "Ещё раз";
+            lose.Set("_replayBut", replay);
+            game.Set("_timer", timer).Set("_swipePanel", panel).Set("_losePanel", lose).Set("_rightTarget", right).Set("_trashTarget", trash)
+                .Set("_itemsAmountText", Build.Child<TextMeshProUGUI>(game, "Left"));
+        }
+    
+        /// <summary>
+        /// The outfit quiz: a title, the choices (toggles in a group, each with its title, picture and check mark) and the
+        /// button that puts the right one on.
+        /// </summary>
+        private static void BuildOutfitQuiz()
+        {
+            var quiz = Build.Root<Canvas>("Outfit").gameObject.AddComponent<CustomizationMiniGame>();
+            var title = Build.Child<TextMeshProUGUI>(quiz, "Title");
+            title.text = "Выбери наряд для турнира";
+            var choices = Build.Child<Animator>(quiz, "Choices");
+            choices.gameObject.AddComponent<ToggleGroup>().allowSwitchOff = true;
+
+            var toggle = Engine.NewPrefab("Choice").AddComponent<CustomizationMiniGameToggle>();
+            var choice = toggle.GetComponent<Toggle>();
+            choice.isOn = false;
+            toggle.Set("_toggle", choice).Set("_canvas", toggle.gameObject.AddComponent<Canvas>())
+                .Set("_title", Build.Child<TextMeshProUGUI>(toggle, "Title")).Set("_image", Build.Child<Image>(toggle, "Cloth"))
+                .Set("_checkMark", Build.Child<Image>(toggle, "CheckMark"))
+                .Set("_rightSelectionCheckMark", Content.Picture("верно")).Set("_wrongSelectionCheckMark", Content.Picture("неверно"));
+
+            var complete = Build.Child<Button>(quiz, "Complete");
+            var button = complete.gameObject.AddComponent<CustomizationCompleteButton>();
+            button.Set("_button", complete).Set("_image", complete.gameObject.AddComponent<Image>())
+                .Set("_animator", complete.GetComponent<Animator>())
+                .Set("_textEnabled", Build.Child<TextMeshProUGUI>(complete, "Ready")).Set("_textDisabled", Build.Child<TextMeshProUGUI>(complete, "Choose"))
+                .Set("_spriteEnabled", Content.Picture("надеть")).Set("_spriteDisabled", Content.Picture("выбери"));
+            complete.transform.Find("Ready").GetComponent<TextMeshProUGUI>().text = "Надеть";
+            complete.transform.Find("Choose").GetComponent<TextMeshProUGUI>().text = "Сначала выбери";
+
+            quiz.Set("_dialogForHelperSpeech", Content.HelperDialog).Set("customizationTogglePrefab", toggle)
+                .Set("_customizationButtonContainer", choices).Set("_title", title).Set("_customizationSo", Content.Wardrobe)
+                .Set("_outroText", "Теперь ты готов к турниру!").Set("_completeSound", quiz.gameObject.AddComponent<PlaySoundFromLocalLibrary>());
+        }
+    
+        /// <summary>
+        /// The egg catching: the basket (moved by the mouse inside its field), three spawn points above, the ground that
+        /// takes what falls past, the progress slider with its count; the egg prefab falls (a Rigidbody2D) as a trigger.
+        /// </summary>
+        private static void BuildEggCatching()
+        {
+            var game = Build.Root<EggCatchingMiniGame>("Eggs");
+            var audio = game.GetComponent<AudioManager>();
+
+            var egg = Engine.NewPrefab("Egg").AddComponent<Egg>();
+            egg.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+            egg.gameObject.AddComponent<Rigidbody2D>();
+            Build.Child<ParticleSystem>(egg, "Fx");
+            var pickup = Engine.NewPrefab("Pickup");
+            egg.Set("_targetPickup", pickup).Set("_garbagePickup", pickup).Set("_audioManager", audio)
+                .Set("_fxRightCollect", Engine.NewPrefab("Right").AddComponent<ParticleSystem>())
+                .Set("_fxWrongCollect", Engine.NewPrefab("Wrong").AddComponent<ParticleSystem>());
+            var spawner = Build.Root<Spawner>("Spawner");
+            var points = new List<Transform>();
+            for (var i = 0; i < 3; i++)
+            {
+                var point = Build.Child<Transform>(spawner, "Point" + i);
+                point.position = new Vector3(i * 3 - 3, 5, 0);
+                points.Add(point);
+            }
+            spawner.Set("<EggPrefab>k__BackingField", egg).Set("_spawnPositions", points);
+
+            var basket = Build.Root<Control>("Basket");
+            basket.transform.position = new Vector3(0, -3, 0);
+            basket.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 1);
+            basket.Set("_fieldSize", new Vector2(8, 0)).Set("_fieldOffset", new Vector2(0, -3))
+                .Set("_targetCamera", Build.Child<Camera>(basket, "Camera")).Set("_animator", basket.gameObject.AddComponent<Animator>());
+            var ground = Build.Root<BoxCollider2D>("Ground");
+            ground.transform.position = new Vector3(0, -5, 0);
+            ground.size = new Vector2(20, 1);
+            ground.gameObject.AddComponent<Destroyer>();
+
+            var progression = Build.Root<Canvas>("Progress").gameObject.AddComponent<Progression>();
+            var counter = Build.Child<TextMeshProUGUI>(progression, "Count");
+            progression.Set("_slider", progression.gameObject.AddComponent<Slider>()).Set("_counter", counter.gameObject)
+                .Set("_counterText", counter).Set("_counterIcon", Build.Child<Image>(progression, "Icon"));
+            game.Set("_spawner", spawner).Set("_progression", progression).Set("_controlPawn", basket).Set("_audioManager", audio);
+        }
+    }
+}

@@ -1,0 +1,170 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using WELVIZA.Messages;
+using WELVIZA.Minigames.Clicker;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The action games: the first from its task in the content line; the others in their scenes as their tasks load
+    /// them (SceneManager by the scene's id), started by the StartMiniGameMessage their TaskMiniGame publishes.
+    /// </summary>
+    [Collection("server")]
+    public class ActionGamesTests
+    {
+        private const string Dialog = "HelperDialog(Clone)/Canvas/SayDialog";
+        private readonly GameServerFixture _server;
+        private readonly List<string> _heard = new List<string>();
+
+        public ActionGamesTests(GameServerFixture server) => _server = server;
+
+        /// <summary>Registers, loads the game's scene and starts the game (its prototype read once Content is registered).</summary>
+        private void Reach(int sceneId, string scene, System.Func<MiniGamePrototype> prototype)
+        {
+            Play.Register(_server.Url);
+            var game = prototype();
+            SceneManager.Instance.LoadScene(sceneId);
+            Play.Do("wait 3");
+            Assert.True(Play.SceneLoaded(scene), Commands.Show());
+            MessageUtility.Subscribe<EndMiniGameMessage>(m => _heard.Add("end"));
+            new StartMiniGameMessage(game).Publish();
+            Play.Do("wait 1");
+        }
+
+        private static string Text(string path) => Play.Find(path)?.GetComponent<TMP_Text>().text;
+
+        /// <summary>The intro speech, said in the helper's dialog, is read and clicked away.</summary>
+        private static void Intro(MiniGamePrototype game)
+        {
+            Assert.Equal(game.speeches[0].helperSpeech.name, Text(Dialog + "/Story"));
+            Play.Do($"click {Dialog}", "wait 1");
+        }
+
+        /// <summary>The outro, said by the helper's dialog, is clicked away; the victory panel's button ends the game (its task completes on that).</summary>
+        private void Victory()
+        {
+            Play.Do("wait 1", $"click {Dialog}", "wait 1");
+            Assert.Empty(_heard);
+            Play.Do("click Victory/Button", "wait 1");
+            Assert.Equal(new[] { "end" }, _heard);
+        }
+
+        [Fact]
+        public void ClickerFillsItsBarAStepAClickAndWinsWhenFull()
+        {
+            // From the quest's first task in the content line: it loads the clicker's scene, the next starts the game.
+            Play.Register(_server.Url);
+            MessageUtility.Subscribe<EndMiniGameMessage>(m => _heard.Add("end"));
+            Play.StartLineAt(Content.SecondQuestLine, Content.ActionGames);
+            Assert.True(Play.SceneLoaded(Content.ClickerScene), Commands.Show());
+            Intro(Content.Clicker);
+            var bar = BaseClickerManager.Instance._progressBar;
+            Play.Do("click Drum", "click Drum", "click Drum");
+            Assert.Equal(0.75f, bar.Progress, 3);
+            Assert.Null(Play.Find("Victory/Button"));
+            Play.Do("click Drum");
+            Assert.Equal(1f, bar.Progress, 3);
+            Victory();
+            Play.Do("wait 3");
+            Assert.True(Play.SceneLoaded(Content.SwipeSortingScene), Commands.Show());
+        }
+    
+        [Fact]
+        public void SwipeSortingTakesRightSwipesBacksWrongOnesWinsOnTheLastAndOffersReplayWhenTimeRunsOut()
+        {
+            Reach(Content.SwipeSortingSceneId, Content.SwipeSortingScene, () => Content.SwipeSorting);
+            Assert.StartsWith("00:1", Text("Swipe/Timer/Text"));
+            Assert.Equal("4", Text("Swipe/Left"));
+
+            // A wrong swipe brings the picture back with the wrong speech; the count stays; the right one takes it.
+            var wrongWay = Play.Find("Swipe/Panel/Item(Clone)").GetComponent<Image>().sprite.name != "кувшин";
+            var heard = new List<string>();
+            MessageUtility.Subscribe<CallHelperMinigameMessage>(m => heard.Add(m.HelperSpeechSO.name));
+            Play.Do($"click Swipe/Panel/{(wrongWay ? "Left" : "Right")}", "wait 1");
+            Assert.Equal(new[] { Content.SwipeSorting.wrongActionSpeech.name }, heard);
+            Assert.NotNull(Play.Find("Swipe/Panel/Item(Clone)"));
+            Assert.Equal("4", Text("Swipe/Left"));
+            Play.Do($"click Swipe/Panel/{(wrongWay ? "Right" : "Left")}", "wait 1");
+            Assert.Equal("3", Text("Swipe/Left"));
+
+            // Time runs out: the lose panel's replay starts again with a full timer and count.
+            Play.Do("wait 20");
+            Assert.Null(Play.Find("Swipe/Panel/Item(Clone)"));
+            Assert.Equal("00:00", Text("Swipe/Timer/Text"));
+            Play.Do("click Swipe/Lose/Replay", "wait 1");
+            Assert.Null(Play.Find("Swipe/Lose/Replay"));
+            Assert.StartsWith("00:1", Text("Swipe/Timer/Text"));
+            Assert.Equal("4", Text("Swipe/Left"));
+
+            // Right swipes take the four pictures; the last one wins.
+            for (var i = 0; i < 4; i++)
+            {
+                var keep = Play.Find("Swipe/Panel/Item(Clone)").GetComponent<Image>().sprite.name == "кувшин";
+                Play.Do($"click Swipe/Panel/{(keep ? "Left" : "Right")}", "wait 1");
+            }
+            Assert.Null(Play.Find("Swipe/Left"));
+            Assert.Equal(Content.SwipeSorting.speeches[1].helperSpeech.name, heard.Last());
+            Assert.Empty(_heard);
+            Play.Do("click Victory/Button", "wait 1");
+            Assert.Equal(new[] { "end" }, _heard);
+        }
+    
+        [Fact]
+        public void OutfitQuizTakesOnlyTheRightChoiceAndOpensItsClothesInTheWardrobe()
+        {
+            Reach(Content.OutfitQuizSceneId, Content.OutfitQuizScene, () => Content.OutfitQuiz);
+            const string choice = "Outfit/Choices/Choice(Clone)";
+            Assert.Equal(new[] { "Доспехи рыцаря", "Пижама", "Плавки" }, new[] { 1, 2, 3 }.Select(i => Text($"{choice}[{i}]/Title")));
+
+            // Nothing chosen yet; a wrong choice: its speech, the complete button does nothing.
+            Assert.Null(Play.Find(Dialog));
+            Play.Do($"click {choice}[2]", "wait 1");
+            Assert.Equal(Content.OutfitQuiz.Clothes[1].helperSpeechAsset.name, Text(Dialog + "/Story"));
+            Play.Do($"click {Dialog}", "wait 1", "click Outfit/Complete", "wait 1");
+            Assert.Empty(_heard);
+
+            // The right one: its speech, then the outro title; complete opens the knight's clothes and ends the game.
+            Play.Do($"click {choice}[1]", "wait 1", $"click {Dialog}", "wait 1");
+            Assert.Equal("Теперь ты готов к турниру!", Text("Outfit/Title"));
+            Assert.DoesNotContain("boy/cloth_knight", Content.Wardrobe.Cloth);
+            Play.Do("click Outfit/Complete", "wait 1");
+            Assert.Contains("boy/cloth_knight", Content.Wardrobe.Cloth);
+            Assert.Equal(new[] { "end" }, _heard);
+        }
+    
+        [Fact]
+        public void EggCatchingCountsCaughtApplesLessStonesAndMissedApplesAndEndsOnceAtItsTarget()
+        {
+            Reach(Content.EggCatchingSceneId, Content.EggCatchingScene, () => Content.EggCatching);
+            Assert.Equal(Content.EggCatching.IntroPhrase.name, Text(Dialog + "/Story"));
+            Play.Do($"click {Dialog}", "wait 1");
+            var progress = WELVIZA.Minigames.EggCatching.Progression.Instance;
+            var basket = Play.Find("Basket");
+            var seen = new List<int> { progress.Value };
+            // The basket follows the lowest apple and keeps away from stones; after the first catch it keeps away from
+            // everything until an apple falls past (one less).
+            for (var t = 0; t < 900 && !_heard.Any(); t++)
+            {
+                var eggs = Object.FindObjectsOfType<WELVIZA.Minigames.EggCatching.Egg>().OrderBy(e => e.transform.position.y).ToList();
+                var miss = seen.SequenceEqual(new[] { 0, 1 });
+                var apple = miss ? null : eggs.FirstOrDefault(e => e._isTarget);
+                var x = basket.transform.position.x;
+                if (apple != null) x = apple.transform.position.x;
+                else if (eggs.Any(e => System.Math.Abs(e.transform.position.x - x) < 2)) x = eggs.First().transform.position.x > 0 ? -4.5f : 4.5f;
+                Input.mousePosition = new Vector3(x, -3);
+                Play.Do("wait 0.1");
+                if (seen.Last() != progress.Value) seen.Add(progress.Value);
+                if (Play.Find(Dialog) != null && progress.Value == 3) Play.Do($"click {Dialog}", "wait 1");
+            }
+            Assert.Equal(new[] { 0, 1, 0, 1, 2, 3 }, seen);
+            Assert.False(Play.Find("Progress/Count") != null);
+            Play.Do("wait 3");
+            Assert.Equal(new[] { "end" }, _heard);
+        }
+    }
+}
