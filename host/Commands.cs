@@ -181,6 +181,9 @@ namespace Host
                     case Text x when x.enabled && !string.IsNullOrEmpty(x.text): sb.Append($" \"{x.text}\""); break;
                     case Image i when i.enabled && i.sprite != null: sb.Append($" [image {i.sprite.name}]"); break;
                     case Toggle g: sb.Append(g.isOn ? " [x]" : " [ ]"); break;
+                    case Animator a when a.GetCurrentAnimatorStateInfo(0).normalizedTime < 1:
+                        sb.Append($" [animation {a.runtimeAnimatorController.animationClips.First(clip => a.GetCurrentAnimatorStateInfo(0).IsName(clip.name)).name}]");
+                        break;
                     case Slider s: sb.Append($" [slider {s.value:0.##}]"); break;
                     case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
                 }

@@ -86,9 +86,11 @@ namespace Host
             new SoundCell { cellName = "new_player_movement_position_sound", cellClip = AudioClip.Create("step", 0.3f) },
         };
 
-        private static GameSceneSO Scene(int id, string name)
+        private static GameSceneSO Scene(int id, string name) => Scene<GameSceneSO>(id, name);
+
+        private static T Scene<T>(int id, string name) where T : GameSceneSO
         {
-            var scene = ScriptableObject.CreateInstance<GameSceneSO>();
+            var scene = ScriptableObject.CreateInstance<T>();
             scene.Initialize(id, name, name, "", null);
             scene.name = name;
             scene.IsAddressableScene = true;

@@ -58,6 +58,7 @@ public class AwaitButtonClickTask : Task<AwaitButtonClickTaskPrototype>
     protected override void Complete()
     {
         RemoveArrow();
+        _button.onClick.RemoveListener(Complete);
         base.Complete();
     }
 }

@@ -1,7 +1,10 @@
-// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; no state machine is played),
-// AnimationCurve and AudioClip (a clip has a name and a length).
+// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; a trigger or Play naming a clip of
+// its controller enters that state in the animator's next update, which plays the clip for its length and sends its
+// events to the object's scripts; no other state machine is played), AnimationCurve, AnimationClip (a name, a length
+// and events) and AudioClip (a clip has a name and a length).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -20,9 +23,31 @@ namespace UnityEngine
         }
 
         public float speed { get; set; } = 1;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        [SerializeField] private RuntimeAnimatorController _controller;
 
-        public void SetTrigger(int id) => _parameters[id] = true;
+        public RuntimeAnimatorController runtimeAnimatorController { get => _controller; set => _controller = value; }
+
+        private static readonly List<Animator> _playing = new List<Animator>();
+        private AnimationClip _state, _next;
+        private float _stateStart;
+        private int _eventsSent;
+
+        static Animator()
+        {
+            Engine.AfterLateUpdate += () =>
+            {
+                _playing.RemoveAll(a => a.destroyed);
+                foreach (var animator in _playing.ToArray()) animator.Step();
+            };
+            Engine.OnReset += _playing.Clear;
+        }
+
+        public void SetTrigger(int id)
+        {
+            _parameters[id] = true;
+            Enter(id);
+        }
+
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => _parameters[id] = false;
         public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
@@ -35,17 +60,68 @@ namespace UnityEngine
         public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) && v is float f ? f : 0;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0) => Enter(StringToHash(stateName));
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            _state is null ? new AnimatorStateInfo(0, 0, 0) : new AnimatorStateInfo(StringToHash(_state.name), _state.length, Time.time - _stateStart);
+
+        private void Enter(int hash)
+        {
+            _next = runtimeAnimatorController?.animationClips.FirstOrDefault(c => StringToHash(c.name) == hash) ?? _next;
+            if (!(_next is null) && !_playing.Contains(this)) _playing.Add(this);
+        }
+
+        /// <summary>The animator's update: a state entered starts, the events whose time has come go to the object's scripts.</summary>
+        private void Step()
+        {
+            if (!isActiveAndEnabled) return;
+            if (!(_next is null))
+            {
+                (_state, _next, _stateStart, _eventsSent) = (_next, null, Time.time, 0);
+                return;
+            }
+            var events = _state.events;
+            while (_eventsSent < events.Length && events[_eventsSent].time <= Time.time - _stateStart)
+            {
+                var functionName = events[_eventsSent++].functionName;
+                foreach (var script in GetComponents<MonoBehaviour>()) Lifecycle.Call(script, functionName);
+            }
+        }
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        [SerializeField] private AnimationClip[] _animationClips = new AnimationClip[0];
+
+        public AnimationClip[] animationClips { get => _animationClips; set => _animationClips = value; }
+    }
+
+    public class AnimationClip : Object
+    {
+        [SerializeField] private AnimationEvent[] _events = new AnimationEvent[0];
+
+        public float length { get; set; }
+        public AnimationEvent[] events { get => _events; set => _events = value.OrderBy(e => e.time).ToArray(); }
+    }
+
+    [Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
 
     public struct AnimatorStateInfo
     {
-        public float normalizedTime => 1;
-        public float length => 0;
-        public bool IsName(string name) => false;
+        private readonly int _hash;
+        private readonly float _length, _time;
+
+        internal AnimatorStateInfo(int hash, float length, float time) => (_hash, _length, _time) = (hash, length, time);
+
+        public float normalizedTime => _length > 0 ? _time / _length : 1;
+        public float length => _length;
+        public int shortNameHash => _hash;
+        public bool IsName(string name) => _hash != 0 && Animator.StringToHash(name) == _hash;
     }
 
     public class StateMachineBehaviour : ScriptableObject

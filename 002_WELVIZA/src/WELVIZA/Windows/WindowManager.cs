@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using WELVIZA.Messages;
@@ -8,7 +9,7 @@ namespace WELVIZA.Windows
 {
     /// <summary>
     /// Opens and closes windows on command: the prototype's prefab is instantiated under the
-    /// windows root, initialized and announced; on close it is announced and destroyed.
+    /// windows root, initialized and announced; on close it is announced and destroyed after its animation.
     /// </summary>
     public class WindowManager : SingletonMonoBehaviour<WindowManager>
     {
@@ -68,6 +69,21 @@ namespace WELVIZA.Windows
             }
 
             new WindowClosedMessage(window).Publish();
+            StartCoroutine(DestroyAfterAnimation(window));
+        }
+
+        /// <summary>
+        /// A window whose Close starts an animation (a trigger of its animator) is destroyed once that animation ends.
+        /// </summary>
+        private IEnumerator DestroyAfterAnimation(BaseWindow window)
+        {
+            var animator = window.GetComponentInChildren<Animator>();
+            // The animator takes up the trigger in its update of this frame.
+            yield return new WaitForEndOfFrame();
+            var state = animator != null ? animator.GetCurrentAnimatorStateInfo(0) : default;
+            var left = state.length * (1 - state.normalizedTime);
+            if (left > 0)
+                yield return new WaitForSeconds(left);
             Destroy(window.gameObject);
         }
     }

@@ -1,0 +1,116 @@
+// The quest line's end: a quest "Костюм" in the content quest line (Content.QuestLine) that goes to the location
+// Clearing (a LocationSceneSO, id 900, with two hidden quests), where a guided task points at the chest's buttons in
+// turn and ends with a nested task; the final window (FinalWindowByQuestLine), opened by the line's last task after
+// the walk home, sums the line's rewards and the hidden quests found and grants the line's main reward (50 coins)
+// when closed. Ids 9000-9099 and 90000-90999 are taken here.
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using WELVIZA.QuestSystem.MultitaskTasks;
+using WELVIZA.Windows;
+
+namespace Host
+{
+    public static partial class Content
+    {
+        public static LocationSceneSO Clearing { get; private set; }
+
+        /// <summary>The hidden quests of the Clearing: "Клад" (7 coins, 3 knowledge) and "Гнездо" (4 coins, 1 knowledge).</summary>
+        public static List<HiddenQuestPrototype> HiddenQuests { get; } = new List<HiddenQuestPrototype>();
+
+        public static MultitaskTaskPrototype GuidedTask { get; private set; }
+        public static WindowPrototype FinalWindow { get; private set; }
+
+        static partial void RegisterQuestEnd()
+        {
+            Clearing = Scene<LocationSceneSO>(900, "Clearing");
+            Scenes.Add(Clearing);
+            HiddenQuests.Clear();
+            HiddenQuests.Add(Proto<HiddenQuestPrototype>(9010, "Treasure", "Клад")
+                .Set("allTasks", new List<TaskPrototype> { Task<AwaitTaskPrototype>(90101, "Dig", "Выкопать клад", Reward(7, 3)) }));
+            HiddenQuests.Add(Proto<HiddenQuestPrototype>(9020, "Nest", "Гнездо")
+                .Set("allTasks", new List<TaskPrototype> { Task<AwaitTaskPrototype>(90201, "Feed", "Покормить птенцов", Reward(4, 1)) }));
+            Clearing.ListOfHiddenQuestPrototypes.AddRange(HiddenQuests);
+
+            var arrow = Engine.NewPrefab("TutorialArrow");
+            arrow.AddComponent<SpriteRenderer>();
+            var screen = Task<AwaitButtonClickTaskPrototype>(90013, "LookBehindScreen", "Заглянуть за ширму", null)
+                .Set("_targetGameObjectName", "DressingScreen");
+            // The steps run from the last to the first: the chest, the costume in it, then the nested task.
+            GuidedTask = Task<MultitaskTaskPrototype>(90012, "GuidedChest", "Достать костюм из сундука", Reward(3, 1))
+                .Set("tutorialArrow", arrow).Set("_stepDates", new List<MultitaskStepData>
+                {
+                    new MultitaskStepData { SubTask = screen },
+                    new MultitaskStepData { ButtonName = "Costume", TutorialArrowPositionOffset = new Vector3(0, 1, 0) },
+                    new MultitaskStepData { ButtonName = "OpenChest", TutorialArrowPositionOffset = new Vector3(0, 1, 0) },
+                });
+            AddQuest(Quest(9001, "Costume", "Костюм", null,
+                Task<TaskNewLocationPrototype>(90011, "GoToClearing", "Пойти на опушку", null).Set("_location", Clearing),
+                GuidedTask));
+
+            FinalWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) FinalWindowPrefab());
+            var home = QuestLine.GetCollection().Last().GetCollection().Last();
+            home.GetCollection().Add(Task<ShowFinalWindowTaskPrototype>(90019, "Results", "Итоги", null).Set("_finalWindow", FinalWindow));
+            CountTasks(QuestLine);
+            QuestLine.MainReward.GameAssetPrototype = Coins;
+            QuestLine.MainReward.Count = 50;
+            QuestLine.MainReward.Icon = Coins.Sprite;
+            QuestLine.Set("rewardsList", new List<RewardIcon>
+            {
+                new RewardIcon { Icon = RewardFurniture.Sprite, ShowUnlockInStoreIcon = true },
+                new RewardIcon { Icon = Coins.Sprite },
+            });
+        }
+
+        /// <summary>
+        /// The final window: the line's reward icon, the coins, knowledge and hidden quests counted, a slot per reward
+        /// and a close button; its animator plays "open" (1 s, whose end lets the rewards be clicked) and "close" (1 s).
+        /// </summary>
+        private static FinalWindowByQuestLine FinalWindowPrefab()
+        {
+            var window = Engine.NewPrefab("FinalWindow").AddComponent<FinalWindowByQuestLine>();
+            var animator = window.gameObject.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController
+            {
+                animationClips = new[]
+                {
+                    new AnimationClip { name = "open", length = 1, events = new[] { new AnimationEvent { time = 1, functionName = "SendEndAnimationMessage" } } },
+                    new AnimationClip { name = "close", length = 1 },
+                },
+            };
+            window.gameObject.AddComponent<FinalWindowByQuestLineEvent>();
+            var rewards = Build.Child<CanvasGroup>(window, "Rewards");
+            var reward = Build.Child<FinalWindowByQuestLineUnlockReward>(rewards, "Reward");
+            reward.Set("_image", Build.Child<Image>(reward, "Icon")).Set("_unlockIcon", Build.Child<Transform>(reward, "Unlock").gameObject);
+            return window.Set("_buttonClose", Build.Child<Button>(window, "Close"))
+                .Set("_textOfSummaryCoins", Build.Child<TextMeshProUGUI>(Build.Child<Transform>(window, "Coins"), "countCoin"))
+                .Set("_textOfSummaryMagic", Build.Child<TextMeshProUGUI>(Build.Child<Transform>(window, "Magic"), "countMagic"))
+                .Set("_progressText", Build.Child<TextMeshProUGUI>(Build.Child<Transform>(window, "HiddenTasks"), "countCountHiddenTask"))
+                .Set("_animator", animator).Set("_rewardImage", Build.Child<Image>(window, "IconChapter"))
+                .Set("_unlockRewardRewardPrefab", reward).Set("_rewardCanvasGroup", rewards);
+        }
+    }
+
+    public static partial class Scenes
+    {
+        static partial void AddQuestEndScenes()
+        {
+            _builders[Content.Clearing.AssetName] = () => BuildLocation(Content.Clearing, BuildClearing);
+        }
+
+        /// <summary>The Clearing: a chest (a button that opens it, the costume and a close button inside) and a dressing screen.</summary>
+        private static void BuildClearing()
+        {
+            var chest = Build.Root<Canvas>("Chest");
+            var inside = Build.Child<Transform>(chest, "ChestInside", false).gameObject;
+            Build.Child<Button>(chest, "OpenChest").onClick.AddListener(() => inside.SetActive(true));
+            Build.Child<Button>(inside.transform, "CloseChest").onClick.AddListener(() => inside.SetActive(false));
+            Build.Child<Button>(inside.transform, "Costume");
+            var screen = Build.Root<SpriteRenderer>("DressingScreen");
+            screen.transform.position = new Vector3(4, -1, -1);
+            screen.gameObject.AddComponent<Button>();
+        }
+    }
+}

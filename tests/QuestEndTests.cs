@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using TMPro;
+using UnityEngine;
+using WELVIZA.Currencies;
+using WELVIZA.MasterGame;
+using WELVIZA.Messages;
+using WELVIZA.Movement;
+using WELVIZA.Quests;
+using WELVIZA.QuestSystem;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("server")]
+    public class QuestEndTests
+    {
+        private const string Final = "Windows/FinalWindow(Clone)";
+        private readonly GameServerFixture _server;
+
+        public QuestEndTests(GameServerFixture server) => _server = server;
+
+        private void Register()
+        {
+            Play.Register(_server.Url);
+            Engine.Run(2);
+        }
+
+        /// <summary>Saves the content quest line's progress at a task of its last group and starts the line there.</summary>
+        private static void StartLineAt(int questId, int taskId)
+        {
+            var line = new QuestProgressController<QuestLineData>(Content.QuestLine.Id);
+            line.Data.SaveIds.AddRange(new[] { Content.QuestLine.GetCollection().Last().Id, questId, taskId });
+            line.Save();
+            Play.Do("click HUD/Epochs", "click Windows/EpochSelectionWindow(Clone)/Pages/EpochPage(Clone)/Line1",
+                "click Windows/EpochSelectionWindow(Clone)/QuestLineCard(Clone)/Start", "wait 3");
+        }
+
+        private static int Sum(IEnumerable<TaskPrototype> tasks, Currency currency) =>
+            tasks.SelectMany(t => t.GetReward()).OfType<CurrencyReward>().Where(r => r._type == currency).Sum(r => r._current);
+
+        private static string Text(string path) => Play.Find(path).GetComponent<TMP_Text>().text;
+
+        [Fact]
+        public void FinalWindowSumsTheLineAndTheHiddenQuestsFoundAndGrantsTheMainRewardAfterItsCloseAnimation()
+        {
+            Register();
+            var found = new QuestProgressController<QuestLineData>(Content.HiddenQuests[0].Id);
+            found.Data.MarkCompleted();
+            found.Save();
+            var tapestries = FurnitureInventory.GetInventoryAmount(Content.QuestLine.Id);
+            var home = Content.QuestLine.GetCollection().Last().GetCollection().Last();
+            StartLineAt(home.Id, home.GetCollection().Last().Id);
+
+            Play.WaitFor(Final);
+            var tasks = Content.QuestLine.GetCollection().SelectMany(g => g.GetCollection()).SelectMany(q => q.GetCollection()).ToList();
+            Assert.Equal("Скрытые задания: 1/2", Text($"{Final}/HiddenTasks/countCountHiddenTask"));
+            Assert.Equal((Sum(tasks, Currency.Coins) + 7).ToString(), Text($"{Final}/Coins/countCoin"));
+            Assert.Equal((Sum(tasks, Currency.KnowledgeMagic) + 3).ToString(), Text($"{Final}/Magic/countMagic"));
+            Assert.NotNull(Play.Find($"{Final}/Rewards/Reward(Clone)"));
+            Assert.Equal(tapestries + 1, FurnitureInventory.GetInventoryAmount(Content.QuestLine.Id));
+            Assert.False(Player.Instance.gameObject.activeSelf);
+            // The rewards are clicked only once the opening animation has ended.
+            Assert.True(Engine.RunUntil(() => Play.Find($"{Final}/Rewards").GetComponent<CanvasGroup>().blocksRaycasts, 2));
+            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 1));
+
+            Play.Do($"click {Final}/Close");
+            Assert.True(Play.Find(Final).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("close"));
+            Assert.True(Player.Instance.gameObject.activeSelf);
+            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 50));
+            Engine.Run(1);
+            Assert.Null(Play.Find(Final));
+        }
+
+        [Fact]
+        public void GuidedTaskPointsAtEachButtonInTurnGoesBackWhenATargetIsHiddenAndEndsWithItsNestedTask()
+        {
+            const string arrow = "TutorialArrow(Clone)";
+            Register();
+            var completed = new List<int>();
+            MessageUtility.Subscribe<TaskCompleteMessage>(m => completed.Add(m.Task.Id));
+            var quest = Content.QuestLine.GetCollection().Last().GetCollection().First(q => q.GetCollection().Contains(Content.GuidedTask));
+            StartLineAt(quest.Id, quest.GetCollection().First().Id);
+
+            Play.WaitFor($"Chest/OpenChest/{arrow}");
+            Play.Do("click Chest/OpenChest");
+            Assert.NotNull(Play.Find($"Chest/ChestInside/Costume/{arrow}"));
+            Assert.Null(Play.Find($"Chest/OpenChest/{arrow}"));
+            // The costume is hidden again: the step before it comes back.
+            Play.Do("click Chest/ChestInside/CloseChest", "wait 1");
+            Assert.NotNull(Play.Find($"Chest/OpenChest/{arrow}"));
+            Play.Do("click Chest/OpenChest", "click Chest/ChestInside/Costume");
+            Assert.Null(Play.Find($"Chest/ChestInside/Costume/{arrow}"));
+            Assert.DoesNotContain(Content.GuidedTask.Id, completed);
+
+            Play.Do("click DressingScreen");
+            Assert.Equal(1, completed.Count(id => id == Content.GuidedTask.Id));
+        }
+    }
+}
