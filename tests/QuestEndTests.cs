@@ -27,11 +27,11 @@ namespace Tests
             Engine.Run(2);
         }
 
-        /// <summary>Saves the content quest line's progress at a task of its last group and starts the line there.</summary>
-        private static void StartLineAt(int questId, int taskId)
+        /// <summary>Saves the content quest line's progress at a task (the ids of its group, quest and task) and starts the line there.</summary>
+        private static void StartLineAt(QuestGroupPrototype group, QuestPrototype quest, TaskPrototype task)
         {
             var line = new QuestProgressController<QuestLineData>(Content.QuestLine.Id);
-            line.Data.SaveIds.AddRange(new[] { Content.QuestLine.GetCollection().Last().Id, questId, taskId });
+            line.Data.SaveIds.AddRange(new[] { group.Id, quest.Id, task.Id });
             line.Save();
             Play.Do("click HUD/Epochs", "click Windows/EpochSelectionWindow(Clone)/Pages/EpochPage(Clone)/Line1",
                 "click Windows/EpochSelectionWindow(Clone)/QuestLineCard(Clone)/Start", "wait 3");
@@ -39,6 +39,13 @@ namespace Tests
 
         private static int Sum(IEnumerable<TaskPrototype> tasks, Currency currency) =>
             tasks.SelectMany(t => t.GetReward()).OfType<CurrencyReward>().Where(r => r._type == currency).Sum(r => r._current);
+
+        private static List<int> Completed()
+        {
+            var completed = new List<int>();
+            MessageUtility.Subscribe<TaskCompleteMessage>(m => completed.Add(m.Task.Id));
+            return completed;
+        }
 
         private static string Text(string path) => Play.Find(path).GetComponent<TMP_Text>().text;
 
@@ -50,8 +57,9 @@ namespace Tests
             found.Data.MarkCompleted();
             found.Save();
             var tapestries = FurnitureInventory.GetInventoryAmount(Content.QuestLine.Id);
-            var home = Content.QuestLine.GetCollection().Last().GetCollection().Last();
-            StartLineAt(home.Id, home.GetCollection().Last().Id);
+            var group = Content.QuestLine.GetCollection().Last();
+            var home = group.GetCollection().Last();
+            StartLineAt(group, home, home.GetCollection().Last());
 
             Play.WaitFor(Final);
             var tasks = Content.QuestLine.GetCollection().SelectMany(g => g.GetCollection()).SelectMany(q => q.GetCollection()).ToList();
@@ -78,10 +86,10 @@ namespace Tests
         {
             const string arrow = "TutorialArrow(Clone)";
             Register();
-            var completed = new List<int>();
-            MessageUtility.Subscribe<TaskCompleteMessage>(m => completed.Add(m.Task.Id));
-            var quest = Content.QuestLine.GetCollection().Last().GetCollection().First(q => q.GetCollection().Contains(Content.GuidedTask));
-            StartLineAt(quest.Id, quest.GetCollection().First().Id);
+            var completed = Completed();
+            var group = Content.QuestLine.GetCollection().Last();
+            var quest = group.GetCollection().First(q => q.GetCollection().Contains(Content.GuidedTask));
+            StartLineAt(group, quest, quest.GetCollection().First());
 
             Play.WaitFor($"Chest/OpenChest/{arrow}");
             Play.Do("click Chest/OpenChest");
@@ -96,6 +104,20 @@ namespace Tests
 
             Play.Do("click DressingScreen");
             Assert.Equal(1, completed.Count(id => id == Content.GuidedTask.Id));
+        }
+
+        [Fact]
+        public void ButtonClickTaskCompletesOnceWhenItsButtonIsClickedAgain()
+        {
+            Register();
+            var completed = Completed();
+            var group = Content.QuestLine.GetCollection().First();
+            var quest = group.GetCollection().First(q => q.GetCollection().OfType<AwaitButtonClickTaskPrototype>().Any());
+            var task = quest.GetCollection().OfType<AwaitButtonClickTaskPrototype>().First();
+            StartLineAt(group, quest, task);
+
+            Play.Do($"click {task.GetTargetGameObjectName()}", $"click {task.GetTargetGameObjectName()}");
+            Assert.Equal(1, completed.Count(id => id == task.Id));
         }
     }
 }

@@ -58,7 +58,6 @@ public class AwaitButtonClickTask : Task<AwaitButtonClickTaskPrototype>
     protected override void Complete()
     {
         RemoveArrow();
-        _button.onClick.RemoveListener(Complete);
         base.Complete();
     }
 }
