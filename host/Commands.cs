@@ -1,10 +1,11 @@
-// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT, drag PATH X Y,
+// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT (\n enter, \b backspace), drag PATH X Y,
 // drop PATH TARGETPATH, key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -57,7 +58,7 @@ namespace Host
                     break;
                 case "type":
                     var field = Find(arg).GetComponent<TMP_InputField>() ?? throw new ArgumentException($"{arg} is no input field");
-                    field.SimulateTyping((parts.Length > 2 ? parts[2] : "").Replace("\\n", "\n"));
+                    field.SimulateTyping((parts.Length > 2 ? parts[2] : "").Replace("\\n", "\n").Replace("\\b", "\b"));
                     break;
                 case "key":
                     var key = Enum.Parse<KeyCode>(arg, true);
@@ -91,12 +92,38 @@ namespace Host
             if (string.IsNullOrEmpty(path)) throw new ArgumentException("a path is needed");
             var first = path.Split('/')[0];
             var rest = path.Length > first.Length ? path.Substring(first.Length + 1) : null;
-            foreach (var root in Engine.Roots().Where(r => r.name == first && r.activeInHierarchy))
+            foreach (var root in Engine.Roots().Where(r => r.name == first && Shown(r.transform)))
             {
-                var t = rest is null ? root.transform : root.transform.Find(rest);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                var t = rest is null ? root.transform : Find(root.transform, rest.Split('/'), 0);
+                if (t != null) return t.gameObject;
             }
             throw new ArgumentException($"no active object at {path}");
+        }
+
+        /// <summary>
+        /// Among shown children of the same name, the path goes on in the first that holds the rest of it; a part
+        /// "Name[N]" is the Nth shown child of that name (from 1), as clones of one prefab are.
+        /// </summary>
+        private static Transform Find(Transform parent, string[] names, int i)
+        {
+            if (i == names.Length) return parent;
+            var indexed = Regex.Match(names[i], @"^(.+)\[(\d+)\]$");
+            var name = indexed.Success ? indexed.Groups[1].Value : names[i];
+            var shown = parent.Cast<Transform>().Where(c => c.name == name && Shown(c));
+            if (indexed.Success) shown = shown.Skip(int.Parse(indexed.Groups[2].Value) - 1).Take(1);
+            foreach (var child in shown)
+                if (Find(child, names, i + 1) is Transform found)
+                    return found;
+            return null;
+        }
+
+        /// <summary>Active and under no switched-off canvas, which draws nothing.</summary>
+        private static bool Shown(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy) return false;
+            for (; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() is Canvas canvas && !canvas.enabled) return false;
+            return true;
         }
 
         private static PointerEventData Pointer(Vector2 position) =>
@@ -162,9 +189,12 @@ namespace Host
             return sb.ToString();
         }
 
+        /// <summary>A character's skin: the skins it is made of.</summary>
+        private static string Skin(Spine.Skin skin) => $" [skin {string.Join(" ", skin.Names.Skip(1))}]";
+
         private static void Describe(Transform t, int indent, StringBuilder sb)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            if (!t.gameObject.activeInHierarchy || t.GetComponent<Canvas>() is Canvas canvas && !canvas.enabled) return;
             sb.Append(' ', indent * 2).Append(t.name);
             // A world object: where it stands.
             if (t.GetComponent<Collider>() || t.GetComponent<Collider2D>() || t.GetComponent<Renderer>() || t.GetComponent<Spine.Unity.SkeletonRenderer>())
@@ -186,6 +216,8 @@ namespace Host
                         break;
                     case Slider s: sb.Append($" [slider {s.value:0.##}]"); break;
                     case Button b: sb.Append(b.IsInteractable() ? " [button]" : " [button, off]"); break;
+                    case Spine.Unity.SkeletonRenderer r when r.Skeleton?.Skin != null: sb.Append(Skin(r.Skeleton.Skin)); break;
+                    case Spine.Unity.SkeletonGraphic g when g.Skeleton?.Skin != null: sb.Append(Skin(g.Skeleton.Skin)); break;
                 }
             }
             sb.AppendLine();

@@ -1,7 +1,8 @@
-// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; a trigger or Play naming a clip of
-// its controller enters that state in the animator's next update, which plays the clip for its length and sends its
-// events to the object's scripts; no other state machine is played), AnimationCurve, AnimationClip (a name, a length
-// and events) and AudioClip (a clip has a name and a length).
+// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; when the object is shown the first
+// clip of its controller plays, and a trigger or Play naming one of its clips enters that state in the animator's next
+// update: the clip plays for its length and sends its animation events to the object's scripts; no other state
+// machine is played), AnimationCurve, AnimationClip (a name, a length and events) and AudioClip (a clip has a name
+// and a length).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,9 +23,9 @@ namespace UnityEngine
             }
         }
 
-        public float speed { get; set; } = 1;
         [SerializeField] private RuntimeAnimatorController _controller;
 
+        public float speed { get; set; } = 1;
         public RuntimeAnimatorController runtimeAnimatorController { get => _controller; set => _controller = value; }
 
         private static readonly List<Animator> _playing = new List<Animator>();
@@ -48,6 +49,9 @@ namespace UnityEngine
             Enter(id);
         }
 
+        /// <summary>The object is shown: the controller's first clip plays, as its default state.</summary>
+        internal void Awaken() => Enter(_controller?.animationClips.FirstOrDefault());
+
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => _parameters[id] = false;
         public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
@@ -63,12 +67,15 @@ namespace UnityEngine
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) => Enter(StringToHash(stateName));
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            _state is null ? new AnimatorStateInfo(0, 0, 0) : new AnimatorStateInfo(StringToHash(_state.name), _state.length, Time.time - _stateStart);
+            _state is null ? new AnimatorStateInfo(0, 0, 0) : new AnimatorStateInfo(StringToHash(_state.name ?? ""), _state.length, (Time.time - _stateStart) * speed);
 
-        private void Enter(int hash)
+        private void Enter(int hash) => Enter(_controller?.animationClips.FirstOrDefault(c => StringToHash(c.name ?? "") == hash));
+
+        private void Enter(AnimationClip clip)
         {
-            _next = runtimeAnimatorController?.animationClips.FirstOrDefault(c => StringToHash(c.name) == hash) ?? _next;
-            if (!(_next is null) && !_playing.Contains(this)) _playing.Add(this);
+            if (clip is null) return;
+            _next = clip;
+            if (!_playing.Contains(this)) _playing.Add(this);
         }
 
         /// <summary>The animator's update: a state entered starts, the events whose time has come go to the object's scripts.</summary>
@@ -81,7 +88,7 @@ namespace UnityEngine
                 return;
             }
             var events = _state.events;
-            while (_eventsSent < events.Length && events[_eventsSent].time <= Time.time - _stateStart)
+            while (_eventsSent < events.Length && events[_eventsSent].time <= (Time.time - _stateStart) * speed)
             {
                 var functionName = events[_eventsSent++].functionName;
                 foreach (var script in GetComponents<MonoBehaviour>()) Lifecycle.Call(script, functionName);
@@ -91,24 +98,21 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        [SerializeField] private AnimationClip[] _animationClips = new AnimationClip[0];
-
-        public AnimationClip[] animationClips { get => _animationClips; set => _animationClips = value; }
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
 
     public class AnimationClip : Object
     {
-        [SerializeField] private AnimationEvent[] _events = new AnimationEvent[0];
-
         public float length { get; set; }
-        public AnimationEvent[] events { get => _events; set => _events = value.OrderBy(e => e.time).ToArray(); }
+
+        /// <summary>In the order of their times.</summary>
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
     }
 
-    [Serializable]
     public class AnimationEvent
     {
-        public float time;
-        public string functionName;
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 
     public struct AnimatorStateInfo
