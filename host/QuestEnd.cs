@@ -1,10 +1,12 @@
 // The quest line's end: a quest "Костюм" in the content quest line (Content.QuestLine) that goes to the location
 // Clearing (a LocationSceneSO, id 900, with two hidden quests), where a guided task points at the chest's buttons in
-// turn and ends with a nested task; the final window (FinalWindowByQuestLine), opened by the line's last task after
+// turn (the costume in the chest opens the knight's clothes of the wardrobe, Content.Wardrobe, and puts them in its
+// stash) and ends with a nested task, then the player is dressed in them behind a curtain; the final window (FinalWindowByQuestLine), opened by the line's last task after
 // the walk home, sums the line's rewards and the hidden quests found and grants the line's main reward (50 coins)
 // when closed. Ids 9000-9099 and 90000-90999 are taken here.
 using System.Collections.Generic;
 using System.Linq;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,6 +24,9 @@ namespace Host
 
         public static MultitaskTaskPrototype GuidedTask { get; private set; }
         public static WindowPrototype FinalWindow { get; private set; }
+
+        /// <summary>The knight's clothes for both genders, which the costume in the chest opens.</summary>
+        public static CustomizationMiniGameAssetSO KnightCostume { get; private set; }
 
         static partial void RegisterQuestEnd()
         {
@@ -46,9 +51,13 @@ namespace Host
                     new MultitaskStepData { ButtonName = "Costume", TutorialArrowPositionOffset = new Vector3(0, 1, 0) },
                     new MultitaskStepData { ButtonName = "OpenChest", TutorialArrowPositionOffset = new Vector3(0, 1, 0) },
                 });
+            KnightCostume = Proto<CustomizationMiniGameAssetSO>(9030, "KnightCostume", "Костюм рыцаря");
+            KnightCostume.customizationBoyAssetSo = WardrobeAsset("boy/cloth_knight");
+            KnightCostume.customizationGirlAssetSo = WardrobeAsset("girl/cloth_knight");
             AddQuest(Quest(9001, "Costume", "Костюм", null,
                 Task<TaskNewLocationPrototype>(90011, "GoToClearing", "Пойти на опушку", null).Set("_location", Clearing),
-                GuidedTask));
+                GuidedTask,
+                Task<DressingVisualizationTaskPrototype>(90014, "Dress", "Переодеться", Reward(2, 0)).Set("_dressingVisualizationPrefab", Dressing())));
 
             FinalWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) FinalWindowPrefab());
             var home = QuestLine.GetCollection().Last().GetCollection().Last();
@@ -62,6 +71,17 @@ namespace Host
                 new RewardIcon { Icon = RewardFurniture.Sprite, ShowUnlockInStoreIcon = true },
                 new RewardIcon { Icon = Coins.Sprite },
             });
+        }
+
+        /// <summary>The dressing scene: a curtain (its animation "action", 4 s) over the player, who is dressed in the stashed clothes.</summary>
+        private static DressingVisualization Dressing()
+        {
+            var dressing = Engine.NewPrefab("Dressing").AddComponent<DressingVisualization>();
+            var curtain = Build.Child<SkeletonAnimation>(dressing, "Curtain");
+            curtain.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            curtain.skeletonDataAsset.GetSkeletonData(true).Animations.Add(new Spine.Animation("action", 4));
+            curtain.AnimationName = "action";
+            return dressing.Set("_curtainSkeletonAnimation", curtain).Set("_customizationSo", Wardrobe);
         }
 
         /// <summary>
@@ -107,7 +127,7 @@ namespace Host
             var inside = Build.Child<Transform>(chest, "ChestInside", false).gameObject;
             Build.Child<Button>(chest, "OpenChest").onClick.AddListener(() => inside.SetActive(true));
             Build.Child<Button>(inside.transform, "CloseChest").onClick.AddListener(() => inside.SetActive(false));
-            Build.Child<Button>(inside.transform, "Costume");
+            Build.Child<Button>(inside.transform, "Costume").onClick.AddListener(() => Content.KnightCostume.OpenAssets(false));
             var screen = Build.Root<SpriteRenderer>("DressingScreen");
             screen.transform.position = new Vector3(4, -1, -1);
             screen.gameObject.AddComponent<Button>();

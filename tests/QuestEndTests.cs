@@ -82,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GuidedTaskPointsAtEachButtonInTurnGoesBackWhenATargetIsHiddenAndEndsWithItsNestedTask()
+        public void GuidedTaskPointsAtEachButtonInTurnGoesBackWhenATargetIsHiddenThenTheDressingSceneDressesThePlayer()
         {
             const string arrow = "TutorialArrow(Clone)";
             Register();
@@ -104,6 +104,14 @@ namespace Tests
 
             Play.Do("click DressingScreen");
             Assert.Equal(1, completed.Count(id => id == Content.GuidedTask.Id));
+
+            // The costume put the knight's clothes in the stash; behind the curtain the player puts them on.
+            var dressing = quest.GetCollection().OfType<DressingVisualizationTaskPrototype>().Single();
+            Play.WaitFor("Dressing(Clone)/Curtain");
+            Assert.False(Player.Instance.enabled);
+            Assert.True(Engine.RunUntil(() => completed.Contains(dressing.Id), 10));
+            Assert.EndsWith("cloth_knight", Content.Wardrobe.GetCurrentSkinData().Cloth);
+            Assert.True(Player.Instance.enabled);
         }
 
         [Fact]
