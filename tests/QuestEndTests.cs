@@ -76,7 +76,10 @@ namespace Tests
             Play.Do($"click {Final}/Close");
             Assert.True(Play.Find(Final).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("close"));
             Assert.True(Player.Instance.gameObject.activeSelf);
+            // Clicked again while the animation plays: the main reward is granted once.
+            Play.Do($"click {Final}/Close");
             Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 50));
+            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 100));
             Engine.Run(1);
             Assert.Null(Play.Find(Final));
         }

@@ -162,6 +162,8 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
     /// </summary>
     public override void Close()
     {
+        // The window stays while its close animation plays; a second click must not grant the reward again.
+        _buttonClose.onClick.RemoveListener(Close);
         _animator.SetTrigger(CLOSE_ANIMATION_NAME);
         // The close trigger is set before base.Close so the close animation is started first.
         base.Close();
