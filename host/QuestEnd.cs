@@ -1,8 +1,9 @@
-// The quest line's end: a quest "Костюм" in the content quest line (Content.QuestLine) that goes to the location
-// Clearing (a LocationSceneSO, id 900, with two hidden quests), where a guided task points at the chest's buttons in
+// The quest line's end: a quest "Костюм" in the second content quest line (Content.SecondQuestLine, before its fair)
+// that goes to the location Clearing (a LocationSceneSO, id 900, with two hidden quests), where a guided task points at the chest's buttons in
 // turn (the costume in the chest opens the knight's clothes of the wardrobe, Content.Wardrobe, and puts them in its
-// stash) and ends with a nested task, then the player is dressed in them behind a curtain; the final window (FinalWindowByQuestLine), opened by the line's last task after
-// the walk home, sums the line's rewards and the hidden quests found and grants the line's main reward (50 coins)
+// stash) and ends with a nested task, then the player is dressed in them behind a curtain and goes back to the
+// village; the final window (FinalWindowByQuestLine), opened by the line's last task (its own
+// quest "Итоги", after the walk home), sums the line's rewards and the hidden quests found and grants the line's main reward (50 coins)
 // when closed. Ids 9000-9099 and 90000-90999 are taken here.
 using System.Collections.Generic;
 using System.Linq;
@@ -57,16 +58,17 @@ namespace Host
             AddQuest(Quest(9001, "Costume", "Костюм", null,
                 Task<TaskNewLocationPrototype>(90011, "GoToClearing", "Пойти на опушку", null).Set("_location", Clearing),
                 GuidedTask,
-                Task<DressingVisualizationTaskPrototype>(90014, "Dress", "Переодеться", Reward(2, 0)).Set("_dressingVisualizationPrefab", Dressing())));
+                Task<DressingVisualizationTaskPrototype>(90014, "Dress", "Переодеться", Reward(2, 0)).Set("_dressingVisualizationPrefab", Dressing()),
+                Task<TaskNewLocationPrototype>(90015, "BackToVillage", "Вернуться в деревню", null).Set("_location", Village)));
 
             FinalWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) FinalWindowPrefab());
-            var home = QuestLine.GetCollection().Last().GetCollection().Last();
-            home.GetCollection().Add(Task<ShowFinalWindowTaskPrototype>(90019, "Results", "Итоги", null).Set("_finalWindow", FinalWindow));
-            CountTasks(QuestLine);
-            QuestLine.MainReward.GameAssetPrototype = Coins;
-            QuestLine.MainReward.Count = 50;
-            QuestLine.MainReward.Icon = Coins.Sprite;
-            QuestLine.Set("rewardsList", new List<RewardIcon>
+            SecondQuestLine.GetCollection().Last().GetCollection().Add(Quest(9002, "Results", "Итоги", null,
+                Task<ShowFinalWindowTaskPrototype>(90019, "ShowResults", "Итоги", null).Set("_finalWindow", FinalWindow)));
+            CountTasks(SecondQuestLine);
+            SecondQuestLine.MainReward.GameAssetPrototype = Coins;
+            SecondQuestLine.MainReward.Count = 50;
+            SecondQuestLine.MainReward.Icon = Coins.Sprite;
+            SecondQuestLine.Set("rewardsList", new List<RewardIcon>
             {
                 new RewardIcon { Icon = RewardFurniture.Sprite, ShowUnlockInStoreIcon = true },
                 new RewardIcon { Icon = Coins.Sprite },

@@ -21,22 +21,6 @@ namespace Tests
 
         public QuestEndTests(GameServerFixture server) => _server = server;
 
-        private void Register()
-        {
-            Play.Register(_server.Url);
-            Engine.Run(2);
-        }
-
-        /// <summary>Saves the content quest line's progress at a task (the ids of its group, quest and task) and starts the line there.</summary>
-        private static void StartLineAt(QuestGroupPrototype group, QuestPrototype quest, TaskPrototype task)
-        {
-            var line = new QuestProgressController<QuestLineData>(Content.QuestLine.Id);
-            line.Data.SaveIds.AddRange(new[] { group.Id, quest.Id, task.Id });
-            line.Save();
-            Play.Do("click HUD/Epochs", "click Windows/EpochSelectionWindow(Clone)/Pages/EpochPage(Clone)/Line1",
-                "click Windows/EpochSelectionWindow(Clone)/QuestLineCard(Clone)/Start", "wait 3");
-        }
-
         private static int Sum(IEnumerable<TaskPrototype> tasks, Currency currency) =>
             tasks.SelectMany(t => t.GetReward()).OfType<CurrencyReward>().Where(r => r._type == currency).Sum(r => r._current);
 
@@ -52,22 +36,21 @@ namespace Tests
         [Fact]
         public void FinalWindowSumsTheLineAndTheHiddenQuestsFoundAndGrantsTheMainRewardAfterItsCloseAnimation()
         {
-            Register();
+            Play.Register(_server.Url);
             var found = new QuestProgressController<QuestLineData>(Content.HiddenQuests[0].Id);
             found.Data.MarkCompleted();
             found.Save();
-            var tapestries = FurnitureInventory.GetInventoryAmount(Content.QuestLine.Id);
-            var group = Content.QuestLine.GetCollection().Last();
-            var home = group.GetCollection().Last();
-            StartLineAt(group, home, home.GetCollection().Last());
+            var line = Content.SecondQuestLine;
+            var tapestries = FurnitureInventory.GetInventoryAmount(line.Id);
+            Play.StartLineAt(line, line.GetCollection().Last().GetCollection().Last());
 
             Play.WaitFor(Final);
-            var tasks = Content.QuestLine.GetCollection().SelectMany(g => g.GetCollection()).SelectMany(q => q.GetCollection()).ToList();
+            var tasks = line.GetCollection().SelectMany(g => g.GetCollection()).SelectMany(q => q.GetCollection()).ToList();
             Assert.Equal("Скрытые задания: 1/2", Text($"{Final}/HiddenTasks/countCountHiddenTask"));
             Assert.Equal((Sum(tasks, Currency.Coins) + 7).ToString(), Text($"{Final}/Coins/countCoin"));
             Assert.Equal((Sum(tasks, Currency.KnowledgeMagic) + 3).ToString(), Text($"{Final}/Magic/countMagic"));
             Assert.NotNull(Play.Find($"{Final}/Rewards/Reward(Clone)"));
-            Assert.Equal(tapestries + 1, FurnitureInventory.GetInventoryAmount(Content.QuestLine.Id));
+            Assert.Equal(tapestries + 1, FurnitureInventory.GetInventoryAmount(line.Id));
             Assert.False(Player.Instance.gameObject.activeSelf);
             // The rewards are clicked only once the opening animation has ended.
             Assert.True(Engine.RunUntil(() => Play.Find($"{Final}/Rewards").GetComponent<CanvasGroup>().blocksRaycasts, 2));
@@ -88,11 +71,10 @@ namespace Tests
         public void GuidedTaskPointsAtEachButtonInTurnGoesBackWhenATargetIsHiddenThenTheDressingSceneDressesThePlayer()
         {
             const string arrow = "TutorialArrow(Clone)";
-            Register();
+            Play.Register(_server.Url);
             var completed = Completed();
-            var group = Content.QuestLine.GetCollection().Last();
-            var quest = group.GetCollection().First(q => q.GetCollection().Contains(Content.GuidedTask));
-            StartLineAt(group, quest, quest.GetCollection().First());
+            var quest = Content.SecondQuestLine.GetCollection().Last().GetCollection().First(q => q.GetCollection().Contains(Content.GuidedTask));
+            Play.StartLineAt(Content.SecondQuestLine, quest);
 
             Play.WaitFor($"Chest/OpenChest/{arrow}");
             Play.Do("click Chest/OpenChest");
@@ -120,12 +102,11 @@ namespace Tests
         [Fact]
         public void ButtonClickTaskCompletesOnceWhenItsButtonIsClickedAgain()
         {
-            Register();
+            Play.Register(_server.Url);
             var completed = Completed();
-            var group = Content.QuestLine.GetCollection().First();
-            var quest = group.GetCollection().First(q => q.GetCollection().OfType<AwaitButtonClickTaskPrototype>().Any());
+            var quest = Content.QuestLine.GetCollection().First().GetCollection().First(q => q.GetCollection().OfType<AwaitButtonClickTaskPrototype>().Any());
             var task = quest.GetCollection().OfType<AwaitButtonClickTaskPrototype>().First();
-            StartLineAt(group, quest, task);
+            Play.StartLineAt(Content.QuestLine, quest);
 
             Play.Do($"click {task.GetTargetGameObjectName()}", $"click {task.GetTargetGameObjectName()}");
             Assert.Equal(1, completed.Count(id => id == task.Id));
