@@ -55,7 +55,10 @@ namespace Host
             KnightCostume = Proto<CustomizationMiniGameAssetSO>(9030, "KnightCostume", "Костюм рыцаря");
             KnightCostume.customizationBoyAssetSo = WardrobeAsset("boy/cloth_knight");
             KnightCostume.customizationGirlAssetSo = WardrobeAsset("girl/cloth_knight");
+            // A walk that follows a walk at once is activated again when the first location loads (and loaded twice):
+            // the quest starts with a look round in the village.
             AddQuest(Quest(9001, "Costume", "Костюм", null,
+                Task<AwaitTaskPrototype>(90010, "GetReady", "Собраться в путь", null).Set("_awaitTime", 1f),
                 Task<TaskNewLocationPrototype>(90011, "GoToClearing", "Пойти на опушку", null).Set("_location", Clearing),
                 GuidedTask,
                 Task<DressingVisualizationTaskPrototype>(90014, "Dress", "Переодеться", Reward(2, 0)).Set("_dressingVisualizationPrefab", Dressing()),
