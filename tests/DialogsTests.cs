@@ -47,8 +47,8 @@ namespace Tests
             // At the end: the portraits gone offscreen and the player shown again.
             MessageUtility.Subscribe<EndDialogMessage>(_ => ended.Add(Play.Find("DialogScene/offscreenLeft/SofiaPortrait") != null && Player.Instance.gameObject.activeSelf));
             MessageUtility.Subscribe<TaskCompleteMessage>(m => completed.Add(m.Task.Id));
-            // The fair, the line's last quest, after the areas' quests.
-            Play.StartLineAt(Content.SecondQuestLine, Content.SecondQuestLine.GetCollection().Last().GetCollection().Last());
+            // The fair, after the areas' quests.
+            Play.StartLineAt(Content.SecondQuestLine, Content.SecondQuestLine.GetCollection().Last().GetCollection().First(q => q.GetCollection().Contains(Content.DialogTask)));
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village"), 5));
             Engine.Run(1);
             Assert.NotNull(Play.Find("Sofia/ExclamationMark(Clone)"));
@@ -90,8 +90,8 @@ namespace Tests
         public void AnimationOnlyMoveEndsWithTheAnimationAndANegativePointHidesTheCharacter()
         {
             Enter();
-            // The fair, the line's last quest, after the areas' quests.
-            Play.StartLineAt(Content.SecondQuestLine, Content.SecondQuestLine.GetCollection().Last().GetCollection().Last());
+            // The fair, after the areas' quests.
+            Play.StartLineAt(Content.SecondQuestLine, Content.SecondQuestLine.GetCollection().Last().GetCollection().First(q => q.GetCollection().Contains(Content.DialogTask)));
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Village"), 5));
             var luka = Play.Find("Luka");
             var ends = 0;

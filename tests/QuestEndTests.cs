@@ -42,7 +42,7 @@ namespace Tests
             found.Save();
             var line = Content.SecondQuestLine;
             var tapestries = FurnitureInventory.GetInventoryAmount(line.Id);
-            Play.StartLineAt(line, line.GetCollection().Last().GetCollection().Last());
+            Play.StartLineAt(line, line.GetCollection().Last().GetCollection().First(q => q.GetCollection().OfType<ShowFinalWindowTaskPrototype>().Any()));
 
             Play.WaitFor(Final);
             var tasks = line.GetCollection().SelectMany(g => g.GetCollection()).SelectMany(q => q.GetCollection()).ToList();
