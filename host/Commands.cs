@@ -1,6 +1,7 @@
-// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT (\n enter, \b backspace), drag PATH X Y,
-// drop PATH TARGETPATH, key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
+// The player's input, one command a line, as mouse and keyboard: click PATH, type PATH TEXT (\n enter, \b backspace), drag PATH X Y [X Y ...]
+// (through the points in turn), drop PATH TARGETPATH, swipe PATH PATH..., key KEYCODE, mouse X Y, wait SECONDS, show [PATH], quit.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -72,11 +73,14 @@ namespace Host
                     break;
                 case "drag":
                     var d = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Drag(Find(d[1]), new Vector2(Number(d[2]), Number(d[3])));
+                    Drag(Find(d[1]), Enumerable.Range(0, (d.Length - 2) / 2).Select(i => new Vector2(Number(d[2 + 2 * i]), Number(d[3 + 2 * i]))).ToArray());
                     break;
                 case "drop":
                     var target = Find(parts[2]);
                     Drag(Find(arg), target.transform.position);
+                    break;
+                case "swipe":
+                    Swipe(line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(Find).ToList());
                     break;
                 default:
                     throw new ArgumentException($"unknown command '{parts[0]}'");
@@ -132,8 +136,9 @@ namespace Host
         private static void Click(GameObject target)
         {
             var position = (Vector2) target.transform.position;
-            var handlers = target.GetComponents<IPointerClickHandler>();
-            var downs = target.GetComponents<IPointerDownHandler>();
+            // As Unity's event system, only enabled components get the pointer's events.
+            var handlers = target.GetComponents<IPointerClickHandler>().Where(Enabled).ToArray();
+            var downs = target.GetComponents<IPointerDownHandler>().Where(Enabled).ToArray();
             if (handlers.Length + downs.Length > 0)
             {
                 foreach (var h in downs) h.OnPointerDown(Pointer(position));
@@ -151,8 +156,12 @@ namespace Host
             Engine.Frame();
         }
 
-        private static void Drag(GameObject target, Vector2 to)
+        private static bool Enabled(object handler) => !(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled;
+
+        /// <summary>A drag through the points in turn, released at the last.</summary>
+        private static void Drag(GameObject target, params Vector2[] path)
         {
+            var to = path.Last();
             // A slider's handle: X is where it goes, from 0 (left) to 1 (right).
             if (target.GetComponent<Slider>() is Slider slider)
             {
@@ -163,14 +172,31 @@ namespace Host
             foreach (var h in target.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(Pointer(from));
             Engine.Frame();
             const int steps = 5;
-            for (var i = 1; i <= steps; i++)
+            foreach (var point in path)
             {
-                var p = Vector2.Lerp(from, to, i / (float) steps);
-                var delta = (to - from) / steps;
-                foreach (var h in target.GetComponents<IDragHandler>()) h.OnDrag(new PointerEventData(EventSystem.current) { position = p, delta = delta });
-                Engine.Frame();
+                for (var i = 1; i <= steps; i++)
+                {
+                    var p = Vector2.Lerp(from, point, i / (float) steps);
+                    var delta = (point - from) / steps;
+                    foreach (var h in target.GetComponents<IDragHandler>()) h.OnDrag(new PointerEventData(EventSystem.current) { position = p, delta = delta });
+                    Engine.Frame();
+                }
+                from = point;
             }
             foreach (var h in target.GetComponents<IEndDragHandler>()) h.OnEndDrag(Pointer(to));
+        }
+
+        /// <summary>A press on the first object, the pointer over the others in turn, the release: down, enter and up as the event system sends them.</summary>
+        private static void Swipe(List<GameObject> over)
+        {
+            foreach (var h in over[0].GetComponents<IPointerDownHandler>()) h.OnPointerDown(Pointer(over[0].transform.position));
+            foreach (var target in over.Skip(1))
+            {
+                Engine.Frame();
+                foreach (var h in target.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(Pointer(target.transform.position));
+            }
+            Engine.Frame();
+            foreach (var h in over[0].GetComponents<IPointerUpHandler>()) h.OnPointerUp(Pointer(over.Last().transform.position));
         }
 
         /// <summary>The screen: the active objects with their texts, images and states.</summary>

@@ -102,7 +102,9 @@ namespace Tests
             Play.Do("click HUD/Encyclopedia");
             Engine.Run(1);
             var first = handles.Single();
-            Assert.Equal(new[] { "Крепость", "Кольчуга" }, ((IList<EncyclopediaArticleSO>) first.Result).Select(a => a.Title));
+            // The first era's: the encyclopedia's two and the master games' words.
+            Assert.Equal(new[] { "Крепость", "Кольчуга" }.Concat(Host.Content.GameArticles.Select(a => a.Title)),
+                ((IList<EncyclopediaArticleSO>) first.Result).Select(a => a.Title));
             Play.Do($"click {Window}/Categories/Word");
             Assert.NotNull(Play.Find($"{Window}/Articles/Кольчуга"));
 
