@@ -65,9 +65,6 @@ namespace Host
                 Task<TaskNewLocationPrototype>(90015, "BackToVillage", "Вернуться в деревню", null).Set("_location", Village)));
 
             FinalWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) FinalWindowPrefab());
-            SecondQuestLine.GetCollection().Last().GetCollection().Add(Quest(9002, "Results", "Итоги", null,
-                Task<ShowFinalWindowTaskPrototype>(90019, "ShowResults", "Итоги", null).Set("_finalWindow", FinalWindow)));
-            CountTasks(SecondQuestLine);
             SecondQuestLine.MainReward.GameAssetPrototype = Coins;
             SecondQuestLine.MainReward.Count = 50;
             SecondQuestLine.MainReward.Icon = Coins.Sprite;
@@ -76,6 +73,17 @@ namespace Host
                 new RewardIcon { Icon = RewardFurniture.Sprite, ShowUnlockInStoreIcon = true },
                 new RewardIcon { Icon = Coins.Sprite },
             });
+        }
+
+        /// <summary>
+        /// The line's last quest, "Итоги", with the final window's task: added once every area's Register hook has put
+        /// its quests before the line's last quest (from the scenes' hook, which runs after them), so it stays the last.
+        /// </summary>
+        public static void AddResultsQuest()
+        {
+            SecondQuestLine.GetCollection().Last().GetCollection().Add(Quest(9002, "Results", "Итоги", null,
+                Task<ShowFinalWindowTaskPrototype>(90019, "ShowResults", "Итоги", null).Set("_finalWindow", FinalWindow)));
+            CountTasks(SecondQuestLine);
         }
 
         /// <summary>The dressing scene: a curtain (its animation "action", 4 s) over the player, who is dressed in the stashed clothes.</summary>
@@ -123,6 +131,7 @@ namespace Host
         static partial void AddQuestEndScenes()
         {
             _builders[Content.Clearing.AssetName] = () => BuildLocation(Content.Clearing, BuildClearing);
+            Content.AddResultsQuest();
         }
 
         /// <summary>The Clearing: a chest (a button that opens it, the costume and a close button inside) and a dressing screen.</summary>
