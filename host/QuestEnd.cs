@@ -56,13 +56,14 @@ namespace Host
             KnightCostume.customizationBoyAssetSo = WardrobeAsset("boy/cloth_knight");
             KnightCostume.customizationGirlAssetSo = WardrobeAsset("girl/cloth_knight");
             // A walk that follows a walk at once is activated again when the first location loads (and loaded twice):
-            // the quest starts with a look round in the village.
+            // the quest starts and ends with a short wait in the village.
             AddQuest(Quest(9001, "Costume", "Костюм", null,
                 Task<AwaitTaskPrototype>(90010, "GetReady", "Собраться в путь", null).Set("_awaitTime", 1f),
                 Task<TaskNewLocationPrototype>(90011, "GoToClearing", "Пойти на опушку", null).Set("_location", Clearing),
                 GuidedTask,
                 Task<DressingVisualizationTaskPrototype>(90014, "Dress", "Переодеться", Reward(2, 0)).Set("_dressingVisualizationPrefab", Dressing()),
-                Task<TaskNewLocationPrototype>(90015, "BackToVillage", "Вернуться в деревню", null).Set("_location", Village)));
+                Task<TaskNewLocationPrototype>(90015, "BackToVillage", "Вернуться в деревню", null).Set("_location", Village),
+                Task<AwaitTaskPrototype>(90016, "Rest", "Отдохнуть в деревне", null).Set("_awaitTime", 1f)));
 
             FinalWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) FinalWindowPrefab());
             SecondQuestLine.MainReward.GameAssetPrototype = Coins;
