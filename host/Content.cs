@@ -90,9 +90,11 @@ namespace Host
             new SoundCell { cellName = "minigame_victory_panel_show", cellClip = AudioClip.Create("victory", 2) },
         };
 
-        private static GameSceneSO Scene(int id, string name)
+        private static GameSceneSO Scene(int id, string name) => Scene<GameSceneSO>(id, name);
+
+        private static T Scene<T>(int id, string name) where T : GameSceneSO
         {
-            var scene = ScriptableObject.CreateInstance<GameSceneSO>();
+            var scene = ScriptableObject.CreateInstance<T>();
             scene.Initialize(id, name, name, "", null);
             scene.name = name;
             scene.IsAddressableScene = true;

@@ -1,8 +1,11 @@
-// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; no state machine is played, but
-// the first clip of its controller sends its animation events when the object is shown), AnimationCurve and
-// AudioClip (a clip has a name and a length).
+// Stand-in for Unity's engine (UnityEngine): Animator (a store of its parameters; when the object is shown the first
+// clip of its controller plays, and a trigger or Play naming one of its clips enters that state in the animator's next
+// update: the clip plays for its length and sends its animation events to the object's scripts; no other state
+// machine is played), AnimationCurve, AnimationClip (a name, a length and events) and AudioClip (a clip has a name
+// and a length).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -25,27 +28,30 @@ namespace UnityEngine
         public float speed { get; set; } = 1;
         public RuntimeAnimatorController runtimeAnimatorController { get => _controller; set => _controller = value; }
 
-        /// <summary>Plays the controller's first clip: each event calls its function on the object's scripts at its time.</summary>
-        internal void Awaken()
+        private static readonly List<Animator> _playing = new List<Animator>();
+        private AnimationClip _state, _next;
+        private float _stateStart;
+        private int _eventsSent;
+
+        static Animator()
         {
-            if (_controller is null || _controller.animationClips.Length == 0) return;
-            var events = _controller.animationClips[0].events;
-            var start = Time.time;
-            var next = 0;
-            void Tick()
+            Engine.AfterLateUpdate += () =>
             {
-                if (this == null || !isActiveAndEnabled || next >= events.Length)
-                {
-                    Engine.BeforeFrame -= Tick;
-                    return;
-                }
-                for (; next < events.Length && events[next].time <= (Time.time - start) * speed; next++)
-                    foreach (var mb in GetComponents<MonoBehaviour>()) Lifecycle.Call(mb, events[next].functionName);
-            }
-            Engine.BeforeFrame += Tick;
+                _playing.RemoveAll(a => a.destroyed);
+                foreach (var animator in _playing.ToArray()) animator.Step();
+            };
+            Engine.OnReset += _playing.Clear;
         }
 
-        public void SetTrigger(int id) => _parameters[id] = true;
+        public void SetTrigger(int id)
+        {
+            _parameters[id] = true;
+            Enter(id);
+        }
+
+        /// <summary>The object is shown: the controller's first clip plays, as its default state.</summary>
+        internal void Awaken() => Enter(_controller?.animationClips.FirstOrDefault());
+
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => _parameters[id] = false;
         public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
@@ -58,8 +64,36 @@ namespace UnityEngine
         public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) && v is float f ? f : 0;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0) => Enter(StringToHash(stateName));
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            _state is null ? new AnimatorStateInfo(0, 0, 0) : new AnimatorStateInfo(StringToHash(_state.name ?? ""), _state.length, (Time.time - _stateStart) * speed);
+
+        private void Enter(int hash) => Enter(_controller?.animationClips.FirstOrDefault(c => StringToHash(c.name ?? "") == hash));
+
+        private void Enter(AnimationClip clip)
+        {
+            if (clip is null) return;
+            _next = clip;
+            if (!_playing.Contains(this)) _playing.Add(this);
+        }
+
+        /// <summary>The animator's update: a state entered starts, the events whose time has come go to the object's scripts.</summary>
+        private void Step()
+        {
+            if (!isActiveAndEnabled) return;
+            if (!(_next is null))
+            {
+                (_state, _next, _stateStart, _eventsSent) = (_next, null, Time.time, 0);
+                return;
+            }
+            var events = _state.events;
+            while (_eventsSent < events.Length && events[_eventsSent].time <= (Time.time - _stateStart) * speed)
+            {
+                var functionName = events[_eventsSent++].functionName;
+                foreach (var script in GetComponents<MonoBehaviour>()) Lifecycle.Call(script, functionName);
+            }
+        }
     }
 
     public class RuntimeAnimatorController : Object
@@ -69,6 +103,8 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        public float length { get; set; }
+
         /// <summary>In the order of their times.</summary>
         public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
     }
@@ -81,9 +117,15 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public float normalizedTime => 1;
-        public float length => 0;
-        public bool IsName(string name) => false;
+        private readonly int _hash;
+        private readonly float _length, _time;
+
+        internal AnimatorStateInfo(int hash, float length, float time) => (_hash, _length, _time) = (hash, length, time);
+
+        public float normalizedTime => _length > 0 ? _time / _length : 1;
+        public float length => _length;
+        public int shortNameHash => _hash;
+        public bool IsName(string name) => _hash != 0 && Animator.StringToHash(name) == _hash;
     }
 
     public class StateMachineBehaviour : ScriptableObject
