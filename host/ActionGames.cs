@@ -3,6 +3,7 @@
 // and tasks 17000-17999.
 using System.Collections.Generic;
 using System.Linq;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,6 +28,8 @@ namespace Host
         public const string OutfitQuizScene = "OutfitQuiz";
         public const int EggCatchingSceneId = 1704;
         public const string EggCatchingScene = "EggCatching";
+        public const int DragAndThrowSceneId = 1705;
+        public const string DragAndThrowScene = "DragAndThrow";
 
         /// <summary>Knock on the drum four times.</summary>
         public static ClickerPrototype Clicker { get; private set; }
@@ -39,6 +42,12 @@ namespace Host
 
         /// <summary>Catch three apples in the basket, not the stones; an apple that falls past costs one.</summary>
         public static EggCatchingMiniGamePrototype EggCatching { get; private set; }
+
+        /// <summary>Throw plates at the robber before he has stood 5 seconds at the fence: two hits drive him off.</summary>
+        public static OtherMiniGamePrototype DragAndThrow { get; private set; }
+
+        /// <summary>What the drag-and-throw throws: a plate.</summary>
+        public static CollectionPrototype Plates { get; private set; }
 
         /// <summary>The quest that plays the action games, one after another, and goes back to the village.</summary>
         public static QuestPrototype ActionGames { get; private set; }
@@ -69,10 +78,24 @@ namespace Host
             // The helper's dialog the egg catching (and the hidden objects' task) take from GameAssetsManager.
             GameAssets.Set("_defaultMiniGameHelperDialog", HelperDialog);
 
+            DragAndThrow = ActionGame<OtherMiniGamePrototype>(17100, "Прогони разбойника", "", "");
+            DragAndThrow.Set("_introPhrase", Speech("Кидай тарелки в разбойника!")).Set("_completePhrase", Speech("Разбойник убежал!"));
+            var plate = ScriptableObject.CreateInstance<CollectionItemPrototype>();
+            plate.Initialize(17102, "Plate", "Тарелка", "", Picture("тарелка"));
+            var thrown = Engine.NewPrefab("Plate");
+            thrown.AddComponent<SpriteRenderer>();
+            thrown.AddComponent<BoxCollider>().isTrigger = true;
+            thrown.AddComponent<CollectableWorldObjectAssetSilent>();
+            Build.Child<Transform>(thrown.transform, "Shine");
+            plate.Prefab = thrown;
+            Plates = ScriptableObject.CreateInstance<CollectionPrototype>().Set("_items", new List<CollectionItemPrototype> { plate });
+            Plates.Initialize(17101, "Plates", "Тарелки", "", null);
+
             var tasks = MiniGameTasks(ClickerSceneId, ClickerScene, 17010, Clicker)
                 .Concat(MiniGameTasks(SwipeSortingSceneId, SwipeSortingScene, 17020, SwipeSorting))
                 .Concat(MiniGameTasks(OutfitQuizSceneId, OutfitQuizScene, 17030, OutfitQuiz))
-                .Concat(MiniGameTasks(EggCatchingSceneId, EggCatchingScene, 17040, EggCatching, back: Village));
+                .Concat(MiniGameTasks(EggCatchingSceneId, EggCatchingScene, 17040, EggCatching))
+                .Concat(MiniGameTasks(DragAndThrowSceneId, DragAndThrowScene, 17110, DragAndThrow, back: Village));
             ActionGames = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             ActionGames.Initialize(17000, "ActionGames", "Весёлые игры", "", null);
             ActionGames.name = ActionGames.AssetName;
@@ -113,6 +136,7 @@ namespace Host
             _builders[Content.SwipeSortingScene] = BuildSwipeSorting;
             _builders[Content.OutfitQuizScene] = BuildOutfitQuiz;
             _builders[Content.EggCatchingScene] = BuildEggCatching;
+            _builders[Content.DragAndThrowScene] = BuildDragAndThrow;
         }
 
         /// <summary>The clicker: a drum in the world to click, the progress bar under the manager.</summary>
@@ -225,6 +249,56 @@ namespace Host
             progression.Set("_slider", progression.gameObject.AddComponent<Slider>()).Set("_counter", counter.gameObject)
                 .Set("_counterText", counter).Set("_counterIcon", Build.Child<Image>(progression, "Icon"));
             game.Set("_spawner", spawner).Set("_progression", progression).Set("_controlPawn", basket).Set("_audioManager", audio);
+        }
+
+        /// <summary>
+        /// The drag-and-throw: the aim sweeps along the ground (its arc drawn from the hand), a click throws the queued
+        /// plate; the robber walks in from the right to the fence and starts the defeat timer there; a box on the left
+        /// catches plates thrown short; the defeat panel (replay, continue) and the mini-game helper for the phrases.
+        /// </summary>
+        private static void BuildDragAndThrow()
+        {
+            MiniGameHelper();
+            var game = Build.Root<DragAndThrowMiniGame>("Throw");
+            var hand = Build.Child<Transform>(game, "Hand");
+            hand.position = new Vector3(-6, 2, 0);
+            var next = Build.Child<CollectableWorldObjectAssetSilent>(game, "Next");
+            next.gameObject.AddComponent<SpriteRenderer>();
+            next.gameObject.AddComponent<Animator>();
+            var explosion = Engine.NewPrefab("Explosion").AddComponent<ParticleSystem>();
+
+            var robber = Engine.NewPrefab("Robber").AddComponent<TrajectoryEnemyController>();
+            var body = robber.gameObject.AddComponent<BoxCollider>();
+            (body.isTrigger, body.size) = (true, new Vector3(1, 2, 1));
+            robber.gameObject.AddComponent<SkeletonAnimation>();
+            robber.Set("SkeletonAnimation", robber.GetComponent<SkeletonAnimation>()).Set("_hp", 0).Set("_needHitAmount", 2)
+                .Set("_isMovingCharacter", true).Set("_moveSpeed", 4f).Set("_explosion", explosion)
+                .Set("_healthBar", Build.Child<Slider>(robber, "Health").Set("_maxValue", 2f)).Set("_firstStickPoint", Build.Child<Transform>(robber, "Stick"));
+            var spawn = Build.Child<Transform>(game, "Spawn");
+            spawn.position = new Vector3(6, -1.5f, 0);
+            var fence = Build.Child<Transform>(game, "Fence");
+            fence.position = new Vector3(2, -1.5f, 0);
+
+            var box = Build.Root<BoxFallingObjectTrigger>("Box");
+            box.transform.position = new Vector3(-3, -1.5f, 0);
+            box.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            box.Set("_explosion", explosion).Set("_goldBags", new[] { Build.Child<Transform>(box, "Gold", false).gameObject });
+
+            var defeat = Build.Root<DefeatPanel>("Defeat");
+            var replay = Build.Child<Button>(defeat, "Replay", false);
+            Build.Child<TextMeshProUGUI>(replay, "Label").text = "Ещё раз";
+            var skip = Build.Child<Button>(defeat, "Continue", false);
+            Build.Child<TextMeshProUGUI>(skip, "Label").text = "Продолжить";
+            defeat.Set("_replayGameButton", replay).Set("_continueButton", skip);
+
+            game.Set("_aimingArea", new Vector2(-4, 4)).Set("_speed", 1f).Set("_timeUntilDefeat", 5f)
+                .Set("_aimData", new AimData { aimingSpeed = 4, aimingDuration = 1 })
+                .Set("_enemyPrefabs", new List<GameObject> { robber.gameObject }).Set("_spawnPoints", new List<Transform> { spawn })
+                .Set("_movePoints", new List<Transform> { fence }).Set("_enemyParent", game.transform)
+                .Set("nextInQueueView", next).Set("_throwCurve", AnimationCurve.Linear(0, 1, 1, 0)).Set("_speedCurve", AnimationCurve.Linear(0, 0, 1, 1))
+                .Set("_throwObject", Content.Plates).Set("_startPos", hand).Set("_explowEffect", explosion)
+                .Set("_aimLineRenderer", Build.Child<LineRenderer>(game, "Arc")).Set("_aimObject", Engine.NewPrefab("Aim"))
+                .Set("_timer", Build.Child<Timer>(game, "Timer")).Set("_defeatPanel", defeat);
         }
     }
 }

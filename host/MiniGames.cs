@@ -169,6 +169,16 @@ namespace Host
             _builders[Content.ColumnPuzzleScene] = BuildColumnPuzzle;
         }
 
+        /// <summary>The mini-game helper: it says a CallHelperMinigameMessage's phrases; its button hides it.</summary>
+        public static HelperMinigame MiniGameHelper()
+        {
+            var helper = Build.Root<HelperMinigame>("Helper");
+            return helper.Set("_storyText", Build.Child<TextMeshProUGUI>(helper, "Text"))
+                .Set("_button", Build.Child<Button>(helper, "Button"))
+                .Set("_animator", helper.gameObject.AddComponent<Animator>())
+                .Set("_icon", Build.Child<Image>(helper, "Icon"));
+        }
+
         /// <summary>
         /// The root of a mini-game's scene: a canvas with the game's manager, and the shared frame beside it: the helper, the
         /// victory panel and the continue button.
@@ -178,11 +188,7 @@ namespace Host
             var game = Build.Root<Canvas>(name).gameObject.AddComponent<T>();
             game.Set("_dialogForHelperSpeech", Content.HelperDialog);
 
-            var helper = Build.Root<HelperMinigame>("Helper");
-            helper.Set("_storyText", Build.Child<TextMeshProUGUI>(helper, "Text"))
-                .Set("_button", Build.Child<Button>(helper, "Button"))
-                .Set("_animator", helper.gameObject.AddComponent<Animator>())
-                .Set("_icon", Build.Child<Image>(helper, "Icon"));
+            MiniGameHelper();
 
             var victory = Build.Root<Canvas>("Victory");
             var text = Build.Child<TextMeshProUGUI>(victory, "Text");

@@ -166,5 +166,41 @@ namespace Tests
             Play.Do("wait 3");
             Assert.Equal(new[] { "end" }, _heard);
         }
+
+        [Fact]
+        public void DragAndThrowCountsHitsOnTheRobberLosesWhenHeStandsTooLongAndReplaysToAWin()
+        {
+            Reach(Content.DragAndThrowSceneId, Content.DragAndThrowScene, () => Content.DragAndThrow);
+            Assert.Equal(Content.DragAndThrow.IntroPhrase.name, Text("Helper/Text"));
+            // A click throws the plate where the sweeping aim is on the ground.
+            void ThrowAt(float x)
+            {
+                for (var t = 0; t < 200 && System.Math.Abs(Play.Find("Aim(Clone)").transform.position.x - x) > 0.3f; t++) Play.Do("wait 0.05");
+                Play.Do("key Mouse0", "wait 1.5");
+            }
+            float Health() => Play.Find("Throw/Robber(Clone)/Health").GetComponent<Slider>().value;
+
+            // A plate in the box does not count; the robber, at the fence, stands there too long: defeat.
+            ThrowAt(-3);
+            Assert.Null(Object.FindObjectOfType<InteractWithDishes>());
+            Play.Do("wait 6");
+            Assert.Equal(0, Health());
+            Assert.NotNull(Play.Find("Defeat/Continue"));
+            Play.Do("key Mouse0", "wait 1.5");
+            Assert.Null(Object.FindObjectOfType<InteractWithDishes>());
+
+            // Replay: a new robber walks in; each plate on him counts, the second drives him off.
+            Play.Do("click Defeat/Replay", "wait 1.5");
+            Assert.Null(Play.Find("Defeat/Replay"));
+            Assert.InRange(Play.Find("Throw/Robber(Clone)").transform.position.x, 2f, 2.1f);
+            ThrowAt(2);
+            Assert.Equal(1, Health());
+            ThrowAt(2);
+            Assert.Null(Play.Find("Throw/Robber(Clone)/Health"));
+            Assert.Equal(Content.DragAndThrow.CompletePhrase.name, Text("Helper/Text"));
+            Assert.Empty(_heard);
+            Play.Do("click Helper/Button", "wait 1");
+            Assert.Equal(new[] { "end" }, _heard);
+        }
     }
 }

@@ -101,6 +101,9 @@ namespace UnityEngine
             foreach (var a in posted.Concat(next)) Safe(a);
 
             RunStarts();
+            // One fixed step a frame, before the updates, as Unity's loop does at this frame length.
+            foreach (var b in behaviours.ToArray())
+                if (b.started && b.isActiveAndEnabled) Lifecycle.Call(b, "FixedUpdate");
             foreach (var b in behaviours.ToArray())
                 if (b.started && b.isActiveAndEnabled) Lifecycle.Call(b, "Update");
             TickCoroutines(false);
