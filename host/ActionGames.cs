@@ -12,6 +12,7 @@ using WELVIZA.Minigames.Clicker;
 using WELVIZA.Minigames.Customization;
 using WELVIZA.Minigames.EggCatching;
 using WELVIZA.Minigames.SwipeSorting;
+using WELVIZA.Messages;
 using WELVIZA.QuestSystem;
 using WELVIZA.Sounds;
 using WELVIZA.UiElements;
@@ -30,6 +31,8 @@ namespace Host
         public const string EggCatchingScene = "EggCatching";
         public const int DragAndThrowSceneId = 1705;
         public const string DragAndThrowScene = "DragAndThrow";
+        public const int ShootingGallerySceneId = 1706;
+        public const string ShootingGalleryScene = "ShootingGallery";
 
         /// <summary>Knock on the drum four times.</summary>
         public static ClickerPrototype Clicker { get; private set; }
@@ -48,6 +51,9 @@ namespace Host
 
         /// <summary>What the drag-and-throw throws: a plate.</summary>
         public static CollectionPrototype Plates { get; private set; }
+
+        /// <summary>Hit three ducks in 15 seconds; a bomb hit takes a point back.</summary>
+        public static ShootingGalleryPrototype ShootingGallery { get; private set; }
 
         /// <summary>The quest that plays the action games, one after another, and goes back to the village.</summary>
         public static QuestPrototype ActionGames { get; private set; }
@@ -91,11 +97,17 @@ namespace Host
             Plates = ScriptableObject.CreateInstance<CollectionPrototype>().Set("_items", new List<CollectionItemPrototype> { plate });
             Plates.Initialize(17101, "Plates", "Тарелки", "", null);
 
+            ShootingGallery = ActionGame<ShootingGalleryPrototype>(17120, "Тир", "Попади в трёх уток, бомбы не трогай!", "Меткий выстрел!");
+            (ShootingGallery.scoreToWin, ShootingGallery.numberOfSecondsForTimer) = (3, 15);
+            (ShootingGallery.percentageOfCorrectTargets, ShootingGallery.percentageOfFullnessOfSpawnPoints) = (0.5f, 1f);
+            (ShootingGallery.defaultRightHitAudioKey, ShootingGallery.defaultWrongHitAudioKey) = ("hit_right", "hit_wrong");
+
             var tasks = MiniGameTasks(ClickerSceneId, ClickerScene, 17010, Clicker)
                 .Concat(MiniGameTasks(SwipeSortingSceneId, SwipeSortingScene, 17020, SwipeSorting))
                 .Concat(MiniGameTasks(OutfitQuizSceneId, OutfitQuizScene, 17030, OutfitQuiz))
                 .Concat(MiniGameTasks(EggCatchingSceneId, EggCatchingScene, 17040, EggCatching))
-                .Concat(MiniGameTasks(DragAndThrowSceneId, DragAndThrowScene, 17110, DragAndThrow, back: Village));
+                .Concat(MiniGameTasks(DragAndThrowSceneId, DragAndThrowScene, 17110, DragAndThrow))
+                .Concat(MiniGameTasks(ShootingGallerySceneId, ShootingGalleryScene, 17130, ShootingGallery, back: Village));
             ActionGames = ScriptableObject.CreateInstance<QuestPrototype>().Set("allTasks", tasks.ToList());
             ActionGames.Initialize(17000, "ActionGames", "Весёлые игры", "", null);
             ActionGames.name = ActionGames.AssetName;
@@ -137,6 +149,7 @@ namespace Host
             _builders[Content.OutfitQuizScene] = BuildOutfitQuiz;
             _builders[Content.EggCatchingScene] = BuildEggCatching;
             _builders[Content.DragAndThrowScene] = BuildDragAndThrow;
+            _builders[Content.ShootingGalleryScene] = BuildShootingGallery;
         }
 
         /// <summary>The clicker: a drum in the world to click, the progress bar under the manager.</summary>
@@ -299,6 +312,44 @@ namespace Host
                 .Set("_throwObject", Content.Plates).Set("_startPos", hand).Set("_explowEffect", explosion)
                 .Set("_aimLineRenderer", Build.Child<LineRenderer>(game, "Arc")).Set("_aimObject", Engine.NewPrefab("Aim"))
                 .Set("_timer", Build.Child<Timer>(game, "Timer")).Set("_defeatPanel", defeat);
+        }
+
+        /// <summary>
+        /// The shooting gallery: six spawn points in a row, ducks (+1, moving a little) and bombs (-1), both removable; the
+        /// score, the timer, the start button (it publishes PlayMiniGameMessage, as a scene's MessageCaller does) and the
+        /// frame's defeat panel (replay, continue).
+        /// </summary>
+        private static void BuildShootingGallery()
+        {
+            var gallery = MiniGame<ShootingGalleryManager>("Gallery");
+            var score = Build.Child<MinigameScore>(gallery, "Score");
+            score.Set("_scoreText", Build.Child<TextMeshProUGUI>(score, "Text"));
+            var timer = Build.Child<TimerHandlerInUI>(gallery, "Timer");
+            timer.Set("_textTime", Build.Child<TextMeshProUGUI>(timer, "Text"));
+            Build.Child<TextMeshProUGUI>(HudButton(gallery, "Start", new PlayMiniGameMessage()), "Label").text = "Начать";
+
+            var points = new List<ShootingGallerySpawnPoint>();
+            var range = Build.Root<Transform>("Range");
+            for (var i = 0; i < 6; i++)
+            {
+                var point = Build.Child<ShootingGallerySpawnPoint>(range, "Point" + i);
+                point.transform.position = new Vector3(i * 2 - 5, 1, 0);
+                points.Add(point);
+            }
+            var zone = new ShootingGallerySpawnZone().Set("_spawnPoints", points)
+                .Set("_targetPrefabs", new List<Target> { GalleryTarget("Duck", 1, 0.5f), GalleryTarget("Bomb", -1, 0) });
+            var defeat = Object.FindObjectOfType<DefeatPanel>();
+            Build.Child<TextMeshProUGUI>(defeat.transform.Find("Replay"), "Label").text = "Ещё раз";
+            gallery.Set("_minigameScore", score).Set("_timerHandlerInUI", timer).Set("_defeatPanel", defeat)
+                .Set("_spawnZones", new List<ShootingGallerySpawnZone> { zone });
+        }
+
+        /// <summary>A target to click (a collider for the mouse), going half a unit up and back at the given speed.</summary>
+        private static Target GalleryTarget(string name, int reward, float speed)
+        {
+            var target = Engine.NewPrefab(name).AddComponent<RemovableTarget>();
+            target.gameObject.AddComponent<BoxCollider2D>();
+            return target.Set("_reward", reward).Set("_speed", speed).Set("_positions", new List<Vector3> { Vector3.zero, Vector3.up / 2 });
         }
     }
 }

@@ -202,5 +202,40 @@ namespace Tests
             Play.Do("click Helper/Button", "wait 1");
             Assert.Equal(new[] { "end" }, _heard);
         }
+
+        [Fact]
+        public void ShootingGalleryScoresDucksLessBombsLosesWhenTimeRunsOutAndReplaysToAWin()
+        {
+            Reach(Content.ShootingGallerySceneId, Content.ShootingGalleryScene, () => Content.ShootingGallery);
+            Intro(Content.ShootingGallery);
+            Assert.Empty(Object.FindObjectsOfType<WELVIZA.Minigames.Target>());
+            // Start: four of the six points get a target, two ducks and two bombs; the timer runs.
+            Play.Do("click Gallery/Start", "wait 1");
+            string Shoot(string name)
+            {
+                var target = Object.FindObjectsOfType<WELVIZA.Minigames.Target>().First(t => t.name.StartsWith(name));
+                Play.Do($"click Range/{target.transform.parent.name}/{target.name}");
+                return Text("Gallery/Score/Text");
+            }
+            Assert.Equal(new[] { "Bomb(Clone)", "Bomb(Clone)", "Duck(Clone)", "Duck(Clone)" },
+                Object.FindObjectsOfType<WELVIZA.Minigames.Target>().Select(t => t.name).OrderBy(n => n));
+            Assert.Equal("00:14", Text("Gallery/Timer/Text"));
+            // A duck counts one, a bomb takes one back, never under 0; a hit target goes and another of its kind comes.
+            Assert.Equal(new[] { "1", "0", "0" }, new[] { Shoot("Duck"), Shoot("Bomb"), Shoot("Bomb") });
+            Assert.Equal(4, Object.FindObjectsOfType<WELVIZA.Minigames.Target>().Length);
+
+            // Time runs out: the defeat panel; replay starts again from 0 with the full time.
+            Play.Do("wait 15");
+            Assert.Equal("00:00", Text("Gallery/Timer/Text"));
+            Play.Do("click Continue/Replay", "wait 1");
+            Assert.Null(Play.Find("Continue/Replay"));
+            Assert.Equal("0", Text("Gallery/Score/Text"));
+            Assert.Equal("00:14", Text("Gallery/Timer/Text"));
+            Assert.Equal(4, Object.FindObjectsOfType<WELVIZA.Minigames.Target>().Length);
+
+            // The third duck wins.
+            Assert.Equal(new[] { "1", "2", "3" }, new[] { Shoot("Duck"), Shoot("Duck"), Shoot("Duck") });
+            Victory();
+        }
     }
 }
