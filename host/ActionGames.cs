@@ -60,11 +60,11 @@ namespace Host
 
         static partial void RegisterActionGames()
         {
-            Clicker = ActionGame<ClickerPrototype>(17001, "Стучи в барабан", "Постучи в барабан, пока полоска не заполнится.", "Громко вышло!");
+            Clicker = GamePrototype<ClickerPrototype>(17001, "Стучи в барабан", "Постучи в барабан, пока полоска не заполнится.", "Громко вышло!");
             Clicker.RequiredNumberOfClicks = 4;
             Clicker.ProgressStep = 0.25f;
 
-            SwipeSorting = ActionGame<SwipeSortingPrototype>(17002, "Разбери находки", "Нужное смахни влево, мусор вправо.", "Всё разобрано!");
+            SwipeSorting = GamePrototype<SwipeSortingPrototype>(17002, "Разбери находки", "Нужное смахни влево, мусор вправо.", "Всё разобрано!");
             SwipeSorting.wrongActionSpeech = Speech("Это не туда.");
             var item = Engine.NewPrefab("Item").AddComponent<SwipeSortingItem>();
             item.Image = item.gameObject.AddComponent<Image>();
@@ -72,19 +72,19 @@ namespace Host
             SwipeSorting.Set("_rightItems", new List<Sprite> { Picture("кувшин") }).Set("_trashItems", new List<Sprite> { Picture("мусор") })
                 .Set("_totalNumberOfRightItems", 2).Set("_totalNumberOfTrashItems", 2).Set("_itemPrefab", item).Set("_gameTime", 20f);
 
-            OutfitQuiz = ActionGame<CustomizationMiniGamePrototype>(17003, "Наряд для турнира", "", "");
+            OutfitQuiz = GamePrototype<CustomizationMiniGamePrototype>(17003, "Наряд для турнира", "", "");
             OutfitQuiz.Clothes.Add(Outfit(17004, true, "Доспехи подойдут!"));
             OutfitQuiz.Clothes.Add(Outfit(17005, false, "В пижаме на турнир нельзя.", "Пижама", "Ночная рубашка"));
             OutfitQuiz.Clothes.Add(Outfit(17006, false, "Это для пляжа.", "Плавки", "Купальник"));
 
-            EggCatching = ActionGame<EggCatchingMiniGamePrototype>(17007, "Поймай яблоки", "", "");
+            EggCatching = GamePrototype<EggCatchingMiniGamePrototype>(17007, "Поймай яблоки", "", "");
             EggCatching.Set("_introPhrase", Speech("Лови яблоки корзиной, камни не лови!")).Set("_completePhrase", Speech("Полная корзина!"))
                 .Set("_spawnDelay", 1f).Set("_garbageProbability", 30f).Set("_potSpeed", 10f).Set("_targetCount", 3)
                 .Set("_targetItems", new List<Sprite> { Picture("яблоко") }).Set("_garbageItems", new List<Sprite> { Picture("камень") });
             // The helper's dialog the egg catching (and the hidden objects' task) take from GameAssetsManager.
             GameAssets.Set("_defaultMiniGameHelperDialog", HelperDialog);
 
-            DragAndThrow = ActionGame<OtherMiniGamePrototype>(17100, "Прогони разбойника", "", "");
+            DragAndThrow = GamePrototype<OtherMiniGamePrototype>(17100, "Прогони разбойника", "", "");
             DragAndThrow.Set("_introPhrase", Speech("Кидай тарелки в разбойника!")).Set("_completePhrase", Speech("Разбойник убежал!"));
             var plate = ScriptableObject.CreateInstance<CollectionItemPrototype>();
             plate.Initialize(17102, "Plate", "Тарелка", "", Picture("тарелка"));
@@ -97,7 +97,7 @@ namespace Host
             Plates = ScriptableObject.CreateInstance<CollectionPrototype>().Set("_items", new List<CollectionItemPrototype> { plate });
             Plates.Initialize(17101, "Plates", "Тарелки", "", null);
 
-            ShootingGallery = ActionGame<ShootingGalleryPrototype>(17120, "Тир", "Попади в трёх уток, бомбы не трогай!", "Меткий выстрел!");
+            ShootingGallery = GamePrototype<ShootingGalleryPrototype>(17120, "Тир", "Попади в трёх уток, бомбы не трогай!", "Меткий выстрел!");
             (ShootingGallery.scoreToWin, ShootingGallery.numberOfSecondsForTimer) = (3, 15);
             (ShootingGallery.percentageOfCorrectTargets, ShootingGallery.percentageOfFullnessOfSpawnPoints) = (0.5f, 1f);
             (ShootingGallery.defaultRightHitAudioKey, ShootingGallery.defaultWrongHitAudioKey) = ("hit_right", "hit_wrong");
@@ -128,16 +128,6 @@ namespace Host
             return outfit;
         }
 
-        /// <summary>A game's prototype with its intro (speech 0) and outro (speech 1).</summary>
-        private static T ActionGame<T>(int id, string title, string intro, string outro) where T : MiniGamePrototype
-        {
-            var game = ScriptableObject.CreateInstance<T>();
-            game.Initialize(id, title, title, "", null);
-            game.name = title;
-            game.speeches.Add(new Speech { index = 0, helperSpeech = Speech(intro) });
-            game.speeches.Add(new Speech { index = 1, helperSpeech = Speech(outro) });
-            return game;
-        }
     }
 
     public static partial class Scenes

@@ -62,7 +62,7 @@ namespace Host
                     skeleton.Skins.Add(new Spine.Skin(skin));
                     var asset = ScriptableObject.CreateInstance<CustomizationAssetSO>();
                     asset.name = skin.Replace('/', '_');
-                    asset.Initialize(CharacterSetupSceneId + assets.Count + 1, asset.name, title, "", Placeholder(asset.name));
+                    asset.Initialize(CharacterSetupSceneId + assets.Count + 1, asset.name, title, "", Picture(asset.name));
                     asset.InitFields(PlayerSkeleton, gender, slot);
                     assets.Add(asset.Set("<CustomizationAsset>k__BackingField", skin).Set("<IsOpen>k__BackingField", open)
                         .Set("_customizationSo", Wardrobe));
@@ -74,7 +74,7 @@ namespace Host
                 {
                     var hobby = ScriptableObject.CreateInstance<HobbyPrototype>();
                     hobby.name = "hobby_" + (i + 1);
-                    hobby.Initialize(CharacterSetupSceneId + 100 + i + 1, hobby.name, title, "", Placeholder(hobby.name));
+                    hobby.Initialize(CharacterSetupSceneId + 100 + i + 1, hobby.name, title, "", Picture(hobby.name));
                     return hobby;
                 }).ToArray();
             var nicknames = ScriptableObject.CreateInstance<NicknameListSO>()
@@ -84,13 +84,6 @@ namespace Host
                 .Set("_hobbyPrototypes", hobbies).Set("_nicknameList", nicknames);
 
             DressingRoomWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) DressingRoom());
-        }
-
-        private static Sprite Placeholder(string name)
-        {
-            var sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.one / 2);
-            sprite.name = name;
-            return sprite;
         }
 
         private static CustomizationDressingRoom DressingRoom()

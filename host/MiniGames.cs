@@ -79,6 +79,17 @@ namespace Host
             AddQuest(PuzzlesQuest);
         }
 
+        /// <summary>A mini-game's prototype with the helper's intro and outro.</summary>
+        public static T GamePrototype<T>(int id, string title, string intro, string outro) where T : MiniGamePrototype
+        {
+            var game = ScriptableObject.CreateInstance<T>();
+            game.Initialize(id, title, title, "", null);
+            game.name = title;
+            game.speeches.Add(new Speech { index = 0, helperSpeech = Speech(intro) });
+            game.speeches.Add(new Speech { index = 1, helperSpeech = Speech(outro) });
+            return game;
+        }
+
         /// <summary>
         /// The mini-game's scene, loadable by id, and the tasks that reach it: load it and play the game (in the given
         /// mini-game task, else a new one); with a scene to go back to, a third task loads it.

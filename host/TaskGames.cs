@@ -99,13 +99,9 @@ namespace Host
         /// <summary>A game with its intro (speech 0), outro (speech 1) and wrong move's speech, three attempts and no idle hint.</summary>
         private static T TaskGame<T>(int id, string title, string intro, string outro, string wrong) where T : MiniGamePrototype
         {
-            var game = ScriptableObject.CreateInstance<T>();
-            game.Initialize(id, title, title, "", null);
-            game.name = title;
+            var game = GamePrototype<T>(id, title, intro, outro);
             game.attemptQuantity = 3;
             game.wrongActionSpeech = Speech(wrong);
-            game.speeches.Add(new Speech { index = 0, helperSpeech = Speech(intro) });
-            game.speeches.Add(new Speech { index = 1, helperSpeech = Speech(outro) });
             return game;
         }
     }
