@@ -1,7 +1,8 @@
 // Stand-in for Fungus (Fungus): flowcharts whose blocks run their commands in order. A block runs as a coroutine on its
 // flowchart: it calls each enabled command's OnEnter and waits until the command calls Continue(); Say writes its text
 // through the SayDialog's Writer and continues once the text is out (after a click when it waits for one; DialogInput
-// takes mouse button 0 in ClickAnywhere mode, or a pointer click in ClickOnDialog mode). Nothing is drawn.
+// takes mouse button 0 in ClickAnywhere mode, or a pointer click in ClickOnDialog mode); a Say's voice-over clip plays on
+// the SayDialog's audio source from the line's start until the line ends. Nothing is drawn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -287,7 +288,15 @@ namespace Fungus
             if (storyText) writer.targetTextObject = storyText.gameObject;
             writer.Stop();
             while (writer.IsWriting || writer.IsWaitingForInput) yield return null;
-            yield return writer.Write(text, clearPrevious, waitForInput, false, waitForVO, voiceOverClip, onComplete);
+            var voice = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
+            voice.playOnAwake = false;
+            voice.clip = voiceOverClip;
+            if (voiceOverClip) voice.Play();
+            yield return writer.Write(text, clearPrevious, waitForInput, false, waitForVO, voiceOverClip, () =>
+            {
+                voice.Stop();
+                onComplete?.Invoke();
+            });
         }
 
         /// <summary>The game's addition; layout is not computed here.</summary>
