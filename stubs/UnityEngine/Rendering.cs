@@ -1,7 +1,12 @@
 // Stand-in for Unity's engine (UnityEngine): cameras, textures, sprites, materials and renderers. Nothing is drawn:
-// objects have names, sizes and bounds. Screen and world share coordinates (an orthographic camera at the origin).
+// objects have names, sizes and bounds; a texture keeps the pixels set on it and encodes them as a PNG file. Screen and
+// world share coordinates (an orthographic camera at the origin).
+using System.Buffers.Binary;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -93,8 +98,51 @@ namespace UnityEngine
         public void Apply() { }
         public byte[] GetRawTextureData() => new byte[width * height * 4];
 
-        /// <summary>Nothing is drawn: the picture's bytes are blank.</summary>
-        public byte[] EncodeToPNG() => GetRawTextureData();
+        /// <summary>The pixels as a PNG file (8-bit RGBA), the top row first, as the texture's rows start at the bottom.</summary>
+        public byte[] EncodeToPNG()
+        {
+            var rows = new MemoryStream();
+            for (var y = height - 1; y >= 0; y--)
+            {
+                rows.WriteByte(0);
+                for (var x = 0; x < width; x++)
+                {
+                    Color32 c = GetPixel(x, y);
+                    rows.Write(new[] { c.r, c.g, c.b, c.a });
+                }
+            }
+            var data = new MemoryStream();
+            using (var zlib = new ZLibStream(data, CompressionLevel.Optimal, true)) rows.WriteTo(zlib);
+            var header = new byte[13];
+            BinaryPrimitives.WriteInt32BigEndian(header, width);
+            BinaryPrimitives.WriteInt32BigEndian(new System.Span<byte>(header, 4, 4), height);
+            header[8] = 8;
+            header[9] = 6;
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", data.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        /// <summary>A PNG chunk: its length, type, data and the CRC-32 of type and data.</summary>
+        private static void Chunk(MemoryStream png, string type, byte[] data)
+        {
+            var body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            var crc = ~0u;
+            foreach (var b in body)
+            {
+                crc ^= b;
+                for (var k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+            }
+            var word = new byte[4];
+            BinaryPrimitives.WriteInt32BigEndian(word, data.Length);
+            png.Write(word);
+            png.Write(body);
+            BinaryPrimitives.WriteUInt32BigEndian(word, ~crc);
+            png.Write(word);
+        }
     }
 
     public class RenderTexture : Texture
