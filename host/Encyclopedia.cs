@@ -1,7 +1,8 @@
 // The encyclopedia's and the collections' content and scenes: articles over two ages and two categories,
 // registered with the Addressables stand-in under their age's label; the encyclopedia window and its manager; the
-// collections window, the pop-up of a collected item and the collections' manager; and in scene 194 the HUD
-// buttons that open the two windows, the badge that shows unread articles, and the pop-up.
+// collections window, the collection tutorial window (one collection's panel), the pop-up of a collected item and the
+// collections' manager; and in scene 194 the HUD buttons that open the three windows, the badge that shows unread
+// articles, and the pop-up.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -82,6 +83,7 @@ namespace Host
         }
 
         public static WindowPrototype CollectionsWindow { get; private set; }
+        public static WindowPrototype TutorialCollectionWindow { get; private set; }
 
         /// <summary>A collection's panel: its items with their counts and, in the window, its reward.</summary>
         public static GameObject CollectionPanel { get; private set; }
@@ -137,6 +139,12 @@ namespace Host
             }
             window.Set("collectionPanelPrefab", CollectionPanel).Set("container", Build.Child<RectTransform>(window, "Collections"))
                 .Set("_toggles", toggles);
+
+            var tutorial = Engine.NewPrefab("TutorialCollectionWindow").AddComponent<TutorialCollectionWindow>();
+            TutorialCollectionWindow = ScriptableObject.CreateInstance<WindowPrototype>().Set("_prefab", (BaseWindow) tutorial);
+            Host.Scenes.HudButton(tutorial.gameObject.AddComponent<Canvas>(), "Close", new CallCloseWindowCommandMessage(TutorialCollectionWindow));
+            tutorial.Set("collectionPanelPrefab", CollectionPanel).Set("container", Build.Child<RectTransform>(tutorial, "Collection"))
+                .Set("_collectionPrototype", Mushrooms);
         }
 
         private static RewardPrototype ItemReward(int id, string title, GameAssetPrototype asset, int amount) =>
@@ -182,6 +190,7 @@ namespace Host
             button.gameObject.AddComponent<EncyclopediaButtonNotify>()
                 .Set("notifyVisualDisplay", Build.Child<Transform>(button, "Unread", false).gameObject);
             HudButton(hud, "Collections", new CallOpenWindowCommandMessage(Content.CollectionsWindow));
+            HudButton(hud, "TutorialCollection", new CallOpenWindowCommandMessage(Content.TutorialCollectionWindow));
             Build.Child<CollectionNotifictation>(hud, "CollectionPopUp")
                 .Set("container", Content.CollectionNotice).Set("collectionPanelPrefab", Content.CollectionPanel);
         }
