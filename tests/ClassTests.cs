@@ -28,6 +28,10 @@ namespace Tests
             Play.Do("click HUD/Class");
             // The tutorial's first step lifts the classmates; a click goes on to the desks.
             Play.WaitFor("Windows/TutorialBlackLayer/Classmates");
+            // The copy holding the list's place lists the classmates alone, without the list's template.
+            Engine.Run(0.1f);
+            Assert.NotNull(Play.Find($"{Window}/Tutorial_Classmates(Clone)/Students/Student0"));
+            Assert.Null(Play.Find($"{Window}/Tutorial_Classmates(Clone)/Students/Student"));
             Play.Do("click Windows/TutorialBlackLayer", $"drop {Window}/Classmates/Students/Student0 Windows/TutorialBlackLayer/{Place}");
             Assert.Null(Play.Find("Windows/TutorialBlackLayer"));
             Assert.Null(Play.Find($"{Window}/Classmates/Students/Student0"));

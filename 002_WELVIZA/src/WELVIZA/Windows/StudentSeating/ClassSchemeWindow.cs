@@ -106,7 +106,9 @@ namespace WELVIZA.Windows.StudentSeating
                 TrySeatStudent(studentIcon);
             }
 
-            // The template is destroyed after cloning, so this method must run only once.
+            // The template is destroyed after cloning, so this method must run only once. Destroy waits for the
+            // frame's end, and the tutorial copies the list in this frame: the template leaves the list at once.
+            _prefabStudent.transform.SetParent(null);
             Destroy(_prefabStudent.gameObject);
         }
 
