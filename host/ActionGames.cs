@@ -142,13 +142,14 @@ namespace Host
             _builders[Content.ShootingGalleryScene] = BuildShootingGallery;
         }
 
-        /// <summary>The clicker: a drum in the world to click, the progress bar under the manager.</summary>
+        /// <summary>The clicker: a drum (its picture) in the world to click, the progress bar under the manager.</summary>
         private static void BuildClicker()
         {
             var clicker = MiniGame<ClickerManager>("Clicker");
             clicker._progressBar = Build.Child<ProgressBar>(clicker, "Progress");
             var drum = Build.Root<ClickableObject>("Drum");
             drum.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+            drum.gameObject.AddComponent<SpriteRenderer>().sprite = Content.Picture("барабан");
         }
     
         /// <summary>
@@ -329,7 +330,7 @@ namespace Host
             var zone = new ShootingGallerySpawnZone().Set("_spawnPoints", points)
                 .Set("_targetPrefabs", new List<Target> { GalleryTarget("Duck", 1, 0.5f), GalleryTarget("Bomb", -1, 0) });
             var defeat = Object.FindObjectOfType<DefeatPanel>();
-            Build.Child<TextMeshProUGUI>(defeat.transform.Find("Replay"), "Label").text = "Ещё раз";
+            Label(defeat.transform.Find("Replay"), "Ещё раз");
             gallery.Set("_minigameScore", score).Set("_timerHandlerInUI", timer).Set("_defeatPanel", defeat)
                 .Set("_spawnZones", new List<ShootingGallerySpawnZone> { zone });
         }

@@ -133,27 +133,63 @@ namespace Host
         private static PointerEventData Pointer(Vector2 position) =>
             new PointerEventData(EventSystem.current) { position = position };
 
+        /// <summary>
+        /// As Unity's player: the mouse goes to the object (a world object: over it, where it is if it is over it already), is
+        /// pressed and released. A click on UI (an object with pointer handlers, or a graphic), or on a point that a shown UI
+        /// graphic taking raycasts above the object covers, is made with the pointer over UI, and the pointer's events go to
+        /// that UI object's handlers, or its parents', as Unity's event system sends them; else the world gets the click.
+        /// </summary>
         private static void Click(GameObject target)
         {
-            var position = (Vector2) target.transform.position;
-            // As Unity's event system, only enabled components get the pointer's events.
-            var handlers = target.GetComponents<IPointerClickHandler>().Where(Enabled).ToArray();
-            var downs = target.GetComponents<IPointerDownHandler>().Where(Enabled).ToArray();
-            if (handlers.Length + downs.Length > 0)
-            {
-                foreach (var h in downs) h.OnPointerDown(Pointer(position));
-                foreach (var h in handlers) h.OnPointerClick(Pointer(position));
-                return;
-            }
-            // A world object: the mouse goes over it (where it is, if it is over it already), is pressed and released.
+            var ui = target.GetComponents<IEventSystemHandler>().Any(Enabled) || target.GetComponent<Graphic>();
             var bounds = target.GetComponent<Collider>()?.bounds ?? target.GetComponent<Collider2D>()?.bounds;
             var mouse = Input.mousePosition;
-            var over = bounds.HasValue && mouse.x >= bounds.Value.min.x && mouse.x <= bounds.Value.max.x && mouse.y >= bounds.Value.min.y && mouse.y <= bounds.Value.max.y;
+            var over = !ui && bounds.HasValue && mouse.x >= bounds.Value.min.x && mouse.x <= bounds.Value.max.x && mouse.y >= bounds.Value.min.y && mouse.y <= bounds.Value.max.y;
             if (!over) Input.mousePosition = target.transform.position;
+            var position = (Vector2) Input.mousePosition;
+            var pressed = Raycast(position, ui ? target.transform : null) ?? (ui ? target : null);
+            EventSystem.PointerOverUI = pressed != null;
             Input.Press(KeyCode.Mouse0);
             Engine.Frame();
+            Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(Pointer(position)));
             Input.Release(KeyCode.Mouse0);
             Engine.Frame();
+            Send<IPointerClickHandler>(pressed, h => h.OnPointerClick(Pointer(position)));
+            EventSystem.PointerOverUI = false;
+        }
+
+        /// <summary>To the object's enabled handlers of the event, else to the nearest parent's that has some.</summary>
+        private static void Send<T>(GameObject receiver, Action<T> send)
+        {
+            for (var t = receiver?.transform; t != null; t = t.parent)
+            {
+                var handlers = t.GetComponents<T>().Where(h => Enabled(h)).ToArray();
+                foreach (var h in handlers) send(h);
+                if (handlers.Length > 0) return;
+            }
+        }
+
+        /// <summary>
+        /// The topmost shown UI graphic taking raycasts at the point, above the given object (not in it) if one is given: a
+        /// graphic with raycastTarget on, on a canvas whose GraphicRaycaster is on, under no CanvasGroup letting rays through.
+        /// Drawn in the order of the canvases' sorting orders, then of the hierarchy.
+        /// </summary>
+        private static GameObject Raycast(Vector2 point, Transform above)
+        {
+            var drawn = Engine.Roots().Where(r => Shown(r.transform)).SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(Shown).ToList();
+            (int, int) Order(Transform t) => (t.GetComponentInParent<Canvas>()?.sortingOrder ?? 0, drawn.IndexOf(t));
+            var least = above == null ? (int.MinValue, -1) : Order(above);
+            var corners = new Vector3[4];
+            return drawn.Where(t => above == null || !t.IsChildOf(above) && Order(t).CompareTo(least) > 0)
+                .Where(t => t.GetComponent<Graphic>() is Graphic g && g.enabled && g.raycastTarget && g.canvas is Canvas c
+                    && c.GetComponent<GraphicRaycaster>() is GraphicRaycaster r && r.enabled
+                    && t.GetComponentsInParent<CanvasGroup>().All(group => !group.enabled || group.blocksRaycasts))
+                .Where(t =>
+                {
+                    ((RectTransform) t).GetWorldCorners(corners);
+                    return point.x >= corners.Min(p => p.x) && point.x <= corners.Max(p => p.x) && point.y >= corners.Min(p => p.y) && point.y <= corners.Max(p => p.y);
+                })
+                .OrderBy(Order).LastOrDefault()?.gameObject;
         }
 
         private static bool Enabled(object handler) => !(handler is Behaviour behaviour) || behaviour.isActiveAndEnabled;
@@ -236,6 +272,7 @@ namespace Host
                     case TMP_Text x when x.enabled && !string.IsNullOrEmpty(x.text): sb.Append($" \"{x.text}\""); break;
                     case Text x when x.enabled && !string.IsNullOrEmpty(x.text): sb.Append($" \"{x.text}\""); break;
                     case Image i when i.enabled && i.sprite != null: sb.Append($" [image {i.sprite.name}]"); break;
+                    case SpriteRenderer r when r.enabled && r.sprite != null: sb.Append($" [image {r.sprite.name}]"); break;
                     case Toggle g: sb.Append(g.isOn ? " [x]" : " [ ]"); break;
                     case Animator a when a.GetCurrentAnimatorStateInfo(0).normalizedTime < 1:
                         sb.Append($" [animation {a.runtimeAnimatorController.animationClips.First(clip => a.GetCurrentAnimatorStateInfo(0).IsName(clip.name)).name}]");

@@ -147,14 +147,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The helper's dialog prefab: the speaker's say dialog on a canvas, and a flowchart that runs, from its start, the
-        /// command waiting for the phrases; a click on the dialog goes on.
+        /// The helper's dialog prefab: the speaker's say dialog on a canvas that takes the clicks over the game, and a flowchart
+        /// that runs, from its start, the command waiting for the phrases; a click on the dialog goes on.
         /// </summary>
         private static GameObject NewHelperDialog()
         {
             var dialog = Engine.NewPrefab("HelperDialog");
             dialog.AddComponent<HelperFungusDialog>();
             var canvas = Build.Child<Canvas>(dialog.transform, "Canvas");
+            canvas.gameObject.AddComponent<GraphicRaycaster>();
             var say = Build.Child<SayDialog>(canvas, "SayDialog");
             say.gameObject.AddComponent<DialogInput>().SetClickMode(ClickMode.ClickOnDialog);
             say.Set("nameText", Build.Child<TextMeshProUGUI>(say, "Name")).Set("storyText", Build.Child<TextMeshProUGUI>(say, "Story"));
@@ -210,11 +211,23 @@ namespace Host
             Build.Child<TextMeshProUGUI>(button, "Label").text = "Дальше";
             victory.gameObject.AddComponent<VictoryPanel>().Set("_button", button).Set("_canvas", victory).Set("_text", text);
 
+            // The defeat panel's shade takes the clicks over the game while it is open.
             var defeat = Build.Root<DefeatPanel>("Continue");
+            defeat.gameObject.AddComponent<Canvas>();
+            defeat.gameObject.AddComponent<GraphicRaycaster>();
+            Build.Child<Image>(defeat, "Shade", false);
             var skip = Build.Child<Button>(defeat, "Continue", false);
-            Build.Child<TextMeshProUGUI>(skip, "Label").text = "Продолжить";
+            Label(skip, "Продолжить");
             defeat.Set("_replayGameButton", Build.Child<Button>(defeat, "Replay", false)).Set("_continueButton", skip);
             return game;
+        }
+
+        /// <summary>A button's label, the size of a button (3 by 1).</summary>
+        public static void Label(Component button, string text)
+        {
+            var label = Build.Child<TextMeshProUGUI>(button, "Label");
+            label.text = text;
+            label.rectTransform.sizeDelta = new Vector2(3, 1);
         }
 
         /// <summary>The puzzles' shared parts: the fragment and hint prefabs, the pivots and fragments under the manager, the drop effects.</summary>

@@ -224,9 +224,10 @@ namespace Tests
             Assert.Equal(new[] { "1", "0", "0" }, new[] { Shoot("Duck"), Shoot("Bomb"), Shoot("Bomb") });
             Assert.Equal(4, Object.FindObjectsOfType<WELVIZA.Minigames.Target>().Length);
 
-            // Time runs out: the defeat panel; replay starts again from 0 with the full time.
+            // Time runs out: the defeat panel, which takes a click on a duck under it; replay starts again from 0 with the full time.
             Play.Do("wait 15");
             Assert.Equal("00:00", Text("Gallery/Timer/Text"));
+            Assert.Equal("0", Shoot("Duck"));
             Play.Do("click Continue/Replay", "wait 1");
             Assert.Null(Play.Find("Continue/Replay"));
             Assert.Equal("0", Text("Gallery/Score/Text"));

@@ -121,8 +121,10 @@ namespace Tests
             Assert.NotNull(Play.Find("HUD/TutorialBlackLayer/Hint"));
             Assert.NotNull(Play.Find("HUD/Tutorial_Hint(Clone)"));
 
-            Play.Do("click HUD/TutorialBlackLayer");
+            // A click on the highlighted button presses the mouse: the step ends, and the button calls the helper.
+            Play.Do("click HUD/TutorialBlackLayer/Hint");
             Assert.Null(Play.Find("TutorialHint(Clone)"));
+            Assert.Equal("Кликни по сове, чтобы поговорить с ней.", Text("Helper/Window/Panel/Text"));
             Assert.Equal("Не знаешь, что дальше? Нажми на неё.", Text("TutorialHintAgain(Clone)/Text"));
             Engine.Run(3);
 

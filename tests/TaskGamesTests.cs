@@ -232,10 +232,11 @@ namespace Tests
             TurnAcross(2);
             Assert.True(Pipe(1).IsConnected);
             Assert.True(Pipe(2).IsConnected);
-            Play.Do("wait 2");
-            Assert.Equal(0, Play.Find("Pipes/Board/Clutter/Pipe").GetComponent<UnityEngine.UI.Image>().color.a);
+            // The way whole, a cell turns no more (later the outro's dialog takes the clicks over the board).
             Play.Do("click Pipes/Board/Cell2", "wait 1");
             Assert.True(Across(2));
+            Play.Do("wait 2");
+            Assert.Equal(0, Play.Find("Pipes/Board/Clutter/Pipe").GetComponent<UnityEngine.UI.Image>().color.a);
             OutroAndVictory(game);
         }
     }

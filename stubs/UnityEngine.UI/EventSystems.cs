@@ -1,5 +1,6 @@
 // Stand-in for Unity's UI package (UnityEngine.EventSystems): the event system, pointer data and handler interfaces.
 // The host delivers pointer events by calling the handlers; PointerOverUI is its hook for IsPointerOverGameObject.
+// (host/Commands.cs: it is set for a click's press and release when the click is on UI.)
 
 namespace UnityEngine.EventSystems
 {
@@ -35,7 +36,7 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current { get; set; }
 
-        /// <summary>Stand-in only: the host sets it while the pointer is over a UI graphic that takes raycasts.</summary>
+        /// <summary>Stand-in only: the host sets it while a click is on UI: a UI object, or a UI graphic that takes raycasts over the point.</summary>
         public static bool PointerOverUI { get; set; }
 
         public GameObject currentSelectedGameObject { get; private set; }
