@@ -1,6 +1,6 @@
 // Dialogs: the two characters and their conversation (a Fungus flowchart with portraits, a skin change and a walk to a
 // move point) for the second quest line's dialog task in the village, the helper's hint speech, the tutorial of scene
-// 194, and the cutscene scene with its voice and subtitles, on that line's way home.
+// 194, and the cutscene with its voice and subtitles: a scene that goes on to 194, and a prefab shown on that line's way home.
 using System.Collections.Generic;
 using System.Linq;
 using Fungus;
@@ -64,11 +64,21 @@ namespace Host
 
             CutsceneSkeleton = Skeleton("Cutscene", "fly", "land");
 
-            // The second line's dialog task: a click on Sofia starts the conversation. Its way home goes through the
-            // cutscene, which ends in scene 194.
+            // The second line's dialog task: a click on Sofia starts the conversation. Then the cutscene is shown in the
+            // village (a task waits until it has ended) before the way home to scene 194, where the line stays active: a
+            // line whose scene is the cutscene scene is deactivated when that scene goes on to 194.
             DialogTask.Set("_needClickToStart", true).Set("_dialogPref", Conversation).Set("_character", Sofia);
-            SecondQuestLine.GetCollection().Last().GetCollection().Last().GetCollection().OfType<TaskNewLocationPrototype>().Last()
-                .Set("_location", cutscene);
+            var fair = SecondQuestLine.GetCollection().Last().GetCollection().Last().GetCollection();
+            fair.Insert(fair.Count - 1, Task<AwaitCutsceneTaskPrototype>(511, "WatchCutscene", "Посмотреть сценку", null)
+                .Set("_cutscenePrefab", HomeCutscene()));
+        }
+
+        /// <summary>The cutscene as a prefab that removes itself at its end.</summary>
+        private static GameObject HomeCutscene()
+        {
+            var root = Engine.NewPrefab("HomeCutscene");
+            Host.Scenes.Cutscene(root.AddComponent<Canvas>(), root.AddComponent<BaseStopDialogFungusCommand>().Set("hideCharacters", false).Set("DialogPrefab", root));
+            return root;
         }
 
         private static SkeletonDataAsset Skeleton(string name, params string[] animations)
@@ -221,13 +231,19 @@ namespace Host
             character.AssetModel = prototype;
         }
 
-        /// <summary>
-        /// The cutscene: the owl flies in to its voice-over and lands while a timeline shows the subtitles; then, or at
-        /// Space, the game goes back to scene 194.
-        /// </summary>
+        /// <summary>The cutscene scene: the cutscene, then, or at Space, the game goes back to scene 194.</summary>
         private static void BuildCutscene()
         {
             var cutscene = Build.Root<Canvas>("Cutscene");
+            var changer = cutscene.gameObject.AddComponent<CutsceneSceneChanger>().Set("_nextScene", Content.Scenes.Find(s => s.Id == Content.MainSceneId));
+            var next = new UnityEvent();
+            next.AddListener(changer.GoToNextScene);
+            Cutscene(cutscene, cutscene.gameObject.AddComponent<InvokeEvent>().Set("staticEvent", next));
+        }
+
+        /// <summary>The cutscene: the owl flies in to its voice-over and lands while a timeline shows the subtitles; then the end command.</summary>
+        public static void Cutscene(Canvas cutscene, Command end)
+        {
             var art = Build.Child<SkeletonGraphic>(cutscene, "Art");
             art.skeletonDataAsset = Content.CutsceneSkeleton;
             var root = cutscene.gameObject;
@@ -235,16 +251,13 @@ namespace Host
             {
                 new CutsceneManager.CutsceneTransform { Position = new Vector3(-8, 4, 0), Scale = Vector3.one / 2 },
             });
-            var changer = root.AddComponent<CutsceneSceneChanger>().Set("_nextScene", Content.Scenes.Find(s => s.Id == Content.MainSceneId));
-            var next = new UnityEvent();
-            next.AddListener(changer.GoToNextScene);
             Content.Flow(root,
                 root.AddComponent<CutsceneCommand>().Set("_targetCutscene", art).Set("_skeletonDataAsset", Content.CutsceneSkeleton)
                     .Set("_controlType", CutsceneCommand.ControlType.TransformAndPlayAnimation).Set("_moveDuration", 1f)
                     .Set("_targetTransform", Vector3.zero).Set("_targetScale", Vector3.one).Set("_animationName", "fly").Set("_animationDuration", 1f)
                     .Set("_dialogueAudioClip", AudioClip.Create("cutscene_voice", 3)).Set("_waitUntilVOIsFinished", true),
                 root.AddComponent<F_PlayAnimation>().Set("_target", art).Set("_skeletonDataAsset", Content.CutsceneSkeleton).Set("_animationName", "land"),
-                root.AddComponent<InvokeEvent>().Set("staticEvent", next));
+                end);
 
             var subtitle = Build.Child<TextMeshProUGUI>(cutscene, "Subtitle");
             var timeline = ScriptableObject.CreateInstance<TimelineAsset>();

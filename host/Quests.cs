@@ -67,6 +67,7 @@ namespace Host
         public static TaskMiniGamePrototype MiniGameTask { get; private set; }
         public static CollectTaskPrototype CollectMushrooms { get; private set; }
         public static TakeAssetTaskPrototype TakeShells { get; private set; }
+        public static KillPestTaskPrototype KillPests { get; private set; }
 
         /// <summary>The world objects of the quests: the pest, the well, the hidden objects.</summary>
         public static WorldObjectAssetPrototype Well { get; private set; }
@@ -108,6 +109,7 @@ namespace Host
                 .Set("_collection", Mushrooms);
             TakeShells = Task<TakeAssetTaskPrototype>(81212, "TakeShells", "Собрать ракушки", null, 2)
                 .Set("_items", Shells.Items.Select(item => new TakeAssetTaskPrototype.Item { Asset = item, Position = item.Position }).ToList());
+            KillPests = Task<KillPestTaskPrototype>(81123, "Pests", "Прогнать жуков", Reward(5, 0), 2);
 
             QuestLine = Line(8100, "ForestPath", "Лесная тропа",
                 Group(8110, "MeadowGroup", "На поляне", Meadow, null,
@@ -121,7 +123,7 @@ namespace Host
                     Quest(8112, "Gather", "Сбор", Reward(10, 3),
                         CollectMushrooms,
                         Task<InteractTaskPrototype>(81122, "UseWell", "Набрать воды в колодце", null).Set("_target", Well),
-                        Task<KillPestTaskPrototype>(81123, "Pests", "Прогнать жуков", Reward(5, 0), 2),
+                        KillPests,
                         Task<TaskNewLocationPrototype>(81124, "GoToVillage", "Пойти в деревню", null).Set("_location", Village))),
                 Group(8120, "VillageGroup", "В деревне", Village, Reward(20, 5),
                     Quest(8121, "Search", "Поиски", null,
@@ -302,7 +304,10 @@ namespace Host
                 foreach (var b in builds) b();
         }
 
-        /// <summary>The meadow: a signpost, mushrooms and a shell, the well and two pests.</summary>
+        /// <summary>
+        /// The meadow: a signpost, mushrooms and a shell, the well and two pests, which are shown (and so clicked) while
+        /// their task is active, as a task's counter is: a pest clicked earlier would be gone before its task counts it.
+        /// </summary>
         private static void BuildMeadow()
         {
             var sign = Build.Root<SpriteRenderer>("Signpost");
@@ -316,10 +321,14 @@ namespace Host
             {
                 var pest = Interactable<InteractableWorldObjectAsset>(Content.Pest, new Vector3(-8 - 2 * i, -2, -1));
                 pest.name = "Pest" + i;
+                pest.gameObject.SetActive(false);
+                pest.gameObject.AddComponent<ProgressBarUpdaterAction>().Set("_taskPrototype", Content.KillPests)
+                    .Set("_progressBar", pest.gameObject.AddComponent<ProgressBar>()).Set("_view", pest.gameObject.AddComponent<Canvas>());
                 var caller = pest.gameObject.AddComponent<MessageCaller>().Set("_message", new KillPestMessage(pest));
                 var button = pest.gameObject.AddComponent<Button>();
                 button.onClick.AddListener(caller.Call);
                 button.onClick.AddListener(() => UnityEngine.Object.Destroy(pest.gameObject));
+                pest.gameObject.SetActive(true);
             }
         }
 

@@ -45,7 +45,7 @@ namespace Host
         /// <summary>The bee's way through three points, to trace with the pawn.</summary>
         public static MiniGamePrototype PathRepeat { get; private set; }
 
-        /// <summary>Two straight pipes to turn until the water's way from the start to the end is whole.</summary>
+        /// <summary>Six pipes, straight ones and corners, to turn until the water's way from the start to the end is whole.</summary>
         public static MiniGamePrototype Pipes { get; private set; }
 
         /// <summary>The quest of the seven games, in the second line after the puzzles.</summary>
@@ -294,9 +294,11 @@ namespace Host
         }
 
         /// <summary>
-        /// Pipes: the start and end points and, between them, two cells with a straight pipe each (its two ends small
-        /// triggers) and a cell of clutter; the rotators are off until the game starts them. The water's trail runs
-        /// along the points at the end. The pipes' images are laid out as the editor does (ElementUI's validation).
+        /// Pipes: the start and end points and, between them, a way of six cells on a board of two rows, straight pipes and
+        /// corners (each end a small trigger), and a cell of clutter in the gap; the rotators are off until the game starts
+        /// them. The pipes are laid out turned so that the start turns, all at once, practically never pass the whole way.
+        /// The water's trail runs along the points at the end. The pipes' images are laid out as the editor does
+        /// (ElementUI's validation).
         /// </summary>
         private static void BuildPipes()
         {
@@ -304,19 +306,19 @@ namespace Host
             var board = Build.Child<RectTransform>(game, "Board");
             var path = new List<RectTransform>();
             var rotators = new List<ElementRotator>();
-            void End(string name, float x)
+            void End(string name, float x, float y)
             {
                 var point = Build.Child<WELVIZA.PipesMiniGame.Point>(board, name);
-                point.transform.localPosition = new Vector3(x, 0, 0);
+                point.transform.localPosition = new Vector3(x, y, 0);
                 var trigger = point.gameObject.AddComponent<BoxCollider2D>();
                 trigger.size = Vector2.one / 5;
                 trigger.isTrigger = true;
                 path.Add(point.GetComponent<RectTransform>());
             }
-            Element Cell(string name, float x, ElementType type)
+            Element Cell(string name, float x, float y, ElementType type)
             {
                 var cell = Build.Child<Element>(board, name);
-                cell.transform.localPosition = new Vector3(x, 0, 0);
+                cell.transform.localPosition = new Vector3(x, y, 0);
                 cell.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
                 var rotator = cell.gameObject.AddComponent<ElementRotator>().Set("_rectTransform", cell.GetComponent<RectTransform>());
                 rotator.enabled = false;
@@ -326,38 +328,47 @@ namespace Host
                 return cell.Set("_type", type).Set("_elementUI", image).Set("_rotator", rotator);
             }
 
-            End("Start", -1);
-            for (var i = 1; i <= 2; i++)
+            // The way from the start at the left of the lower row to the end at its right, over the upper row: each cell,
+            // its pipe's ends unturned (a straight pipe's across, a corner's to the left and up) and the quarter turns
+            // (clockwise) it is laid out with.
+            End("Start", -2, -0.5f);
+            var way = new (float x, float y, Shapes shape, int turns)[]
             {
-                var cell = Cell("Cell" + i, i - 1.5f, ElementType.RotatablePipe);
-                var pipe = cell.ElementUI.gameObject.AddComponent<Pipe>().Set("_element", cell).Set("<Shape>k__BackingField", Shapes.TwoSided);
-                foreach (var side in new[] { -0.5f, 0.5f })
+                (-1.5f, -0.5f, Shapes.TwoSided, 0), (-0.5f, -0.5f, Shapes.Curved, 2), (-0.5f, 0.5f, Shapes.Curved, 0),
+                (0.5f, 0.5f, Shapes.TwoSided, 0), (1.5f, 0.5f, Shapes.Curved, 1), (1.5f, -0.5f, Shapes.Curved, 1),
+            };
+            for (var i = 0; i < way.Length; i++)
+            {
+                var cell = Cell("Cell" + (i + 1), way[i].x, way[i].y, ElementType.RotatablePipe);
+                var pipe = cell.ElementUI.gameObject.AddComponent<Pipe>().Set("_element", cell).Set("<Shape>k__BackingField", way[i].shape);
+                var ends = way[i].shape == Shapes.Curved
+                    ? new[] { ("Left", new Vector3(-0.5f, 0, 0)), ("Top", new Vector3(0, 0.5f, 0)) }
+                    : new[] { ("Left", new Vector3(-0.5f, 0, 0)), ("Right", new Vector3(0.5f, 0, 0)) };
+                foreach (var (name, at) in ends)
                 {
-                    var end = Build.Child<CollisionBroadcaster2D>(pipe, side < 0 ? "Left" : "Right");
-                    end.transform.localPosition = new Vector3(side, 0, 0);
+                    var end = Build.Child<CollisionBroadcaster2D>(pipe, name);
+                    end.transform.localPosition = at;
                     var trigger = end.gameObject.AddComponent<BoxCollider2D>();
                     trigger.size = Vector2.one / 5;
                     trigger.isTrigger = true;
                 }
                 cell.Set("_pipe", pipe);
                 path.Add(cell.GetComponent<RectTransform>());
-                // The second pipe stands upright, else the tiles, all turning at once as the game starts, would lie
-                // across together and lay the way by themselves.
-                if (i == 2)
-                {
-                    cell.transform.localEulerAngles = new Vector3(0, 0, -90);
-                    cell.GetComponent<ElementRotator>().Set("_currentRotation", cell.transform.localEulerAngles);
-                }
+                var turned = new Vector3(0, 0, ElementRotator.DEFAULT_ROTATION_ANGLE * way[i].turns);
+                cell.transform.localEulerAngles = turned;
+                cell.GetComponent<ElementRotator>().Set("_currentRotation", turned);
             }
-            End("End", 1);
-            var clutter = Cell("Clutter", 0, ElementType.RotatableGarbage);
-            clutter.transform.localPosition = new Vector3(0, -1.5f, 0);
+            End("End", 2, -0.5f);
+            var clutter = Cell("Clutter", 0.5f, -0.5f, ElementType.RotatableGarbage);
             clutter.ElementUI.GetComponent<Image>().sprite = Content.Picture("камень");
 
             var water = Build.Child<PipesPathVisualization>(game, "Water");
             water.Set("_trailTransform", Build.Child<RectTransform>(water, "Trail")).Set("_points", path)
                 .Set("_trail", Particles(water, "TrailParticles")).Set("_poof", Particles(water, "Poof"));
-            var sprites = new SerializedDictionary<Shapes, Sprite> { [Shapes.TwoSided] = Content.Picture("прямая труба") };
+            var sprites = new SerializedDictionary<Shapes, Sprite>
+            {
+                [Shapes.TwoSided] = Content.Picture("прямая труба"), [Shapes.Curved] = Content.Picture("угловая труба"),
+            };
             game.Set("_sprites", sprites).Set("_garbageSprites", new List<Sprite> { Content.Picture("камень") })
                 .Set("_finalVisualization", water).Set("_rotators", rotators);
             foreach (var image in board.GetComponentsInChildren<ElementUI>())

@@ -68,6 +68,30 @@ namespace Tests
         }
 
         [Fact]
+        public void FinalWindowClosedInSceneOneNinetyFourCompletesTheLineOnceAndANewStartShowsItNoMore()
+        {
+            Play.Register(_server.Url);
+            var line = Content.SecondQuestLine;
+            Play.StartLineAt(line, line.GetCollection().Last().GetCollection().First(q => q.GetCollection().Contains(Content.DialogTask)));
+            const string say = "click Conversation(Clone)/SayDialog";
+            Play.Do("wait 1", "click Sofia", "wait 4.5", say, "wait 1.5", say, "wait 5", say);
+
+            // The cutscene in the village, the way home, then the window over scene 194, closed after a while.
+            Play.WaitFor(Final, 15);
+            Assert.True(Play.SceneLoaded("Main") && !Play.SceneLoaded("Village"));
+            Play.Do("wait 5", $"click {Final}/Close", "wait 2");
+            Assert.True(QuestManager.Instance.GetEpochState(line));
+            // The dialog's 5 coins and the main reward's 50.
+            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 55));
+            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 56));
+
+            const string window = "Windows/EpochSelectionWindow(Clone)";
+            Play.Do("click HUD/Epochs", $"click {window}/Pages/EpochPage(Clone)/Line2", $"click {window}/QuestLineCard(Clone)/Start", "wait 5");
+            Assert.Null(Play.Find(Final));
+            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 56));
+        }
+
+        [Fact]
         public void GuidedTaskPointsAtEachButtonInTurnGoesBackWhenATargetIsHiddenThenTheDressingSceneDressesThePlayer()
         {
             const string arrow = "TutorialArrow(Clone)";

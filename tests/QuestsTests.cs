@@ -109,6 +109,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PestClickedBeforeItsTaskIsLeftForItAndTheTaskFinishes()
+        {
+            Register();
+            StartLine(1);
+            PlaySteps(5);
+            Assert.Throws<System.ArgumentException>(() => Play.Do("click Pest1"));
+
+            foreach (var step in Steps.Skip(5).Take(2)) Play.Do(step);
+            Assert.Contains(81124, _activated);
+            Assert.True(Play.SceneLoaded("Village"));
+        }
+
+        [Fact]
         public void CollectTaskCountsOnlyTheItemsOfItsCollection()
         {
             Register();

@@ -205,8 +205,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// A pipe is connected only when both its ends touch (the start or the other pipe); the way whole, the clutter fades
-        /// and the water runs, then the game ends.
+        /// A pipe is connected only when both its ends touch (the start, the end or the next pipe's); the way whole, the
+        /// clutter fades and the water runs, then the game ends.
         /// </summary>
         [Fact]
         public void PipesConnectOnlyWhenBothEndsTouchAndEndWhenTheWayIsWhole()
@@ -215,27 +215,30 @@ namespace Tests
             var game = Open(Content.PipesScene, () => Content.Pipes);
             Play.Do("wait 6");
             WELVIZA.PipesMiniGame.Pipe Pipe(int cell) => Play.Find($"Pipes/Board/Cell{cell}/Pipe").GetComponent<WELVIZA.PipesMiniGame.Pipe>();
-            bool Across(int cell) => Mathf.Abs(Mathf.Sin(Play.Find($"Pipes/Board/Cell{cell}").transform.localEulerAngles.z * Mathf.Deg2Rad)) < 0.2f;
-            void TurnAcross(int cell)
+            float Clutter() => Play.Find("Pipes/Board/Clutter/Pipe").GetComponent<UnityEngine.UI.Image>().color.a;
+            // The quarter turns (clockwise) of each cell on the way: the straight pipes across, the corners as it turns.
+            var way = new[] { 0, 0, 2, 0, 3, 1 };
+            int Turns(int cell) => (Mathf.RoundToInt(-Play.Find($"Pipes/Board/Cell{cell}").transform.localEulerAngles.z / 90) % 4 + 4) % 4;
+            bool Placed(int cell) => (Turns(cell) - way[cell - 1] + 4) % (cell == 1 || cell == 4 ? 2 : 4) == 0;
+            void Turn(int cell, System.Func<bool> until)
             {
-                for (var i = 0; i < 2 && !Across(cell); i++) Play.Do($"click Pipes/Board/Cell{cell}", "wait 1");
+                for (var i = 0; i < 4 && !until(); i++) Play.Do($"click Pipes/Board/Cell{cell}", "wait 1");
             }
-            Assert.Equal("прямая труба", Play.Find("Pipes/Board/Cell1/Pipe").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.Equal("угловая труба", Play.Find("Pipes/Board/Cell2/Pipe").GetComponent<UnityEngine.UI.Image>().sprite.name);
 
-            // The second pipe upright: the first one across touches the start only.
-            if (Across(2)) Play.Do("click Pipes/Board/Cell2", "wait 1");
-            TurnAcross(1);
-            Assert.True(Across(1));
-            Assert.False(Pipe(1).IsConnected);
-            Assert.False(Pipe(2).IsConnected);
+            // The last corner turned down, away from the corner above it: the others placed, that one touches one neighbour.
+            Turn(6, () => Turns(6) >= 2);
+            for (var cell = 1; cell <= 5; cell++) Turn(cell, () => Placed(cell));
+            Assert.True(Enumerable.Range(1, 4).All(cell => Pipe(cell).IsConnected));
+            Assert.False(Pipe(5).IsConnected);
+            Assert.Equal(1, Clutter());
 
-            TurnAcross(2);
-            Assert.True(Pipe(1).IsConnected);
-            Assert.True(Pipe(2).IsConnected);
+            Turn(6, () => Placed(6));
+            Assert.True(Pipe(6).IsConnected);
             Play.Do("wait 2");
-            Assert.Equal(0, Play.Find("Pipes/Board/Clutter/Pipe").GetComponent<UnityEngine.UI.Image>().color.a);
-            Play.Do("click Pipes/Board/Cell2", "wait 1");
-            Assert.True(Across(2));
+            Assert.Equal(0, Clutter());
+            Play.Do("click Pipes/Board/Cell6", "wait 1");
+            Assert.True(Placed(6));
             OutroAndVictory(game);
         }
     }
