@@ -74,9 +74,10 @@ namespace Tests
             var line = Content.SecondQuestLine;
             Play.StartLineAt(line, line.GetCollection().Last().GetCollection().First(q => q.GetCollection().Contains(Content.DialogTask)));
             const string say = "click Conversation(Clone)/SayDialog";
-            Play.Do("wait 1", "click Sofia", "wait 4.5", say, "wait 1.5", say, "wait 5", say);
+            Play.Do("wait 1", "click Sofia", "wait 4.5", say, "wait 1.5", say, "wait 5", say, "wait 1");
 
             // The cutscene in the village, the way home, then the window over scene 194, closed after a while.
+            Assert.Equal("Давным-давно в лесной школе…", Text("HomeCutscene(Clone)/Subtitle"));
             Play.WaitFor(Final, 15);
             Assert.True(Play.SceneLoaded("Main") && !Play.SceneLoaded("Village"));
             Play.Do("wait 5", $"click {Final}/Close", "wait 2");

@@ -68,7 +68,8 @@ namespace UnityEngine.Playables
     {
         public PlayableAsset playableAsset;
         public bool playOnAwake = true;
-        private readonly Dictionary<Object, Object> _bindings = new Dictionary<Object, Object>();
+        // Serialized, as Unity keeps a director's bindings: an instantiated director is bound to the clones.
+        [SerializeField] private SerializedDictionary<Object, Object> _bindings = new SerializedDictionary<Object, Object>();
         private List<(Timeline.TrackAsset track, Playable mixer)> _mixers;
 
         public double time { get; set; }
