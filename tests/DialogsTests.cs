@@ -30,11 +30,11 @@ namespace Tests
             return data;
         }
 
-        /// <summary>Loads the cutscene scene, as the quest line's location task does.</summary>
+        /// <summary>Goes to the cutscene scene through scene 194's door.</summary>
         private void EnterTheCutscene()
         {
             Enter();
-            SceneManager.Instance.LoadScene(Content.CutsceneSceneId);
+            Play.Do("click HUD/Cutscene");
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Content.CutsceneSceneName), 5));
         }
 
