@@ -89,6 +89,20 @@ namespace Tests
             Assert.NotEmpty(Answer(http, new HttpRequestMessage(HttpMethod.Get, player.GetProperty("avatar").GetString())));
         }
 
+        [Fact]
+        public void AFailedCustomizationUploadReachesTheCallersFailure()
+        {
+            Play.Start(server: _server.Url);
+            Play.WaitFor("MainMenu/ChooseView");
+            ZALVIVIA.Networking.ServerError failure = null;
+            // Not logged in: the server refuses the upload.
+            new WELVIZA.Networking.Helpers.PlayerRequestHelper().PutSelfCustomization(new CustomizationSO.CustomizationSaveData(),
+                new Texture2D(100, 100), null, error => failure = error);
+
+            Assert.True(Engine.RunUntil(() => failure != null, 10));
+            Assert.Equal("not_authenticated", failure.message);
+        }
+
         private static string Answer(HttpClient http, HttpRequestMessage request) =>
             new System.IO.StreamReader(http.Send(request).EnsureSuccessStatusCode().Content.ReadAsStream()).ReadToEnd();
 

@@ -32,6 +32,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ALoginWithoutSaveUserIsNotContinuedAfterARestart()
+        {
+            var user = NewName();
+            var data = Register(user);
+            // The saved login has expired on the server, which sends the player to log in again.
+            PlayerPrefs.SetString(nameof(WELVIZA.Networking.SavedAuthenticationDataCrutched), "{\"AccessToken\":\"expired\"}");
+            PlayerPrefs.Save();
+
+            Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ContinueView");
+            Play.Do("click MainMenu/ContinueView/Continue");
+            Play.WaitFor("MainMenu/LogOutView");
+            Play.Do("wait 2", "click MainMenu/LogOutView/Continue", $"type MainMenu/LoginView/Username {user}",
+                "type MainMenu/LoginView/Password secret1", "click MainMenu/LoginView/Enter");
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main"), 20), Host.Commands.Show());
+
+            Play.Start(server: _server.Url, data: data);
+            Play.WaitFor("MainMenu/ChooseView");
+        }
+
+        [Fact]
         public void WrongPasswordShowsItsMessageOnTheLoginView()
         {
             var user = NewName();
@@ -45,6 +66,21 @@ namespace Tests
             var error = Play.WaitFor("MainMenu/LoginView/UsernameError").GetComponent<TMP_Text>();
             Assert.Equal(WELVIZA.AuthenticateErrorExtensions.ToText(WELVIZA.Networking.AuthenticateError.player_not_found), error.text);
             Assert.NotNull(Play.Find("MainMenu/LoginView"));
+        }
+
+        [Fact]
+        public void ALoginSentInTheFirstTwoSecondsIsAnswered()
+        {
+            var user = NewName();
+            Register(user);
+
+            Play.Start(server: _server.Url);
+            Engine.Frame();
+            WELVIZA.Networking.Authentication.IRequestLoginData answer = null;
+            new WELVIZA.Networking.Helpers.AuthenticateRequestHelper().Login(
+                new WELVIZA.Networking.Authentication.Bearer.LoginData { username = user, password = "secret1" }, data => answer = data, null);
+
+            Assert.True(Engine.RunUntil(() => answer != null, 10));
         }
 
         [Fact]

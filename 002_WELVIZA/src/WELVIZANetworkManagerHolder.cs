@@ -295,9 +295,8 @@ public class WELVIZANetworkManagerHolder : SingletonMonoBehaviour<WELVIZANetwork
 
         // Resources.Load returns null if the asset is missing, and the next line then throws.
         var texture = Resources.Load<Texture2D>("fx_new_object");
-        // GetRawTextureData returns the texture's raw pixel bytes, not an encoded PNG, even though
-        // the section below labels it image/png.
-        var bytes = texture.GetRawTextureData();
+        // Encoded as PNG, as the section below labels it image/png.
+        var bytes = texture.EncodeToPNG();
         
         RequestHelperFactory.AddFormSection(request, new MultipartFormDataSection("avatar", bytes, "image/png"));
 

@@ -42,6 +42,10 @@ namespace WELVIZA.Networking
 					RefreshToken = loginData.refresh_token
 				});
 			}
+			else
+			{
+				PlayerPrefs.DeleteKey(nameof(SavedAuthenticationDataCrutched));
+			}
 		}
 
 		private void Save(SavedAuthenticationDataCrutched data)

@@ -44,7 +44,7 @@ namespace WELVIZA.Networking
 			return result;
 		}
 
-		private float _lastErrorTime;
+		private float _lastErrorTime = float.NegativeInfinity;
 		/// <summary>
 		/// Time in seconds, counted from the last error, during which AddRequest rejects new
 		/// requests.
@@ -107,11 +107,10 @@ namespace WELVIZA.Networking
 				case "404":
 				case "413":
 				case "422":
-				// Other codes drop only the head of the queue, which is the request that failed,
-				// and let the rest go on.
+				// Other codes drop only the request that failed, and let the rest go on.
 				default:
 					Log($"Get Server Error [{error.error_code}::{error.message}]. " +
-					    $"Remove from Queue [{GetQueue().First.Value.RequestHelper.Uri}]", LogType.Error);
+					    $"Remove from Queue [{_lastRequest.RequestHelper.Uri}]", LogType.Error);
 					RemoveFromQueue();
 					break;
 			}

@@ -79,8 +79,9 @@ namespace ZALVIVIA.Networking
 
         protected void RemoveFromQueue()
         {
-            // Removes the head, so call it only after the head's request has finished.
-            _queue.RemoveFirst();
+            // Removes the request that was sent last, so call it only after it has finished; a
+            // request added first meanwhile stays.
+            _queue.Remove(_lastRequest);
             Log($"Remove from queue. Count[{_queue.Count}]", LogType.Log);
         }
 

@@ -47,7 +47,7 @@ namespace WELVIZA.Networking.Helpers
             // LateUpdate runs after the form sections are added, so it sees and can change the
             // full request before it is queued.
             if(LateUpdate != null) LateUpdate(request);
-            _networkManager.AddRequest(request, callback, LogFailure);
+            _networkManager.AddRequest(request, callback, failure ?? LogFailure);
         }
 
         public void PutSelfRoomCustomization(PlayerRoomCustomizationData customization, Action<PutMethodAnswer> callback = null)
