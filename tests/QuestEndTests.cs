@@ -108,6 +108,8 @@ namespace Tests
             // The costume is hidden again: the step before it comes back.
             Play.Do("click Chest/ChestInside/CloseChest", "wait 1");
             Assert.NotNull(Play.Find($"Chest/OpenChest/{arrow}"));
+            // The hidden costume keeps no arrow of the step it left.
+            Assert.Null(Play.Find("Chest").transform.Find($"ChestInside/Costume/{arrow}"));
             Play.Do("click Chest/OpenChest", "click Chest/ChestInside/Costume");
             Assert.Null(Play.Find($"Chest/ChestInside/Costume/{arrow}"));
             Assert.DoesNotContain(Content.GuidedTask.Id, completed);

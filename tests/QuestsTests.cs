@@ -86,6 +86,24 @@ namespace Tests
         }
 
         [Fact]
+        public void HiddenObjectSwitchedOffAndOnIsStillFoundOnceAndTheTaskFinishes()
+        {
+            Register();
+            StartLine(1);
+            PlaySteps(6);
+            // Switched off and on as the village loads, before its task registers it, then again after.
+            void Toggle() { var hidden = Play.Find("Hidden1"); hidden.SetActive(false); hidden.SetActive(true); }
+            using (MessageUtility.Subscribe<WELVIZA.Messages.LoadedSceneMessage>(_ => { if (Play.SceneLoaded("Village")) Toggle(); }))
+                Play.Do(Steps[6]);
+            Assert.Contains(81211, _activated);
+            Toggle();
+
+            Play.Do(Steps[7]);
+            Assert.Null(Play.Find("Hidden1"));
+            Assert.Contains(81212, _activated);
+        }
+
+        [Fact]
         public void SavedProgressResumesAtTheSavedTaskAfterARestartWithItsRewardsKept()
         {
             var data = Register();

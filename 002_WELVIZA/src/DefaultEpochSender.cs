@@ -11,5 +11,5 @@ public class DefaultEpochSender : MonoBehaviour
         new EpochChangedMessage(_defaultEpoch).Publish();
     }
 
-    private int _defaultEpoch;
+    [SerializeField] private int _defaultEpoch;
 }

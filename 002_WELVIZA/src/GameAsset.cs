@@ -45,7 +45,11 @@ public class GameAsset<T> : BaseMonoBehaviour, IGameAsset where T : GameAssetPro
 
 	protected virtual void Start()
 	{
-
+		// A model assigned in the inspector bypasses the setter, so the cached fields are filled here.
+		if (AssetName == null)
+		{
+			UpdateGameObjectByModel();
+		}
 	}
 
 	protected virtual void UpdateGameObjectByModel()

@@ -25,10 +25,17 @@ public class HiddenObject : InteractableWorldObjectAsset
 
     private void OnEnable()
     {
+        // Subscribed and switched off on the first enable only: an enable after a disable keeps
+        // the one subscription and a collider that a registration already turned on.
+        if (_disposable != null)
+        {
+            return;
+        }
+
         _disposable = MessageUtility.Subscribe<RegisterHiddenObjectsMessage>(OnMessage);
         _objectCollider = gameObject.GetComponent<Collider>();
-        // The collider is turned off on each enable, so clicks are ignored until a registration
-        // message arrives.
+        // The collider is turned off, so clicks are ignored until a registration message
+        // arrives.
         _objectCollider.enabled = false;
     }
 

@@ -29,6 +29,8 @@ public class OffScreenObjectsTracker : SingletonMonoBehaviour<OffScreenObjectsTr
     {
         _disposable?.Dispose();
         _disposable = null;
+        // Disabling stops the coroutine, so the next registration starts tracking again.
+        _trackCor = null;
     }
 
     private void OnMessage(OffScreenObjectsMessage message)

@@ -183,7 +183,7 @@ namespace WELVIZA.QuestSystem
 
         IEnumerable<IGameAsset> IQuestCollection.GetCollection()
         {
-            return GetCollection().OfType<GameAssetPrototype>();
+            return GetCollection().Select(e => (IGameAsset)e.GetPrototype());
         }
 
         public void CallStatusChanged(Status status)

@@ -64,13 +64,19 @@ namespace WELVIZA.QuestSystem.MultitaskTasks
             if (!isActive)
             {
                 DeleteTaskHolder();
+                // Set without raising onStateChanged, so a later activation builds the task again.
+                _currentState = MultitaskStepState.Inactive;
                 return;
             }
 
             // State is set before the task is created, because a task that completes during
-            // Activate calls Complete from inside this call.
+            // Activate calls Complete from inside this call. A saved step that resolves to
+            // Completed creates no task.
             SetState(MultitaskStepState.Active);
-            CreateTaskHolder();
+            if (_currentState == MultitaskStepState.Active)
+            {
+                CreateTaskHolder();
+            }
         }
 
         private void CreateTaskHolder()

@@ -19,10 +19,16 @@ namespace WELVIZA.QuestSystem.MultitaskTasks
         public override void Update()
         {
             // Polled every update so that a target that gets hidden drops the step back to
-            // Inactive.
+            // Inactive, taking its hooks off; a target shown again while the step is still the
+            // current one takes them back.
             if (!IsActive())
             {
+                UpdateActive(false);
                 SetState(MultitaskStepState.Inactive);
+            }
+            else if (_currentState == MultitaskStepState.Inactive)
+            {
+                SetActive(true);
             }
         }
 

@@ -61,8 +61,8 @@ namespace WELVIZA.QuestSystem.MultitaskTasks
                     _tutorialArrow = _createTutorialArrow?.Invoke(TargetComponent.transform, _data);
                 }
 
-                // Each activation adds one listener; the early return on Active in SetActive keeps
-                // it from being added twice.
+                // Each activation adds one listener; the early return on Active in SetActive and
+                // the removal when the step goes Inactive keep it from being added twice.
                 TargetComponent.onClick.AddListener(Complete);
             }
             else
@@ -74,7 +74,11 @@ namespace WELVIZA.QuestSystem.MultitaskTasks
                     UnityEngine.Object.Destroy(_tutorialArrow);
                 }
 
-                TargetComponent.onClick.RemoveListener(Complete);
+                // A step that was never activated has no target.
+                if (IsTargetComponentExist())
+                {
+                    TargetComponent.onClick.RemoveListener(Complete);
+                }
             }
         }
     }
