@@ -126,6 +126,29 @@ namespace Tests
         }
 
         [Fact]
+        public void AResetWhileTheAchievementsTabIsShownRenewsTheDailyTabShownAgain()
+        {
+            Play.Register(_server.Url);
+            new FurniturePrototypeBuyMessage(ScriptableObject.CreateInstance<FurniturePrototype>()).Publish();
+            var resetTime = typeof(DailyTasksManager).GetField("_timeUpdate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            // An hour before midnight.
+            resetTime.SetValue(DailyTasksManager.Instance, DateTime.Now.AddHours(1));
+            var claim = $"{Window}/DailyTasks/List/DailyTasksPanel(Clone)/GetReward";
+            Play.Do("click HUD/Achievements");
+            Assert.NotNull(Play.Find(claim));
+            Play.Do($"click {Window}/Tabs/AchievementsTab");
+
+            // Midnight: the reset credits the completed daily task and starts the tasks again.
+            resetTime.SetValue(DailyTasksManager.Instance, DateTime.Now.AddMinutes(-1));
+            Play.Do("wait 0.1");
+            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 3));
+            Play.Do($"click {Window}/Tabs/DailyTasksTab", "wait 0.1");
+
+            Assert.Null(Play.Find(claim));
+            Assert.Matches(@"^\d\d:\d\d$", Text($"{Window}/Timer/Time"));
+        }
+
+        [Fact]
         public void OnceItsEpochIsCompletedTheMiniGameDailyTaskIsOfferedAfterARestartAndCountsItsGame()
         {
             var data = Play.Register(_server.Url);

@@ -6,7 +6,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using WELVIZA.Preservation;
 using WELVIZA.Windows.Gifts;
+using WELVIZA.Windows.StudentSeating;
 using Xunit;
 
 namespace Tests
@@ -49,6 +51,15 @@ namespace Tests
             Play.Do("click HUD/Class");
             Play.WaitFor($"{Window}/{Place}/Name");
             Assert.Null(Play.Find("Windows/TutorialBlackLayer"));
+
+            // A seat saved while the class was larger, on a desk past those the class needs now, keeps its desk.
+            var desks = Play.Find($"{Window}/ClassDesks").GetComponentsInChildren<Desk>().Length;
+            Play.Do($"click {Window}/Close");
+            var seating = new SaveDataController<StudentSeating>(Animator.StringToHash(nameof(StudentSeating)), null);
+            seating.GetData().StudentsData.Single().DeskId = desks;
+            seating.SaveData();
+            Play.Do("click HUD/Class");
+            Assert.Equal(seated, Play.WaitFor($"{Window}/ClassDesks/Desk(Clone)[{desks + 1}]/Place1/Name").GetComponent<TMP_Text>().text);
         }
 
         [Fact]

@@ -124,6 +124,13 @@ namespace Tests
             OpenCharacterSetup();
             Play.Do($"click {Setup}/Gender/Confirm", $"click {Setup}/Appearance/Slot(Clone)[3]/choice_next_btn");
             Assert.Equal("boy/body boy/eyes_brown boy/hair_short boy/cloth_sport", Outfit());
+            // The character admires the new clothes, with nothing over it, then stands idle again.
+            var state = Play.Find($"{Setup}/Character").GetComponent<SkeletonAnimation>().AnimationState;
+            Engine.Run(0.5f);
+            Assert.Equal("clothes", state.GetCurrent(0).Animation.Name);
+            Assert.Null(state.GetCurrent(1));
+            Engine.Run(1);
+            Assert.Equal("idle", state.GetCurrent(0).Animation.Name);
 
             Play.Do($"click {Setup}/Appearance/Back", $"click {Setup}/Gender/Girl");
             Assert.Equal("girl/body girl/eyes_brown girl/hair_short girl/cloth_school", Outfit());

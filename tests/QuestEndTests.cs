@@ -119,6 +119,10 @@ namespace Tests
             var dressing = quest.GetCollection().OfType<DressingVisualizationTaskPrototype>().Single();
             Play.WaitFor("Dressing(Clone)/Curtain");
             Assert.False(Player.Instance.enabled);
+            // Dressed, the player admires the clothes with nothing over it.
+            var state = Player.Instance.Skeleton_Animation.AnimationState;
+            Assert.True(Engine.RunUntil(() => state.GetCurrent(0)?.Animation.Name == "clothes", 10));
+            Assert.Null(state.GetCurrent(1));
             Assert.True(Engine.RunUntil(() => completed.Contains(dressing.Id), 10));
             Assert.EndsWith("cloth_knight", Content.Wardrobe.GetCurrentSkinData().Cloth);
             Assert.True(Player.Instance.enabled);

@@ -78,10 +78,9 @@ public class DressingVisualization : BaseMonoBehaviour
         Spine.AnimationState animationState = _playerSkeletonAnimation.AnimationState;
         animationState.ClearTracks();
         animationState.SetAnimation(0, ADMIRE_ANIMATION, false);
-        float mixTime = 0.2f;
-        // Idle is queued on track 1 with a 0.2 s delay so the player returns to idle after
-        // admiring.
-        animationState.AddAnimation(1, IDLE_ANIMATION, true, mixTime);
+        // Idle is queued on the same track after the admire clip ends, so the player returns to
+        // idle after admiring.
+        animationState.AddAnimation(0, IDLE_ANIMATION, true, 0f);
     }
 
     private void Dress()

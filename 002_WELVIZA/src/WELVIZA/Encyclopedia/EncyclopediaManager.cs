@@ -324,6 +324,13 @@ namespace WELVIZA.Encyclopedia
 
         private async UniTask LoadAgeArticlesAsync(Age age)
         {
+            // While a client holds every age's articles, they stay loaded and already include
+            // this age's.
+            if (_articleClients.Count > 0)
+            {
+                return;
+            }
+
             // Drops the previous age's articles before loading. An age with no label leaves the
             // list empty.
             ReleaseCurrentArticles();
@@ -388,7 +395,8 @@ namespace WELVIZA.Encyclopedia
 
         private void OnCloseUI(BaseWindow window)
         {
-            if (window is not EncyclopediaUI)
+            // A registered client still holds the articles; the last one to leave releases them.
+            if (window is not EncyclopediaUI || _articleClients.Count > 0)
             {
                 return;
             }

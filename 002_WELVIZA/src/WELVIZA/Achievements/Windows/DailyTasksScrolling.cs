@@ -30,8 +30,8 @@ namespace WELVIZA.Achievements.Windows
         private IDisposable _disposable;
 
         /// <summary>
-        /// Subscribed only while enabled, so a reset while hidden does not rebuild; the next
-        /// Initialize call keeps the old list.
+        /// Subscribed only while enabled, so a reset while hidden does not rebuild here; the next
+        /// Initialize call sees the new reset time and rebuilds.
         /// </summary>
         private void OnEnable()
         {
@@ -67,8 +67,9 @@ namespace WELVIZA.Achievements.Windows
 
         public void Initialize()
         {
-            // Already built; UpdateDailyTasks clears the list to force a rebuild.
-            if (_listDailyTasks != null)
+            // Already built for the current reset time; UpdateDailyTasks clears the list to force
+            // a rebuild.
+            if (_listDailyTasks != null && _timeUpdate == DailyTasksManager.Instance.GetUpdateTime)
             {
                 return;
             }

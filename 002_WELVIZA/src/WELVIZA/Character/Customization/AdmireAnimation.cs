@@ -41,9 +41,9 @@ namespace WELVIZA.Character.Customization
             // behind a running one.
             _skeletonAnimation.AnimationState.ClearTracks();
             _skeletonAnimation.AnimationState.SetAnimation(0, ADMIRE_ANIMATION, false);
-            // Idle is queued on track 1 with a 0.2 s delay and loops, so the character returns to
-            // idle after admiring.
-            _skeletonAnimation.AnimationState.AddAnimation(1, IDLE_ANIMATION, true, 0.2f);
+            // Idle is queued on the same track after the admire clip ends and loops, so the
+            // character returns to idle after admiring.
+            _skeletonAnimation.AnimationState.AddAnimation(0, IDLE_ANIMATION, true, 0f);
         }
 
         protected override void OnEditorValidate()

@@ -69,8 +69,10 @@ namespace WELVIZA.Windows.StudentSeating
 
             CreateStudentInClassList();
 
-            // Two places per desk, rounded up, e.g. 5 classmates need 3 desks.
-            int countDesks = (int)Math.Ceiling(_students.Count() / 2.0);
+            // Two places per desk, rounded up, e.g. 5 classmates need 3 desks; a seat saved while
+            // the class was larger keeps its desk.
+            int countDesks = Math.Max((int)Math.Ceiling(_students.Count() / 2.0),
+                _saveDataController.GetData().StudentsData.Select(s => s.DeskId + 1).DefaultIfEmpty(0).Max());
             CreateDesk(countDesks);
             CreateStudentIcons();
 
