@@ -26,6 +26,8 @@ namespace Host
     {
         public const int MasterRoomSceneId = 1400;
         public const string MasterRoomSceneName = "MasterRoom";
+        public const int StoryMeadowSceneId = 281;
+        public const int StoryVillageSceneId = 282;
 
         /// <summary>The unlock a new profile holds from the start (PlayerInventoryDataController's default inventory).</summary>
         public const int StartUnlockId = -10001;
@@ -48,8 +50,9 @@ namespace Host
         {
             MasterRoom = Scene(MasterRoomSceneId, MasterRoomSceneName);
             Scenes.Add(MasterRoom);
-            // The story goes on at the quest location the player was in last (the story companies load it).
-            Meadow.NeedSaveLocation = Village.NeedSaveLocation = true;
+            // The story companies' scenes (StoryCompanyView's entries 281 and 282): the meadow and the village.
+            Scenes.Add(Scene(StoryMeadowSceneId, Meadow.AssetName));
+            Scenes.Add(Scene(StoryVillageSceneId, Village.AssetName));
 
             // The tapestry is the first quest line's reward; the other two are for coins from the start.
             var fromStart = new QuestLineAssetReference("").Set("_id", StartUnlockId);

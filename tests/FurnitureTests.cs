@@ -146,11 +146,11 @@ namespace Tests
 
             Play.Do("click HUD/SchoolRoom");
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Meadow.AssetName), 10));
-            // The story goes on where the player was last before the master room: the meadow.
+            // The open story loads its own scene (282, the village), not the meadow the player was in last.
             Play.Do("click HUD/MasterRoom");
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded(MasterRoomSceneName), 10));
             Play.Do("click HUD/Stories/Story(Clone)[2]");
-            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Meadow.AssetName) && !Play.SceneLoaded(MasterRoomSceneName), 10));
+            Assert.True(Engine.RunUntil(() => Play.SceneLoaded(Village.AssetName) && !Play.SceneLoaded(MasterRoomSceneName), 10));
         }
     }
 }

@@ -41,10 +41,7 @@ namespace WELVIZA.MasterGame
 				case StoryCompanyState.Available:
 				case StoryCompanyState.AvailableToComplete:
 				case StoryCompanyState.Completed:
-					// Every playable state loads the last scene from DataProvider instead of this
-					// entry's SceneId.
-					var scene = DataProvider.Instance.GetLastScene();
-					SceneManager.Instance.LoadScene(scene);
+					SceneManager.Instance.LoadScene(_data.SceneId);
 					return;
 				case StoryCompanyState.NONE:
 				case StoryCompanyState.Unavailable:
