@@ -119,7 +119,7 @@ namespace Host
             _builders[Content.PipesScene] = BuildPipes;
         }
 
-        /// <summary>The colouring book: a palette of three numbered colours and a picture of three numbered parts.</summary>
+        /// <summary>The colouring book: a palette of three numbered colours and a picture of three numbered parts and a spot that is none.</summary>
         private static void BuildColoring()
         {
             var book = MiniGame<ColoringBookManager>(Content.ColoringScene);
@@ -145,6 +145,12 @@ namespace Host
                 fragments.Add(part.Set("_number", i).Set("_textNumber", Build.Child<TextMeshProUGUI>(part, "Number"))
                     .Set("_spriteRenderer", part.GetComponent<SpriteRenderer>()).Set("_polygonCollider", part.GetComponent<PolygonCollider2D>()));
             }
+            // A spot that is no part, not to be coloured (a wrong fragment), in the list as the editor fills it.
+            var spot = Build.Child<ColoringFragment>(book, "Spot");
+            spot.transform.localPosition = new Vector3(0, 3, 0);
+            spot.GetComponent<SpriteRenderer>().sprite = Content.Picture("пятно");
+            fragments.Add(spot.Set("_isWrongFragment", true).Set("_spriteRenderer", spot.GetComponent<SpriteRenderer>())
+                .Set("_polygonCollider", spot.GetComponent<PolygonCollider2D>()));
             book.Set("_fragments", fragments).Set("_colorButtons", buttons);
         }
 

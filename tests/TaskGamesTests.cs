@@ -67,7 +67,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// Through the quest line: its puzzles played, the colouring task loads the book; a part takes only its own colour.
+        /// Through the quest line: its puzzles played, the colouring task loads the book; a part takes only its own colour,
+        /// the spot that is no part none, and the parts coloured end the game.
         /// </summary>
         [Fact]
         public void ColoringFromItsTaskColoursAPartOnlyWithItsColourAndCompletesTheTask()
@@ -84,6 +85,9 @@ namespace Tests
             Play.Do("click Coloring/Palette/Colour2", "click Coloring/Part1", "wait 1");
             Refused(Content.Coloring);
             Assert.Equal(0, Play.Find("Coloring/Part1").GetComponent<SpriteRenderer>().color.a);
+            // The spot that is no part is never coloured, nor waited for.
+            Play.Do("click Coloring/Spot");
+            Refused(Content.Coloring);
 
             Play.Do("click Coloring/Palette/Colour1", "click Coloring/Part1", "wait 1");
             Assert.True(Play.Find("Coloring/Part1").GetComponent<SpriteRenderer>().color.a >= 1);

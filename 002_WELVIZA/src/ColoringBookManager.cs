@@ -63,8 +63,8 @@ public class ColoringBookManager : MiniGameManagerExtended
     private void ClickFragment(ColoringFragment fragment)
     {
         // A fragment is filled only when the selected colour number matches its own; -1 means no
-        // colour is picked yet.
-        if (_currentNumber != fragment.GetNumber())
+        // colour is picked yet. A wrong (decoy) fragment is never filled.
+        if (fragment.IsWrongFragment() || _currentNumber != fragment.GetNumber())
         {
             WrongSpeech();
             return;
@@ -73,9 +73,9 @@ public class ColoringBookManager : MiniGameManagerExtended
         fragment.SetVisible(true, 0.5f);
         // Disabling the collider stops a coloured fragment being clicked again.
         fragment.TurnOffCollider();
-        // The game is complete once every fragment has been removed from the list.
+        // The game is complete once only wrong fragments are left in the list.
         _fragments.Remove(fragment);
-        if (_fragments.Count == 0)
+        if (_fragments.TrueForAll(item => item.IsWrongFragment()))
         {
             OnGameCompleted?.Invoke();
         }

@@ -22,12 +22,12 @@ public class FindObjectItem : BaseMonoBehaviour
     {
         base.OnEditorValidate();
 
-        // The 'is null' check fills only references that are truly unassigned.
-        if (_backgroundImage is null)
+        // Unity's '==' also counts a reference to a destroyed object as unassigned, so it is refilled.
+        if (_backgroundImage == null)
         {
             _backgroundImage = GetComponent<Image>();
         }
-        if (_itemImage is null)
+        if (_itemImage == null)
         {
             _itemImage = gameObject.transform.GetChild(0).GetComponent<Image>();
         }

@@ -107,6 +107,12 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 
 	protected override void StartGame(int difficultyIndex)
 	{
+		// A level picked before the articles have loaded starts once they are in.
+		if (_loadedArticles == null) {
+			UniTask.WaitUntil(() => _loadedArticles != null).GetAwaiter().OnCompleted(() => StartGame(difficultyIndex));
+			return;
+		}
+
 		base.StartGame(difficultyIndex);
 
 		_difficulty = (SODifficulty)_baseDifficulty;

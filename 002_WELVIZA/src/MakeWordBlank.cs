@@ -61,13 +61,17 @@ public class MakeWordBlank : BaseMonoBehaviour
 
     private void SetScrollButtons()
     {
-        _upButton.onClick.AddListener(() => ScrollLetters(true));
-        _downButton.onClick.AddListener(() => ScrollLetters(false));
+        _upButton.onClick.AddListener(ScrollUp);
+        _downButton.onClick.AddListener(ScrollDown);
         
         _buttons.Add(_upButton);
         _buttons.Add(_downButton);
     }
     
+    private void ScrollUp() => ScrollLetters(true);
+
+    private void ScrollDown() => ScrollLetters(false);
+
     private void ScrollLetters(bool isUp)
     {
         if (isUp)
@@ -115,9 +119,9 @@ public class MakeWordBlank : BaseMonoBehaviour
 
     public void LockButtons()
     {
-        _upButton.onClick.RemoveListener(() => ScrollLetters(true));
+        _upButton.onClick.RemoveListener(ScrollUp);
         _upButton.gameObject.SetActive(false);
-        _downButton.onClick.RemoveListener(() => ScrollLetters(true));
+        _downButton.onClick.RemoveListener(ScrollDown);
         _downButton.gameObject.SetActive(false);
         
         _buttons.Remove(_upButton);

@@ -36,6 +36,11 @@ public class RenderParticlesEffect : BaseMonoBehaviour
         _disposable?.Dispose();
         _disposable = null;
     }
+
+    private void OnDestroy()
+    {
+        Destroy(renderTexture);
+    }
     
     private void OnMessage(SpawnPuzzleVfxMessage message)
     {
@@ -45,9 +50,9 @@ public class RenderParticlesEffect : BaseMonoBehaviour
     private void SpawnTexture(Vector3 pos, bool isCorrectItem, Transform parent)
     {
         var rawImage = Instantiate(_rawImage, pos, Quaternion.identity, parent).GetComponent<RawImage>();
-        // A new 32-bit-depth texture is made for each effect and the camera renders only into the
-        // latest one, so earlier images stop updating.
-        renderTexture = new RenderTexture(imageResolution.x, imageResolution.y, 32);
+        // One 32-bit-depth texture, made for the first effect, takes the camera's render for every
+        // effect; it is destroyed with this component.
+        if (renderTexture == null) renderTexture = new RenderTexture(imageResolution.x, imageResolution.y, 32);
         
         particlesCamera.targetTexture = renderTexture;
         rawImage.texture = renderTexture;

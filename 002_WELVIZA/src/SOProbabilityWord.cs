@@ -33,6 +33,8 @@ public class SOProbabilityWord : BaseScriptableObject
         // Age is the 1-based position of the selected epoch, so the second list entry gives Age 2.
         age = (Age)(selectEpoch + 1);
         var probability = 0;
+        // An unknown selected id has no column and gives probability 0.
+        if (selectEpoch < 0) return probability;
         switch (lastEpoch)
         {
             case 0:
@@ -47,8 +49,8 @@ public class SOProbabilityWord : BaseScriptableObject
             case 3:
                 probability = _epoch4[selectEpoch];
                 break;
-            // Unknown ids or a last epoch beyond the fourth fall through here and give probability
-            // 0.
+            // An unknown last id or a last epoch beyond the fourth falls through here and gives
+            // probability 0.
             default:
                 break;
         }

@@ -120,6 +120,13 @@ namespace WELVIZA.Memory
         #region Game
         protected override void StartGame(int difficultyIndex)
         {
+            // A level picked before the articles have loaded starts once they are in.
+            if (_articles == null)
+            {
+                UniTask.WaitUntil(() => _articles != null).GetAwaiter().OnCompleted(() => StartGame(difficultyIndex));
+                return;
+            }
+
             base.StartGame(difficultyIndex);
 
             _difficulty = (MemoryDifficulty)_baseDifficulty;
@@ -152,8 +159,8 @@ namespace WELVIZA.Memory
         {
             base.OnEnterGame();
 
-            // Loaded without awaiting; StartGame reads _articles, so it must not run before this
-            // load finishes or the query meets null.
+            // Loaded without awaiting; StartGame reads _articles, so it waits for this load to
+            // finish.
             LoadArticlesAsync().Forget();
         }
         protected override void OnExitGame()

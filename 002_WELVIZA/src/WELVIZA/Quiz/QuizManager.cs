@@ -82,6 +82,13 @@ namespace WELVIZA.Quiz
 
         protected override void StartGame(int difficultyIndex)
         {
+            // A level picked before the articles have loaded starts once they are in.
+            if (_articles == null)
+            {
+                UniTask.WaitUntil(() => _articles != null).GetAwaiter().OnCompleted(() => StartGame(difficultyIndex));
+                return;
+            }
+
             base.StartGame(difficultyIndex);
 
             _difficulty = (QuizDifficultySO)_baseDifficulty;
@@ -99,8 +106,7 @@ namespace WELVIZA.Quiz
         protected override void OnEnterGame()
         {
             base.OnEnterGame();
-            // Fire-and-forget: StartGame reads _articles, so the load must finish before a game
-            // starts.
+            // Fire-and-forget: StartGame reads _articles, so a game waits for the load to finish.
             LoadArticlesAsync().Forget();
         }
 

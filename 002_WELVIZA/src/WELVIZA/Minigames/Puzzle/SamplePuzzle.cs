@@ -58,9 +58,9 @@ namespace WELVIZA.Minigames.Puzzle
 
             _panelOpenButton.onClick.AddListener(SwitchPanelTrue);
 
-            // The first Button found inside the panel is taken as its close button; a panel
-            // without one throws.
-            Button closeButton = _panel.GetComponentInChildren<Button>();
+            // The first Button found inside the panel, shown or hidden, is taken as its close
+            // button; a panel without one throws.
+            Button closeButton = _panel.GetComponentInChildren<Button>(true);
 
             if (closeButton == null)
             {
