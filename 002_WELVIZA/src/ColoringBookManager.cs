@@ -63,8 +63,8 @@ public class ColoringBookManager : MiniGameManagerExtended
     private void ClickFragment(ColoringFragment fragment)
     {
         // A fragment is filled only when the selected colour number matches its own; -1 means no
-        // colour is picked yet. A wrong (decoy) fragment is never filled.
-        if (fragment.IsWrongFragment() || _currentNumber != fragment.GetNumber())
+        // colour is picked yet.
+        if (_currentNumber != fragment.GetNumber())
         {
             WrongSpeech();
             return;
