@@ -73,9 +73,9 @@ public class ColoringBookManager : MiniGameManagerExtended
         fragment.SetVisible(true, 0.5f);
         // Disabling the collider stops a coloured fragment being clicked again.
         fragment.TurnOffCollider();
-        // The game is complete once every fragment has been removed from the list.
+        // The game is complete once only wrong fragments are left in the list.
         _fragments.Remove(fragment);
-        if (_fragments.Count == 0)
+        if (_fragments.TrueForAll(item => item.IsWrongFragment()))
         {
             OnGameCompleted?.Invoke();
         }
