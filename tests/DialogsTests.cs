@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using Fungus;
 using Host;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
+using WELVIZA.Dialogs;
+using WELVIZA.Helper;
 using WELVIZA.Messages;
 using WELVIZA.Movement;
 using Xunit;
@@ -162,6 +165,43 @@ namespace Tests
             Engine.Run(3.1f);
             Assert.Equal(new[] { "hint_1", "hint_2", "end", "hide" }, events);
             Assert.Null(Play.Find("Helper/Window"));
+
+            // A second call during the speech starts it anew: the window stays until the new speech ends, which ends once.
+            events.Clear();
+            Play.Do("click HUD/Hint");
+            Engine.Run(1);
+            Play.Do("click HUD/Hint");
+            Engine.Run(4.5f);
+            Assert.Equal("Восклицательный знак показывает, кто тебя ждёт.", Text("Helper/Window/Panel/Text"));
+            Assert.Equal(new[] { "hint_1", "hint_1", "hint_2" }, events);
+            Engine.Run(1);
+            Assert.Equal(new[] { "hint_1", "hint_1", "hint_2", "end", "hide" }, events);
+        }
+
+        [Fact]
+        public void HelperDialogSaysEachPhraseUntilItIsClicked()
+        {
+            Enter();
+            const string dialog = "HelperDialog(Clone)/Canvas/SayDialog";
+            var speech = ScriptableObject.CreateInstance<HelperSpeechSO>().Set("Phrases", new List<HelperSpeechSO.PhrasesStruct>
+            {
+                new HelperSpeechSO.PhrasesStruct { text = "Первая" }, new HelperSpeechSO.PhrasesStruct { text = "Вторая" },
+            });
+            var ends = 0;
+            MessageUtility.Subscribe<EndDialogMessage>(_ => ends++);
+            // As a mini-game plays its speech.
+            Object.Instantiate(Content.HelperDialog).GetComponent<HelperFungusDialog>().Init(speech);
+            Engine.Run(1);
+            Assert.Equal("Первая", Text(dialog + "/Story"));
+
+            Play.Do($"click {dialog}");
+            Engine.Run(1);
+            Assert.Equal("Вторая", Text(dialog + "/Story"));
+            Assert.Equal(0, ends);
+            Play.Do($"click {dialog}");
+            Engine.Run(1);
+            Assert.Equal(1, ends);
+            Assert.Null(Play.Find(dialog));
         }
 
         [Fact]
@@ -179,6 +219,28 @@ namespace Tests
             Assert.Equal("fly", Play.Find("Cutscene/Art").GetComponent<SkeletonGraphic>().AnimationState.GetCurrent(0).Animation.Name);
 
             Assert.True(Engine.RunUntil(() => Play.SceneLoaded("Main") && !Play.SceneLoaded(Content.CutsceneSceneName), 5));
+        }
+
+        [Fact]
+        public void CutsceneWithTextGoesOnWhenWrittenAndAnAnimationWithoutNameOnlyWaits()
+        {
+            Enter();
+            var errors = new List<string>();
+            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+            // A cutscene prefab as the village's, which removes itself at its end; its command writes a text and does not
+            // wait for the voice-over, and the animation command after it names no animation.
+            var prefab = Engine.NewPrefab("TextCutscene");
+            var canvas = prefab.AddComponent<Canvas>();
+            Scenes.Cutscene(canvas, prefab.AddComponent<BaseStopDialogFungusCommand>().Set("hideCharacters", false).Set("DialogPrefab", prefab));
+            Build.Child<TextMeshProUGUI>(canvas, "Text");
+            prefab.GetComponent<CutsceneCommand>().Set("_textObject", prefab.transform.Find("Text").gameObject)
+                .Set("_waitUntilVOIsFinished", false).Set("_text", new StringDataMulti { stringVal = "Сова летит." });
+            prefab.GetComponent<F_PlayAnimation>().Set("_animationName", "");
+            Object.Instantiate(prefab);
+
+            Assert.True(Engine.RunUntil(() => Text("TextCutscene(Clone)/Text") == "Сова летит.", 5));
+            Assert.True(Engine.RunUntil(() => Play.Find("TextCutscene(Clone)") == null, 1));
+            Assert.Empty(errors);
         }
 
         [Fact]

@@ -69,7 +69,7 @@ public class CutsceneCommand : Command
 
     /// <summary>
     /// Without a target the command continues at once. When waiting for the voice-over, Continue is
-    /// left to the audio end callback.
+    /// left to the audio end callback; otherwise, with a text, to the end of its writing.
     /// </summary>
     public override void OnEnter()
     {
@@ -130,7 +130,12 @@ public class CutsceneCommand : Command
         // whatever the control type.
         yield return new WaitForSeconds(_moveDuration);
         
-        StartCoroutine(writer.Write(newText, _clearText, false, false, false, null, null));
+        // Without the voice-over wait, the command continues once the text is written.
+        StartCoroutine(writer.Write(newText, _clearText, false, false, false, null, () =>
+        {
+            if (!_waitUntilVOIsFinished)
+                Continue();
+        }));
     }
 
     private void StartAudio(AudioClip audioClip)

@@ -110,6 +110,7 @@ public class DialogTask : Task<DialogTaskPrototype>
 
     private void HighliteCharacter(GameSceneSO activeScene)
     {
+        if (Status != Status.Active) { return; }
         HighliteCharacter();
     }
     

@@ -80,7 +80,8 @@ public class F_PlayAnimation : Command
     private IEnumerator WaitAnimation()
     {
         yield return new WaitForSeconds( _delayBeforeAnimation );
-        SetAnimation();
+        if (!string.IsNullOrEmpty(_animationName))
+            SetAnimation();
     }
 
     private void SetAnimation()

@@ -54,6 +54,11 @@ public class HelperFungusDialog : BaseMonoBehaviour
             return;
         }
 
+        // After a phrase the flow has gone past the command, so it runs the command again for the next one.
+        var command = GetComponentInChildren<CharacterPortraitWithActionActivationFungusCommand>();
+        if (command != null && !command.IsExecuting)
+            command.GetFlowchart().ExecuteBlock(command.ParentBlock, command.CommandIndex);
+
         var phrase = _phrases.Dequeue();
         OnPhraseReady?.Invoke(phrase.text, phrase.clip);
     }

@@ -41,6 +41,10 @@ namespace WELVIZA.Dialogs
 
         private void SetHelperSpeech(string text, AudioClip clip)
         {
+            // Only the command the flow has reached takes the phrase.
+            if (!IsExecuting)
+                return;
+
             storyText = text;
             voiceOverClip = clip;
             isTalking = true;

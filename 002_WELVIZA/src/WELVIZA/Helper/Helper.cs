@@ -127,13 +127,13 @@ namespace WELVIZA.Helper
             }
             
             _canvas.SetActive(true);
+            // A call while a speech plays replaces it, so only the new one ends and hides the window.
+            StopAllCoroutines();
 
             switch (assetSo.PhraseOrder)
             {
                 case HelperSpeechSO.Order.RandomPhrase:
                 {
-                    // Coroutines are not stopped first, so a second call while one runs leaves two
-                    // coroutines that share _isShowing and the window.
                     StartCoroutine(ShowRandom(assetSo.Phrases));
                     break;
                 }

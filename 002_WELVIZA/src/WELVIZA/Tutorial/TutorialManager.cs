@@ -116,6 +116,8 @@ namespace WELVIZA.Tutorial
 		{
 			_controller?.Complete();
 			_controller = null;
+			// A click does not complete this step: the callback of an earlier step is dropped.
+			_onCompletedTutorial = null;
 
 			if (IsCompletedTutorialStep(stepNumber))
 			{
