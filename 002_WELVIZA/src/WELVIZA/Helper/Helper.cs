@@ -369,6 +369,9 @@ namespace WELVIZA.Helper
                 return;
             }
 
+            // A call while a speech plays replaces it, as Helper's does.
+            StopAllCoroutines();
+
             switch (assetSo.PhraseOrder)
             {
                 case HelperSpeechSO.Order.RandomPhrase:
