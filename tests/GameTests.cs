@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SolroLix.Sounds;
+using SolroLix.Sounds.Animations;
 using WELVIZA.Messages;
 using WELVIZA.Movement;
 using WELVIZA.Windows;
@@ -61,6 +63,27 @@ namespace Tests
             Assert.True(Host.Content.Mixer.GetFloat("Background_Volume", out volume));
             Assert.Equal(0, volume, 3);
         }
+
+        [Fact]
+        public void FadeStartedDuringAnotherEndsAtItsOwnVolume()
+        {
+            Engine.Reset();
+            var sounds = new GameObject("SoundManager");
+            var animator = new SoundVolumeAnimator(sounds.AddComponent<Holder>(), 0.5f);
+            var controller = new AudioController(1, sounds.AddComponent<AudioSource>());
+            controller.SetConstVolume(1);
+            controller.Set(AudioClip.Create("music", 60));
+            controller.PlayRepeat();
+
+            animator.AnimateMuteWSave(controller, 1, 0);
+            Engine.Run(0.25f);
+            animator.AnimateUnMuteWSave(controller, 0, 1);
+            Engine.Run(1);
+
+            Assert.Equal(1, sounds.GetComponent<AudioSource>().volume);
+        }
+
+        private class Holder : MonoBehaviour { }
 
         [Fact]
         public void SceneLoadPublishesLaunchUnloadAndLoadedInThatOrder()

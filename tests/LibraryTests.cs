@@ -122,6 +122,21 @@ namespace Tests
         }
 
         [Fact]
+        public void SingletonMonoBehaviourKeepsTheOneThatWakesFirst()
+        {
+            // The inner scene's manager wakes while the outer one, found first by a scene search, is still being built.
+            Engine.LoadScene("Outer", () =>
+            {
+                new GameObject("outer").AddComponent<Manager>();
+                Engine.LoadScene("Inner", () => new GameObject("inner").AddComponent<Manager>());
+            });
+            Engine.Frame();
+
+            Assert.Equal("inner", Manager.Instance.name);
+            Assert.Same(Manager.Instance, Object.FindObjectsOfType<Manager>().Single());
+        }
+
+        [Fact]
         public void SingletonKeepsTheFirstInstance()
         {
             var first = Service.Instance ?? new Service();

@@ -254,15 +254,23 @@ public class AddressableManager : SingletonMonoBehaviour<AddressableManager>, IS
 
         _isBusy = true;
 
-        await task;
+        try
+        {
+            await task;
+        }
+        finally
+        {
+            _isBusy = false;
 
-        _isBusy = false;
-
-        this.UnBlockScreenForLoading();
+            this.UnBlockScreenForLoading();
+        }
     }
 
     private async UniTask<T> AwaitWithBlockReturnableAsync<T>(UniTask<T> task)
     {
+        // Preserved, so the result can be read again after the await below has consumed the task.
+        task = task.Preserve();
+
         await AwaitWithBlockAsync(task);
 
         return task.GetAwaiter().GetResult();

@@ -87,8 +87,11 @@ public class SaveData
 
 	public void UpdateItem(CollectedDataItem item)
 	{
-		if (!GetData().Items.Contains(item))
+		int index = GetData().Items.FindIndex(i => i.itemId == item.itemId);
+		if (index < 0)
 			GetData().Items.Add(item);
+		else
+			GetData().Items[index] = item;
 		_dataController.SaveData();
 	}
 

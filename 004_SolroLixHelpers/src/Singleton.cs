@@ -20,8 +20,8 @@ namespace SolroLix.Helpers
         {
             if (Instance == null)
             {
-                // Takes the first active T found in the scene, which may not be this object.
-                Instance = FindObjectOfType(typeof(T)) as T;
+                // The first T to wake is kept; a later one is the duplicate.
+                Instance = this as T;
             }
             else if (Instance == this)
             {

@@ -120,6 +120,9 @@ namespace Cysharp.Threading.Tasks
 
         public UniTask AsUniTask() => new UniTask(task);
 
+        /// <summary>A Task can be awaited more than once already.</summary>
+        public UniTask<T> Preserve() => this;
+
         public static implicit operator UniTask(UniTask<T> t) => new UniTask(t.task);
     }
 

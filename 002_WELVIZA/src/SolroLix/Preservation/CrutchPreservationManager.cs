@@ -59,6 +59,9 @@ namespace SolroLix.Preservation
 
         public void Save<T>(object data)
         {
+            // Reads what is stored first, so a save before any load keeps the earlier entries.
+            CheckFirstAppStart();
+
             if (_saves.IsNullOrDefault())
             {
                 _saves = new SerializedList<SerializedObject>();
@@ -151,9 +154,9 @@ namespace SolroLix.Preservation
 
         public void Reset()
         {
-            // Clears every PlayerPrefs key, not only DataPath, and leaves the in-memory list as it
-            // is.
+            // Clears every PlayerPrefs key, not only DataPath, and the in-memory list.
             PlayerPrefs.DeleteAll();
+            _saves = new SerializedList<SerializedObject>();
             Debug.LogWarning($"[{GetType()}] ALL DATA WAS REMOVED!!!");
         }
 

@@ -52,6 +52,9 @@ namespace SolroLix.Preservation
         /// </summary>
         public void Save<T>(object data)
         {
+            // Reads what is stored first, so a save before any load keeps the earlier entries.
+            CheckFirstAppStart();
+
             if (_saves.IsNullOrDefault())
             {
                 _saves = new SerializedList<SerializedObject>();
@@ -144,6 +147,7 @@ namespace SolroLix.Preservation
         public void Reset()
         {
             PlayerPrefs.DeleteAll();
+            _saves = new SerializedList<SerializedObject>();
             Debug.LogWarning($"[{GetType()}] ALL DATA WAS REMOVED!!!");
         }
 

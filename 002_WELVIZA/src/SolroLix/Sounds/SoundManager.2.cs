@@ -18,6 +18,7 @@ namespace SolroLix.Sounds
         where T : AudioController
     {
         protected readonly Dictionary<int, T> _controllers = new Dictionary<int, T>();
+        private readonly List<T> _pausedByApplication = new List<T>();
 
         public SoundManager(AudioListener audioListener, GameObject gameObject) : base(audioListener, gameObject)
         {
@@ -134,7 +135,10 @@ namespace SolroLix.Sounds
 
         public virtual void SetApplicationPause(bool pauseStatus)
         {
-            _controllers.Values.ForAll(c => { c.Pause(pauseStatus); });
+            // Only the sounds playing when the application pauses are resumed, not those the game paused.
+            if (pauseStatus) _pausedByApplication.AddRange(_controllers.Values.Where(c => ((IAudioController) c).isPlaying));
+            _pausedByApplication.ForAll(c => { c.Pause(pauseStatus); });
+            if (!pauseStatus) _pausedByApplication.Clear();
             // The global listener volume is forced to 0 on pause and back to 1 on resume. Any
             // other listener volume set elsewhere is overwritten.
             AudioListener.volume = pauseStatus ? 0 : 1;

@@ -63,7 +63,8 @@ namespace WELVIZA.Messages
 						var listener = listeners[index];
 						listenersCount = _listeners.Count;
 						listener.OnMessage(message);
-						index--;
+						// Listeners subscribed during the call went in at index 0 and moved this one up.
+						index += Math.Max(0, _listeners.Count - listenersCount) - 1;
 					}
 				}
 				catch (Exception exception)
@@ -75,8 +76,11 @@ namespace WELVIZA.Messages
 					if (listenersCount == listeners.Count)
 					{
 						listeners.RemoveAt(index);
-						index--;
 					}
+					
+					// Moves on past the failed listener also when it disposed its own subscription or
+					// subscribed others before throwing.
+					index += Math.Max(0, listeners.Count - listenersCount) - 1;
 					
 					// Carries on with the listeners left after the failed one, so one exception
 					// does not stop the rest.

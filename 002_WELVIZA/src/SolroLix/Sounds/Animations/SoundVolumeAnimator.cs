@@ -78,6 +78,8 @@ namespace SolroLix.Sounds.Animations
             if (_soundAnimations[controller.Id] != null)
             {
                 _holder.StopCoroutine(_soundAnimations[controller.Id]);
+                // The stopped fade's last step value would otherwise stay and cap the volume.
+                controller.ResetAllTempVolumes();
             }
 
             _soundAnimations[controller.Id] = AnimateVolume(controller, startValue, endValue, endCallback);
