@@ -37,6 +37,9 @@ namespace Tests
             SaveData.Instance.UpdateItem(new CollectedDataItem { itemId = 3, quantity = 1 });
             SaveData.Instance.UpdateItem(new CollectedDataItem { itemId = 3, quantity = 4 });
             Assert.Equal(4, SaveData.Instance.GetItemById(3).quantity);
+            SaveData.Instance.UpdateTask(new TaskInformation { task_id = 5 });
+            SaveData.Instance.UpdateTask(new TaskInformation { task_id = 6 });
+            Assert.NotNull(SaveData.Instance.GetTaskById(5));
 
             Engine.Reset();
             Engine.PersistentDataPath = data;

@@ -107,13 +107,13 @@ public class SaveData
 	}
     
 	/// <summary>
-	/// Replaces the entry whose row id matches item.id, or just adds the item when none matches.
-	/// GetTaskById matches on task_id instead.
+	/// Replaces the entry whose task_id matches item.task_id, as GetTaskById finds it, or just adds
+	/// the item when none matches.
 	/// </summary>
 	public void UpdateTask(TaskInformation item)
 	{
 		List<TaskInformation> tasks = GetData().Tasks;
-		tasks.Remove(tasks.FirstOrDefault(i => i.id == item.id));
+		tasks.Remove(tasks.FirstOrDefault(i => i.task_id == item.task_id));
 		tasks.Add(item);
 		_dataController.SaveData();
 	}

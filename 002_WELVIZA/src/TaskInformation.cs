@@ -5,7 +5,7 @@ using System;
 public class TaskInformation
 {
 	/// <summary>
-	/// Row key that SaveData.UpdateTask uses to replace entries. GetTaskById matches task_id.
+	/// Row key. SaveData.UpdateTask and GetTaskById match task_id.
 	/// </summary>
 	[PrimaryKey, AutoIncrement]
 	public int id { get; set; }
