@@ -87,8 +87,11 @@ public class SaveData
 
 	public void UpdateItem(CollectedDataItem item)
 	{
-		if (!GetData().Items.Contains(item))
+		int index = GetData().Items.FindIndex(i => i.itemId == item.itemId);
+		if (index < 0)
 			GetData().Items.Add(item);
+		else
+			GetData().Items[index] = item;
 		_dataController.SaveData();
 	}
 
@@ -104,13 +107,13 @@ public class SaveData
 	}
     
 	/// <summary>
-	/// Replaces the entry whose row id matches item.id, or just adds the item when none matches.
-	/// GetTaskById matches on task_id instead.
+	/// Replaces the entry whose task_id matches item.task_id, as GetTaskById finds it, or just adds
+	/// the item when none matches.
 	/// </summary>
 	public void UpdateTask(TaskInformation item)
 	{
 		List<TaskInformation> tasks = GetData().Tasks;
-		tasks.Remove(tasks.FirstOrDefault(i => i.id == item.id));
+		tasks.Remove(tasks.FirstOrDefault(i => i.task_id == item.task_id));
 		tasks.Add(item);
 		_dataController.SaveData();
 	}
