@@ -209,6 +209,8 @@ namespace Tests
             Open("Basketball", 2);
             Play.Do($"click {Levels}/Level1");
             Engine.Run(1);
+            // The ring's bottom check a little under its top check: the ball falls through the top, then the bottom.
+            Object.FindObjectOfType<WELVIZA.Minigames.Basketball.BasketBB>().GetComponents<BoxCollider2D>()[2].offset = new Vector2(0, -.3f);
             Tutorial("Basketball", 1);
             // Pulled back down and right of the ball, it flies up and left and falls into the hoop.
             Play.Do($"drag {ball} 0.6 -3.546", "wait 3");

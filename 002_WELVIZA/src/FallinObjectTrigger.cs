@@ -106,7 +106,7 @@ public class FallinObjectTrigger : BaseMonoBehaviour
     {
         _hp = MAX_HP;
         InteractableDestroyItem(other);
-        BeforeDestroy(HappyAnim, false);
+        BeforeDestroy(HappyAnim, _isResumeTimer);
     }
 
 
@@ -145,6 +145,14 @@ public class FallinObjectTrigger : BaseMonoBehaviour
         // and can end the game.
         if (_hp == 0)
         {
+            // The timer a hit paused is resumed at once, since this object is gone before the
+            // death animation ends; the manager stops it again if this was the last enemy.
+            if (resumeTimer && WasTimerSetAndBiggerThanZero())
+            {
+                _dragAndThrowManager.Timer.Launch();
+                _isResumeTimer = false;
+            }
+
             new CharacterCallbackMessage(this).Publish();
             
             _animationRoutine = StartCoroutine(PlayAnimation(DethAnim));

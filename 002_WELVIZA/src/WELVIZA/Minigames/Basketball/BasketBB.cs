@@ -272,8 +272,9 @@ namespace WELVIZA.Minigames.Basketball
         }
 
         /// <summary>
-        /// Each frame, only the top check is live while the ball is above it and only the left
-        /// check while below, so entering from below counts as a miss.
+        /// Each frame until the ball has passed the top check, only the top check is live while the
+        /// ball is above it and only the left check while below, so entering from below counts as a
+        /// miss.
         /// </summary>
         private IEnumerator Tracking()
         {
@@ -283,7 +284,7 @@ namespace WELVIZA.Minigames.Basketball
             }
             var ball = BallBB.Instance;
 
-            while (true)
+            while (!_botCheck.enabled)
             {
                 var checker = (ball.transform.position.y > _topCheck.transform.position.y);
                 _topCheck.enabled = checker;
