@@ -101,6 +101,15 @@ namespace Tests
             Assert.StartsWith("00:1", Text("Swipe/Timer/Text"));
             Assert.Equal("4", Text("Swipe/Left"));
 
+            // A short drag springs the picture back to the middle: a button pressed meanwhile does nothing.
+            var panel = Play.Find("Swipe/Panel").GetComponent<WELVIZA.Minigames.SwipeSorting.SwipePanel>();
+            panel.OnDrag(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { delta = new Vector2(Screen.width * .6f, 0) });
+            panel.OnEndDrag(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            var kept = Play.Find("Swipe/Panel/Item(Clone)").GetComponent<Image>().sprite.name == "кувшин";
+            Play.Find($"Swipe/Panel/{(kept ? "Left" : "Right")}").GetComponent<Button>().onClick.Invoke();
+            Play.Do("wait 1");
+            Assert.Equal("4", Text("Swipe/Left"));
+
             // Right swipes take the four pictures; the last one wins.
             for (var i = 0; i < 4; i++)
             {
@@ -159,10 +168,13 @@ namespace Tests
                 Input.mousePosition = new Vector3(x, -3);
                 Play.Do("wait 0.1");
                 if (seen.Last() != progress.Value) seen.Add(progress.Value);
-                if (Play.Find(Dialog) != null && progress.Value == 3) Play.Do($"click {Dialog}", "wait 1");
+                // The mini-game helper hidden while the last phrase is said ends the game; the phrase's end does not again.
+                if (Play.Find(Dialog) != null && progress.Value == 3) new HideHelperMessage().Publish();
             }
             Assert.Equal(new[] { 0, 1, 0, 1, 2, 3 }, seen);
             Assert.False(Play.Find("Progress/Count") != null);
+            for (var i = 0; i < 5 && Play.Find(Dialog) != null; i++) Play.Do($"click {Dialog}", "wait 1");
+            Assert.Null(Play.Find(Dialog));
             Play.Do("wait 3");
             Assert.Equal(new[] { "end" }, _heard);
         }

@@ -22,6 +22,7 @@ namespace WELVIZA.Minigames.EggCatching
         private IDisposable _startMiniGameListener;
         [NonSerialized] private bool _isGameStarted = false;
         [NonSerialized] private bool _isGameCompleted = false;
+        [NonSerialized] private bool _isGameEnded = false;
         private Action _hideHelperAction;
 
         private GameObject _dialogPrefab;
@@ -156,13 +157,16 @@ namespace WELVIZA.Minigames.EggCatching
             _spawner.Spawning(false);
             _controlPawn.enabled = false;
             PlayDialogBeforeMethod(_prototypeData.CompletePhrase, Complete);
-            // Complete is reachable both from the dialog closing and from a HideHelperMessage.
+            // Complete is reachable both from the dialog closing and from a HideHelperMessage; the
+            // first of them ends the game.
             _hideHelperAction += Complete;
         }
 
         private void Complete() 
         {
             _hideHelperAction -= Complete;
+            if (_isGameEnded) return;
+            _isGameEnded = true;
             new EndMiniGameMessage().Publish();
         }
 

@@ -39,8 +39,9 @@ namespace WELVIZA.Minigames.SwipeSorting
             // Drag is clamped to half the panel width on either side of the centre.
             _panelXBound = _rect.sizeDelta.x / 2;
             
-            _leftSwipeBut.onClick.AddListener(() => { OnSwiped?.Invoke(_currentItem, true); });
-            _rightSwipeBut.onClick.AddListener(() => { OnSwiped?.Invoke(_currentItem, false); });
+            // The buttons swipe only while a drag could, not while a short drag springs back or after the end.
+            _leftSwipeBut.onClick.AddListener(() => { if (_canSwipe) OnSwiped?.Invoke(_currentItem, true); });
+            _rightSwipeBut.onClick.AddListener(() => { if (_canSwipe) OnSwiped?.Invoke(_currentItem, false); });
         }
 
         public void OnBeginDrag(PointerEventData eventData)
