@@ -144,6 +144,16 @@ namespace Tests
             Play.Do("click Outfit/Complete", "wait 1");
             Assert.Contains("boy/cloth_knight", Content.Wardrobe.Cloth);
             Assert.Equal(new[] { "end" }, _heard);
+
+            // Switched off and on and started again: the three choices once, none chosen yet.
+            var quiz = Play.Find("Outfit");
+            quiz.SetActive(false);
+            quiz.SetActive(true);
+            new StartMiniGameMessage(Content.OutfitQuiz).Publish();
+            Play.Do("wait 1");
+            Assert.Equal(3, quiz.GetComponentsInChildren<WELVIZA.Minigames.Customization.CustomizationMiniGameToggle>().Length);
+            Play.Do("click Outfit/Complete", "wait 1");
+            Assert.Equal(new[] { "end" }, _heard);
         }
     
         [Fact]

@@ -113,7 +113,15 @@ namespace WELVIZA.Minigames.Customization
         {
             _gender = _customizationSo.gender;
             
-            // New toggles are appended; the list and container are not cleared beforehand.
+            // The toggles of an earlier start are removed before the new ones are built, and a
+            // choice made then no longer completes.
+            foreach (var toggle in _customizationButtons)
+            {
+                Destroy(toggle.gameObject);
+            }
+            _customizationButtons.Clear();
+            _canComplete = false;
+
             foreach (var item in _customizationMiniGamePrototypeData.Clothes)
             {
                 CustomizationMiniGameToggle button = Instantiate(customizationTogglePrefab, _customizationButtonContainer.transform);
