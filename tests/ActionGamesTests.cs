@@ -160,6 +160,7 @@ namespace Tests
         public void EggCatchingCountsCaughtApplesLessStonesAndMissedApplesAndEndsOnceAtItsTarget()
         {
             Reach(Content.EggCatchingSceneId, Content.EggCatchingScene, () => Content.EggCatching);
+            UnityEngine.Random.InitState(1);
             Assert.Equal(Content.EggCatching.IntroPhrase.name, Text(Dialog + "/Story"));
             Play.Do($"click {Dialog}", "wait 1");
             var progress = WELVIZA.Minigames.EggCatching.Progression.Instance;

@@ -213,7 +213,11 @@ namespace Tests
         {
             UnityEngine.Random.InitState(16);
             var game = Open(Content.PipesScene, () => Content.Pipes);
-            Play.Do("wait 6");
+            // Switched off and on while the pipes turn at the start: they turn again, then take clicks, and the way is checked.
+            var pipes = Play.Find("Pipes");
+            pipes.SetActive(false);
+            pipes.SetActive(true);
+            Play.Do("wait 6", "wait 4");
             WELVIZA.PipesMiniGame.Pipe Pipe(int cell) => Play.Find($"Pipes/Board/Cell{cell}/Pipe").GetComponent<WELVIZA.PipesMiniGame.Pipe>();
             float Clutter() => Play.Find("Pipes/Board/Clutter/Pipe").GetComponent<UnityEngine.UI.Image>().color.a;
             // The quarter turns (clockwise) of each cell on the way: the straight pipes across, the corners as it turns.

@@ -55,6 +55,17 @@ namespace WELVIZA.PipesMiniGame
 			InitialRotation();
 		}
 
+		/// <summary>
+		/// Switching the object off stops the running queue runner, so a later Rotate starts a new one.
+		/// </summary>
+		private void OnDisable()
+		{
+			if (!gameObject.activeInHierarchy)
+			{
+				_inRotation = false;
+			}
+		}
+
 		private void InitialRotation()
 		{
 			int rotatesCount = Random.Range(MIN_INITIAL_ROTATIONS_COUNT, MAX_INITIAL_ROTATIONS_COUNT);

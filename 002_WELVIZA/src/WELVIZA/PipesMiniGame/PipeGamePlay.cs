@@ -69,6 +69,8 @@ namespace WELVIZA.PipesMiniGame
 			{
 				_finalVisualization.OnFinalVisualizationEnd += Complete;
 			}
+
+			SubscribeOnRightElements();
 		}
 
 		private void Unsubscribe()
@@ -92,6 +94,7 @@ namespace WELVIZA.PipesMiniGame
 		{
 			DisableItems();
 
+			UnSubscribeOnRightElements();
 			FindRightElements();
 			SubscribeOnRightElements();
 

@@ -118,8 +118,9 @@ namespace WELVIZA.PipesMiniGame
 				// Duration comes from distance over speed, so 100 units at speed 5 takes 20 s.
 				float time = distance / _speed;
 
-				// Lerp clamps at 1, so the trail lands exactly on point2 and the loop ends.
-				while (Vector2.Distance(_trailTransform.anchoredPosition, point2) > float.Epsilon)
+				// The loop runs until the time is up; Lerp clamps at 1, so the last step puts the trail on
+				// point2, give or take rounding.
+				while (currentTime < time)
 				{
 					currentTime += Time.deltaTime;
 					_trailTransform.anchoredPosition = Vector2.Lerp(point, point2, currentTime / time);

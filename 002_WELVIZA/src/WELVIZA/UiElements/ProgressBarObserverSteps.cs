@@ -69,9 +69,17 @@ namespace WELVIZA.UiElements
             }
         }
 
+        /// <summary>
+        /// The markers go with the list, so the next change builds them anew.
+        /// </summary>
         private void OnDisable()
         {
+            foreach (var step in _steps)
+            {
+                step.Destroy();
+            }
             _steps.Clear();
+            _isInitialized = false;
         }
     }
     /// <summary>
@@ -93,6 +101,14 @@ namespace WELVIZA.UiElements
         {
             _activeState.SetActive(value);
             _inactiveState.SetActive(!value);
+        }
+
+        /// <summary>
+        /// Destroys the marker that holds both visuals.
+        /// </summary>
+        public void Destroy()
+        {
+            Object.Destroy(_activeState.transform.parent.gameObject);
         }
 
     }

@@ -135,7 +135,7 @@ namespace WELVIZA.UiElements
             }
             _view.enabled = value;
 
-            if (isUsingCounter || _counterText is null)
+            if (_counterText is null)
             {
                 return;
             }
