@@ -51,14 +51,10 @@ namespace SolroLix.Helpers.Serialization.Xml
             var deserializer = new System.Xml.Serialization.XmlSerializer(type);
 
             // Dispose of the reader at the first chance
-            object results;
-            
             using (var reader = new StringReader(serializedString))
             {
-                results = deserializer.Deserialize(reader);
+                return deserializer.Deserialize(reader);
             }
-
-            return results;
         }
     }
 }
