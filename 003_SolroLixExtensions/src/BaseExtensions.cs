@@ -18,12 +18,12 @@ namespace SolroLix.Extensions
                 : obj.Equals(null);
         }
 
-        public static void SetLayerRecursive(this Transform go, int layer)
+        public static void SetLayerRecursive(this Transform transform, int layer)
         {
-            go.gameObject.layer = layer;
+            transform.gameObject.layer = layer;
 
-            for (var i = 0; i < go.childCount; i++)
-                go.GetChild(i).SetLayerRecursive(layer);
+            for (var i = 0; i < transform.childCount; i++)
+                transform.GetChild(i).SetLayerRecursive(layer);
         }
 
         public static Transform ResetLocal(this Transform transform,
@@ -110,10 +110,9 @@ namespace SolroLix.Extensions
 
         public static DateTime ConvertToData(this string value)
         {
-            var date = DateTime.MinValue;
             // If parsing fails, TryParse sets date to DateTime.MinValue, which is the result for
             // empty, null or malformed input.
-            DateTime.TryParse(value, out date);
+            DateTime.TryParse(value, out var date);
             return date;
         }
 

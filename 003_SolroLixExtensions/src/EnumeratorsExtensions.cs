@@ -12,13 +12,13 @@ namespace SolroLix.Extensions
         /// </summary>
         /// <param name="format">Format applied to each item</param>
         /// <returns>String that consists of each item in the collection in the provided format</returns>
-        public static string GetAsString<T>(this IEnumerable<T> enumerator, string format = "{0}") => enumerator.Aggregate(string.Empty, (current, item) => current += string.Format(format, item));
+        public static string GetAsString<T>(this IEnumerable<T> enumerator, string format = "{0}") => enumerator.Aggregate(string.Empty, (current, item) => current + string.Format(format, item));
 
         /// <summary>
         /// Joins all items of the array into one string.
         /// </summary>
         /// <returns>String that consists of each item in the array in the provided format</returns>
-        public static string GetAsString(this System.Array array, string format = "{0}") => array.Cast<object>().Aggregate(string.Empty, (current, item) => current += string.Format(format, item));
+        public static string GetAsString(this System.Array array, string format = "{0}") => array.Cast<object>().Aggregate(string.Empty, (current, item) => current + string.Format(format, item));
         
         /// <summary>
         /// static method to find random element from collection
