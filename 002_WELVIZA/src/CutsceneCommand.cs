@@ -179,15 +179,15 @@ public class CutsceneCommand : Command
     /// </summary>
     private IEnumerator SameAnimation()
     {
-        List<Coroutine> courtines = new List<Coroutine>();
+        List<Coroutine> coroutines = new List<Coroutine>();
 
         switch (_controlType)
         {
             case ControlType.TransformAndPlayAnimation:
             case ControlType.PlayAnimationWhileTransform:
             case ControlType.Transform:
-                courtines.Add(StartCoroutine(Scale()));
-                courtines.Add(StartCoroutine(Move()));
+                coroutines.Add(StartCoroutine(Scale()));
+                coroutines.Add(StartCoroutine(Move()));
                 break;
         }
 
@@ -195,22 +195,22 @@ public class CutsceneCommand : Command
         {
             case ControlType.TransformAndPlayAnimation:
             case ControlType.PlayAnimation:
-                foreach (Coroutine courtine in courtines)
+                foreach (Coroutine coroutine in coroutines)
                 {
-                    yield return courtine;
+                    yield return coroutine;
                 }
-                courtines.Add(StartCoroutine(PlayAnimation()));
+                coroutines.Add(StartCoroutine(PlayAnimation()));
                 break;
             case ControlType.PlayAnimationWhileTransform:
-                courtines.Add(StartCoroutine(PlayAnimation()));
+                coroutines.Add(StartCoroutine(PlayAnimation()));
                 break;
         }
         
         // For TransformAndPlayAnimation the transform coroutines are still in the list, so they
         // are yielded a second time.
-        foreach (Coroutine courtine in courtines)
+        foreach (Coroutine coroutine in coroutines)
         {
-            yield return courtine;
+            yield return coroutine;
         }
         
         yield return null;
