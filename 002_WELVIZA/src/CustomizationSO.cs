@@ -469,10 +469,10 @@ public class CustomizationSO : ScriptableObject, IHasSkeletonDataAsset
     {
         var path = slotName switch
         {
-            CustomizationManager.SlotName.Hair => Hair[ClampIndex(idx, Hair)],
-            CustomizationManager.SlotName.Eyes => Eyes[ClampIndex(idx, Eyes)],
-            CustomizationManager.SlotName.Cloth => Cloth[ClampIndex(idx, Cloth)],
-            CustomizationManager.SlotName.Base => BaseSkin[ClampIndex(idx, BaseSkin)],
+            CustomizationManager.SlotName.Hair => Hair[WrapIndex(idx, Hair)],
+            CustomizationManager.SlotName.Eyes => Eyes[WrapIndex(idx, Eyes)],
+            CustomizationManager.SlotName.Cloth => Cloth[WrapIndex(idx, Cloth)],
+            CustomizationManager.SlotName.Base => BaseSkin[WrapIndex(idx, BaseSkin)],
             _ => throw new ArgumentOutOfRangeException(nameof(slotName), slotName, null),
         };
         
@@ -483,7 +483,7 @@ public class CustomizationSO : ScriptableObject, IHasSkeletonDataAsset
     /// An empty list returns the value as it is, so the caller's indexer throws instead of
     /// looping forever.
     /// </summary>
-    private static int ClampIndex(int value, IEnumerable<string> array)
+    private static int WrapIndex(int value, IEnumerable<string> array)
     {
         if (!array.Any()) return value;
         while (value >= array.Count())
