@@ -35,7 +35,7 @@ public class CustomizationDressingRoom : BaseWindow
 
         // Runs on every enable, so both the stored and the selected set restart from the current
         // skin.
-        GetEquippedSkin();
+        LoadEquippedSkin();
     }
 
     public void Start()
@@ -44,7 +44,7 @@ public class CustomizationDressingRoom : BaseWindow
         InitSlotSelectors();
     }
 
-    private void GetEquippedSkin()
+    private void LoadEquippedSkin()
     {
         
         equippedSkin = new SerializedDictionary<CustomizationManager.SlotName, string>()
