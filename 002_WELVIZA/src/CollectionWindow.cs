@@ -73,15 +73,14 @@ public class CollectionWindow : BaseWindow
 
     private void SetToggleInteractableByEpochStatus(Toggle toggle, Status status)
     {
-        // Despite its name, true means the epoch is not disabled.
-        bool isDisable = status != Status.Disable;
-        toggle.interactable = isDisable;
+        bool isEnabled = status != Status.Disable;
+        toggle.interactable = isEnabled;
 
         GameObject child = toggle.transform.FindChildRecursive(INTERACTABLE_OBJ_NAME)?.gameObject;
         
         if (child == null) return;
 
-        child.SetActive(isDisable);
+        child.SetActive(isEnabled);
     }
 
     private CollectionPanelUI CreateCollectionPanelFromModel(CollectionPrototype collectionPrototype)
