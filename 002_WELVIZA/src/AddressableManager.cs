@@ -214,11 +214,11 @@ public class AddressableManager : SingletonMonoBehaviour<AddressableManager>, IS
         Debug.Log("Requested atlas " + atlasTag);
 
         var handle = Addressables.LoadAssetAsync<SpriteAtlas>(atlasTag);
-        SpriteAtlas s = handle.WaitForCompletion();
+        SpriteAtlas atlas = handle.WaitForCompletion();
 
-        if (s != null)
+        if (atlas != null)
         {
-            callback(s);
+            callback(atlas);
             return;
         }
 

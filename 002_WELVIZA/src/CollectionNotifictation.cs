@@ -59,13 +59,13 @@ public class CollectionNotifictation : MonoBehaviour
     private CollectionPrototype GetPrototype(CollectableWorldObjectAsset asset)
     {
         var collections = SingletonMonoBehaviour<CollectionManager>.Instance.GetAllCollections();
-        foreach (var c in collections)
+        foreach (var collection in collections)
         {
-            foreach (var item in c.Items)
+            foreach (var item in collection.Items)
             {
                 if (asset.Id == item.Id)
                 {
-                    return c;
+                    return collection;
                 }
             }  
         }
