@@ -162,7 +162,7 @@ public class CustomizationSO : ScriptableObject, IHasSkeletonDataAsset
     public void SelectEpoch(int id)
     {
         // Epoch 414 shares the outfit of epoch 0 rather than getting its own entry.
-        SelectedEpochId = id == 414 ? 0 : id;
+        SelectedEpochId = id == QuestManager.MASTER_EPOCH_ID ? 0 : id;
         // Called for its side effect: it creates the epoch entry if it is missing.
         GetCurrentSkinData();
         SaveSkinChanges();
