@@ -24,10 +24,10 @@ public class CollectionManager : SingletonMonoBehaviour<CollectionManager>
     public IEnumerable<CollectionPrototype> GetAllAssociatedCollections()
     {
         // Queries with the whole set of Age values at once, not one age.
-        var ageValue = _ageEnumValues.Value;
+        var ageValues = _ageEnumValues.Value;
 
         return _referencesSO.Collections
-            .Where(collection => collection.IsAssociatedWithAge(ageValue));
+            .Where(collection => collection.IsAssociatedWithAge(ageValues));
     }
 
     /// <summary>
