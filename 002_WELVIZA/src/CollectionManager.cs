@@ -41,7 +41,6 @@ public class CollectionManager : SingletonMonoBehaviour<CollectionManager>
 
     public int GetHobbyCollectionsID()
     {
-        int targetCollectionId = 0;
-        return targetCollectionId;
+        return 0;
     }
 }
