@@ -30,7 +30,7 @@ public class F_PlayAnimation : Command
     
 
     private readonly YieldInstruction _wait = new WaitForEndOfFrame();
-    private List<Coroutine> _courtines = new List<Coroutine>();
+    private List<Coroutine> _coroutines = new List<Coroutine>();
     
     public override void OnEnter()
     {
@@ -41,27 +41,27 @@ public class F_PlayAnimation : Command
             return;
         }
         
-        CourtineList();
+        CoroutineList();
 
         StartCoroutine(SameAnimation());
     }
 
-    private void CourtineList()
+    private void CoroutineList()
     {
         // Both routines start together, and each one waits the delay and then sets the animation.
-        AddCourtine(WaitAnimation());
-        AddCourtine(PlayAnimation());
+        AddCoroutine(WaitAnimation());
+        AddCoroutine(PlayAnimation());
     }
 
-    void AddCourtine(IEnumerator routine)
+    void AddCoroutine(IEnumerator routine)
     {
-        _courtines.Add(StartCoroutine(routine));
+        _coroutines.Add(StartCoroutine(routine));
     }
 
     private IEnumerator SameAnimation()
     {
         // Continue runs only after every started routine has finished.
-        foreach (var coroutine in _courtines)
+        foreach (var coroutine in _coroutines)
         {
             yield return coroutine;
         }
