@@ -9,7 +9,7 @@ using WELVIZA.QuestSystem;
 /// </summary>
 public class DialogTask : Task<DialogTaskPrototype>
 {
-    private IDisposable _onInterractListener;
+    private IDisposable _onInteractListener;
     private IDisposable _endDialogListener;
     private IDisposable _isSceneLoadedListener;
     
@@ -23,7 +23,7 @@ public class DialogTask : Task<DialogTaskPrototype>
         if (AssetModel.NeedClickToStart)
         {
             Debug.LogWarning("Диалог по нажатию");
-            _onInterractListener = MessageUtility.Subscribe<InteractWithAssetMessage>((message) => OnMessage(message));
+            _onInteractListener = MessageUtility.Subscribe<InteractWithAssetMessage>((message) => OnMessage(message));
             
             _isSceneLoadedListener = MessageUtility.Subscribe<LaunchSceneMessage>((message) => OnMessage(message));
         }
@@ -70,8 +70,8 @@ public class DialogTask : Task<DialogTaskPrototype>
         }
         
         // Dropped so another interaction cannot spawn a second dialogue.
-        _onInterractListener?.Dispose();
-        _onInterractListener = null;
+        _onInteractListener?.Dispose();
+        _onInteractListener = null;
 
         _endDialogListener = MessageUtility.Subscribe<EndDialogMessage>((message) => OnMessage(message));
     }
@@ -90,7 +90,7 @@ public class DialogTask : Task<DialogTaskPrototype>
     public override void Activate()
     {
         base.Activate();
-        HighliteCharacter();
+        HighlightCharacter();
 
         if (!AssetModel.NeedClickToStart)
         {
@@ -98,7 +98,7 @@ public class DialogTask : Task<DialogTaskPrototype>
         }
     }
 
-    private void HighliteCharacter()
+    private void HighlightCharacter()
     {
         // Only click-to-start dialogues glow. The scene overload calls this to restore the glow
         // after a scene launch and does not use the scene.
@@ -108,10 +108,10 @@ public class DialogTask : Task<DialogTaskPrototype>
         }
     }
 
-    private void HighliteCharacter(GameSceneSO activeScene)
+    private void HighlightCharacter(GameSceneSO activeScene)
     {
         if (Status != Status.Active) { return; }
-        HighliteCharacter();
+        HighlightCharacter();
     }
     
     protected override void Complete()
@@ -126,8 +126,8 @@ public class DialogTask : Task<DialogTaskPrototype>
     /// </summary>
     private void OnDestroy()
     {
-        _onInterractListener?.Dispose();
-        _onInterractListener = null;
+        _onInteractListener?.Dispose();
+        _onInteractListener = null;
         
         _endDialogListener?.Dispose();
         _endDialogListener = null;
@@ -148,6 +148,6 @@ public class DialogTask : Task<DialogTaskPrototype>
 
     private void OnMessage(LaunchSceneMessage message)
     {
-        HighliteCharacter(message.GameSceneSO);
+        HighlightCharacter(message.GameSceneSO);
     }
 }
