@@ -229,34 +229,34 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 		var lastOpenAge = epochControllers.First();
 		var wasClosedAge = false;
 		//находит наиболее продвинутый открытый период
-		foreach (var build in epochControllers) {
+		foreach (var epoch in epochControllers) {
 			// Records that a completed epoch has been passed, so the next epoch with any status
 			// above Inactive becomes the most advanced open one.
-			if (build.Status == WELVIZA.QuestSystem.Status.Completed)
+			if (epoch.Status == WELVIZA.QuestSystem.Status.Completed)
 				wasClosedAge = true;
-			else if (wasClosedAge && build.Status > WELVIZA.QuestSystem.Status.Inactive) {
-				lastOpenAge = build;
+			else if (wasClosedAge && epoch.Status > WELVIZA.QuestSystem.Status.Inactive) {
+				lastOpenAge = epoch;
 				break;
 			}
 		}
 
 		// Словарь величин, количество экзмепляров статей каждой эпохи.
-		var dict = new Dictionary<Age, int>();
+		var wordCountByAge = new Dictionary<Age, int>();
 		var epochQueueToComplete = epochControllers
-			.Where(a => a.Status == WELVIZA.QuestSystem.Status.Completed || a.Id == lastOpenAge.Id);
+			.Where(epoch => epoch.Status == WELVIZA.QuestSystem.Status.Completed || epoch.Id == lastOpenAge.Id);
 
-		var listRandomWords = new Dictionary<Age, int>();
+		var probabilityByAge = new Dictionary<Age, int>();
 		//вычисляет количество слов в зависимости от доступных слов и вероятностей вероятность появляемости слова
-		foreach (var build in epochQueueToComplete)
+		foreach (var epoch in epochQueueToComplete)
 		{
-			var probability = _probabilityWord.GetProbability(lastOpenAge.Id, build.Id, out var age);
-			listRandomWords[age] = probability;
-			dict[age] = 0;
+			var probability = _probabilityWord.GetProbability(lastOpenAge.Id, epoch.Id, out var age);
+			probabilityByAge[age] = probability;
+			wordCountByAge[age] = 0;
 		}
 		// Only Age.First ends up with a nonzero count, equal to the difficulty's word count; the
-		// loop above sets every other age to zero, and the probabilities in listRandomWords are
+		// loop above sets every other age to zero, and the probabilities in probabilityByAge are
 		// not read later.
-		dict[Age.First] = _difficulty.CountWords;
+		wordCountByAge[Age.First] = _difficulty.CountWords;
 		
 		// Words longer than MaxLengthWord are excluded here so each one fits in a single grid row
 		// in GenerateField.
@@ -266,10 +266,10 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 		_listRightWords.Clear();
 		_listArticles.Clear();
 
-		foreach (var k in dict)
+		foreach (var ageWordCount in wordCountByAge)
 		{
-			var countWord = k.Value;
-			var age = k.Key;
+			var countWord = ageWordCount.Value;
+			var age = ageWordCount.Key;
 			var wordsByAge = sortedArticles.Where(article => article.Age == age);
 			for (int i = 0; i < countWord; i++)
 			{
@@ -289,7 +289,7 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 		if (!_tutorialManager.IsCompletedTutorial() &&
 		    tutorialIndex != 0) {
 			var tutorialArticle = tutorialIndex > 0 ? _listArticles[tutorialIndex] : sortedArticles
-				.FirstOrDefault(a => ConvertingTextIntoWord(a.Title) == TUTORIAL_WORD);
+				.FirstOrDefault(article => ConvertingTextIntoWord(article.Title) == TUTORIAL_WORD);
 			if (tutorialIndex > 0) {
 				_listArticles[tutorialIndex] = _listArticles[0];
 				_listRightWords[tutorialIndex] = _listRightWords[0];
@@ -476,12 +476,12 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 
 		// Letters are joined in column order, so a drag from right to left still reads the word
 		// left to right.
-		var tempStr = _word
+		var selectedWord = _word
 			.OrderBy(wordItem => wordItem.IndexColumns)
 			.Aggregate("", (current, wordItem) => current + wordItem.GetTextSymbol.ToString());
 
-		if (_listRightWords.Contains(tempStr))
-			SelectedCorrectWord(tempStr);
+		if (_listRightWords.Contains(selectedWord))
+			SelectedCorrectWord(selectedWord);
 		else
 			SelectedInCorrectWord();
 
@@ -586,7 +586,7 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 		PauseGame();
 	}
 
-	private void OnClosedWindow(BaseWindow prototype)
+	private void OnClosedWindow(BaseWindow window)
 	{
 		PlayGame();
 	}
