@@ -213,9 +213,9 @@ public class DragAndThrowMiniGame : BaseMonoBehaviour
             MiniGamePrototype = prototype;
         }
         
-        foreach (var charInDict in _allChars)
+        foreach (var character in _allChars)
         {
-            Destroy(charInDict.gameObject);
+            Destroy(character.gameObject);
         }
         
         _allChars.Clear();
@@ -303,11 +303,11 @@ public class DragAndThrowMiniGame : BaseMonoBehaviour
         _aimLineRenderer.positionCount = points.Length;
         // Step in curve time between samples; with 20 points it is 0.05, so the last sample is at
         // t = 0.95 rather than 1.
-        var pointEnumerator = 1f / points.Length;
+        var timeStep = 1f / points.Length;
 
         for (int i = 0; i < points.Length; i++)
         {
-            CalculatePositionForPoint(points, i, pointEnumerator);
+            CalculatePositionForPoint(points, i, timeStep);
         }
         
        _aimLineRenderer.SetPositions(points);
@@ -320,9 +320,9 @@ public class DragAndThrowMiniGame : BaseMonoBehaviour
         _aimObject.transform.position = points[points.Length - 1];
     }
 
-    private void CalculatePositionForPoint(Vector3[] points, int iteration, float pointEnumerator)
+    private void CalculatePositionForPoint(Vector3[] points, int iteration, float timeStep)
     {
-        var timeForMargin = pointEnumerator * iteration;
+        var timeForMargin = timeStep * iteration;
         var position = points[iteration];
         
         // Height blends from the start height at curve value 1 down to the aim height at 0; x
@@ -389,10 +389,10 @@ public class DragAndThrowMiniGame : BaseMonoBehaviour
     private void RemoveKilledCharacterFromList(FallinObjectTrigger character)
     {
         _allChars.Remove(character);
-        IsComplete();
+        CheckComplete();
     }
 
-    private void IsComplete()
+    private void CheckComplete()
     {
         if (_allChars.Count > 0)
             return;
