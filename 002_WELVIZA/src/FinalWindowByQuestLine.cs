@@ -46,7 +46,7 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
 
     private QuestLinePrototype _questLinePrototype;
 
-    private System.IDisposable _endAnimationMessage;
+    private System.IDisposable _endAnimationListener;
 
     public void Initialize(QuestLinePrototype questLinePrototype)
     {
@@ -92,7 +92,7 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
 
         // The reward area stays non-clickable until the animation event publishes the end message
         // handled in OnMessage.
-        _endAnimationMessage = MessageUtility.Subscribe<FinalWindowByQuestLineEndAnimationMessage>(OnMessage);
+        _endAnimationListener = MessageUtility.Subscribe<FinalWindowByQuestLineEndAnimationMessage>(OnMessage);
         SingletonMonoBehaviour<Player>.Instance.HidePlayer(true);
     }
 
@@ -102,8 +102,8 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
     private void OnMessage(FinalWindowByQuestLineEndAnimationMessage message)
     {
         // Unsubscribes on the first message, so later end-animation messages do nothing.
-        _endAnimationMessage?.Dispose();
-        _endAnimationMessage = null;
+        _endAnimationListener?.Dispose();
+        _endAnimationListener = null;
         _rewardCanvasGroup.blocksRaycasts = true;
 
         // Разрешить колесо после открытия награды.
