@@ -16,10 +16,10 @@ public class DataProvider : MonoBehaviour
         mainSaveData = SaveData.Instance;
     }
 
-    public int ReturnQuantity(int index)
+    public int ReturnQuantity(int id)
     {
         // Ids with no record read as 0.
-        return mainSaveData.GetItemById(index)?.quantity ?? 0;
+        return mainSaveData.GetItemById(id)?.quantity ?? 0;
     }
 
     public GameSceneSO GetLastScene()
