@@ -38,7 +38,7 @@ public class FindObjectsManager : MiniGameManagerExtended
     {
         // Slots are matched by shadow sprite reference. If goals share a shadow, the first
         // unfilled slot is completed.
-        var foundItem = _items.FirstOrDefault(a => a.GetShadow() == shadow);
+        var foundItem = _items.FirstOrDefault(slot => slot.GetShadow() == shadow);
         if (foundItem != null)
         {
             foundItem.Complete(item);
