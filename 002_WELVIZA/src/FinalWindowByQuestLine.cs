@@ -76,8 +76,7 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
         {
             int count = hiddenQuests.Count(hq => hq.IsCompleted);
 
-            string text = string.Format(TEXT_TEMPLATE, count, hiddenQuests.Count);
-            _progressText.text = text;
+            _progressText.text = string.Format(TEXT_TEMPLATE, count, hiddenQuests.Count);
         }
         else
             _progressText.transform.parent.gameObject.SetActive(false);
