@@ -182,11 +182,9 @@ public class FallinObjectTrigger : BaseMonoBehaviour
         // Узнаем длительность анимации
         var duration = SkeletonAnimation.Skeleton.Data.FindAnimation(animationName).Duration;
         
-        // Высчитываем окончание анимации
-        var timeToStartNewAnimation = duration;
         SkeletonAnimation.AnimationName = animationName;
 
-        yield return new WaitForSeconds(timeToStartNewAnimation);
+        yield return new WaitForSeconds(duration);
 
         // Возвращение в дефолтную стадию анимации
         if (_isMovingCharacter)
