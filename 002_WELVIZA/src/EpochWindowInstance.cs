@@ -100,9 +100,9 @@ public class EpochWindowInstance : BaseMonoBehaviour
         var questLines = epoch.GetQuestLines();
         // With 6 buttons and 4 quest lines this is 2, and the last two by priority are hidden. A
         // negative count hides nothing.
-        var buttonCount = _questLineButtons.Count - questLines.Count;
+        var surplusButtonCount = _questLineButtons.Count - questLines.Count;
         var buttonList = Enumerable.Reverse(_questLineButtons).ToList();
-        for (int i = 0; i < buttonCount; i++)
+        for (int i = 0; i < surplusButtonCount; i++)
         {
             buttonList[i].gameObject.SetActive(false);
         }
