@@ -46,7 +46,7 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
 
     private QuestLinePrototype _questLinePrototype;
 
-    private System.IDisposable _endAnimationMessage;
+    private System.IDisposable _endAnimationListener;
 
     public void Initialize(QuestLinePrototype questLinePrototype)
     {
@@ -76,8 +76,7 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
         {
             int count = hiddenQuests.Count(hq => hq.IsCompleted);
 
-            string text = string.Format(TEXT_TEMPLATE, count, hiddenQuests.Count);
-            _progressText.text = text;
+            _progressText.text = string.Format(TEXT_TEMPLATE, count, hiddenQuests.Count);
         }
         else
             _progressText.transform.parent.gameObject.SetActive(false);
@@ -92,7 +91,7 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
 
         // The reward area stays non-clickable until the animation event publishes the end message
         // handled in OnMessage.
-        _endAnimationMessage = MessageUtility.Subscribe<FinalWindowByQuestLineEndAnimationMessage>(OnMessage);
+        _endAnimationListener = MessageUtility.Subscribe<FinalWindowByQuestLineEndAnimationMessage>(OnMessage);
         SingletonMonoBehaviour<Player>.Instance.HidePlayer(true);
     }
 
@@ -102,8 +101,8 @@ public class FinalWindowByQuestLine : BlockWindow, IRewardGranter
     private void OnMessage(FinalWindowByQuestLineEndAnimationMessage message)
     {
         // Unsubscribes on the first message, so later end-animation messages do nothing.
-        _endAnimationMessage?.Dispose();
-        _endAnimationMessage = null;
+        _endAnimationListener?.Dispose();
+        _endAnimationListener = null;
         _rewardCanvasGroup.blocksRaycasts = true;
 
         // Разрешить колесо после открытия награды.
