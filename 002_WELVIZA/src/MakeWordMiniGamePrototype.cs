@@ -31,13 +31,13 @@ public class MakeWordMiniGamePrototype : MiniGamePrototype
     protected override void OnEditorValidate()
     {
         base.OnEditorValidate();
-        foreach (var strucure in _words)
+        foreach (var structure in _words)
         {
             // Blank numbers are 1-based, so a number equal to the word length is valid and only
             // larger ones are reported.
-            if (strucure.blankLettersNumbers.Any(num => num > strucure.word.Length))
+            if (structure.blankLettersNumbers.Any(num => num > structure.word.Length))
             {
-                Debug.LogError($"The blank in the word {strucure.word} is out of bounds for the word length, check {assetName} prototype");
+                Debug.LogError($"The blank in the word {structure.word} is out of bounds for the word length, check {assetName} prototype");
             }
         }
     }
