@@ -90,7 +90,7 @@ public class MultitaskTaskPrototype : AwaitActionTaskPrototype
     /// <summary>
     /// A shift of +1 means that a step going inactive hands over to the step after it.
     /// </summary>
-    private int GetPreview()
+    private int GetPrevious()
     {
         return 1;
     }
@@ -103,7 +103,7 @@ public class MultitaskTaskPrototype : AwaitActionTaskPrototype
         {
             case MultitaskStepState.Inactive:
             {
-                RunStep(stepIndex, GetPreview());
+                RunStep(stepIndex, GetPrevious());
                 break;
             }
             case MultitaskStepState.Completed:
@@ -116,9 +116,9 @@ public class MultitaskTaskPrototype : AwaitActionTaskPrototype
             case MultitaskStepState.Active:
             {
                 _activeController = stepIndex;
-                if (_activeController + GetPreview() < _controllers.Count)
+                if (_activeController + GetPrevious() < _controllers.Count)
                 {
-                    _controllers[GetPreview() + _activeController].SetActive(false);
+                    _controllers[GetPrevious() + _activeController].SetActive(false);
                 }
                 break;
             }
