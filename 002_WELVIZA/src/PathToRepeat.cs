@@ -57,7 +57,7 @@ public class PathToRepeat : BaseMonoBehaviour
         _dragUiPawn.OnEndDrag += Revert;
         foreach (var point in _points)
         {
-            point.isChosen += GetNext;
+            point.isChosen += OnPointChosen;
         }
     }
 
@@ -69,7 +69,7 @@ public class PathToRepeat : BaseMonoBehaviour
         _dragUiPawn.OnEndDrag -= Revert;
         foreach (var point in _points)
         {
-            point.isChosen -= GetNext;
+            point.isChosen -= OnPointChosen;
         }
     }
 
@@ -93,7 +93,7 @@ public class PathToRepeat : BaseMonoBehaviour
     /// <summary>
     /// Метод обработки получения события указателем.
     /// </summary>
-    private void GetNext()
+    private void OnPointChosen()
     {
         // The last point completes the route. Any earlier point advances tracking by one.
         if (_activePointIndex == _points.IndexOf(_points.Last()))
