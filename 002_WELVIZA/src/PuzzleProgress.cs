@@ -17,7 +17,7 @@ public class PuzzleProgress : BaseMonoBehaviour
     
     [SerializeField] private Image _fillImage;
     [SerializeField] private TMP_Text _text;
-    private float _timeToHide = 1;
+    private float _fillTime = 1;
     [SerializeField] private Transform _rightFragmentsPanel;
 
     private float _rightFragments;
@@ -71,7 +71,7 @@ public class PuzzleProgress : BaseMonoBehaviour
         SetValue(message.Target);
     }
 
-    private void SetValue(GameObject arg0)
+    private void SetValue(GameObject target)
     {
         _rightFragmentsDelivered += 1;
         
@@ -93,13 +93,13 @@ public class PuzzleProgress : BaseMonoBehaviour
         
         float currentProgress = _currentProgress;
 
-        // Lerps from the value at start to the target over _timeToHide in 0.02 s steps; with 1 s
+        // Lerps from the value at start to the target over _fillTime in 0.02 s steps; with 1 s
         // that is 50 steps.
-        while (elapsedTime < _timeToHide)
+        while (elapsedTime < _fillTime)
         {
             elapsedTime += 0.02f;
 
-            _currentProgress = Mathf.Lerp(currentProgress, TargetProgress, (elapsedTime / _timeToHide));
+            _currentProgress = Mathf.Lerp(currentProgress, TargetProgress, (elapsedTime / _fillTime));
 
             _fillImage.fillAmount = _currentProgress;
             _text.text = ProgressText();
