@@ -108,7 +108,7 @@ public class MakeWordManager : MiniGameManagerExtended
         if (_wordCount == _makeWordItems.Count)
         {
             // speeches must contain at least two entries; index 1 is the victory line.
-            PlayDialogSpeech(_prototype.speeches[1].helperSpeech);
+            PlayDialogSpeech(_prototype.speeches[OUTRO_SPEECH_INDEX].helperSpeech);
             OpenVictoryPanel();
         }
     }

@@ -129,13 +129,13 @@ public class MiniGameManagerExtended : MiniGameManager
     {
         // Slot 0 of the speech list is the intro. If it is missing or empty, the game starts
         // immediately.
-        if (_speeches.Count <= 0 || _speeches[0].IsNullOrDefault())
+        if (_speeches.Count <= INTRO_SPEECH_INDEX || _speeches[INTRO_SPEECH_INDEX].IsNullOrDefault())
         {
             IntroWasPlayed();
             return;
         }
 
-        PlayDialogSpeech(_speeches[0].helperSpeech);
+        PlayDialogSpeech(_speeches[INTRO_SPEECH_INDEX].helperSpeech);
         // The handler is added after the speech is started. The end message is expected to arrive
         // on a later frame.
         _onEndDialogAction += IntroWasPlayed;
@@ -157,7 +157,7 @@ public class MiniGameManagerExtended : MiniGameManager
     {
         // Slot 1 of the speech list is the outro. If it is missing, the victory panel opens
         // directly.
-        if (_speeches.Count <= 1 || _speeches[1].IsNullOrDefault()) 
+        if (_speeches.Count <= OUTRO_SPEECH_INDEX || _speeches[OUTRO_SPEECH_INDEX].IsNullOrDefault()) 
         {
             EndMiniGame();
             return;
@@ -167,7 +167,7 @@ public class MiniGameManagerExtended : MiniGameManager
         // speech to end instead of cutting it off.
         if (_isHelperBusy == false)
         {
-            PlayDialogSpeech(_speeches[1].helperSpeech);
+            PlayDialogSpeech(_speeches[OUTRO_SPEECH_INDEX].helperSpeech);
             _onEndDialogAction += EndMiniGame;
             return;
         }
