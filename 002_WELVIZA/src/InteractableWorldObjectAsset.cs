@@ -12,7 +12,7 @@ public class InteractableWorldObjectAsset<T> : ClickableWorldObjectAsset<T>, IIn
 
     protected GameObject exclamationMarkGameObject;
 
-    private static readonly int _glowShaderPropertyName = Shader.PropertyToID("_Glow");
+    private static readonly int _glowShaderPropertyId = Shader.PropertyToID("_Glow");
     private Coroutine _currentGlowEffect;
     private Renderer _renderer;
 
@@ -69,7 +69,7 @@ public class InteractableWorldObjectAsset<T> : ClickableWorldObjectAsset<T>, IIn
         {
             if (_renderer != null)
             {
-                _renderer.sharedMaterial.SetFloat(_glowShaderPropertyName, START_GLOW_EFFECT_AMOUNT);
+                _renderer.sharedMaterial.SetFloat(_glowShaderPropertyId, START_GLOW_EFFECT_AMOUNT);
             }
         }
     }
@@ -97,7 +97,7 @@ public class InteractableWorldObjectAsset<T> : ClickableWorldObjectAsset<T>, IIn
             float glowValue = Mathf.Lerp(0f, _maxGlowAmount, gamma);
             // This writes to the shared material, so every renderer using that material pulses
             // along with this one.
-            _renderer.sharedMaterial.SetFloat(_glowShaderPropertyName, glowValue);
+            _renderer.sharedMaterial.SetFloat(_glowShaderPropertyId, glowValue);
 
             yield return wait;
         }
