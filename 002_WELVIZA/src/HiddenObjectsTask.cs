@@ -91,9 +91,9 @@ public class HiddenObjectsTask : Task<HiddenObjectsTaskPrototype>
             // Checks every frame; a new hint waits until no item is highlighted and the random
             // delay has passed.
             if (_hiddenObjects.Any(item => item._isHighLighted))
-                yield return _waitShowingPopup;
+                yield return _waitForEndOfFrame;
             else if (UnityEngine.Time.realtimeSinceStartup < _nextHelpTimeStamp)
-                yield return _waitShowingPopup;
+                yield return _waitForEndOfFrame;
             else
             {
                 var item = GetRandomItem();
@@ -104,7 +104,7 @@ public class HiddenObjectsTask : Task<HiddenObjectsTaskPrototype>
 
                 HighlightItem(item);
 
-                yield return _waitShowingPopup;
+                yield return _waitForEndOfFrame;
             }
         }
     }
@@ -168,6 +168,6 @@ public class HiddenObjectsTask : Task<HiddenObjectsTaskPrototype>
             StopCoroutine(_playerInactivity);
     }
 
-    private readonly YieldInstruction _waitShowingPopup = new WaitForEndOfFrame();
+    private readonly YieldInstruction _waitForEndOfFrame = new WaitForEndOfFrame();
     private List<HiddenObject> _hiddenObjects = new();
 }
