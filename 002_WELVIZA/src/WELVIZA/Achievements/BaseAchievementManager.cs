@@ -80,19 +80,19 @@ namespace WELVIZA.Achievements
             TryGiveAchievement(message.MiniGamePrototype);
         }
 
-        private void TryGiveAchievement(IGameAsset prorotype)
+        private void TryGiveAchievement(IGameAsset prototype)
         {
-            TryGiveAchievement(prorotype, 1);
+            TryGiveAchievement(prototype, 1);
         }
         
         /// <summary>
         /// Every controller sees every event; each filters out the prototypes it handles.
         /// </summary>
-        private void TryGiveAchievement(IGameAsset prorotype, int count)
+        private void TryGiveAchievement(IGameAsset prototype, int count)
         {
             foreach (var controller in _controllers)
             {
-                controller.TryGiveAchievement(prorotype, count);
+                controller.TryGiveAchievement(prototype, count);
             }
         }
 

@@ -7,6 +7,6 @@ namespace WELVIZA.Achievements
     {
         T NewData(int id);
         T UpdateData(T achievData, int count, int targetValue);
-        bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prorotype);
+        bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prototype);
     }
 }

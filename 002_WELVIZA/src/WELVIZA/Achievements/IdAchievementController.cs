@@ -9,8 +9,8 @@ namespace WELVIZA.Achievements
             IEnumerable<AchievementPrototype> listAchievements)
         {
             // Deferred query, evaluated on every event.
-            var querry = listAchievements.Where(achievementPrototype => achievementPrototype is AchievementByIdPrototype);
-            base.Initialize(saveData, querry);
+            var query = listAchievements.Where(achievementPrototype => achievementPrototype is AchievementByIdPrototype);
+            base.Initialize(saveData, query);
             _achievementDataController = new IdAchievementDataController();
             return this;
         }

@@ -34,7 +34,7 @@ namespace WELVIZA.Achievements
             return achievData;
         }
 
-        public bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prorotype)
+        public bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prototype)
         {
             if (achievPrototype is not AchievementByIdPrototype achievCollectForIdSO)
                 return false;
@@ -42,7 +42,7 @@ namespace WELVIZA.Achievements
             // -1 is the unset default of PrototypeID, so unconfigured prototypes never match.
             if (achievCollectForIdSO.PrototypeID == -1) return false;
 
-            return achievCollectForIdSO.PrototypeID == prorotype.Id;
+            return achievCollectForIdSO.PrototypeID == prototype.Id;
         }
     }
 }

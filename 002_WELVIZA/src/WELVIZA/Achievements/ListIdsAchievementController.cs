@@ -8,20 +8,20 @@ namespace WELVIZA.Achievements
         /// <summary>
         /// The asset's Id replaces the count, so the data controller receives which id was hit.
         /// </summary>
-        public override void TryGiveAchievement(IGameAsset prorotype, int count)
+        public override void TryGiveAchievement(IGameAsset prototype, int count)
         {
-            var listToChange = SelectElementsForChange(prorotype);
+            var listToChange = SelectElementsForChange(prototype);
             
-            ChangeSaveData(listToChange, prorotype.Id);
+            ChangeSaveData(listToChange, prototype.Id);
         }
 
         public override IAchievementController Initialize(SaveDataAchievements saveData,
             IEnumerable<AchievementPrototype> listAchievements)
         {
             // Only list-of-ids prototypes are handled here.
-            var querry = listAchievements.Where(achievementPrototype =>
+            var query = listAchievements.Where(achievementPrototype =>
                 achievementPrototype is AchievementByListIdPrototype);
-            base.Initialize(saveData, querry);
+            base.Initialize(saveData, query);
             _achievementDataController = new ListIdsAchievementDataController();
             return this;
         }

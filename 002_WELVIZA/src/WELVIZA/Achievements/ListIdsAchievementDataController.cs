@@ -31,12 +31,12 @@ namespace WELVIZA.Achievements
             return achievData;
         }
 
-        public bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prorotype)
+        public bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prototype)
         {
             if (!(achievPrototype is AchievementByListIdPrototype achievCollectForIdSO))
                 return false;
             // Null entries in the configured list are skipped, not treated as errors.
-            if (achievCollectForIdSO.GetListPrototype.FirstOrDefault(item => (item != null) && item.Id == prorotype.Id) == null)
+            if (achievCollectForIdSO.GetListPrototype.FirstOrDefault(item => (item != null) && item.Id == prototype.Id) == null)
                 return false;
             return true;
         }

@@ -34,9 +34,9 @@ namespace WELVIZA.Achievements
                 // Unity's int Range excludes the maximum, so the index is always valid: with 3
                 // candidates it is 0, 1 or 2.
                 var randIndex = Random.Range(0, listDailyTasks.Count);
-                var daylyTask = listDailyTasks[randIndex];
+                var dailyTask = listDailyTasks[randIndex];
                 listDailyTasks.Clear();
-                listDailyTasks.Add(daylyTask);
+                listDailyTasks.Add(dailyTask);
             }
 
             base.Initialize(saveData, listDailyTasks);

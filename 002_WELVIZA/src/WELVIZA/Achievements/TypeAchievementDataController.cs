@@ -43,14 +43,14 @@ namespace WELVIZA.Achievements
             return achievData;
         }
 
-        public bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prorotype)
+        public bool CheckTypeAchievement(AchievementPrototype achievPrototype, IGameAsset prototype)
         {
             if (achievPrototype is not AchievementByTypePrototype achievCollectForTypeSO) 
                 return false;
 
             // The indexer throws for categories missing from the map; subclasses of a mapped type
             // match too.
-            return _dictionaryTypeAchievements[achievCollectForTypeSO.TypePrototype].IsInstanceOfType(prorotype);
+            return _dictionaryTypeAchievements[achievCollectForTypeSO.TypePrototype].IsInstanceOfType(prototype);
         }
     }
 }
