@@ -57,11 +57,11 @@ public abstract class CollectableWorldObjectAsset : ClickableWorldObjectAsset<Co
         CalculateColliderSize(spriteRenderer.sprite.bounds.size);
     }
     
-    private void CalculateColliderSize(Vector2 offset)
+    private void CalculateColliderSize(Vector2 size)
     {
         BoxCollider collider = GetComponent<BoxCollider>();
 
-        collider.size = new Vector3(offset.x, offset.y, 1);
+        collider.size = new Vector3(size.x, size.y, 1);
         collider.center = Vector2.zero;
     }
 

@@ -66,10 +66,10 @@ namespace WELVIZA.Architecture.Addressables
         {
         }
 
-        public void StateChanged(int epochId, Status state)
+        public void StateChanged(int questLineId, Status state)
         {
             // The saved Id is compared, and it equals Id from the default data.
-            if (Data.Id == epochId)
+            if (Data.Id == questLineId)
             {
                 SetState(state);
             }

@@ -68,17 +68,17 @@ namespace WELVIZA.Character.Customization
             _wasActivated = true;
         }
 
-        private void SetUpPropertyPanel(GameObject gameObject, CustomizationManager.SlotName slot)
+        private void SetUpPropertyPanel(GameObject panel, CustomizationManager.SlotName slot)
         {
             // The prefab must hold children named exactly "param_name_txt", "choice_next_btn" and
             // "choice_prev_btn"; otherwise FirstOrDefault returns null and the next line throws.
-            var text = gameObject.GetComponentsInChildren<TMP_Text>().FirstOrDefault(g => g.name.Equals("param_name_txt"));
+            var text = panel.GetComponentsInChildren<TMP_Text>().FirstOrDefault(g => g.name.Equals("param_name_txt"));
             text.text = SlotNames[slot];
 
-            var button = gameObject.GetComponentsInChildren<Button>().FirstOrDefault(g => g.name.Equals("choice_next_btn"));
+            var button = panel.GetComponentsInChildren<Button>().FirstOrDefault(g => g.name.Equals("choice_next_btn"));
             button.onClick.AddListener(() => { CallNextItem(slot); });
 
-            button = gameObject.GetComponentsInChildren<Button>().FirstOrDefault(g => g.name.Equals("choice_prev_btn"));
+            button = panel.GetComponentsInChildren<Button>().FirstOrDefault(g => g.name.Equals("choice_prev_btn"));
             button.onClick.AddListener(() => { CallPrevItem(slot); });
         }
 
@@ -93,12 +93,12 @@ namespace WELVIZA.Character.Customization
         }
 
         /// <summary>
-        /// index is a step of +1 or -1 from the current index; range handling for the slot is left
+        /// step is +1 or -1 from the current index; range handling for the slot is left
         /// to SetChanges.
         /// </summary>
-        private void ChangeItem(CustomizationManager.SlotName slot, int index)
+        private void ChangeItem(CustomizationManager.SlotName slot, int step)
         {
-            _customization.SetChanges(slot, _customization.GetCurrentIndex(slot) + index);
+            _customization.SetChanges(slot, _customization.GetCurrentIndex(slot) + step);
             if (slot == CustomizationManager.SlotName.Cloth)
             {
                 CallClothChangedEvent();
