@@ -39,9 +39,9 @@ public class SimpleParallax : MonoBehaviour
 
     public void LateUpdate()
     {
-        foreach (GameObject t in parallaxLayers)
-            if (t != null)
-                t.transform.Translate(CalculatePosition(t.transform.position, _lastScreenPosition));
+        foreach (GameObject layer in parallaxLayers)
+            if (layer != null)
+                layer.transform.Translate(CalculatePosition(layer.transform.position, _lastScreenPosition));
 
         // Stored after moving the layers, so the next frame applies only that frame's camera
         // delta.

@@ -81,8 +81,8 @@ public class TaskNewLocationPrototype : TaskPrototype,IChangeScene
         // With exactly one, a second command is added to the prefab, which then has to be saved by
         // hand.
         Debug.LogError($"[{GetType()}]<color=red>NEED RE-SAVE BY HANDS!!!! Fix cutscene. WaitForTransition in {_transitionPrefab.name}</color>", this);
-        GameObject instance = _transitionPrefab.gameObject;
-        WaitForTransition wait = instance.AddComponent<WaitForTransition>().Initialize(instance.GetComponent<CutsceneTransition>());
+        GameObject prefab = _transitionPrefab.gameObject;
+        WaitForTransition wait = prefab.AddComponent<WaitForTransition>().Initialize(prefab.GetComponent<CutsceneTransition>());
         block.CommandList.Add(wait);
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class TextScrollingAnimation : MonoBehaviour
 {
-    private const float CurrencyMoveTime = 4;
+    private const float MoveTime = 4;
     private const float WaitingTime = 15;
 
     private readonly YieldInstruction _wait = new WaitForEndOfFrame();
@@ -21,17 +21,17 @@ public class TextScrollingAnimation : MonoBehaviour
 
     public void StartAnimation(GameObject _objAnimation, float offset)
     {
-        var buffDescriptionText = _objAnimation.GetComponent<TMPro.TMP_Text>();
+        var text = _objAnimation.GetComponent<TMPro.TMP_Text>();
         _rect = _objAnimation.GetComponent<RectTransform>();
         
         // A text that already fits is left alone and no copy is made.
-        if (buffDescriptionText.preferredWidth <= _rect.rect.width)
+        if (text.preferredWidth <= _rect.rect.width)
             return;
         
-        var newClip = Instantiate(_objAnimation, _objAnimation.transform);
+        var copy = Instantiate(_objAnimation, _objAnimation.transform);
         // The copy is a child of the moving text, so it travels with it and fills the gap left
         // behind.
-        newClip.GetComponent<RectTransform>().anchoredPosition = Vector2.right * offset;
+        copy.GetComponent<RectTransform>().anchoredPosition = Vector2.right * offset;
         Vector2 targetPosition = new Vector2(-offset, 0);
         _coroutine = StartCoroutine(AnimateObj(_objAnimation, targetPosition));
         
@@ -64,7 +64,7 @@ public class TextScrollingAnimation : MonoBehaviour
         {
             if (targetPosition != _rect.anchoredPosition)
             {
-                yield return Move(go, _rect.anchoredPosition, targetPosition, CurrencyMoveTime);
+                yield return Move(go, _rect.anchoredPosition, targetPosition, MoveTime);
             }
 
             // After each pass the text jumps back to zero and waits 15 seconds before the next

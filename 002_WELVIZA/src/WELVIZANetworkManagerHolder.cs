@@ -234,7 +234,7 @@ public class WELVIZANetworkManagerHolder : SingletonMonoBehaviour<WELVIZANetwork
     private void RequestEpochData(int epochId)
     {
         var request = _requestFactory.CreateServerRequest<EpochData>(epochId);
-        _manager.AddRequest<EpochData>(request, epochList => { Debug.Log(epochList.player_epoch.completed.ToString()); });
+        _manager.AddRequest<EpochData>(request, epochData => { Debug.Log(epochData.player_epoch.completed.ToString()); });
     }
     
     private void RequestPlayerRoomCustomizationData()

@@ -53,11 +53,11 @@ namespace WELVIZA.Character.Customization
                 {
                     var instance = Instantiate(_prefab, _prefab.transform.parent);
                     instance.SetActive(true);
-                    var w = instance.AddComponent<InterestWidget>();
-                    w.onSelected = OnElementClick;
-                    w.Initialize(hobby);
+                    var widget = instance.AddComponent<InterestWidget>();
+                    widget.onSelected = OnElementClick;
+                    widget.Initialize(hobby);
                     // Keyed by hobby name, so two prototypes with the same name make Add throw.
-                    _instances.Add(hobby.name, w);
+                    _instances.Add(hobby.name, widget);
                 }
             }
 
