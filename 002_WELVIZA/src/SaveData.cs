@@ -60,8 +60,7 @@ public class SaveData
 	{
 		get
 		{
-			var scene = SceneManager.Instance.GetSceneByID(GetData().LastLocationId);
-			return scene;
+			return SceneManager.Instance.GetSceneByID(GetData().LastLocationId);
 		}
 
 		set

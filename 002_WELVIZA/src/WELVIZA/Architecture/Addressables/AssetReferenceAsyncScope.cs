@@ -18,8 +18,7 @@ namespace WELVIZA.Architecture.Addressables
         public static async UniTask<AssetReferenceAsyncScope<T>> CreateAsync(AssetReferenceT<T> reference)
         {
             var loadedObject = await reference.LoadAsync<T>();
-            var scope = new AssetReferenceAsyncScope<T>(reference, loadedObject);
-            return scope;
+            return new AssetReferenceAsyncScope<T>(reference, loadedObject);
         }
         
         private AssetReferenceAsyncScope(AssetReferenceT<T> reference, T obj)
