@@ -35,7 +35,7 @@ namespace WELVIZA.Minigames.Basketball
         private Coroutine _moveVerticalCoroutine;
         private Coroutine _moveHorizontalCoroutine;
         private Coroutine _moveBothAxisCoroutine;
-        private Coroutine _ballTrackingCourtine;
+        private Coroutine _ballTrackingCoroutine;
 
         private bool _isScoreChanged;
 
@@ -256,7 +256,7 @@ namespace WELVIZA.Minigames.Basketball
         {
             EnableSecondCheck(false);
             _isScoreChanged = false;
-            _ballTrackingCourtine = StartCoroutine(Tracking());
+            _ballTrackingCoroutine = StartCoroutine(Tracking());
         }
 
         /// <summary>
@@ -265,8 +265,8 @@ namespace WELVIZA.Minigames.Basketball
         /// </summary>
         private void StopTracking()
         {
-            if (_ballTrackingCourtine.IsNullOrDefault() == false)
-                StopCoroutine(_ballTrackingCourtine);
+            if (_ballTrackingCoroutine.IsNullOrDefault() == false)
+                StopCoroutine(_ballTrackingCoroutine);
             CheckBallHit();
             StartCoroutine(MoveToStartPosition());
         }
