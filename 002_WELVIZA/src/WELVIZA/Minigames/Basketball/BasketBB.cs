@@ -286,9 +286,9 @@ namespace WELVIZA.Minigames.Basketball
 
             while (!_botCheck.enabled)
             {
-                var checker = (ball.transform.position.y > _topCheck.transform.position.y);
-                _topCheck.enabled = checker;
-                _leftCheck.enabled = !checker;
+                var isBallAboveTop = (ball.transform.position.y > _topCheck.transform.position.y);
+                _topCheck.enabled = isBallAboveTop;
+                _leftCheck.enabled = !isBallAboveTop;
                 yield return null;
             }
         }
