@@ -58,13 +58,13 @@ namespace WELVIZA.Minigames.Basketball
             var sprite = _target.sprite;
             var scale = _target.transform.localScale;
 
-            float halfFieldDiffrenceWidth = (_fieldSize.x - sprite.bounds.size.x * scale.x) / 2f;
-            float halfFieldDiffrenceHeight = (_fieldSize.y - sprite.bounds.size.y * scale.y) / 2f;
+            float halfFieldDifferenceWidth = (_fieldSize.x - sprite.bounds.size.x * scale.x) / 2f;
+            float halfFieldDifferenceHeight = (_fieldSize.y - sprite.bounds.size.y * scale.y) / 2f;
 
-            _fieldSizeX = new Vector2(-halfFieldDiffrenceWidth + _fieldOffset.x,
-                halfFieldDiffrenceWidth + _fieldOffset.x);
-            _fieldSizeY = new Vector2(-halfFieldDiffrenceHeight + _fieldOffset.y,
-                halfFieldDiffrenceHeight + _fieldOffset.y);
+            _fieldSizeX = new Vector2(-halfFieldDifferenceWidth + _fieldOffset.x,
+                halfFieldDifferenceWidth + _fieldOffset.x);
+            _fieldSizeY = new Vector2(-halfFieldDifferenceHeight + _fieldOffset.y,
+                halfFieldDifferenceHeight + _fieldOffset.y);
         }
 
         public void SetStartPosition(Vector3 position = default)
