@@ -58,7 +58,7 @@ namespace WELVIZA.Memory
         /// Card slots holding the scripted tutorial pair; both must be below NumberOfPairs * 2 or
         /// the indexer throws.
         /// </summary>
-        private List<int> _tutorialPairIndexs = new List<int> { 1, 3 };
+        private List<int> _tutorialPairIndexes = new List<int> { 1, 3 };
         private IDisposable[] _disposables;
         private MemoryDifficulty _difficulty;
         private IEnumerable<EncyclopediaArticleSO> _articles;
@@ -268,13 +268,13 @@ namespace WELVIZA.Memory
             var article = _articles.FirstOrDefault(a => a.Title == TUTORIAL_ARTICLE);
             articles.Add(article);
 
-            InitItemByArticle(article, _items[_tutorialPairIndexs.First()]);
-            InitItemByArticle(article, _items[_tutorialPairIndexs.Last()]);
+            InitItemByArticle(article, _items[_tutorialPairIndexes.First()]);
+            InitItemByArticle(article, _items[_tutorialPairIndexes.Last()]);
 
-            var firstTutorialItem = _items[_tutorialPairIndexs.First()];
+            var firstTutorialItem = _items[_tutorialPairIndexes.First()];
             firstTutorialItem.OnClicked += ClickFirstInPairsTutorialItem;
 
-            var lastTutorialItem = _items[_tutorialPairIndexs.Last()];
+            var lastTutorialItem = _items[_tutorialPairIndexes.Last()];
             lastTutorialItem.OnClicked += ClickLastInPairsTutorialItem;
         }
 
@@ -306,7 +306,7 @@ namespace WELVIZA.Memory
                 _tutorialManager.ShowTutorial(null);
             });
 
-            var firstTutorialPairItem = _items[_tutorialPairIndexs.First()];
+            var firstTutorialPairItem = _items[_tutorialPairIndexes.First()];
             // This handler is never removed, so every later click on the first tutorial card shows
             // a tutorial step again.
             firstTutorialPairItem.OnClicked += (MemoryItem MemoryItem) => _tutorialManager.ShowTutorial(null);
