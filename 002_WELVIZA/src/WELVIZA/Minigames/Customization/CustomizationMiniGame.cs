@@ -97,14 +97,14 @@ namespace WELVIZA.Minigames.Customization
             _disposable = null;
             
             // Any other prototype type ends the minigame right away instead of building toggles.
-            if (prototype is not CustomizationMiniGamePrototype chainsMiniGamePrototype)
+            if (prototype is not CustomizationMiniGamePrototype customizationPrototype)
             {
                 MessageExtensions.Publish(default(EndMiniGameMessage));
                 Debug.LogWarningFormat("Something was wrong with prototype");
                 return;
             }
 
-            _customizationMiniGamePrototypeData = chainsMiniGamePrototype;
+            _customizationMiniGamePrototypeData = customizationPrototype;
             
             Init();
         }
