@@ -67,7 +67,7 @@ namespace WELVIZA.Minigames.Puzzle
             var puzzleItemText = fragment.GetComponent<PuzzleItemWithText>();
             // Placement is decided by matching text, not by the pivot hit, so identical texts are
             // interchangeable.
-            var layoutGroup = FindSameTextPivot(puzzleItemText);
+            var pivot = FindSameTextPivot(puzzleItemText);
             if (FindSameTextPivot(puzzleItemText)== null)
             {
                 RevertFragment(fragment);
@@ -75,8 +75,8 @@ namespace WELVIZA.Minigames.Puzzle
             }
             new PuzzleItemDeliveredMessage(fragment).Publish();
                 
-            RemoveFragment(layoutGroup);
-            layoutGroup.Activate();
+            RemoveFragment(pivot);
+            pivot.Activate();
                 
             _fragments.Remove(puzzleItemText);
             fragment.GetComponent<PuzzleDragDrop>().Destroying();
