@@ -52,7 +52,7 @@ namespace WELVIZA.Minigames.Basketball
             {
                 StopCoroutine(_decreaseSize);
             }
-            _increaseSize = StartCoroutine(ControlAreaIncrease(_controlAreaSize));
+            _increaseSize = StartCoroutine(ResizeControlArea(_controlAreaSize));
             _controlPointer.enabled = true;
         }
 
@@ -68,7 +68,7 @@ namespace WELVIZA.Minigames.Basketball
             if (!_increaseSize.IsNullOrDefault())
             {
                 StopCoroutine(_increaseSize);
-                _decreaseSize = StartCoroutine(ControlAreaIncrease(Vector3.zero));
+                _decreaseSize = StartCoroutine(ResizeControlArea(Vector3.zero));
             }
             else
             {
@@ -81,7 +81,7 @@ namespace WELVIZA.Minigames.Basketball
         /// Lerps the area's scale from its current value to targetSize over _increaseTime seconds
         /// (0.3 s by default).
         /// </summary>
-        private IEnumerator ControlAreaIncrease(Vector3 targetSize)
+        private IEnumerator ResizeControlArea(Vector3 targetSize)
         {
             float elapsedTime = 0;
             Vector3 startingScale = _controlArea.transform.localScale;
