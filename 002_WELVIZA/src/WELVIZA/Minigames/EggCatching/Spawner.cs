@@ -62,16 +62,16 @@ namespace WELVIZA.Minigames.EggCatching
                 yield return new WaitForSeconds(_delay + UnityEngine.Random.Range(-0.5f, 0.5f));
 
                 int rnd = UnityEngine.Random.Range(0, _spawnPositions.Count);
-                Egg prefab = Instantiate(EggPrefab.gameObject, _spawnPositions[rnd].position, Quaternion.identity).GetComponent<Egg>();
-                Vector3 defaultScale = prefab.transform.localScale;
-                prefab.transform.SetParent(transform);
+                Egg egg = Instantiate(EggPrefab.gameObject, _spawnPositions[rnd].position, Quaternion.identity).GetComponent<Egg>();
+                Vector3 defaultScale = egg.transform.localScale;
+                egg.transform.SetParent(transform);
                 // SetParent keeps the world scale, so the prefab's local scale is restored
                 // afterwards.
-                prefab.transform.localScale = defaultScale;
-                if (_gravityScale != 1f) prefab.GetComponent<Rigidbody2D>().gravityScale = _gravityScale;
+                egg.transform.localScale = defaultScale;
+                if (_gravityScale != 1f) egg.GetComponent<Rigidbody2D>().gravityScale = _gravityScale;
                 // The integer roll is 0 to 99 and the egg is a target if roll >= probability. At
                 // 30, 70 of 100 rolls are targets; at 0, every egg is one; at 100, none.
-                prefab._isTarget = UnityEngine.Random.Range(0, 100) >= _garbageProbability ? true : false;
+                egg._isTarget = UnityEngine.Random.Range(0, 100) >= _garbageProbability ? true : false;
             }
 
             foreach (Egg item in transform.GetComponentsInChildren<Egg>())
