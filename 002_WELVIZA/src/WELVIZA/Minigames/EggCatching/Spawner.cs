@@ -68,7 +68,7 @@ namespace WELVIZA.Minigames.EggCatching
                 // SetParent keeps the world scale, so the prefab's local scale is restored
                 // afterwards.
                 egg.transform.localScale = defaultScale;
-                if (_gravityScale != 1f) egg.GetComponent<Rigidbody2D>().gravityScale = _gravityScale;
+                if (_gravityScale != DEFAULT_GRAVITY_SCALE) egg.GetComponent<Rigidbody2D>().gravityScale = _gravityScale;
                 // The integer roll is 0 to 99 and the egg is a target if roll >= probability. At
                 // 30, 70 of 100 rolls are targets; at 0, every egg is one; at 100, none.
                 egg._isTarget = UnityEngine.Random.Range(0, 100) >= _garbageProbability ? true : false;
