@@ -82,7 +82,7 @@ namespace WELVIZA.Minigames.SwipeSorting
             InitGame();
             StartGame();
             // Intro speech plays only on first init, not on replay.
-            PlaySpeech(0);
+            PlaySpeech(INTRO_SPEECH_INDEX);
         }
 
         private void InitGame()
@@ -183,7 +183,7 @@ namespace WELVIZA.Minigames.SwipeSorting
             _timer.StopTimer();
             _swipePanel.OnEndGame();
             OpenVictoryPanel();
-            PlaySpeech(1);
+            PlaySpeech(OUTRO_SPEECH_INDEX);
         }
 
         private void Lose()
