@@ -190,7 +190,7 @@ namespace WELVIZA.Minigames.EggCatching
 
         private void OnTriggerEnter2D(Collider2D other)
         {
-            if (!other.TryGetComponent(out Egg egg))
+            if (!other.TryGetComponent(out Egg _))
             {
                 return;
             }

@@ -63,18 +63,18 @@ namespace WELVIZA.Minigames.EggCatching
             int scoreValue = 0;
             GameObject prefab = _garbagePickup;
 
-            if (other.TryGetComponent(out Control pawn) && _isTarget)
+            if (other.TryGetComponent(out Control _) && _isTarget)
             {
                 type = ImpactType.RightElementCollect;
                 prefab = _targetPickup;
                 scoreValue = +1;
             }
-            else if (other.TryGetComponent(out Control pawnBlock) && !_isTarget)
+            else if (other.TryGetComponent(out Control _) && !_isTarget)
             {
                 type = ImpactType.WrongElementCollect;
                 scoreValue = -1;
             }
-            else if (other.TryGetComponent(out Destroyer destroyer) && _isTarget)
+            else if (other.TryGetComponent(out Destroyer _) && _isTarget)
             {
                 type = ImpactType.RightElementDestroy;
                 scoreValue = -1;
