@@ -141,7 +141,7 @@ namespace WELVIZA.Minigames
             for (int i = 0; i < _positions.Count; i++)
             {
                 Vector3 start = _positions[i];
-                Vector3 end = new Vector3();
+                Vector3 end;
 
                 if (i == _positions.Count - 1)
                 {
