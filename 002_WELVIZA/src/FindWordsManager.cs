@@ -591,7 +591,7 @@ public class FindWordsManager : MasterMiniGameManager, IArticleClient
 		PlayGame();
 	}
 
-	protected override LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBordGame()
+	protected override LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBoardGame()
 	{
 		return LeaderBoardRequestHelper.LeaderBoardGame.FindWords;
 	}

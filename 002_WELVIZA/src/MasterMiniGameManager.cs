@@ -42,13 +42,13 @@ public abstract class MasterMiniGameManager : BaseMonoBehaviour, IRewardGranter
     /// </summary>
     private int UniqId => Animator.StringToHash(this.GetType().ToString());
     
-    protected abstract LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBordGame();
+    protected abstract LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBoardGame();
     
     protected virtual void Start()
     {
         _dataController = new MasterMiniGameDataController();
 
-        _dataController.Initialize(UniqId, GetLeaderBordGame().ToString());
+        _dataController.Initialize(UniqId, GetLeaderBoardGame().ToString());
     }
 
     protected virtual void OnEnable()
@@ -106,7 +106,7 @@ public abstract class MasterMiniGameManager : BaseMonoBehaviour, IRewardGranter
         difficultyWindow.Initialize(StartGame, CheckAccessToDifficultyLevel);
 
         var leaderBoard = difficultyWindow.GetComponent<MasterMiniGameLeaderBoard>();
-        var miniGameType = GetLeaderBordGame().ToString();
+        var miniGameType = GetLeaderBoardGame().ToString();
 
         // The leaderboard loads asynchronously; the window shows before the data arrives, and
         // nothing fills it if the request fails.

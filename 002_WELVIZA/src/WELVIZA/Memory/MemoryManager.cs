@@ -452,7 +452,7 @@ namespace WELVIZA.Memory
 
         #endregion
 
-        protected override LeaderBoardGame GetLeaderBordGame()
+        protected override LeaderBoardGame GetLeaderBoardGame()
         {
             return LeaderBoardGame.Memory;
         }

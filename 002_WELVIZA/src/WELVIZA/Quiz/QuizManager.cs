@@ -511,7 +511,7 @@ namespace WELVIZA.Quiz
             return _difficulty.Rewards[_levelCount].Points;
         }
 
-        protected override Networking.Helpers.LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBordGame()
+        protected override Networking.Helpers.LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBoardGame()
         {
             return Networking.Helpers.LeaderBoardRequestHelper.LeaderBoardGame.Quiz;
         }

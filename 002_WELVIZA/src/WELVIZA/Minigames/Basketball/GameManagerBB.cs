@@ -218,7 +218,7 @@ namespace WELVIZA.Minigames.Basketball
                 PlayGame();
         }
 
-        protected override LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBordGame()
+        protected override LeaderBoardRequestHelper.LeaderBoardGame GetLeaderBoardGame()
         {
             return LeaderBoardRequestHelper.LeaderBoardGame.Basketball;
         }
