@@ -16,11 +16,11 @@ namespace WELVIZA.Minigames
         [SerializeField] private List<ShootingGallerySpawnPoint> _spawnPoints = new List<ShootingGallerySpawnPoint>();
         [SerializeField] private List<Target> _targetPrefabs = new List<Target>();
     
-        public ShootingGallerySpawnPoint GetRandomSpawnPoint(IEnumerable <ShootingGallerySpawnPoint> exception = null)
+        public ShootingGallerySpawnPoint GetRandomSpawnPoint(IEnumerable <ShootingGallerySpawnPoint> exclusions = null)
         {
             // Null exclusions allow every free point, because the null-conditional makes the check
             // not true.
-            return GetFreeSpawnPoints().Where(p => exception?.Contains(p) != true).GetRandom();
+            return GetFreeSpawnPoints().Where(p => exclusions?.Contains(p) != true).GetRandom();
         }
     
         public GameObject GetRandomPrefab(bool isPositiveReward)
