@@ -377,8 +377,7 @@ namespace WELVIZA.Memory
 
         private void SetProgressText()
         {
-            var text = String.Format(PROGRESS_TEMPLATE, _pairsCount, _difficulty.NumberOfPairs);
-            _progressText.text = text;
+            _progressText.text = String.Format(PROGRESS_TEMPLATE, _pairsCount, _difficulty.NumberOfPairs);
         }
         private void SetDifficultyText()
         {
