@@ -115,7 +115,7 @@ namespace WELVIZA.Encyclopedia
                 var epoch = allEpochs
                     .FirstOrDefault(epoch => epoch.GetQuestLines().Any(wrapper => wrapper.AssetGUID == questLine.Guid));
 
-                var age = (Age)(epoch != null ? epoch.Age : 0);
+                var age = epoch != null ? epoch.Age : 0;
                 _questLineIdToAge[questLine.Id] = age;
             }
 

@@ -33,8 +33,7 @@ namespace WELVIZA.Networking.Authentication.Bearer
 
             RequestHelper request = CreateRequest(_path.Login);
 
-            // The login data must implement IDictionarySerializable or this cast throws.
-            RequestHelperFactory.AddSimpleForm(request, (IDictionarySerializable)_loginData);
+            RequestHelperFactory.AddSimpleForm(request, _loginData);
 
             // Drops the current token, so HasLoginData stays false until ApplyRequestLogin sets a
             // new one.
@@ -49,7 +48,7 @@ namespace WELVIZA.Networking.Authentication.Bearer
 
             RequestHelper request = CreateRequest(_path.Register);
 
-            RequestHelperFactory.AddSimpleForm(request, (IDictionarySerializable)data);
+            RequestHelperFactory.AddSimpleForm(request, data);
 
             ClearData();
 
