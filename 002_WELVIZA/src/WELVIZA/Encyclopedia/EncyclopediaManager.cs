@@ -216,7 +216,7 @@ namespace WELVIZA.Encyclopedia
 
             // The asset is loaded only to hand it to listeners. The scope is disposed after one
             // yielded frame.
-            OnUnlockNewArticleAsyc(reference).Forget();
+            OnUnlockNewArticleAsync(reference).Forget();
         }
 
         public bool IsUnlocked<T>(AssetReferenceT<T> reference) where T : EncyclopediaArticleSO
@@ -277,7 +277,7 @@ namespace WELVIZA.Encyclopedia
             }
         }
 
-        private async UniTask OnUnlockNewArticleAsyc<T>(AssetReferenceT<T> reference) where T : EncyclopediaArticleSO
+        private async UniTask OnUnlockNewArticleAsync<T>(AssetReferenceT<T> reference) where T : EncyclopediaArticleSO
         {
             using (var scope = await AssetReferenceAsyncScope<T>.CreateAsync(reference))
             {
@@ -289,7 +289,7 @@ namespace WELVIZA.Encyclopedia
         /// <summary>
         /// A missing entry counts as read, so articles without save data never show as unread.
         /// </summary>
-        private bool IsReaded(EncyclopediaArticleSO article)
+        private bool IsRead(EncyclopediaArticleSO article)
         {
             var data = Data.Dates.FirstOrDefault(data => data.Guid == article.Guid);
             return data?.IsRead ?? true;
@@ -422,7 +422,7 @@ namespace WELVIZA.Encyclopedia
 
             return _currentLoadedArticles
                 .Where(loadedArticle => IsUnlocked(loadedArticle) && loadedArticle.Age == _ageSelected && loadedArticle.Category == category)
-                .Select(article => (article, IsReaded(article)));
+                .Select(article => (article, IsRead(article)));
         }
         #endregion
 
@@ -500,7 +500,7 @@ namespace WELVIZA.Encyclopedia
             var currentEpoch = _currentEpochId;
             if (currentEpoch == 0)
             {
-                currentEpoch = 414;
+                currentEpoch = QuestManager.MASTER_EPOCH_ID;
             }
 
             if (!_questLineIdToAge.TryGetValue(currentEpoch, out var age))
