@@ -27,12 +27,12 @@ namespace WELVIZA.Encyclopedia
             EncyclopediaManager.OnArticleIsRead -= OnArticleRead;
         }
 
-        private void OnNewArticleUnlock(EncyclopediaArticleSO a)
+        private void OnNewArticleUnlock(EncyclopediaArticleSO article)
         {
             UpdateState();
         }
 
-        private void OnArticleRead(EncyclopediaArticleSO a)
+        private void OnArticleRead(EncyclopediaArticleSO article)
         {
             UpdateState();
         }
