@@ -71,14 +71,14 @@ namespace WELVIZA.Networking.Helpers
 
             var customizationPreservation = new SaveDataController<CustomizationSaveData>(CustomizationSaveData.UniqId, () => new CustomizationSaveData());
 
-            CustomizationSaveData neverData = new CustomizationSaveData();
-            neverData.Gender = customization.Gender;
+            CustomizationSaveData newData = new CustomizationSaveData();
+            newData.Gender = customization.Gender;
 
-            neverData.epochSelectedCustomization = new System.Collections.Generic.List<CustomizationSO.EpochCustomizationData>();
+            newData.epochSelectedCustomization = new System.Collections.Generic.List<CustomizationSO.EpochCustomizationData>();
 
             foreach (var selectionData in customization.epochSelectedCustomization)
             {
-                neverData.epochSelectedCustomization.Add(new CustomizationSO.EpochCustomizationData()
+                newData.epochSelectedCustomization.Add(new CustomizationSO.EpochCustomizationData()
                 {
                     EpochId = selectionData.EpochId,
                     Cloth = selectionData.Cloth,
@@ -88,13 +88,13 @@ namespace WELVIZA.Networking.Helpers
                 });
             }
 
-            neverData.openAssets = new System.Collections.Generic.List<CustomizationSO.CustomizationData>();
+            newData.openAssets = new System.Collections.Generic.List<CustomizationSO.CustomizationData>();
 
             if (customization.openAssets != null)
             {
                 foreach (var openAsset in customization.openAssets)
                 {
-                    neverData.openAssets.Add(new CustomizationSO.CustomizationData()
+                    newData.openAssets.Add(new CustomizationSO.CustomizationData()
                     {
                         ID = openAsset.ID,
                         gender = openAsset.gender,
@@ -105,7 +105,7 @@ namespace WELVIZA.Networking.Helpers
                 }
             }
 
-            customizationPreservation.SetData(neverData);
+            customizationPreservation.SetData(newData);
         }
 
         /// <summary>
@@ -127,12 +127,12 @@ namespace WELVIZA.Networking.Helpers
             var playerRoomData = new PlayerRoomDataController();
             playerRoomData.Data.Furnitures = new System.Collections.Generic.List<FurnitureData>();
 
-            foreach (var firstRoomData in roomData)
+            foreach (var roomFurniture in roomData)
             {
                 FurnitureData furnitureData = new FurnitureData()
                 {
-                    FurnitureId = firstRoomData.id,
-                    Position = new Vector3(firstRoomData.pos_x, firstRoomData.pos_y, 0)
+                    FurnitureId = roomFurniture.id,
+                    Position = new Vector3(roomFurniture.pos_x, roomFurniture.pos_y, 0)
                 };
 
                 playerRoomData.SetFurniture(furnitureData);
@@ -144,16 +144,16 @@ namespace WELVIZA.Networking.Helpers
         /// single word gives an empty last name, and words past the second are dropped except in
         /// the full nickname.
         /// </summary>
-        private static void ApplyPlayerProfile(NetworkPlayerData loginData)
+        private static void ApplyPlayerProfile(NetworkPlayerData playerData)
         {
-            if (loginData.IsNullOrDefault())
+            if (playerData.IsNullOrDefault())
             {
                 return;
             }
 
-            var nameList = loginData.nickname.Split(" ");
+            var nameList = playerData.nickname.Split(" ");
 
-            PlayerProfile.Instance.SetName(nameList[0], nameList.Length > 1 ? nameList[1] : string.Empty, loginData.nickname);
+            PlayerProfile.Instance.SetName(nameList[0], nameList.Length > 1 ? nameList[1] : string.Empty, playerData.nickname);
         }
     }
 }
