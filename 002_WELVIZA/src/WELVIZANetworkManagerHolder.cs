@@ -53,7 +53,7 @@ public class WELVIZANetworkManagerHolder : SingletonMonoBehaviour<WELVIZANetwork
         
         // Login and register paths are relative; the manager combines them with config.BaseUri.
         _authentication = new WELVIZAAuthenticationControllerCrutched(authenticationPaths);
-        _requestFactory = new ServerRequestFactory(config.RequestDates);
+        _requestFactory = new ServerRequestFactory(config.RequestRoutes);
         _manager = new WELVIZANetworkManager(this, _authentication, config.BaseUri);
         // Forwards the manager's loading state to onConnectionActive listeners; true while a
         // request is in flight.

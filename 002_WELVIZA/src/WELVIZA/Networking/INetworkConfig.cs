@@ -5,11 +5,11 @@ using ZALVIVIA.Networking;
 namespace WELVIZA.Networking
 {
     /// <summary>
-    /// RequestDates maps a request type to its request data.
+    /// RequestRoutes maps a request type to its request data.
     /// </summary>
     public interface INetworkConfig {
-        IDictionary<Type, ServerRequestData> RequestDates { get; }
-        string AuthenticationAuthenticationPath { get; }
+        IDictionary<Type, ServerRequestData> RequestRoutes { get; }
+        string AuthenticationPath { get; }
         string BaseUri { get; }
     }
 }

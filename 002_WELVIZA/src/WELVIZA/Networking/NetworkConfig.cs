@@ -26,7 +26,7 @@ namespace WELVIZA.Networking
 		/// a path is a placeholder for an identifier filled in per call. Each type may appear only
 		/// once, and a type that is not listed has no route.
 		/// </summary>
-		private readonly Dictionary<Type, ServerRequestData> _requestDates = new Dictionary<Type, ServerRequestData>
+		private readonly Dictionary<Type, ServerRequestData> _requestRoutes = new Dictionary<Type, ServerRequestData>
 		{
 			{typeof(EpochList), new ServerRequestData {Method = HttpMethod.GET, Path = "/epoches"}},
 			{typeof(SelfNetworkPlayerData), new ServerRequestData {Method = HttpMethod.GET, Path = "/player"}},
@@ -50,11 +50,11 @@ namespace WELVIZA.Networking
 		/// Hands out the live dictionary, so changes made by callers affect every later lookup on
 		/// this asset.
 		/// </summary>
-		public IDictionary<Type, ServerRequestData> RequestDates => _requestDates;
+		public IDictionary<Type, ServerRequestData> RequestRoutes => _requestRoutes;
 		/// <summary>
 		/// Path used for the class-code login request, kept apart from the typed routes above.
 		/// </summary>
-		public string AuthenticationAuthenticationPath => _authenticationPath;
+		public string AuthenticationPath => _authenticationPath;
 
 		public string BaseUri => _baseUri;
 	}

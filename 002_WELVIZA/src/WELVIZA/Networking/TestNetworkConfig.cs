@@ -15,7 +15,7 @@ namespace WELVIZA.Networking
 		/// Copy of the route table in NetworkConfig. When a route is added or changed there, change
 		/// it here too.
 		/// </summary>
-		private readonly Dictionary<Type, ServerRequestData> _requestDates = new Dictionary<Type, ServerRequestData>
+		private readonly Dictionary<Type, ServerRequestData> _requestRoutes = new Dictionary<Type, ServerRequestData>
 		{
 			{typeof(EpochList), new ServerRequestData {Method = HttpMethod.GET, Path = "/epoches"}},
 			{typeof(SelfNetworkPlayerData), new ServerRequestData {Method = HttpMethod.GET, Path = "/player"}},
@@ -34,11 +34,11 @@ namespace WELVIZA.Networking
 			{typeof(TransferInventoryData), new ServerRequestData {Method = HttpMethod.POST, Path = "/player/inventory/items/{0}/transfer"}},
         };
 
-        public IDictionary<Type, ServerRequestData> RequestDates => _requestDates;
+        public IDictionary<Type, ServerRequestData> RequestRoutes => _requestRoutes;
         /// <summary>
         /// Settable, unlike NetworkConfig, so the login path can be given at run time.
         /// </summary>
-        public string AuthenticationAuthenticationPath {
+        public string AuthenticationPath {
             get;
             set;
         }
