@@ -179,7 +179,7 @@ namespace WELVIZA.Networking
             _helper.Register(loginData, StartGame, CheckFailure);
         }
 
-        private void StartGame(Authentication.IRequestLoginData obj)
+        private void StartGame(Authentication.IRequestLoginData loginData)
         {
             CanInput(false);
 
