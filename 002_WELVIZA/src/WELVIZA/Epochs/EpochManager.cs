@@ -38,13 +38,13 @@ namespace WELVIZA.Epochs
         {
             EpochRequestHelper epochRequestHelper = new EpochRequestHelper();
 
-            EpochList epochDates = null;
+            EpochList epochList = null;
             bool wait = true;
-            // Both callbacks clear wait. On an error epochDates stays null, and every controller
-            // is then built with a null date.
+            // Both callbacks clear wait. On an error epochList stays null, and every controller
+            // is then built with null data.
             epochRequestHelper.GetEpochsList(data =>
             {
-                epochDates = data;
+                epochList = data;
                 wait = false;
             }, error =>
             {
@@ -69,9 +69,9 @@ namespace WELVIZA.Epochs
             foreach (var agePrototype in epochPrototypes)
             {
                 // Matching is by ingame_id equal to the prototype Id. A prototype the server does
-                // not list gets a null date.
-                var epochDate = epochDates?.epoches.FirstOrDefault(e => e.ingame_id == agePrototype.Id);
-                EpochController epochController = new EpochController(agePrototype, epochDate);
+                // not list gets null data.
+                var epochData = epochList?.epoches.FirstOrDefault(e => e.ingame_id == agePrototype.Id);
+                EpochController epochController = new EpochController(agePrototype, epochData);
                 _epochControllers.Add(epochController);
             }
 
@@ -85,7 +85,7 @@ namespace WELVIZA.Epochs
                 return;
             }
 
-            selectionWindow.Initialize(_epochControllers.Select(a => a.GetPrototype()));
+            selectionWindow.Initialize(_epochControllers.Select(controller => controller.GetPrototype()));
         }
 
         public IEnumerable<EpochController> GetAllControllers()
