@@ -32,7 +32,7 @@ namespace WELVIZA.MasterGame
 		/// Holds the camera-follow setting from before furniture mode began; null means there is
 		/// nothing to restore.
 		/// </summary>
-		private bool? _previewCameraFollowForPlayer;
+		private bool? _previousCameraFollowForPlayer;
 
 		private IDisposable _windowOpenedListener;
 		private IDisposable _windowClosedListener;
@@ -110,17 +110,17 @@ namespace WELVIZA.MasterGame
 			{
 				// Must be stored before the setting is turned off, or the restore below would
 				// write back false.
-				_previewCameraFollowForPlayer = Game.Settings.CAMERA_FOLLOW_FOR_PLAYER;
+				_previousCameraFollowForPlayer = Game.Settings.CAMERA_FOLLOW_FOR_PLAYER;
 				Game.Settings.ChangeCAMERA_FOLLOW_FOR_PLAYER(false);
 				return;
 			}
 
 			// A second call with false does nothing, because the stored value is cleared after the
 			// first restore.
-			if (_previewCameraFollowForPlayer != null)
+			if (_previousCameraFollowForPlayer != null)
 			{
-				Game.Settings.ChangeCAMERA_FOLLOW_FOR_PLAYER(_previewCameraFollowForPlayer.Value);
-				_previewCameraFollowForPlayer = null;
+				Game.Settings.ChangeCAMERA_FOLLOW_FOR_PLAYER(_previousCameraFollowForPlayer.Value);
+				_previousCameraFollowForPlayer = null;
 			}
 		}
 
@@ -238,9 +238,9 @@ namespace WELVIZA.MasterGame
 				OnCancel();
 			}
 
-			void OnGroupFurniture(FurnitureGroup obj)
+			void OnGroupFurniture(FurnitureGroup group)
 			{
-				if(obj == FurnitureGroup.NONE)
+				if(group == FurnitureGroup.NONE)
 					return;
 				
 				OnCancel();
@@ -254,13 +254,13 @@ namespace WELVIZA.MasterGame
 			return _placeTypeDatas.FirstOrDefault(d => d.PlaceType == placeType).Collider ?? _groundLimit;
 		}
 
-		private FurnitureData GenerateDataForFurniturePlacing(IGameAsset obj, Vector3 newGo, float zPosition)
+		private FurnitureData GenerateDataForFurniturePlacing(IGameAsset prototype, Vector3 position, float zPosition)
 		{
 			return new FurnitureData
 			{
 				Id = DateTime.UtcNow.Ticks.GetHashCode(),
-				FurnitureId = obj.Id,
-				Position = new Vector3(newGo.x, newGo.y, zPosition)
+				FurnitureId = prototype.Id,
+				Position = new Vector3(position.x, position.y, zPosition)
 			};
 		}
 
@@ -292,9 +292,9 @@ namespace WELVIZA.MasterGame
 			selectFurnitureWnd.onClosed += CloseWindow;
 			selectFurnitureWnd.onGroupChanged += OnGroupChanged;
 
-			var groups = CreateShopData();
+			var shopData = CreateShopData();
 
-			selectFurnitureWnd.Initialize(groups, OnFurnitureSelected);
+			selectFurnitureWnd.Initialize(shopData, OnFurnitureSelected);
 		}
 
 		private void CloseWindow(BaseWindow window)
@@ -309,10 +309,10 @@ namespace WELVIZA.MasterGame
 			selectFurnitureWnd.onGroupChanged -= OnGroupChanged;
 		}
 
-		private void OnGroupChanged(FurnitureGroup obj)
+		private void OnGroupChanged(FurnitureGroup group)
 		{
 			// Editing placed furniture is only allowed while no group filter is chosen.
-			CanEditFurniture = obj == FurnitureGroup.NONE;
+			CanEditFurniture = group == FurnitureGroup.NONE;
 		}
 
 		private IEnumerable<FurnitureShopData> CreateShopData()
@@ -324,10 +324,10 @@ namespace WELVIZA.MasterGame
 			{
 				// The inventory count is read with the quest line id, so a piece counts as
 				// available once that quest line id has a positive amount.
-				var isAvailable = FurnitureInventory.GetInventoryAmount(furniture.UnlockQuestLinePrototypeId);
+				var unlockAmount = FurnitureInventory.GetInventoryAmount(furniture.UnlockQuestLinePrototypeId);
 				var data = new FurnitureShopData
 				{
-					Config = furniture, IsAvailable = isAvailable > 0,
+					Config = furniture, IsAvailable = unlockAmount > 0,
 					HasEnoughtMoney = Currencies.CurrenciesManager.Instance.CanSpent(furniture.Currency, furniture.Price),
 					Amount = FurnitureInventory.GetInventoryAmount(furniture)
 				};
@@ -348,8 +348,8 @@ namespace WELVIZA.MasterGame
 			
 			// Integer division puts it at the screen centre, for example 1920x1080 gives (960,
 			// 540).
-			var worldPoint = new Vector2(Screen.width / 2, Screen.height / 2);
-			placer.MoveObjectToScreenPosition(worldPoint);
+			var screenCenter = new Vector2(Screen.width / 2, Screen.height / 2);
+			placer.MoveObjectToScreenPosition(screenCenter);
 		}
 	}
 }
