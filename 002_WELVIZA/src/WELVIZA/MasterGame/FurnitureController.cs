@@ -26,36 +26,36 @@ namespace WELVIZA.MasterGame
             // room from the data.
             Clear();
 
-            var prefabs = manager.GetAvailableFurniture();
+            var prototypes = manager.GetAvailableFurniture();
 
-            foreach (var obj in _data.Furnitures)
+            foreach (var furnitureData in _data.Furnitures)
             {
-                CreateFurniture(obj, prefabs, manager);
+                CreateFurniture(furnitureData, prototypes, manager);
             }
         }
 
-        private void CreateFurniture(FurnitureData data, IEnumerable<FurniturePrototype> prefabs, FurnitureManager manager)
+        private void CreateFurniture(FurnitureData data, IEnumerable<FurniturePrototype> prototypes, FurnitureManager manager)
         {
             // Furniture whose prototype is no longer available is logged and skipped; the rest of
             // the room still loads.
-            var prefab = prefabs.FirstOrDefault(p => p.Id == data.FurnitureId);
-            if (prefab.IsNullOrDefault())
+            var prototype = prototypes.FirstOrDefault(p => p.Id == data.FurnitureId);
+            if (prototype.IsNullOrDefault())
             {
                 Debug.LogError(string.Format("[{0}] Try to instance furniture which ALREADY NOT EXISTS as prototype", GetType()));
                 return;
             }
-            var obj = Instantiate(prefab.Prefab, transform).AddComponentOnce<FurnitureConfigHolder>();
-            obj.Prototype = prefab;
-            obj.FurnitureDataId = data.Id;
+            var holder = Instantiate(prototype.Prefab, transform).AddComponentOnce<FurnitureConfigHolder>();
+            holder.Prototype = prototype;
+            holder.FurnitureDataId = data.Id;
             // Position.z holds the sort order, cut to an int; the placed position ignores one
             // axis.
-            obj.Renderer.sortingOrder = (int)data.Position.z;
-            obj.SetManager(manager);
-            AddFurniture(data, obj);
+            holder.Renderer.sortingOrder = (int)data.Position.z;
+            holder.SetManager(manager);
+            AddFurniture(data, holder);
         }
-        public void AddFurniture(FurnitureData data, FurnitureConfigHolder go)
+        public void AddFurniture(FurnitureData data, FurnitureConfigHolder holder)
         {
-            go.transform.localPosition = data.Position.IgnoreAxis(BaseExtensions.Vector3Axises.Z);
+            holder.transform.localPosition = data.Position.IgnoreAxis(BaseExtensions.Vector3Axises.Z);
             // Adding the same data again replaces the holder it maps to, so there is at most one
             // object per entry.
             if (!_furniture.ContainsKey(data))
@@ -63,7 +63,7 @@ namespace WELVIZA.MasterGame
                 _furniture.Add(data, null);
             }
 
-            _furniture[data] = go;
+            _furniture[data] = holder;
             
         }
 
