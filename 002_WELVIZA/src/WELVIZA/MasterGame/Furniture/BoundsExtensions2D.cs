@@ -37,9 +37,9 @@ namespace WELVIZA.MasterGame.Furniture
 		/// Returns the shift needed for the first corner that lies outside the limit, keeping z at
 		/// zero so depth stays the same.
 		/// </summary>
-		private static Vector3 CalculateDiff(Bounds collider, Collider2D limits)
+		private static Vector3 CalculateDiff(Bounds bounds, Collider2D limits)
 		{
-			foreach (var point in GetPoints(collider))
+			foreach (var point in GetPoints(bounds))
 			{
 				var closestPoint = limits.ClosestPoint(point);
 				// Points inside the limit are their own closest point, so the distance there is
