@@ -49,10 +49,10 @@ namespace WELVIZA.MasterGame
 		/// Destroys earlier entries before making new ones, so calling this again replaces the
 		/// whole list.
 		/// </summary>
-		public void Initialize(IEnumerable<StoryCompanyData> dates)
+		public void Initialize(IEnumerable<StoryCompanyData> companyData)
 		{
 			Clear();
-			foreach (var data in dates)
+			foreach (var data in companyData)
 			{
 				SpawnStoryController(data);
 			}
@@ -60,11 +60,11 @@ namespace WELVIZA.MasterGame
 
 		private void SpawnStoryController(StoryCompanyData data)
 		{
-			var go = Instantiate(_prefab.gameObject, _prefab.transform.parent).GetComponent<StoryCompanyController>();
-			go.gameObject.SetActive(true);
-			go.Initialize(data);
+			var story = Instantiate(_prefab.gameObject, _prefab.transform.parent).GetComponent<StoryCompanyController>();
+			story.gameObject.SetActive(true);
+			story.Initialize(data);
 			
-			_stories.Add(go);
+			_stories.Add(story);
 		}
 
 		private void Clear()
