@@ -30,14 +30,14 @@ namespace WELVIZA.Helper
         /// </summary>
         private readonly Dictionary<HelperPosition, Vector2> PIVOTS_DICTIONARY = new Dictionary<HelperPosition, Vector2>
         {
-            { HelperPosition.Top, new Vector2(0.5f, 1f) },
-            { HelperPosition.Bottom, new Vector2(0.5f, 0f) },
-            { HelperPosition.Left, new Vector2(0f, 0.5f) },
-            { HelperPosition.Right, new Vector2(1f, 0.5f) },
-            { HelperPosition.TopLeft, new Vector2(0f, 1f) },
-            { HelperPosition.TopRight, new Vector2(1f, 1f) },
-            { HelperPosition.BottomLeft, new Vector2(0f, 0f) },
-            { HelperPosition.BottomRight, new Vector2(1f, 0f) },
+            { HelperPosition.Top, new Vector2(MIDDLE_PIVOT, TOP_PIVOT) },
+            { HelperPosition.Bottom, new Vector2(MIDDLE_PIVOT, BOTTOM_PIVOT) },
+            { HelperPosition.Left, new Vector2(LEFT_PIVOT, MIDDLE_PIVOT) },
+            { HelperPosition.Right, new Vector2(RIGHT_PIVOT, MIDDLE_PIVOT) },
+            { HelperPosition.TopLeft, new Vector2(LEFT_PIVOT, TOP_PIVOT) },
+            { HelperPosition.TopRight, new Vector2(RIGHT_PIVOT, TOP_PIVOT) },
+            { HelperPosition.BottomLeft, new Vector2(LEFT_PIVOT, BOTTOM_PIVOT) },
+            { HelperPosition.BottomRight, new Vector2(RIGHT_PIVOT, BOTTOM_PIVOT) },
         };
 
         [Header("Data")]
