@@ -39,15 +39,15 @@ namespace Tests
             Assert.Equal("Монетки", Text($"{row}/Title"));
             Assert.Equal("30/30", Text($"{row}/Progress"));
             Assert.Equal("5", Text($"{row}/Experience/Amount"));
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.PlayerExperience, 1));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.PlayerExperience, 1));
 
             Play.Do($"click {row}/GetReward");
 
             Assert.Equal("5", Text($"{Popup}/Experience/Amount"));
             Assert.Null(Play.Find($"{Popup}/Coins"));
             Assert.NotNull(Play.Find($"{row}/Rewarded"));
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.PlayerExperience, 5));
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.PlayerExperience, 6));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.PlayerExperience, 5));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.PlayerExperience, 6));
             Assert.Equal(StatusAchievement.Rewarded, Saved(AchievementManager.Instance, Id<AchievementByIdPrototype>()).Status);
             Play.Do($"click {Popup}/Ok");
             Assert.Null(Play.Find(Popup));
@@ -116,13 +116,13 @@ namespace Tests
             saved.GetData().Date = DateTime.Now.AddMinutes(-1);
             saved.SaveData();
             SentToTheServer();
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 1));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.KnowledgeMagic, 1));
 
             Restart(data);
 
             Assert.Empty(DailyTasksManager.Instance.GetSaveData());
             Assert.Equal(DateTime.Today.AddDays(1), DailyTasksManager.Instance.GetUpdateTime);
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 3));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.KnowledgeMagic, 3));
         }
 
         [Fact]
@@ -141,7 +141,7 @@ namespace Tests
             // Midnight: the reset credits the completed daily task and starts the tasks again.
             resetTime.SetValue(DailyTasksManager.Instance, DateTime.Now.AddMinutes(-1));
             Play.Do("wait 0.1");
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.KnowledgeMagic, 3));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.KnowledgeMagic, 3));
             Play.Do($"click {Window}/Tabs/DailyTasksTab", "wait 0.1");
 
             Assert.Null(Play.Find(claim));

@@ -150,7 +150,7 @@ namespace Tests
             Assert.All(Host.Content.Mushrooms.Items, item => Assert.Equal(0, DataProvider.Instance.ReturnQuantity(item.Id)));
             Assert.Equal(1, DataProvider.Instance.ReturnQuantity(Host.Content.Shells.Items[0].Id));
             Assert.Equal(new[] { (Currency.Coins, 15) }, added);
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 15));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.Coins, 15));
             Assert.False(Claim(Host.Content.Mushrooms).interactable);
 
             Play.Do($"click {Collections}/Eras/Hobby");

@@ -101,12 +101,12 @@ namespace Tests
             Play.Do($"click {Window}/Items/Item(Clone)[3]");
             Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)[3]/CanNotBuy_NotEnought"));
             Assert.Equal(0, FurnitureInventory.GetInventoryAmount(DearFurnitureId));
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 50));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.Coins, 50));
 
             Play.Do($"click {Window}/Items/Item(Clone)[2]");
             Assert.Equal(1, FurnitureInventory.GetInventoryAmount(CoinsFurnitureId));
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 40));
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 41));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.Coins, 40));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.Coins, 41));
             Assert.NotNull(Play.Find($"{Window}/Items/Item(Clone)[2]/Exist"));
         }
 

@@ -55,7 +55,7 @@ namespace Tests
         }
 
         private static bool HasCoins(int coins) =>
-            CurrenciesManager.Instance.CanSpent(Currency.Coins, coins) && !CurrenciesManager.Instance.CanSpent(Currency.Coins, coins + 1);
+            CurrenciesManager.Instance.CanSpend(Currency.Coins, coins) && !CurrenciesManager.Instance.CanSpend(Currency.Coins, coins + 1);
 
         private static string Swipe(IEnumerable<FindWordsItem> letters) =>
             "swipe " + string.Join(" ", letters.Select(l => $"FindWords/Game/Plate/Grid/{l.IndexLines}_{l.IndexColumns}"));

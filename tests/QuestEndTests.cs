@@ -54,15 +54,15 @@ namespace Tests
             Assert.False(Player.Instance.gameObject.activeSelf);
             // The rewards are clicked only once the opening animation has ended.
             Assert.True(Engine.RunUntil(() => Play.Find($"{Final}/Rewards").GetComponent<CanvasGroup>().blocksRaycasts, 2));
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 1));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.Coins, 1));
 
             Play.Do($"click {Final}/Close");
             Assert.True(Play.Find(Final).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("close"));
             Assert.True(Player.Instance.gameObject.activeSelf);
             // Clicked again while the animation plays: the main reward is granted once.
             Play.Do($"click {Final}/Close");
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 50));
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 100));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.Coins, 50));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.Coins, 100));
             Engine.Run(1);
             Assert.Null(Play.Find(Final));
         }
@@ -83,13 +83,13 @@ namespace Tests
             Play.Do("wait 5", $"click {Final}/Close", "wait 2");
             Assert.True(QuestManager.Instance.GetEpochState(line));
             // The dialog's 5 coins and the main reward's 50.
-            Assert.True(CurrenciesManager.Instance.CanSpent(Currency.Coins, 55));
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 56));
+            Assert.True(CurrenciesManager.Instance.CanSpend(Currency.Coins, 55));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.Coins, 56));
 
             const string window = "Windows/EpochSelectionWindow(Clone)";
             Play.Do("click HUD/Epochs", $"click {window}/Pages/EpochPage(Clone)/Line2", $"click {window}/QuestLineCard(Clone)/Start", "wait 5");
             Assert.Null(Play.Find(Final));
-            Assert.False(CurrenciesManager.Instance.CanSpent(Currency.Coins, 56));
+            Assert.False(CurrenciesManager.Instance.CanSpend(Currency.Coins, 56));
         }
 
         [Fact]

@@ -52,7 +52,7 @@ namespace Tests
         }
 
         private static int Amount(Currency currency) =>
-            Enumerable.Range(0, 1000).First(n => !CurrenciesManager.Instance.CanSpent(currency, n + 1));
+            Enumerable.Range(0, 1000).First(n => !CurrenciesManager.Instance.CanSpend(currency, n + 1));
 
         [Fact]
         public void QuestLineRunsThroughItsTasksCreditsItsRewardsAndOpensTheSecond()

@@ -18,7 +18,7 @@ namespace WELVIZA.Currencies
 		private readonly SaveDataController<CurrenciesData> _data =
 			new SaveDataController<CurrenciesData>(CurrenciesData.UniqId, () => new CurrenciesData());
 
-		public bool CanSpent(Currency currency, int amount)
+		public bool CanSpend(Currency currency, int amount)
 		{
 			return GetData(currency).Amount >= amount;
 		}
@@ -28,7 +28,7 @@ namespace WELVIZA.Currencies
 		/// </summary>
 		public bool Spend(Currency currency, int amount)
 		{
-			if (!CanSpent(currency, amount))
+			if (!CanSpend(currency, amount))
 				return false;
 
 			GetData(currency).Amount -= amount;

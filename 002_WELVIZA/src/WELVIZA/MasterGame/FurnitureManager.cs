@@ -328,7 +328,7 @@ namespace WELVIZA.MasterGame
 				var data = new FurnitureShopData
 				{
 					Config = furniture, IsAvailable = unlockAmount > 0,
-					HasEnoughtMoney = Currencies.CurrenciesManager.Instance.CanSpent(furniture.Currency, furniture.Price),
+					HasEnoughtMoney = Currencies.CurrenciesManager.Instance.CanSpend(furniture.Currency, furniture.Price),
 					Amount = FurnitureInventory.GetInventoryAmount(furniture)
 				};
 				shopData.Add(data);

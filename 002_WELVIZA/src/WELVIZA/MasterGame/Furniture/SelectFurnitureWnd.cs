@@ -56,7 +56,7 @@ namespace WELVIZA.MasterGame.Furniture
 			{
 				var data = element.Data;
 				data.Amount = FurnitureInventory.GetInventoryAmount(data.Config);
-				data.HasEnoughtMoney = CurrenciesManager.Instance.CanSpent(data.Config.Currency, data.Config.Price);
+				data.HasEnoughtMoney = CurrenciesManager.Instance.CanSpend(data.Config.Currency, data.Config.Price);
 				element.gameObject.SetActive(_group == FurnitureGroup.NONE || data.Config.GetGroup() == _group);
 				element.SetState(GetState(data));
 			}
