@@ -23,7 +23,7 @@ namespace WELVIZA.MasterGame
 
 		private PlayerInventoryData CreateDefaultData()
 		{
-			var data = new PlayerInventoryData
+			return new PlayerInventoryData
 			{
 				FurnitureInventory = new List<FurnitureInventoryData>
 				{
@@ -35,8 +35,6 @@ namespace WELVIZA.MasterGame
 					}
 				}
 			};
-
-			return data;
 		}
 
 		public void SaveData()

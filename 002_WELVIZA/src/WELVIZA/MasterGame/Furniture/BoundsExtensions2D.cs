@@ -61,8 +61,7 @@ namespace WELVIZA.MasterGame.Furniture
 			var hits = new RaycastHit2D[10];
 			Physics2D.RaycastNonAlloc(point, dir, hits);
 			// Counts hits on the limit collider; an odd count means the point is inside.
-			var isInWhole = hits.Count(h => h.collider == limits) % 2 != 0; 
-			return isInWhole;
+			return hits.Count(h => h.collider == limits) % 2 != 0;
 		}
 		
 		private static IEnumerable<Vector2> GetPoints(Bounds bounds)
