@@ -25,7 +25,7 @@ namespace WELVIZA.QuestSystem
         /// </summary>
         public void Initialize(TaskPrototype task, IQuestMemento memento) => Initialize((T)task, memento);
         public T GetPrototype() => AssetModel;
-        TaskPrototype IHasPrototype<TaskPrototype>.GetPrototype() => (TaskPrototype)GetPrototype();
+        TaskPrototype IHasPrototype<TaskPrototype>.GetPrototype() => GetPrototype();
 
         string IQuestElement.GetTitle() => GetPrototype().Title;
 

@@ -24,7 +24,7 @@ namespace WELVIZA.Quiz
             _textTime.text = addTime.ToString();
             // Fill grows as time runs out. For example, with 15 s and 5 s left it is 10/15 ≈ 0.67.
             // An initial time of 0 divides by zero, which gives NaN or infinity.
-            _timerImage.fillAmount = (float)(_initTime - addTime) / (float)_initTime;
+            _timerImage.fillAmount = (float)(_initTime - addTime) / _initTime;
         }
 
         protected override void OnEditorValidate()
