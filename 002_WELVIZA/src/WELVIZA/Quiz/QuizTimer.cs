@@ -19,12 +19,12 @@ namespace WELVIZA.Quiz
 
         protected override void SetCounterTime()
         {
-            int addTime = GetTimeInSec();
+            int timeLeft = GetTimeInSec();
 
-            _textTime.text = addTime.ToString();
+            _textTime.text = timeLeft.ToString();
             // Fill grows as time runs out. For example, with 15 s and 5 s left it is 10/15 ≈ 0.67.
             // An initial time of 0 divides by zero, which gives NaN or infinity.
-            _timerImage.fillAmount = (float)(_initTime - addTime) / _initTime;
+            _timerImage.fillAmount = (float)(_initTime - timeLeft) / _initTime;
         }
 
         protected override void OnEditorValidate()
