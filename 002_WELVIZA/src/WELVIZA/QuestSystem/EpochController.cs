@@ -54,7 +54,7 @@ namespace WELVIZA.QuestSystem
 
             // Default save data for an era that has never been saved: stamp 0 and the prototype's
             // lowest status.
-            EpochData InitDate() => new EpochData() { Id = _prototype.Id, OpenStamp = 0, Status = _prototype.GetMinStatus() };
+            EpochData InitData() => new EpochData() { Id = _prototype.Id, OpenStamp = 0, Status = _prototype.GetMinStatus() };
 
             var questLines = _prototype.GetQuestLines();
             // Server storyline states are applied before the local save is loaded.
@@ -64,7 +64,7 @@ namespace WELVIZA.QuestSystem
             // as long as the event holds it.
             QuestLinePrototype.OnStateChanged += OnStateChanged;
             
-            _dataController = new SaveDataController<EpochData>(_prototype.Id, InitDate);
+            _dataController = new SaveDataController<EpochData>(_prototype.Id, InitData);
             
             bool isOpen = _dataController.GetData().Status >= Status.Ready;
             // Only an era saved at Ready or higher marks its first storyline Ready.
@@ -95,12 +95,12 @@ namespace WELVIZA.QuestSystem
                 return;
              
             // The event fires for every storyline, so ids not in this era are ignored.
-            var iid = _prototype.GetQuestLines().FirstOrDefault(e => e.Id == id);
-            if (iid == null) return;
+            var questLine = _prototype.GetQuestLines().FirstOrDefault(e => e.Id == id);
+            if (questLine == null) return;
 
             // Only completing the last storyline of the era completes it; for example, with 3
             // storylines, id at index 2 gives 3 >= 3. Any other one makes the next one Ready.
-            int index = _prototype.GetQuestLines().IndexOf(iid) + 1;
+            int index = _prototype.GetQuestLines().IndexOf(questLine) + 1;
             if(index >= _prototype.GetQuestLines().Count)
                 Complete();
             else
