@@ -149,7 +149,7 @@ namespace WELVIZA.Quiz
                 _timer.StartTimer();
             }
 
-            TryShowTutorialForAnswerCorectly();
+            TryShowTutorialForAnswerCorrectly();
         }
 
         private void SetQuestion()
@@ -383,7 +383,7 @@ namespace WELVIZA.Quiz
             EndRound();
         }
 
-        private void TryShowTutorialForAnswerCorectly()
+        private void TryShowTutorialForAnswerCorrectly()
         {
             if (_tutorialManager.IsCompletedTutorial())
             {
@@ -395,10 +395,10 @@ namespace WELVIZA.Quiz
                 return;
             }
 
-            ShowTutorialForAnswerCorectly();
+            ShowTutorialForAnswerCorrectly();
         }
 
-        private void ShowTutorialForAnswerCorectly()
+        private void ShowTutorialForAnswerCorrectly()
         {
             // Three chained steps; the timer starts only after the last one closes, and only if
             // the tutorial is then complete.
