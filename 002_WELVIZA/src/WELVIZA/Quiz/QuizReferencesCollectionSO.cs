@@ -10,8 +10,8 @@ namespace WELVIZA.Quiz
         /// <summary>
         /// Declared here but not read by the code shown.
         /// </summary>
-        private const int MAXCOUNT_SIMBOLS_ANSWER = 14;
-        private const int MAXCOUNT_SIMBOLS_QUESTION = 150;
+        private const int MAXCOUNT_SYMBOLS_ANSWER = 14;
+        private const int MAXCOUNT_SYMBOLS_QUESTION = 150;
 
         /// <summary>
         /// Loaded and released as a whole set by QuizManager.
