@@ -33,7 +33,7 @@ namespace WELVIZA.PipesMiniGame
 
 		private void OnEnable()
 		{
-			GetCollidedSides();
+			InitCollidedSides();
 			SubscribeOnSidesBroadcast();
 		}
 
@@ -68,7 +68,7 @@ namespace WELVIZA.PipesMiniGame
 		/// <summary>
 		/// Every child side starts as not touching when the pipe is enabled.
 		/// </summary>
-		private void GetCollidedSides()
+		private void InitCollidedSides()
 		{
 			var sidesBroadcast = GetComponentsInChildren<CollisionBroadcaster2D>();
 
