@@ -42,7 +42,7 @@ namespace WELVIZA.PipesMiniGame
 		private float _rotationTime = ROTATION_TIME;
 
 		private bool _inRotation;
-		private readonly Queue<Vector3> _targetPositions = new();
+		private readonly Queue<Vector3> _targetRotations = new();
 		private readonly WaitForEndOfFrame _wait = new();
 		private readonly Vector3 _maxRotationAngle = new(0f, 0f, ROTATION_ANGLE_MAX);
 
@@ -90,7 +90,7 @@ namespace WELVIZA.PipesMiniGame
 		private void Rotate()
 		{
 			_currentRotation = GetNextRotation();
-			_targetPositions.Enqueue(_currentRotation);
+			_targetRotations.Enqueue(_currentRotation);
 			StartCoroutine(RotationQueue());
 		}
 
@@ -107,9 +107,9 @@ namespace WELVIZA.PipesMiniGame
 
 			_inRotation = true;
 
-			while (_targetPositions.Count > 0)
+			while (_targetRotations.Count > 0)
 			{
-				yield return Rotation(_targetPositions.Dequeue());
+				yield return Rotation(_targetRotations.Dequeue());
 			}
 
 			_inRotation = false;
