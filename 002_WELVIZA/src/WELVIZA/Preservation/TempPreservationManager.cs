@@ -12,21 +12,21 @@ namespace WELVIZA.Preservation
         {
             T data = obj.GetData();
             var serializer = new XmlSerializer();
-            string s = serializer.Serialize(data);
-            PlayerPrefs.SetString(obj.UniqID.ToString(), s);
+            string xml = serializer.Serialize(data);
+            PlayerPrefs.SetString(obj.UniqID.ToString(), xml);
             // Forces the write to disk right away instead of waiting for application quit.
             PlayerPrefs.Save();
         }
 
         public void LoadProperties<T>(ISaveProperties<T> obj)
         {
-            string json = PlayerPrefs.GetString(obj.UniqID.ToString());
+            string xml = PlayerPrefs.GetString(obj.UniqID.ToString());
             var serializer = new XmlSerializer();
             Type type = Type.GetType(obj.GetSavedDataType());
 
             // No stored entry means first run; ApplySave(null) lets the owner build its default
             // data.
-            if (string.IsNullOrEmpty(json))
+            if (string.IsNullOrEmpty(xml))
             {
                 obj.ApplySave(null);
                 return;
@@ -34,7 +34,7 @@ namespace WELVIZA.Preservation
             
             try
             {
-                var result = serializer.Deserialize(json, type);
+                var result = serializer.Deserialize(xml, type);
                 obj.ApplySave(result);
             }
             catch (Exception e)
