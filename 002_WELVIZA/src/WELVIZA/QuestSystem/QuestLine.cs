@@ -12,12 +12,12 @@ namespace WELVIZA.QuestSystem
     /// </summary>
     public class QuestLine : QuestElementController<QuestLinePrototype, QuestGroup, QuestGroupPrototype>
     {
-        protected override QuestGroup CreateAndInitialize(QuestGroupPrototype questGroup)
+        protected override QuestGroup CreateAndInitialize(QuestGroupPrototype prototype)
         {
-            var go = CreateGameObjectInstance(questGroup);
-            QuestGroup questLine = go.AddComponent<QuestGroup>();
-            questLine.Initialize(questGroup, _memento);
-            return questLine;
+            var go = CreateGameObjectInstance(prototype);
+            QuestGroup questGroup = go.AddComponent<QuestGroup>();
+            questGroup.Initialize(prototype, _memento);
+            return questGroup;
         }
 
         private void SendStats()
