@@ -146,9 +146,9 @@ namespace WELVIZA.QuestSystem
             return ((IHasStatus)this).SetStatus(Status.Completed);
         }
 
-        protected void ActivateElement(TElementController quests)
+        protected void ActivateElement(TElementController element)
         {
-            _activeController = quests;
+            _activeController = element;
 
             Debug.Log($"Activate new [{GetType().Name}]: [{_activeController?.GetTitle() ?? "NULL"}]");
 
