@@ -85,9 +85,9 @@ namespace WELVIZA.InputSystem
             if (Physics.Raycast(camera.ScreenPointToRay(pointerPosition), out RaycastHit hitInfo, Mathf.Infinity))
             {
                 // Clickable objects win over the floor; a hit on anything else does nothing.
-                if (hitInfo.collider.TryGetComponent(typeof(IClickable), out var obj))
+                if (hitInfo.collider.TryGetComponent(typeof(IClickable), out var clickable))
                 {
-                    MessageExtensions.Publish(new UserInputClickableItemMessage((IClickable)obj));
+                    MessageExtensions.Publish(new UserInputClickableItemMessage((IClickable)clickable));
 
                     MessageExtensions.Publish(new PlayUISoundInLibraryMessage(CLICKABLE_ITEM_CLICK_SOUND));
                 }
