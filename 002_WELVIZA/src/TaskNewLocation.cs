@@ -25,8 +25,8 @@ public class TaskNewLocation : Task<TaskNewLocationPrototype>
     {
         base.Activate();
         // The target scene is saved before loading so a restart resumes in the new location.
-        _manager.SetSceneId(AssetModel.Location.Id);
-        _manager.SaveChanges();
+        _memento.SetSceneId(AssetModel.Location.Id);
+        _memento.SaveChanges();
         InstanceLocation();
     }
 

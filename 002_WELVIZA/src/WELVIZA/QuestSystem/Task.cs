@@ -18,7 +18,7 @@ namespace WELVIZA.QuestSystem
         [SerializeField] private int _needAmount; // цей параметр повинен бути серіалізованим
         private bool _isActive;
 
-        protected IQuestMemento _manager; // quest memento
+        protected IQuestMemento _memento; // quest memento
         /// <summary>
         /// The cast throws if the prototype is not a T, so the prototype type must match the
         /// component type.
@@ -54,7 +54,7 @@ namespace WELVIZA.QuestSystem
 
         public virtual void Initialize(T prototype, IQuestMemento memento)
         {
-            _manager = memento;
+            _memento = memento;
             ((IHasStatus)this).SetStatus(Status.Inactive);
             AssetModel = prototype;
             UpdateGameObjectByModel();
@@ -98,13 +98,13 @@ namespace WELVIZA.QuestSystem
         {
             // Only one task id is kept per memento, keyed by ITask; each activation overwrites the
             // previous one.
-            if (!_manager.ElementIds.ContainsKey(typeof(ITask)))
+            if (!_memento.ElementIds.ContainsKey(typeof(ITask)))
             {
-                _manager.ElementIds.Add(typeof(ITask), 0);
+                _memento.ElementIds.Add(typeof(ITask), 0);
             }
 
-            _manager.ElementIds[typeof(ITask)] = Id;
-            _manager.SaveChanges();
+            _memento.ElementIds[typeof(ITask)] = Id;
+            _memento.SaveChanges();
         }
 
         protected virtual void Complete()
