@@ -111,9 +111,7 @@ namespace WELVIZA.PipesMiniGame
 		public Sprite GetPipeSprite(Shapes shape)
 		{
 			bool success = SpriteCollection.ContainsKey(shape) == true;
-			var result = success ? SpriteCollection[shape] : GetRandomElementSprite();
-
-			return result;
+			return success ? SpriteCollection[shape] : GetRandomElementSprite();
 		}
 
 		public Sprite GetRandomElementSprite()

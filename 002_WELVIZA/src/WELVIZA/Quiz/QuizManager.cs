@@ -131,8 +131,7 @@ namespace WELVIZA.Quiz
                 return;
             }
 
-            var articleSOs = await _referencesCollectionSO.AvailableArticlesReferences.LoadAsync<EncyclopediaArticleSO>();
-            _articles = articleSOs;
+            _articles = await _referencesCollectionSO.AvailableArticlesReferences.LoadAsync<EncyclopediaArticleSO>();
         }
 
         private void StartRound()
