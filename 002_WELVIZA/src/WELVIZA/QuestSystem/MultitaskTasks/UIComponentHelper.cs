@@ -93,10 +93,10 @@ namespace WELVIZA.QuestSystem.MultitaskTasks
             TargetComponent = targetComponent;
         }
 
-        private bool TryFindTargetComponent(string name, out T button)
+        private bool TryFindTargetComponent(string name, out T component)
         {
-            button = FindTargetObject(name)?.GetComponent<T>();
-            return button != null;
+            component = FindTargetObject(name)?.GetComponent<T>();
+            return component != null;
         }
 
         private GameObject FindTargetObject(string name)
