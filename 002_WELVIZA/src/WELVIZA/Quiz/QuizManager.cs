@@ -131,8 +131,7 @@ namespace WELVIZA.Quiz
                 return;
             }
 
-            var articleSOs = await _referencesCollectionSO.AvailableArticlesReferences.LoadAsync<EncyclopediaArticleSO>();
-            _articles = articleSOs;
+            _articles = await _referencesCollectionSO.AvailableArticlesReferences.LoadAsync<EncyclopediaArticleSO>();
         }
 
         private void StartRound()
@@ -149,7 +148,7 @@ namespace WELVIZA.Quiz
                 _timer.StartTimer();
             }
 
-            TryShowTutorialForAnswerCorectly();
+            TryShowTutorialForAnswerCorrectly();
         }
 
         private void SetQuestion()
@@ -383,7 +382,7 @@ namespace WELVIZA.Quiz
             EndRound();
         }
 
-        private void TryShowTutorialForAnswerCorectly()
+        private void TryShowTutorialForAnswerCorrectly()
         {
             if (_tutorialManager.IsCompletedTutorial())
             {
@@ -395,10 +394,10 @@ namespace WELVIZA.Quiz
                 return;
             }
 
-            ShowTutorialForAnswerCorectly();
+            ShowTutorialForAnswerCorrectly();
         }
 
-        private void ShowTutorialForAnswerCorectly()
+        private void ShowTutorialForAnswerCorrectly()
         {
             // Three chained steps; the timer starts only after the last one closes, and only if
             // the tutorial is then complete.
