@@ -41,9 +41,7 @@ namespace SolroLix.Preservation
 
         public void LoadAll()
         {
-            var saveItem = string.Empty;
-
-            saveItem = PlayerPrefs.GetString(DataPath);
+            var saveItem = PlayerPrefs.GetString(DataPath);
 
             try
             {

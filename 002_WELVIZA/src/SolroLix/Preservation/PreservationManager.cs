@@ -33,9 +33,7 @@ namespace SolroLix.Preservation
         /// </summary>
         private void LoadAll()
         {
-            var saveItem = string.Empty;
-
-            saveItem = PlayerPrefs.GetString(DataPath);
+            var saveItem = PlayerPrefs.GetString(DataPath);
 
             try
             {
