@@ -44,12 +44,12 @@ namespace SolroLix.Sounds
         protected T1 SetUpController(T1 controller, int channel)
         {
             // If several configs share a sound type, the first match wins. An unknown type throws.
-            var chanel = _channels.Keys.FirstOrDefault(c => c.GetSoundType() == channel);
-            if (chanel.IsNullOrDefault()) throw new NullReferenceException();
-            controller.SetAudioMixerGroup(chanel.GetAudioMixer());
+            var channelConfig = _channels.Keys.FirstOrDefault(c => c.GetSoundType() == channel);
+            if (channelConfig.IsNullOrDefault()) throw new NullReferenceException();
+            controller.SetAudioMixerGroup(channelConfig.GetAudioMixer());
             // The start hook fires only when the channel goes from empty to one sound.
-            if (_channels[chanel].Count == 0) chanel.GetStartGroupAction()?.Invoke();
-            _channels[chanel].Add(controller.Id);
+            if (_channels[channelConfig].Count == 0) channelConfig.GetStartGroupAction()?.Invoke();
+            _channels[channelConfig].Add(controller.Id);
             // Unsubscribed in RemoveControllerFromChannel, so each play adds at most one handler
             // until its end is reported.
             controller.onEnded += RemoveControllerFromChannel;
@@ -65,21 +65,21 @@ namespace SolroLix.Sounds
             if (controllers.Count == 0) channel.GetEndGroupAction()?.Invoke();
         }
 
-        public void PauseChanel(int chanel, bool isPaused)
+        public void PauseChannel(int channel, bool isPaused)
         {
-            DoWithChanel(new[] {chanel}, controller => { controller.Pause(isPaused); });
+            DoWithChannel(new[] {channel}, controller => { controller.Pause(isPaused); });
         }
 
-        public void StopChanel(int chanel)
+        public void StopChannel(int channel)
         {
-            GetControllersForChannels(new[] {chanel}).ForAll(StopSound);
+            GetControllersForChannels(new[] {channel}).ForAll(StopSound);
         }
 
-        protected virtual void SetVolumeChanel(int channel, float value)
+        protected virtual void SetVolumeChannel(int channel, float value)
         {
-            var chanel = _channels.Keys.FirstOrDefault(c => c.GetSoundType() == channel);
-            if (chanel.IsNullOrDefault()) throw new NullReferenceException();
-            chanel.SetVolume(value);
+            var channelConfig = _channels.Keys.FirstOrDefault(c => c.GetSoundType() == channel);
+            if (channelConfig.IsNullOrDefault()) throw new NullReferenceException();
+            channelConfig.SetVolume(value);
         }
 
         protected void RemoveControllerFromChannel(IAudioController audioController)
@@ -93,7 +93,7 @@ namespace SolroLix.Sounds
             }
         }
 
-        protected void DoWithChanel(IEnumerable<int> channels, Action<T1> @delegate)
+        protected void DoWithChannel(IEnumerable<int> channels, Action<T1> @delegate)
         {
             _channels
                 .Where(pair => channels.Contains(pair.Key.GetSoundType()))

@@ -6,10 +6,10 @@ namespace SolroLix.Sounds
     /// Both play methods return an int, presumably an id that is later passed to other calls.
     /// </summary>
     public interface ISoundChanelManager{
-        public int PlayOneShot (AudioClip audioPath, int chanel);
-        public int PlayRepeat(AudioClip audioPath, int chanel);
-        public void PauseChanel (int chanel, bool isPaused);
-        public void StopChanel (int chanel);
+        public int PlayOneShot (AudioClip audioPath, int channel);
+        public int PlayRepeat(AudioClip audioPath, int channel);
+        public void PauseChannel (int channel, bool isPaused);
+        public void StopChannel (int channel);
     }
 
     /// <summary>

@@ -110,12 +110,12 @@ namespace WELVIZA.Sounds
         {
             if (!TryGetSceneAudioClip(sceneSo, out IList<AudioClip> audioClips)) return;
 
-            const int chanelId = (int)SoundType.Background;
+            const int channelId = (int)SoundType.Background;
 
             // A controller stays if any pass over it matched a clip of the new scene; the OR keeps
             // one match from being overwritten by a later miss.
             Dictionary<AudioController, bool> stayControllers = new Dictionary<AudioController, bool>();
-            DoWithChanel(new int[] { chanelId }, (controller) =>
+            DoWithChannel(new int[] { channelId }, (controller) =>
             {
                 bool contains = audioClips.Contains(controller.AudioClip);
                 if (!stayControllers.ContainsKey(controller))
@@ -143,7 +143,7 @@ namespace WELVIZA.Sounds
             {
                 // Each new background clip gets its own repeating controller, which then fades in
                 // from silence.
-                int id = PlayRepeat(clip, chanelId);
+                int id = PlayRepeat(clip, channelId);
                 AudioController controller = GetController(id);
                 _animator.AnimateUnMuteWSave(controller, 0, 1, null);
             }
@@ -153,9 +153,9 @@ namespace WELVIZA.Sounds
         {
             if (!TryGetSceneAudioClip(sceneSo, out IList<AudioClip> audioClips)) return;
 
-            const int chanelId = (int)SoundType.Background;
+            const int channelId = (int)SoundType.Background;
 
-            DoWithChanel(new int[] { chanelId }, (controller) =>
+            DoWithChannel(new int[] { channelId }, (controller) =>
             {
                 if (audioClips.Contains(controller.AudioClip))
                 {
@@ -187,12 +187,12 @@ namespace WELVIZA.Sounds
 
         private void StopDialogue()
         {
-            StopChanel((int)SoundType.Dialogue);
+            StopChannel((int)SoundType.Dialogue);
         }
 
         public void StopSound(SoundType soundType)
         {
-            StopChanel((int)soundType);
+            StopChannel((int)soundType);
         }
 
         protected override int CreateNewId()
@@ -232,27 +232,27 @@ namespace WELVIZA.Sounds
 
         public void PauseSoundType(bool isPaused, SoundType soundType)
         {
-            PauseChanel((int)soundType, isPaused);
+            PauseChannel((int)soundType, isPaused);
         }
 
-        protected float GetVolumeForChanel(int chanel)
+        protected float GetVolumeForChannel(int channel)
         {
-            SoundSaveData saveData = Data.SaveData.FirstOrDefault(d => d.SoundType == chanel);
+            SoundSaveData saveData = Data.SaveData.FirstOrDefault(d => d.SoundType == channel);
             if (saveData.IsNullOrDefault())
             {
                 // A missing channel is saved at full volume so the next read finds it.
-                saveData = new SoundSaveData() { SoundType = chanel, Volume = 1 };
+                saveData = new SoundSaveData() { SoundType = channel, Volume = 1 };
                 Data.SaveData.Add(saveData);
                 _controller.SaveData();
             }
             return saveData.Volume;
         }
 
-        protected override void SetVolumeChanel(int channel, float value)
+        protected override void SetVolumeChannel(int channel, float value)
         {
             // Rounded to two decimals before storing, so 0.456 is saved as 0.46.
             value = (float)Math.Round(value, 2);
-            base.SetVolumeChanel(channel, value);
+            base.SetVolumeChannel(channel, value);
             SoundSaveData saveData = Data.SaveData.FirstOrDefault(d => d.SoundType == channel);
             if (saveData.IsNullOrDefault())
             {
@@ -271,7 +271,7 @@ namespace WELVIZA.Sounds
             foreach (SoundSaveData saveData in data.SaveData)
             {
                 // Each call writes the save again, one write per stored channel.
-                SetVolumeChanel(saveData.SoundType, saveData.Volume);
+                SetVolumeChannel(saveData.SoundType, saveData.Volume);
             }
         }
 
@@ -304,7 +304,7 @@ namespace WELVIZA.Sounds
             _disposables = null;
         }
 
-        private void OnMessage(ChangeVolumeMessage message) => SetVolumeChanel((int)message.SoundType, message.Volume);
+        private void OnMessage(ChangeVolumeMessage message) => SetVolumeChannel((int)message.SoundType, message.Volume);
         private void OnMessage(UnloadSceneMessage message) => UnloadSceneForSoundManager(message.GameSceneSO);
         private void OnMessage(LoadedSceneMessage message) => LoadNewScene(message.GameSceneSO);
         private void OnMessage(EndDialogMessage message) => StopDialogue();
