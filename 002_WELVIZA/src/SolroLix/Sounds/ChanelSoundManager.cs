@@ -27,16 +27,16 @@ namespace SolroLix.Sounds
             foreach (var channelConfig in channelConfigs) _channels.Add(channelConfig, new List<int>());
         }
 
-        public int PlayOneShot(AudioClip audioPath, int channel)
+        public int PlayOneShot(AudioClip audioClip, int channel)
         {
-            var controller = SetSoundController(null, audioPath);
+            var controller = SetSoundController(null, audioClip);
             SetUpController(controller, channel);
             return PlayOneShot(controller).Id;
         }
 
-        public int PlayRepeat(AudioClip audioPath, int channel)
+        public int PlayRepeat(AudioClip audioClip, int channel)
         {
-            var controller = SetSoundController(null, audioPath);
+            var controller = SetSoundController(null, audioClip);
             SetUpController(controller, channel);
             return PlayRepeat(controller).Id;
         }
@@ -101,13 +101,13 @@ namespace SolroLix.Sounds
                 .ForAll(list => { list.ForEach(id => { GetController(id).DoWithSafe(c => { @delegate?.Invoke(c); }); }); });
         }
 
-        protected IList<int> GetControllersForChannels(IEnumerable<int> muteSoundTypes)
+        protected IList<int> GetControllersForChannels(IEnumerable<int> channels)
         {
             var controllers = new List<int>();
             // The result is a copy, so stopping sounds can change the channel lists while they are
             // being iterated.
             _channels
-                .Where(pair => muteSoundTypes.Contains(pair.Key.GetSoundType()))
+                .Where(pair => channels.Contains(pair.Key.GetSoundType()))
                 .Select(pair => pair.Value)
                 .ForAll(list => { controllers.AddRange(list); });
             return controllers;

@@ -6,8 +6,8 @@ namespace SolroLix.Sounds
     /// Both play methods return an int, presumably an id that is later passed to other calls.
     /// </summary>
     public interface ISoundChanelManager{
-        public int PlayOneShot (AudioClip audioPath, int channel);
-        public int PlayRepeat(AudioClip audioPath, int channel);
+        public int PlayOneShot (AudioClip audioClip, int channel);
+        public int PlayRepeat(AudioClip audioClip, int channel);
         public void PauseChannel (int channel, bool isPaused);
         public void StopChannel (int channel);
     }
@@ -16,9 +16,9 @@ namespace SolroLix.Sounds
     /// PlayRepeat and PlayOneShot return the controller id used by Pause, Stop and GetController.
     /// </summary>
     public interface ISoundManager {
-        public int PlayRepeat(AudioClip audioPath);
+        public int PlayRepeat(AudioClip audioClip);
 
-        public int PlayOneShot(AudioClip audioPath);
+        public int PlayOneShot(AudioClip audioClip);
 
         public void PauseSound (int controllerId, bool isPause);
         public void StopSound (int controllerId);

@@ -11,8 +11,8 @@ namespace WELVIZA.Sounds
         /// <summary>
         /// The returned int identifies the started sound.
         /// </summary>
-        int PlayRepeat(AudioClip audioPath, SoundType soundType);
-        int PlayOneShot(AudioClip audioPath, SoundType soundType);
+        int PlayRepeat(AudioClip audioClip, SoundType soundType);
+        int PlayOneShot(AudioClip audioClip, SoundType soundType);
 
         int PlayRepeat(string audioPath, SoundType soundType);
         int PlayOneShot(string audioPath, SoundType soundType);

@@ -209,14 +209,14 @@ namespace WELVIZA.Sounds
             return new AudioController(id, source);
         }
 
-        public int PlayRepeat(AudioClip audioPath, SoundType soundType)
+        public int PlayRepeat(AudioClip audioClip, SoundType soundType)
         {
-            return PlayRepeat(audioPath, (int)soundType);
+            return PlayRepeat(audioClip, (int)soundType);
         }
 
-        public int PlayOneShot(AudioClip audioPath, SoundType soundType)
+        public int PlayOneShot(AudioClip audioClip, SoundType soundType)
         {
-            return PlayOneShot(audioPath, (int)soundType);
+            return PlayOneShot(audioClip, (int)soundType);
         }
 
         public int PlayRepeat(string audioPath, SoundType soundType)

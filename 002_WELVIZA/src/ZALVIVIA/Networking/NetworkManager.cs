@@ -149,14 +149,14 @@ namespace ZALVIVIA.Networking
             yield return result;
         }
 
-        protected virtual void ProcessingServerAnswer(ServerAnswer serverAnswer, ServerRequest next)
+        protected virtual void ProcessingServerAnswer(ServerAnswer serverAnswer, ServerRequest request)
         {
             if (serverAnswer.Status == RequestStatus.Success)
             {
                 // Removed before the callback, so a request queued first inside the callback runs
                 // next.
                 RemoveFromQueue();
-                next.Success?.Invoke(serverAnswer);
+                request.Success?.Invoke(serverAnswer);
                 return;
             }
 
@@ -165,7 +165,7 @@ namespace ZALVIVIA.Networking
                 // When the error text does not parse, the failure callback is never called.
                 var error = JsonConvert.DeserializeObject<ServerError>(serverAnswer.Text);
                 ProcessingServerError(error);
-                next.Failure?.Invoke(error);
+                request.Failure?.Invoke(error);
             }
             catch (Exception exception)
             {

@@ -235,7 +235,7 @@ namespace WELVIZA.Windows.StudentSeating
         /// Returns the first free place whose rectangle contains the icon, scanning desks and
         /// places in order.
         /// </summary>
-        private void FindPlaceDesk(StudentIcon iconBaseDragDrop, out int deskId, out int placeNumber)
+        private void FindPlaceDesk(StudentIcon studentIcon, out int deskId, out int placeNumber)
         {
             deskId = -1;
             placeNumber = -1;
@@ -247,7 +247,7 @@ namespace WELVIZA.Windows.StudentSeating
                 for (int j = 0; j < hitPlaces.Length; j++)
                 {
                     if (IsAvailablePlace(i, j) &&
-                        iconBaseDragDrop.CheckHit(hitPlaces[j]))
+                        studentIcon.CheckHit(hitPlaces[j]))
                     {
                         deskId = i;
                         placeNumber = j;
