@@ -32,10 +32,10 @@ namespace WELVIZA
 
 		private void Update()
 		{
-			SwitchTextFielByTab();
+			SwitchTextFieldByTab();
 		}
 
-		private void SwitchTextFielByTab()
+		private void SwitchTextFieldByTab()
 		{
 			if (Input.GetKeyDown(KeyCode.Tab) && _fields.Count > 0)
 			{

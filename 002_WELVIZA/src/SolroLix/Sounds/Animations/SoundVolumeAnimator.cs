@@ -100,8 +100,8 @@ namespace SolroLix.Sounds.Animations
             }
 
             var progress = 0f;
-            var previewValue = startValue;
-            controller.SetTempVolume(previewValue);
+            var previousValue = startValue;
+            controller.SetTempVolume(previousValue);
             while (progress < 1f)
             {
                 // With a duration of 0.5 and 0.25 seconds elapsed, progress is 0.5; at zero
@@ -115,8 +115,8 @@ namespace SolroLix.Sounds.Animations
                 controller.SetTempVolume(value);
                 // Each step applies the new value and then resets the previous one, so only one
                 // step's volume is held at a time.
-                controller.ResetTempVolume(previewValue);
-                previewValue = value;
+                controller.ResetTempVolume(previousValue);
+                previousValue = value;
 
                 yield return _waitEndFrame;
             }
@@ -125,7 +125,7 @@ namespace SolroLix.Sounds.Animations
 
             // Clears the last step value and applies the exact end value, since rounding may stop
             // short of it.
-            controller.ResetTempVolume(previewValue);
+            controller.ResetTempVolume(previousValue);
             controller.SetTempVolume(endValue);
 
             if (_useDebug)

@@ -105,7 +105,7 @@ namespace WELVIZA.Windows.Gifts
             }));
 
             _epochNextButton.AddOnButtonClickSafe(NextEpoch);
-            _epochPreviewButton.AddOnButtonClickSafe(PreviewEpoch);
+            _epochPreviewButton.AddOnButtonClickSafe(PreviousEpoch);
             UpdateEpochFilter();
         }
 
@@ -189,7 +189,7 @@ namespace WELVIZA.Windows.Gifts
             Close();
         }
 
-        private void PreviewEpoch()
+        private void PreviousEpoch()
         {
             _selectedEpoch = Clamp(_selectedEpoch - 1);
             UpdateEpochFilter();

@@ -30,12 +30,12 @@ namespace WELVIZA.Windows.StudentSeating
         /// True when the icon's local position lies strictly inside the target's rect, measured in
         /// the icon's parent space; this assumes the target pivot is centred.
         /// </summary>
-        public bool CheckHit(RectTransform targetRectransform)
+        public bool CheckHit(RectTransform targetRectTransform)
         {
             var fromPosition = transform.localPosition;
-            var inTransformPoint = transform.parent.InverseTransformPoint(targetRectransform.position);
+            var inTransformPoint = transform.parent.InverseTransformPoint(targetRectTransform.position);
 
-            var rect = targetRectransform.rect;
+            var rect = targetRectTransform.rect;
 
             return inTransformPoint.x - rect.width / 2 < fromPosition.x &&
                    inTransformPoint.x + rect.width / 2 > fromPosition.x &&
