@@ -17,7 +17,7 @@ namespace WELVIZA
     /// </summary>
     public class CrutchSaver : MonoBehaviour
     {
-        private CrutchPreservationManager crutchRequestHelper;
+        private CrutchPreservationManager crutchPreservationManager;
         private CrutchRequestHelper helper;
 
         /// <summary>
@@ -29,8 +29,8 @@ namespace WELVIZA
             helper = new CrutchRequestHelper();
             if (PreservationExtensions.GetManager() is CrutchPreservationManager saver)
             {
-                crutchRequestHelper = saver;
-                crutchRequestHelper.onItemSaved += SaveItem;
+                crutchPreservationManager = saver;
+                crutchPreservationManager.onItemSaved += SaveItem;
             }
         }
 
@@ -94,7 +94,7 @@ namespace WELVIZA
         /// </summary>
         public System.Collections.IEnumerator LoadingAllSaves()
         {
-            if (crutchRequestHelper.IsNullOrDefault())
+            if (crutchPreservationManager.IsNullOrDefault())
             {
                 yield break;
             }
@@ -144,8 +144,8 @@ namespace WELVIZA
                     }
                     // The server list overwrites local storage before LoadAll, so the load reads
                     // the server copy.
-                    crutchRequestHelper.SaveAll(list.Serialize());
-                    crutchRequestHelper.LoadAll();
+                    crutchPreservationManager.SaveAll(list.Serialize());
+                    crutchPreservationManager.LoadAll();
                 }
             }, error =>
             {

@@ -87,7 +87,7 @@ namespace WELVIZA.UiElements.Validation
             }
 
             // A character that does not match the pattern is refused by returning '\0'.
-            if (!IsWrongSymbol(in addedchar))
+            if (!IsAllowedSymbol(in addedchar))
             {
                 ShowError(InputError.ContainWrongSymbol);
                 return '\0';
@@ -111,7 +111,7 @@ namespace WELVIZA.UiElements.Validation
             }
         }
 
-        private bool IsWrongSymbol(in char addedchar)
+        private bool IsAllowedSymbol(in char addedchar)
         {
             return _symbolPattern.IsMatch(addedchar.ToString());
         }
@@ -121,9 +121,9 @@ namespace WELVIZA.UiElements.Validation
             return charindex < _maxInputLength;
         }
 
-        private bool IsLengthGreaterMin(in int charindex)
+        private bool IsLengthGreaterMin(in int length)
         {
-            return charindex >= _minInputLength;
+            return length >= _minInputLength;
         }
 
         /// <summary>

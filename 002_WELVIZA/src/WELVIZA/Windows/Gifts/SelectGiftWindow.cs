@@ -191,13 +191,13 @@ namespace WELVIZA.Windows.Gifts
 
         private void PreviousEpoch()
         {
-            _selectedEpoch = Clamp(_selectedEpoch - 1);
+            _selectedEpoch = WrapEpochIndex(_selectedEpoch - 1);
             UpdateEpochFilter();
         }
 
         private void NextEpoch()
         {
-            _selectedEpoch = Clamp(_selectedEpoch + 1);
+            _selectedEpoch = WrapEpochIndex(_selectedEpoch + 1);
             UpdateEpochFilter();
         }
 
@@ -205,7 +205,7 @@ namespace WELVIZA.Windows.Gifts
         /// Wraps the index around the era list, e.g. with 4 entries -1 becomes 3 and 4 becomes 0.
         /// An empty list would loop forever, but index 0 always exists.
         /// </summary>
-        private int Clamp(int selectedEpoch)
+        private int WrapEpochIndex(int selectedEpoch)
         {
             while (selectedEpoch >= _epochs.Count)
                 selectedEpoch -= _epochs.Count;
