@@ -53,9 +53,9 @@ namespace WELVIZA
                 });
         }
 
-        private void Save(string obj)
+        private void Save(string cloth)
         {
-            var data = CreateSavedData(obj);
+            var data = CreateSavedData(cloth);
             if (data.IsNullOrDefault())
             {
                 return;
@@ -73,9 +73,9 @@ namespace WELVIZA
         /// Wraps the cloth value in serialized customization JSON. Null or empty input gives null,
         /// and Save then sends nothing.
         /// </summary>
-        private PlayerCustomizationData CreateSavedData(string obj)
+        private PlayerCustomizationData CreateSavedData(string cloth)
         {
-            if (String.IsNullOrEmpty(obj))
+            if (String.IsNullOrEmpty(cloth))
             {
                 return null;
             }
@@ -83,7 +83,7 @@ namespace WELVIZA
             {
                 customization = JsonConvert.SerializeObject(new CustomizationSO.EpochCustomizationData()
                 {
-                    Cloth = obj
+                    Cloth = cloth
                 })
             };
         }

@@ -22,10 +22,10 @@ namespace ZALVIVIA.Networking
         /// </summary>
         public RequestHelper CreateServerRequest<T>(params object[] pathArgs)
         {
-            var typeProc = typeof(T);
-            if (!_dates.Keys.Contains(typeProc))
+            var type = typeof(T);
+            if (!_dates.Keys.Contains(type))
                 return null;
-            var protoData = _dates[typeProc];
+            var protoData = _dates[type];
             var requestData = protoData.GetClone();
             return CreateServerRequest(requestData, pathArgs);
         }

@@ -39,9 +39,9 @@ namespace ZALVIVIA.Networking
         {
             while (_target.MoveNext())
             {
-                if (_target.Current is ServerAnswer local)
+                if (_target.Current is ServerAnswer answer)
                 {
-                    Result = local;
+                    Result = answer;
                 }
                 yield return _target.Current;
             }

@@ -237,15 +237,15 @@ namespace WELVIZA.Windows.Gifts
             return Mathf.Min(Mathf.Max(amount, MIN_VALUE_AMOUNT), _maxValueAmount);
         }
 
-        private void OnSelectItem(CollectionItemPrototype obj)
+        private void OnSelectItem(CollectionItemPrototype item)
         {
-            _item = obj;
+            _item = item;
             _presentButton.interactable = !_item.IsNullOrDefault();
 
             // Selecting an item resets the amount to 1 and caps it at the currently owned
             // quantity.
             _amount = _item.IsNullOrDefault() ? 0 : 1;
-            _maxValueAmount = _item.IsNullOrDefault() ? 0 : DataProvider.Instance.ReturnQuantity(obj.Id);
+            _maxValueAmount = _item.IsNullOrDefault() ? 0 : DataProvider.Instance.ReturnQuantity(item.Id);
             UpdateAmount();
 
             _itemIcon.sprite = _item.IsNullOrDefault() ? _defaultSprite : _item.Sprite;
