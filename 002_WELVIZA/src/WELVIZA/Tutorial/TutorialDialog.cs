@@ -17,8 +17,7 @@ namespace WELVIZA.Tutorial
 
 		public TutorialDialog Initialize(GameObject dialogPrefab)
 		{
-			var dialog = dialogPrefab;
-			_dialogGameObject = Instantiate(dialog);
+			_dialogGameObject = Instantiate(dialogPrefab);
 
 			_disposable = MessageUtility.Subscribe<EndDialogMessage>(OnMessage);
 
