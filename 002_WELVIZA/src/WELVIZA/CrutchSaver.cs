@@ -17,7 +17,7 @@ namespace WELVIZA
     /// </summary>
     public class CrutchSaver : MonoBehaviour
     {
-        private CrutchPreservationManager crutchRequestHelper;
+        private CrutchPreservationManager crutchPreservationManager;
         private CrutchRequestHelper helper;
 
         /// <summary>
@@ -29,8 +29,8 @@ namespace WELVIZA
             helper = new CrutchRequestHelper();
             if (PreservationExtensions.GetManager() is CrutchPreservationManager saver)
             {
-                crutchRequestHelper = saver;
-                crutchRequestHelper.onItemSaved += SaveItem;
+                crutchPreservationManager = saver;
+                crutchPreservationManager.onItemSaved += SaveItem;
             }
         }
 
@@ -53,9 +53,9 @@ namespace WELVIZA
                 });
         }
 
-        private void Save(string obj)
+        private void Save(string cloth)
         {
-            var data = CreateSavedData(obj);
+            var data = CreateSavedData(cloth);
             if (data.IsNullOrDefault())
             {
                 return;
@@ -73,9 +73,9 @@ namespace WELVIZA
         /// Wraps the cloth value in serialized customization JSON. Null or empty input gives null,
         /// and Save then sends nothing.
         /// </summary>
-        private PlayerCustomizationData CreateSavedData(string obj)
+        private PlayerCustomizationData CreateSavedData(string cloth)
         {
-            if (String.IsNullOrEmpty(obj))
+            if (String.IsNullOrEmpty(cloth))
             {
                 return null;
             }
@@ -83,7 +83,7 @@ namespace WELVIZA
             {
                 customization = JsonConvert.SerializeObject(new CustomizationSO.EpochCustomizationData()
                 {
-                    Cloth = obj
+                    Cloth = cloth
                 })
             };
         }
@@ -94,7 +94,7 @@ namespace WELVIZA
         /// </summary>
         public System.Collections.IEnumerator LoadingAllSaves()
         {
-            if (crutchRequestHelper.IsNullOrDefault())
+            if (crutchPreservationManager.IsNullOrDefault())
             {
                 yield break;
             }
@@ -144,8 +144,8 @@ namespace WELVIZA
                     }
                     // The server list overwrites local storage before LoadAll, so the load reads
                     // the server copy.
-                    crutchRequestHelper.SaveAll(list.Serialize());
-                    crutchRequestHelper.LoadAll();
+                    crutchPreservationManager.SaveAll(list.Serialize());
+                    crutchPreservationManager.LoadAll();
                 }
             }, error =>
             {

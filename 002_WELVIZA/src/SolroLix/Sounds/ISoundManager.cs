@@ -6,19 +6,19 @@ namespace SolroLix.Sounds
     /// Both play methods return an int, presumably an id that is later passed to other calls.
     /// </summary>
     public interface ISoundChanelManager{
-        public int PlayOneShot (AudioClip audioPath, int chanel);
-        public int PlayRepeat(AudioClip audioPath, int chanel);
-        public void PauseChanel (int chanel, bool isPaused);
-        public void StopChanel (int chanel);
+        public int PlayOneShot (AudioClip audioClip, int channel);
+        public int PlayRepeat(AudioClip audioClip, int channel);
+        public void PauseChannel (int channel, bool isPaused);
+        public void StopChannel (int channel);
     }
 
     /// <summary>
     /// PlayRepeat and PlayOneShot return the controller id used by Pause, Stop and GetController.
     /// </summary>
     public interface ISoundManager {
-        public int PlayRepeat(AudioClip audioPath);
+        public int PlayRepeat(AudioClip audioClip);
 
-        public int PlayOneShot(AudioClip audioPath);
+        public int PlayOneShot(AudioClip audioClip);
 
         public void PauseSound (int controllerId, bool isPause);
         public void StopSound (int controllerId);

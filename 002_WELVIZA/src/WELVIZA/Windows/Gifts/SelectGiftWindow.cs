@@ -105,7 +105,7 @@ namespace WELVIZA.Windows.Gifts
             }));
 
             _epochNextButton.AddOnButtonClickSafe(NextEpoch);
-            _epochPreviewButton.AddOnButtonClickSafe(PreviewEpoch);
+            _epochPreviewButton.AddOnButtonClickSafe(PreviousEpoch);
             UpdateEpochFilter();
         }
 
@@ -189,15 +189,15 @@ namespace WELVIZA.Windows.Gifts
             Close();
         }
 
-        private void PreviewEpoch()
+        private void PreviousEpoch()
         {
-            _selectedEpoch = Clamp(_selectedEpoch - 1);
+            _selectedEpoch = WrapEpochIndex(_selectedEpoch - 1);
             UpdateEpochFilter();
         }
 
         private void NextEpoch()
         {
-            _selectedEpoch = Clamp(_selectedEpoch + 1);
+            _selectedEpoch = WrapEpochIndex(_selectedEpoch + 1);
             UpdateEpochFilter();
         }
 
@@ -205,7 +205,7 @@ namespace WELVIZA.Windows.Gifts
         /// Wraps the index around the era list, e.g. with 4 entries -1 becomes 3 and 4 becomes 0.
         /// An empty list would loop forever, but index 0 always exists.
         /// </summary>
-        private int Clamp(int selectedEpoch)
+        private int WrapEpochIndex(int selectedEpoch)
         {
             while (selectedEpoch >= _epochs.Count)
                 selectedEpoch -= _epochs.Count;
@@ -237,15 +237,15 @@ namespace WELVIZA.Windows.Gifts
             return Mathf.Min(Mathf.Max(amount, MIN_VALUE_AMOUNT), _maxValueAmount);
         }
 
-        private void OnSelectItem(CollectionItemPrototype obj)
+        private void OnSelectItem(CollectionItemPrototype item)
         {
-            _item = obj;
+            _item = item;
             _presentButton.interactable = !_item.IsNullOrDefault();
 
             // Selecting an item resets the amount to 1 and caps it at the currently owned
             // quantity.
             _amount = _item.IsNullOrDefault() ? 0 : 1;
-            _maxValueAmount = _item.IsNullOrDefault() ? 0 : DataProvider.Instance.ReturnQuantity(obj.Id);
+            _maxValueAmount = _item.IsNullOrDefault() ? 0 : DataProvider.Instance.ReturnQuantity(item.Id);
             UpdateAmount();
 
             _itemIcon.sprite = _item.IsNullOrDefault() ? _defaultSprite : _item.Sprite;
