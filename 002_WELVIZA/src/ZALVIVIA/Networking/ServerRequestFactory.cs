@@ -10,11 +10,11 @@ namespace ZALVIVIA.Networking
     /// </summary>
     public class ServerRequestFactory : IServerRequestFactory
     {
-        private readonly IDictionary<Type, ServerRequestData> _dates;
+        private readonly IDictionary<Type, ServerRequestData> _routes;
 
-        public ServerRequestFactory(IDictionary<Type, ServerRequestData> dates)
+        public ServerRequestFactory(IDictionary<Type, ServerRequestData> routes)
         {
-            _dates = dates;
+            _routes = routes;
         }
 
         /// <summary>
@@ -23,9 +23,9 @@ namespace ZALVIVIA.Networking
         public RequestHelper CreateServerRequest<T>(params object[] pathArgs)
         {
             var type = typeof(T);
-            if (!_dates.Keys.Contains(type))
+            if (!_routes.Keys.Contains(type))
                 return null;
-            var protoData = _dates[type];
+            var protoData = _routes[type];
             var requestData = protoData.GetClone();
             return CreateServerRequest(requestData, pathArgs);
         }
