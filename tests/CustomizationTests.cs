@@ -178,7 +178,7 @@ namespace Tests
             Play.Do("click HUD/DressingRoom", $"click {Room}/Items/boy_cloth_sport", $"click {Room}/Accept", $"click {Room}/Exit");
             new EpochChangedMessage(0).Publish();
             Assert.Equal("boy/body boy/eyes_brown boy/hair_short boy/cloth_school", Outfit());
-            Engine.Run(3);
+            Play.WaitForServer();
 
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");

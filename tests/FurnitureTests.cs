@@ -63,7 +63,7 @@ namespace Tests
             Assert.Null(Play.Find($"{Tapestry}/PlaceHelper(Clone)"));
 
             // The save reaches the game server, whose copy a new start takes.
-            Engine.Run(3);
+            Play.WaitForServer();
             EnterRoomWithTheGrantedPiece(data);
             At(new Vector3(2, 0.5f, -1), Play.Find(Tapestry).transform.position);
             Assert.Equal(1, Play.Find(Tapestry).GetComponent<SpriteRenderer>().sortingOrder);

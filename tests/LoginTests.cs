@@ -89,7 +89,7 @@ namespace Tests
             var user = NewName();
             Register(user);
             DataProvider.Instance.SaveCollectableItem(4077, 3);
-            Engine.Run(3);
+            Play.WaitForServer();
 
             Play.Start(server: _server.Url);
             Play.WaitFor("MainMenu/ChooseView");

@@ -27,6 +27,10 @@ namespace Tests
         public static GameObject WaitFor(string path, float seconds = 10) =>
             Engine.RunUntil(() => Find(path) != null, seconds) ? Find(path) : throw new Xunit.Sdk.XunitException($"{path} not shown\n{Host.Commands.Show()}");
 
+        /// <summary>Runs frames until the game server has answered every request the game sent, saves included.</summary>
+        public static void WaitForServer() =>
+            Xunit.Assert.True(Engine.RunUntil(() => WELVIZANetworkManagerHolder.Instance.GetNetworkManager().GetQueue().Count == 0, 20), "requests left unanswered");
+
         public static GameObject Find(string path)
         {
             try { return Host.Commands.Find(path); }

@@ -110,7 +110,7 @@ namespace Tests
             StartLine(1);
             PlaySteps(2);
             // The saves reach the game server, which hands them back at the next login.
-            Engine.RunUntil(() => WELVIZANetworkManagerHolder.Instance.GetNetworkManager().GetQueue().Count == 0);
+            Play.WaitForServer();
 
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");
