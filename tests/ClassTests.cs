@@ -43,6 +43,7 @@ namespace Tests
             var seated = Play.Find($"{Window}/{Place}/Name").GetComponent<TMP_Text>().text;
             Assert.Equal(PlayerProfile.Instance.Name + " " + PlayerProfile.Instance.Surname, seated);
             Engine.Run(1);
+            Play.WaitForServer();
 
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");

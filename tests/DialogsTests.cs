@@ -130,6 +130,7 @@ namespace Tests
             Assert.Equal("Кликни по сове, чтобы поговорить с ней.", Text("Helper/Window/Panel/Text"));
             Assert.Equal("Не знаешь, что дальше? Нажми на неё.", Text("TutorialHintAgain(Clone)/Text"));
             Engine.Run(3);
+            Play.WaitForServer();
 
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");

@@ -63,6 +63,7 @@ namespace Tests
 
             // The player comes back: the word named again, as the task does when the line resumes at it, unlocks nothing new.
             Engine.Run(1);
+            Play.WaitForServer();
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");
             Play.Do("click MainMenu/ContinueView/Continue");

@@ -52,6 +52,7 @@ namespace Tests
             Assert.True(Host.Content.Mixer.GetFloat("Effects_Volume", out var volume));
             Assert.Equal(-56, volume, 3);
             Engine.Run(3);
+            Play.WaitForServer();
 
             Play.Start(server: _server.Url, data: data);
             Play.WaitFor("MainMenu/ContinueView");
