@@ -115,7 +115,7 @@ namespace Tests
                 .GetValue(DailyTasksManager.Instance);
             saved.GetData().Date = DateTime.Now.AddMinutes(-1);
             saved.SaveData();
-            SentToTheServer();
+            Play.WaitForServer();
             Assert.False(CurrenciesManager.Instance.CanSpend(Currency.KnowledgeMagic, 1));
 
             Restart(data);
@@ -158,7 +158,7 @@ namespace Tests
             // As the epoch's last quest line does when it completes.
             QuestLinePrototype.OnStateChanged(Content.SecondQuestLine.Id, Status.Completed);
             Assert.Equal(Status.Completed, EpochManager.Instance.GetControllerById(Content.Epoch.Id).Status);
-            SentToTheServer();
+            Play.WaitForServer();
 
             Restart(data);
             Assert.True(Engine.RunUntil(() => EpochManager.Instance.GetAllControllers().Any(), 10));
@@ -166,10 +166,6 @@ namespace Tests
             new TaskCompleteMessage(Task(Content.MiniGameTask)).Publish();
             Assert.Equal(StatusAchievement.Completed, Saved(DailyTasksManager.Instance, Game().Id).Status);
         }
-
-        /// <summary>Runs until the saves have reached the game server, which hands them back at the next login.</summary>
-        private static void SentToTheServer() =>
-            Engine.RunUntil(() => WELVIZANetworkManagerHolder.Instance.GetNetworkManager().GetQueue().Count == 0);
 
         private void Restart(string data)
         {
